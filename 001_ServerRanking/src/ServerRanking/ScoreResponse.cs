@@ -1,0 +1,20 @@
+using UnityEngine;
+
+using Network;
+
+
+namespace ServerRanking
+{
+	/// <summary>
+	/// Reply to a score post. Only a result code comes back.
+	/// </summary>
+	public class ScoreResponse : ParameterObject<ScoreResponse>
+	{
+		public ScoreResponse ()
+		{
+			
+		}
+		
+		public int code { get; set; }
+	}
+}
