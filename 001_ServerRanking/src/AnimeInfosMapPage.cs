@@ -298,6 +298,7 @@ public static class AnimeInfosMapPage
 		/// stays in range of the table.
 		/// </summary>
 		MAXNUM,
+		ANIMATION_NUM = MAXNUM, cmap_stm_wink_ssa = -1,	// names callers use; no wink clip on this build
 	}
 
 	/// <summary>

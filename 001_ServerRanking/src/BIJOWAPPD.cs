@@ -104,7 +104,7 @@ public class BIJOWAPPD : BRABETIAOfferWall
 		int APPD_MediaID = 0;
 		
 		APPD_MediaID = MarketingConstants.Adways_MediaID;
-		string PlayerAdvertiseGUID = Network.PlayerAdvertiseGUID;
+		string PlayerAdvertiseGUID = Network.RegisteredGUID;
 		
 		_APPD_Tracker.openOfferWall( APPD_MediaID, PlayerAdvertiseGUID );
 		

@@ -76,7 +76,7 @@ public class BIJOWCAR : BRABETIAOfferWall {
 		}
 
 		try {
-			string uid = Network.PlayerAdvertiseGUID;
+			string uid = Network.RegisteredGUID;
 			CARWall.setUserKey(uid);
 
 			CARWall.setTitle(Title);

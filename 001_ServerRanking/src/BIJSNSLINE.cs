@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using JALTARO;
 
 public class BIJSNSLINE : BIJSNSAppSwitcher
 {
@@ -68,7 +67,7 @@ public class BIJSNSLINE : BIJSNSAppSwitcher
 			var title = BIJSNS.ToSS(postdata.Title);
 			var message = BIJSNS.ToSS(postdata.Message);
 			var image = BIJSNS.ToSS(postdata.ImageURL);
-			var ret = JALTARO.JALTAROUnity.invokeLINEWithMessage(title, message, image);
+			var ret = JALTAROUnity.invokeLINEWithMessage(title, message, image);
 			if (ret == false) {
 				surrogateMonoBehaviour.StartCoroutine(BIJSNSLINE_PluginFailed(seqno, "LINE invoke failed at posting", null));
 			}
@@ -95,7 +94,7 @@ public class BIJSNSLINE : BIJSNSAppSwitcher
 			var title = BIJSNS.ToSS(postdata.Title);
 			var message = BIJSNS.ToSS(postdata.Message);
 			var image = BIJSNS.ToSS(postdata.ImageURL);
-			var ret = JALTARO.JALTAROUnity.invokeLINEWithImage(title, message, image);
+			var ret = JALTAROUnity.invokeLINEWithImage(title, message, image);
 			if (ret == false) {
 				surrogateMonoBehaviour.StartCoroutine(BIJSNSLINE_PluginFailed(seqno, "LINE invoke failed at posting", null));
 			}
@@ -122,7 +121,7 @@ public class BIJSNSLINE : BIJSNSAppSwitcher
 			var title = BIJSNS.ToSS(postdata.Title);
 			var message = BIJSNS.ToSS(postdata.Message);
 			var image = BIJSNS.ToSS(postdata.ImageURL);
-			var ret = JALTARO.JALTAROUnity.invokeLINEWithMessage(title, message, image);
+			var ret = JALTAROUnity.invokeLINEWithMessage(title, message, image);
 			if (ret == false) {
 				surrogateMonoBehaviour.StartCoroutine(BIJSNSLINE_PluginFailed(seqno, "LINE invoke failed at inviting", null));
 			}

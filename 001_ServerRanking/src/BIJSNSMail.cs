@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 
-using JALTARO;
 
 public class BIJSNSMail : BIJSNSAppSwitcher
 {
@@ -86,7 +85,7 @@ public class BIJSNSMail : BIJSNSAppSwitcher
 			}
 		}
 
-		var ret = JALTARO.JALTAROUnity.invokeMailWithMessageAndImage (title, message, url);
+		var ret = JALTAROUnity.invokeMailWithMessageAndImage (title, message, url);
 		if (ret == false) {
 			if (this.CurrentSeqNo == seqno) {
 				CurrentRes = new BIJSNS.Response (1, "Mail did not invoked", null);

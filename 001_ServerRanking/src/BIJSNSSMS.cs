@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using JALTARO;
 
 public class BIJSNSSMS : BIJSNSAppSwitcher
 {
@@ -66,7 +65,7 @@ public class BIJSNSSMS : BIJSNSAppSwitcher
 			var title = BIJSNS.ToSS (postdata.Title);
 			var message = BIJSNS.ToSS (postdata.Message);
 			var image = BIJSNS.ToSS (postdata.ImageURL);
-			var ret = JALTARO.JALTAROUnity.invokeSMSWithMessage (title, message, image);
+			var ret = JALTAROUnity.invokeSMSWithMessage (title, message, image);
 			if (ret == false) {
 				surrogateMonoBehaviour.StartCoroutine (BIJSNSSMS_PluginFailed (seqno, "SMS invoke failed at posting", null));
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using JALTARO;
 
 public class BIJSNSTwitter : BIJSNSAppSwitcher
 {
@@ -53,7 +52,7 @@ public class BIJSNSTwitter : BIJSNSAppSwitcher
 		var message = BIJSNS.ToSS (_data.Message) + (string.IsNullOrEmpty (_data.LinkURL) ? string.Empty : ("\n" + BIJSNS.ToSS (_data.LinkURL)));
 
 		JALTAROLog.I ("BIJSNSTwitter_CommonProcess_Coroutine 2");
-		var ret = JALTARO.JALTAROUnity.invokeTwitterWithMessage (title, message, string.Empty);
+		var ret = JALTAROUnity.invokeTwitterWithMessage (title, message, string.Empty);
 		if (ret == false) {
 			JALTAROLog.I ("BIJSNSTwitter_CommonProcess_Coroutine 3 this.CurrentSeqNo = " + this.CurrentSeqNo + " : " + seqno);
 			if (this.CurrentSeqNo == seqno) {

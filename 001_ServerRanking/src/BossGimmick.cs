@@ -408,13 +408,13 @@ public class BossGimmick : MonoBehaviour {
 			if (no_target == ColorCandyOrigin[j]
 				|| (
 					PuzzleManager.mCandyKindNum > 4
-					&& mPuzzleManager.mDifficultyMode == GalreroEngine.DIFFICULTY_MODE.COLOR_MODIFY_POSI
+					&& mPuzzleManager.mDifficultyMode == AkiraEngine.DIFFICULTY_MODE.COLOR_MODIFY_POSI
 					&& mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.HUNGRY_WOODSTOCK
 					&& mPuzzleManager.mDifficultyModeIntWork0 == (int)ColorCandyOrigin[j]
 				)
 				|| (
 					PuzzleManager.mCandyKindNum > 4
-					&& mPuzzleManager.mDifficultyMode == GalreroEngine.DIFFICULTY_MODE.COLOR_MODIFY_LESS
+					&& mPuzzleManager.mDifficultyMode == AkiraEngine.DIFFICULTY_MODE.COLOR_MODIFY_LESS
 					&& mPuzzleManager.mDifficultyModeIntWork0 == (int)ColorCandyOrigin[j]
 				)
 			) {

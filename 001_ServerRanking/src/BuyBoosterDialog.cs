@@ -8,8 +8,11 @@ public class BuyBoosterDialog : SaleDialogBase
 	{
 		BUY_COMPLETE,
 		CANCEL,
-		BUY_DOLLAR
+		BUY_DOLLAR,
+		YES = BUY_COMPLETE, BUY = BUY_COMPLETE
 	}
+	// Place value the callers pass (Place is an int).
+	public static class PLACE { public const int PUZZLE = 1; }
 
 	public enum STATE
 	{
@@ -469,7 +472,7 @@ public class BuyBoosterDialog : SaleDialogBase
 		{
 			key2 = "116";
 		}
-		JellyImageButton jellyImageButton = Util.CreateJellyImageButton("BuyButton", base.gameObject, atlas2);
+		UIImageButton jellyImageButton = Util.CreateJellyImageButton("BuyButton", base.gameObject, atlas2);
 		Util.SetImageButtonInfo(jellyImageButton, key2, key2, key2, base.mBaseDepth + 3, new Vector3(0f, -460f + (float)num, 0f), Vector3.one);
 		Util.AddImageButtonMessage(jellyImageButton, base.gameObject, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
 		if (flag)

@@ -410,7 +410,7 @@ public class BuyDoubleChanceDialog : DialogBase
 				string eventId_Name = "Booster." + pointType.ToString();
 				SingletonMonoBehaviour<Marketing>.Instance.Spend(eventId_Name, "Gem", mSetNum, mPrice);
 
-				Def.GEM_SPEND_KIND gemSpend_kind = Def.GEM_SPEND_KIND.BOOSTER_NON_PURCHASE;
+				Def.GEM_SPEND_KIND gemSpend_kind = Def.GEM_SPEND_KIND.DOUBLE_CHANCE_NON_PURCHASE;
 				// Maps the player's purchase segment to a spend kind; any segment not listed is
 				// recorded as the non-purchase case.
 				switch(mPurchaseKind)

@@ -11,8 +11,12 @@ public class BuyHeartDialog : SaleDialogBase
 	{
 		BUY_COMPLETE,
 		CANCEL,
-		BUY_DOLLAR
+		BUY_DOLLAR,
+		OK = BUY_COMPLETE, PURCHASED = BUY_COMPLETE
 	}
+	// Place values the callers pass (Place is an int).
+	public static class DIALOG_PLACE { public const int MP = 4; }
+	public enum PLACE_TYPE { AFTER_PUZZLE = 1 }
 
 	public enum STATE
 	{

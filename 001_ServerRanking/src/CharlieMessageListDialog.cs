@@ -228,7 +228,7 @@ public class CharlieMessageListDialog : DialogBase
         }
     }
 
-    public void Init(string _message, float dialogOfsY, float descOfsY, bool showSkip, bool lastPageEnd)
+    public void Init(string _message, float dialogOfsY, float descOfsY, bool showSkip = false, bool lastPageEnd = false)
     {
         baseMessage = _message;
         mDialogOfsY = dialogOfsY;

@@ -75,6 +75,9 @@ public class Cockpit : MonoBehaviour
     /// by the button height, or moved down when the season event is on. Returns zero when there is
     /// no sale button.
     /// </summary>
+    // This cockpit has no Facebook button, so there is nothing to refresh.
+    public void UpdateFbButtonState() {}
+
     public Vector3 SpecialSaleButtonPos()
     {
         if(SpecialSaleButton == null)

@@ -1,7 +1,4 @@
 using UnityEngine;
-using live.Response;
-using live.Model;
-using ApiResponse = live.Api.MaintenanceApi;
 
 /// <summary>
 /// Spirals around its start cell, flies to the counter, hides its sprite and reports the tile kind,

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using live.Response;
-using live.Model;
-using ApiResponse = live.Api.MaintenanceApi;
 
 /// <summary>
 /// Drifts to a target cell with sparkles, then bursts and reports completion once that cell holds a
@@ -142,8 +139,8 @@ public class ColorSugar : MonoBehaviour
             SyncParticle();
             // Waits until the target cell is filled by a candy or attribute, or every move on the
             // board has finished, so the burst never waits forever on an empty cell.
-            Candy candy = mPuzzleManager.GetCandy(mTargetTilePos, false);
-            Attribute att = mPuzzleManager.GetAttribute(mTargetTilePos, -1);
+            PuzzleTile candy = mPuzzleManager.GetCandy(mTargetTilePos, false);
+            PuzzleAttribute att = mPuzzleManager.GetAttribute(mTargetTilePos, -1);
 
             if (candy != null || att != null || mPuzzleManager.IsMoveFinishAll(true))
             {

@@ -10,6 +10,7 @@ public class ComicTicketGetDialog : DialogBase
 	{
 		POSITIVE,
 		NEGATIVE,
+		YES = POSITIVE, OPEN = POSITIVE,
 	}
 
 	public enum STATE

@@ -39,6 +39,7 @@ public class ConfirmDialog : DialogBase
 	{
 		POSITIVE,
 		NEGATIVE,
+		YES = POSITIVE, OK = POSITIVE, BUTTON0 = POSITIVE, BUTTON_YES = POSITIVE, HELP = POSITIVE,	// names callers use for the positive button
 	}
 	
 	public delegate void OnDialogClosed(SELECT_ITEM i);

@@ -172,7 +172,8 @@ public class DataConfirmDialog : DialogBase
 	public enum SELECT_ITEM
 	{
 		POSITIVE = 0,
-		NEGATIVE
+		NEGATIVE,
+		YES = POSITIVE
 	}
 	public delegate void OnDialogClosed(SELECT_ITEM i);
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using Boosters;
 
 /// <summary>
 /// Holds one count per booster kind and packs them into a comma-separated record.

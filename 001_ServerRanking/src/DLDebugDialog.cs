@@ -258,7 +258,7 @@ public class DLDebugDialog : DialogBase
 
     public override void BuildDialog()
     {
-        JALTAROImage atlas = GameMain.LoadImage(Res.IMAGE.HUD);
+        JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.HUD);
 
         string titleText = "DL" + Localization.Get("Debug_Title");
         InitDialogFrame(DIALOG_SIZE.XLARGE, DIALOG_STYLE.TITLED, titleText);

@@ -1,4 +1,3 @@
-using JALTARO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

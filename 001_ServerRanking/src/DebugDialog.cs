@@ -4,6 +4,7 @@ using UnityEngine;
 
 public class DebugDialog : DialogBase
 {
+    private GameMain kr { get { return mGame; } }	// the game instance, under the name this dialog uses
     private enum PAGE
     {
         CHEAT = 0,
@@ -774,7 +775,7 @@ public class DebugDialog : DialogBase
                 {
                     // Each tile returned for argument 2 becomes a special rainbow tile. Nothing
                     // happens if no puzzle is running or no tiles are returned.
-                    PuzzleTile[] pt_rush = mgr.GetRushTiles(2);
+                    PuzzleTile[] pt_rush = mgr.GetRushTiles(2, false, out int _);
                     if (pt_rush != null && pt_rush.Length > 0)
                     {
                         for (int i = 0; i < pt_rush.Length; i++)
@@ -827,7 +828,7 @@ public class DebugDialog : DialogBase
 
         // ラベルで必要なため、先にフォント取得
         UILabel label;
-        UIFont font = GameMain.LoadFont();
+        UIFont font = SDGraphics.LoadFont();
 
         // イベントID
         DebugDialogParam dialog_param = Util.CreateGameObject("SeasonEvent", co_page).AddComponent<DebugDialogParam>();
@@ -1016,8 +1017,8 @@ public class DebugDialog : DialogBase
                 {
                     case SeasonEventType.BINGO:
                         // For bingo events, both counts come from the bingo info size.
-                        clear_count1 = DEBUG_EVENT_INFO.bingoInfo.Count;
-                        clear_count2 = DEBUG_EVENT_INFO.bingoInfo.Count;
+                        clear_count1 = DEBUG_EVENT_INFO.bingoSheetInfo.Count;
+                        clear_count2 = DEBUG_EVENT_INFO.bingoSheetInfo.Count;
                         text1 = Localization.Get("Debug_SeasonEvent_Bingo_Stage");
                         text2 = Localization.Get("Debug_SeasonEvent_Bingo_Stage");
                         break;
@@ -1352,7 +1353,7 @@ public class DebugDialog : DialogBase
 
     public override void BuildDialog()
     {
-        JALTAROImage atlas = GameMain.LoadImage(Res.IMAGE.HUD);
+        JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.HUD);
 
         InitDialogFrame(DIALOG_SIZE.XLARGE, DIALOG_STYLE.TITLED, Localization.Get("Debug_Title"), 0f);
 

@@ -359,7 +359,11 @@ public static partial class Def
 		EV6_REQUESTUP, // 紐つきボスラッシュリクエストアップ
 		
 		MAX,
-		NONE = -1
+		NONE = -1,
+		UNKNOWN = NONE,
+		// Kinds other callers name that have no booster here; explicit values keep them apart from the real ones.
+		COLOR_BOMB = 100, SELECT_3_MATCH, SELECT_4_MATCH, ALL_SELECT_NORMAL, MP_POINTUP1, FRIENDS_BOOSTER_PAYMENT, FRIENDS_BOOSTER_GIVE, FRIENDS_BOOSTER_SEND,
+		ADD_5_MOVES, SCORE_UP, RAINBOW_PLUS, TREASURE_JEWELS, RANDOM_SEED, ITEM_EXTRA, LIFE_UP, BOMB_UP, CHECKER, LINE, SCORE_UP2, TAKE_OVER, ALL_3EX4,
 	}
 
 	public enum BOX_TYPE
@@ -505,6 +509,7 @@ public static partial class Def
 	public enum HUNGRY_WS_ATTACK
 	{
 		TILECHANGE = 0,
+		TARGET,
 	}
 	public enum HUNGRY_WS_ATTACK_TILE
 	{
@@ -561,6 +566,7 @@ public static partial class Def
 		MOVIERETURN = 997, //動画返還
 		BEFORE_V1240 = 998,
 		DEBUG = 999,
+		unknown = UNDEFINED,
 		
 		
 	}
@@ -720,6 +726,7 @@ public static partial class Def
 		NO_MATCH,    //!< 残り移動回数制限
 		TIMER_TIMEOUT, //!< 時間制限用タイマー出現
 		COTTONCANDY, // !<ワタアメ猫相撲でワタアメをすべて消費する
+		MOVE = MOVES,
 	}
 
 	public enum STAGE_LOSE_REASON
@@ -731,6 +738,7 @@ public static partial class Def
 		GIVE_UP,
 		COTTONCANDY,
 		SHUFFULE,  // ルール認知の時間が無いため、ステージバトルでは使わないことにした。
+		NO_MOVE = MOVES,
 	}
 
 }

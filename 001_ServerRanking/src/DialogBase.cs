@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Prebattle;
 
 /// <summary>
 /// Base for NGUI pop-ups: drives a JellyDialog open/close animation through INIT, OPEN, MAIN,
@@ -19,14 +18,16 @@ public class DialogBase : MonoBehaviour
 		XLARGE,
 		XXLARGE,
 		XLARGE_SCREENFIT_W,
-		CUSTUM
+		CUSTUM,
+		SMALL_H = SMALL, MEDIUM_H = MEDIUM,
 	}
 
 	public enum DIALOG_STYLE
 	{
 		TITLED,
 		NONTITLED,
-		MULTILINE_TITLE
+		MULTILINE_TITLE,
+		ONELINE_TITLE = TITLED, TITLE_LESS = NONTITLED, STYPE1 = NONTITLED, STYPE1_TITLE = TITLED,
 	}
 
 	public enum BASE_STATE

@@ -1,10 +1,7 @@
 using UnityEngine;
-using BestHTTP;
 using System.Collections;
 using System.Collections.Generic;
 using SelvanoLib.Unity;
-using Ssgssg;
-using CruFramework;
 
 /// <summary>
 /// Full-screen view of one comic panel with paging and ticket unlock. Panel ids index

@@ -2,14 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Prebattle;
-using SehmLib.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// Pop-up that spends tickets to unlock one panel of a comic, driven by a DialogBase added at run
 /// time.
 /// </summary>
-public class Dialog_ComicKomaUnlock : SehmLib.Unity.UIController
+public class Dialog_ComicKomaUnlock : SelvanoLib.Unity.UIController
 {
 	private DialogBase dialog;
 

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SehmLib.Unity;
+using SelvanoLib.Unity;
 using System.Runtime.CompilerServices;
 
 /// <summary>

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
 
-public class Dialog_MissionMansionMissionListMini : SehmLib.Unity.UIController
+public class Dialog_MissionMansionMissionListMini : SelvanoLib.Unity.UIController
 {
 	/**
 	 * エディタ設定項目
 	 */
-	[SerializeField] private SehmLib.Unity.UIController mUIController;
+	[SerializeField] private SelvanoLib.Unity.UIController mUIController;
 	[SerializeField] private UIScrollView mScrollView;
 	[SerializeField] private UIGrid mGrid;
 	[SerializeField] private GameObject mTapGuard;

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System;
 
 [RequireComponent(typeof(DialogBase))]
-public class Dialog_MissionMansionMissionListPuzzle : SehmLib.Unity.UIController
+public class Dialog_MissionMansionMissionListPuzzle : SelvanoLib.Unity.UIController
 {
 	/**
 	 * エディタ設定項目
 	 */
-	[SerializeField] private SehmLib.Unity.UIController mUIController;
+	[SerializeField] private SelvanoLib.Unity.UIController mUIController;
 	[SerializeField] private UIScrollView mScrollView;
 	[SerializeField] private UIGrid mGrid;
 	[SerializeField] private GameObject mRequestUp;
@@ -125,7 +125,7 @@ public class Dialog_MissionMansionMissionListPuzzle : SehmLib.Unity.UIController
 			MissionMansionMissionInfo mmmi = _di.GetMissionInfo (id);
 			// Lists only missions that are unlocked and still waiting; closed or finished ones
 			// never appear here.
-			if (_e6sd.GetMissionUnlockStatus (_missionMansionRoomInfo.id, j) == Event6SaveData.UnlockStatus.OPEN && _e6sd.GetMissionStatus(_missionMansionRoomInfo.id,j) == Event6SaveData.MissionStatus.WAIT && mmmi != null ) 
+			if (_e6sd.GetMissionUnlockStatus (_missionMansionRoomInfo.id, j) == Event6SaveData.UnlockStatus.OPEN && _e6sd.GetMissionStatus(_missionMansionRoomInfo.id,j) == Event6SaveData.MissionSaveData.STATUS.NOTCLEAR && mmmi != null ) 
 			{
 				if (prefab == null) {
 					prefab = Resources.Load ("UI/MissionMansionEvent/View_MissionMansionMissionListItem");

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using SelvanoLib.Unity;
-using Res;
+using static Res;
 using System.Collections.Generic;
 
 /// <summary>

@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using SelvanoLib.Unity;
-using SelvanoLib.FileAccess;
-using Res;
+using static Res;
 using System.Collections.Generic;
 
 /// <summary>

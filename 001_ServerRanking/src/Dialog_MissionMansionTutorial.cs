@@ -2,9 +2,8 @@ using System;
 using UnityEngine;
 using System.Collections;
 using SelvanoLib.Unity;
-using Res;
+using static Res;
 using System.Collections.Generic;
-using SelvanoLib.FileAccess;
 
 /// <summary>
 /// Tutorial message box. NEXT_CLOSE shows either Next or Close depending on hasNext. YES_NO shows
@@ -21,6 +20,7 @@ public class Dialog_MissionMansionTutorial : UIController
     public enum SELECT_ITEM {
         POSITIVE,
         NEGATIVE,
+        YES = POSITIVE,
     }
 
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SMVerticalListCore;
 
 /// <summary>
 /// Shows the gifts just received in a row of icons and runs the close callback once the dialog has

@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SMVerticalListCore;
-using CylaTo.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// Stamp-card dialog: slides in its panels, then stamps each newly earned day in turn, reporting

@@ -43,5 +43,6 @@ public class DungeonTutorial
 		/** 引き換え可能な景品がある時 */
 		TUTO_ROOTCOMP0,
 		TUTO_ROOTCOMP1,
+		TUTO_LASTPLAY0, TUTO_LASTPLAY1,
 	}
 }

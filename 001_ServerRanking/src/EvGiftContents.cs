@@ -10,6 +10,7 @@ public enum GiftSource {
   REWARD = 3,         	// この品を送った主体は「リワードキャンペーン」
   LOCAL = 90,         	// この報酬はライフ送りが表示ないローカルで生成されたもの
   RANKREWARD = 91,      // この報酬は階位報酬
+  FREND = 4,
 }
 
 // ギフト種別
@@ -26,6 +27,7 @@ public enum GiftKind {
   MEDAL,              // メダル
   CCCOOKIE,           // ちーず
   MESSAGECARD,        // メッセージカード
+  SHEET, SKILLPOINT, INVALID = NONE,
 }
 
 // ギフトアイテム種類

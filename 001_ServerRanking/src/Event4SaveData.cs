@@ -211,7 +211,7 @@ public static class EventRankingExtensions
 
 	public static GiftItem ToGiftItem(this ServerRanking.GetRewardResponse.Result _res)
 	{
-		return new GiftItem(Server_GiftTable.TYPE.EVENT, _res.id.ToString())
+		return new GiftItem((int)Server_GiftTable.TYPE.EVENT, _res.id.ToString())
 			{
 				GiftKind = EnumHelper.FromObject<GiftKind>(_res.category),
 				ItemKind = _res.sub_category,

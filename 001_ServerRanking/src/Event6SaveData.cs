@@ -38,7 +38,7 @@ public class Event6SaveData
 	public EnumFlagTable<TUTORIAL> mTutorialFlag	{ get; set; }
 	public bool IsSkipTutorial						{ get; set; }
 
-	public bool IsTutorialCompleted( TUTORIAL tutorial, bool skipEnable ) {
+	public bool IsTutorialCompleted( TUTORIAL tutorial, bool skipEnable = true ) {
 		// With skipEnable, a skipped tutorial counts as done. Callers that pass false see only the
 		// real flag.
 		if (skipEnable && IsSkipTutorial) {
@@ -1008,6 +1008,7 @@ public class Event6SaveData
 		LOCK = 0,				// 解除条件前
 		NEED_OPEN_EFFECT,		// 解除条件後で強制ロック演出前
 		OPEN,					// 解除済み
-		CLEAR					// ルーム解放済み
+		CLEAR,					// ルーム解放済み
+		CLOSED = LOCK
 	}
 }

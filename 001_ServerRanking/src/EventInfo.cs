@@ -88,6 +88,13 @@ public class EventInfo : BaseEventData<EventInfo>
 		set;
 	}
 
+	// Every season event, for the debug pages; nothing fills it on this build.
+	public List<SeasonEventInfo> SeasonEvents { get; set; }
+
+	// Offer wall texts; no server field fills them on this build, so callers keep their defaults.
+	public string OfferWallNotice { get; set; }
+	public string OfferWallMsg01 { get; set; }
+
 	/// <summary>
 	/// トライアルイベント情報
 	/// </summary>

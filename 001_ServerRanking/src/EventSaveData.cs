@@ -760,7 +760,7 @@ public class EventSaveData
     /// <summary>
     /// Marks every cell up to the given page and level as open; later cells stay closed.
     /// </summary>
-    public void debugSetAllClear(SeasonEventInfo sei, int page, int level = 9, int star = 3)
+    public void debugSetAllClear(SeasonEventInfo sei, int page = int.MaxValue, int level = 9, int star = 3)
     {
         ID = sei.eventBaseInfo.Id;
         PlayablePage = 0;

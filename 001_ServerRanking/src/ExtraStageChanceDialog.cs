@@ -346,7 +346,7 @@ public class ExtraStageChanceDialog : DialogBase
 	 */
 	public override void OnOpenFinished()
 	{
-		SoundManager sound = mGame.Sound;
+		SDSound sound = mGame.Sound;
 		sound.PlaySe( Res.SOUND_INDEX.SE_LEVEL_UNLOCK , -1 , 1f );
 	}
 
@@ -392,7 +392,7 @@ public class ExtraStageChanceDialog : DialogBase
 			mGame.mTutorial.DeleteTutorialArrow();
 		}
 
-		SoundManager sound = mGame.Sound;
+		SDSound sound = mGame.Sound;
 		sound.PlaySe( Res.SOUND_INDEX.SE_POSITIVE , -1 , 1f );
 
 		ExtraStageConfirmDialog dialog = Util.CreateGameObject( "ExtraStageConfirmDialog" , transform.parent.gameObject ).AddComponent<ExtraStageConfirmDialog>();
@@ -441,7 +441,7 @@ public class ExtraStageChanceDialog : DialogBase
 			return;
 		}
 
-		SoundManager sound = mGame.Sound;
+		SDSound sound = mGame.Sound;
 		sound.PlaySe( Res.SOUND_INDEX.SE_NEGATIVE , -1 , 1f );
 
 		int stageNo = SingletonMonoBehaviour<GameMain>.Instance.mPlayer.CurrentLevel;

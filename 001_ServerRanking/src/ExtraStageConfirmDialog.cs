@@ -246,7 +246,7 @@ public class ExtraStageConfirmDialog : DialogBase
 		}
 
 		if( mIsTutorial == true ){
-			SoundManager sound = mGame.Sound;
+			SDSound sound = mGame.Sound;
 			sound.PlaySe( Res.SOUND_INDEX.SE_POSITIVE , -1 , 1f );
 
 			mSelectItem = SELECT_ITEM.BUY_COMPLETE;
@@ -258,7 +258,7 @@ public class ExtraStageConfirmDialog : DialogBase
 			return;
 
 		}else if( Price <= mGame.mPlayer.Dollar ){
-			SoundManager sound = mGame.Sound;
+			SDSound sound = mGame.Sound;
 			sound.PlaySe( Res.SOUND_INDEX.SE_POSITIVE , -1 , 1f );
 			
 			mSelectItem = SELECT_ITEM.BUY_COMPLETE;
@@ -352,7 +352,7 @@ public class ExtraStageConfirmDialog : DialogBase
 			return;
 		}
 
-		SoundManager sound = mGame.Sound;
+		SDSound sound = mGame.Sound;
 		sound.PlaySe( Res.SOUND_INDEX.SE_NEGATIVE , -1 , 1f );
 		
 		mSelectItem = SELECT_ITEM.CANCEL;

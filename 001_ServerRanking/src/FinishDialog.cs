@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Jellyfish;
 
 public class FinishDialog : DialogBase
 {
@@ -10,6 +9,7 @@ public class FinishDialog : DialogBase
 	{
 		RETRY = 0,
 		NO,
+		YES = RETRY,
 	}
 	public delegate void OnDialogClosed(SELECT_ITEM i);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SehmLib.Unity;
+using SelvanoLib.Unity;
 using System.Runtime.CompilerServices;
 
 /// <summary>

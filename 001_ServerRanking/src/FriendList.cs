@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 
 using UnityEngine;
 
-using Jelly;
 using ICSharpCode.SharpZipLib.Zip;
 
 /// <summary>

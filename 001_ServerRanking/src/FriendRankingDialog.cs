@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Jelly;
 
 /// <summary>
 /// Friend ranking dialog with star and level tabs; tapping a row loads that friend's metadata from

@@ -1,8 +1,5 @@
-using generated;
 using UnityEngine;
 using System;
-using Boosters;
-using MarathonProgress;
 
 public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterface
 {

@@ -38,7 +38,7 @@ public class PrizeListItem : ListItem, IComparable
 	
 	#region IComparable
 	
-	int System.IComparable.CompareTo(Object _obj)
+	int System.IComparable.CompareTo(object _obj)
 	{
 		return this.CompareTo(_obj as PrizeListItem);
 	}

@@ -223,7 +223,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 	/// Reports the player's current hearts; use the other overload to report a different heart
 	/// count.
 	/// </summary>
-	public void CramBuyBooster(int price, int amount, int place, int kind, CramBoosterString cb, bool checkLastEventTrial)
+	public void CramBuyBooster(int price, int amount, int place, int kind, CramBoosterString cb, bool checkLastEventTrial = false)
 	{
 		CramBuyBooster(price, amount, place, kind, cb, checkLastEventTrial, mPlayer.LifeCount);
 	}
@@ -600,7 +600,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		JALTAROLog.I("Achievement friend to roadblock resucure: " + fuuid);
 		UnlockAchievement(sns, Def.GPAchievements.GetKey(Def.GPAchievements.KIND.A_FRIEND_IN_NEED));
 	}
-	public void AchievementFriendPost(bool isScreenShot)
+	public void AchievementFriendPost(bool isScreenShot = false)
 	{
 		BIJSNS sns = SocialManager.Instance[SNS.GooglePlayGameServices];
 		JALTAROLog.I("Achievement post to SNS");

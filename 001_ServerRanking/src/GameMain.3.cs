@@ -459,7 +459,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain> , NetworkInterf
             for ( int i=0; i<cmd.DeepLinks.Count; i++ )
             {
                 var link = cmd.DeepLinks[i];
-                if (link.command == DeepLink.MARKETING_COMMAND.NONE)
+                if (link.command == DeepLink.COMMAND.NONE)
                 {
                     continue;
                 }
@@ -699,7 +699,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain> , NetworkInterf
 
 	//---------------------------
 	// CDN ダウンロードで発生するエラーを作成
-	public void CreateMusicDLError( MusicDLInfo a_data, MusicDLErrorInfo.ERROR_CODE a_code, MusicDLErrorInfo.PLACE a_place, string a_message )
+	public void CreateMusicDLError( MusicDLInfo a_data, MusicDLErrorInfo.ERROR_CODE a_code, MusicDLErrorInfo.PLACE a_place, string a_message = null )
 	{
 		JALTAROLog.E( "new ERROR : " + a_code + " : " + a_place + " : " + a_message + " : "  );
 		if( musicDLErrorInfo == null )

@@ -36,8 +36,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 			foreach (var p in log.Logs)
 			{
 				JALTAROLog.D("purchaseLog:" + p.ToString());
-				if (p.Value.purchaseState == (int)PurchaseLog.PURCHASE_STATE.RESPONSED
-					|| p.Value.purchaseState == (int)PurchaseLog.PURCHASE_STATE.GIVED_ITEM)
+				if (p.Value.purchaseState == (int)PurchaseLog.PLog.State.PURCHASED
+					|| p.Value.purchaseState == (int)PurchaseLog.PLog.State.COMPLETED)
 				{
 					DateTime lticks = DateTimeUtil.JavaTimeStampToDateTime(p.Value.purchaseTime);
 					// The windowed, monthly and all-time totals are filled in one pass over the
@@ -206,8 +206,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 				JALTAROLog.D("purchaseLog:" + p.ToString());
 				// When checkPurchasedState is false, only GIVED_ITEM entries count. RESPONSED
 				// entries count only when it is true.
-				if((checkPurchasedState && p.Value.purchaseState == (int)PurchaseLog.PURCHASE_STATE.RESPONSED)
-				   || p.Value.purchaseState == (int)PurchaseLog.PURCHASE_STATE.GIVED_ITEM)
+				if((checkPurchasedState && p.Value.purchaseState == (int)PurchaseLog.PLog.State.PURCHASED)
+				   || p.Value.purchaseState == (int)PurchaseLog.PLog.State.COMPLETED)
 				{
 					// Converted to local time before comparing, unlike CheckPurchaseLog, because
 					// startDay is given in local time.

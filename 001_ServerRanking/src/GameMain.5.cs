@@ -804,7 +804,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	/// <summary>
 	/// Returns false for a null network or an unsupported kind. Nothing is changed in that case.
 	/// </summary>
-	public static bool UpdateOptions(BIJSNS _sns, string id, string name)
+	public static bool UpdateOptions(BIJSNS _sns, string id = "", string name = "")
 	{
 		if (_sns == null)
 		{

@@ -545,7 +545,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		
 		// Atlas numbers start at 1. Atlas 1 maps to MAP_ANIM_MANNOTH_ATLAS, atlas 2 to the next
 		// kind, and so on.
-		Res.ANIMATION_KIND atlasKind = (Res.ANIMATION_KIND)(Res.ANIMATION_KIND.MAP_ANIM_MANNOTH_ATLAS + _atlasNumber - 1);
+		Res.ANIMATION_KIND atlasKind = (Res.ANIMATION_KIND)(Res.ANIMATION_KIND.MAP1 + _atlasNumber - 1);
 		
 		for(int i = 0; i < AnimeInfosMapPage.AnimationDatas.Length; ++i)
 		{
@@ -568,7 +568,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 			return false;
 		}
 		
-		Res.ANIMATION_KIND atlasKind = (Res.ANIMATION_KIND)(Res.ANIMATION_KIND.MAP_ANIM_MANNOTH_ATLAS + _atlasNumber - 1);
+		Res.ANIMATION_KIND atlasKind = (Res.ANIMATION_KIND)(Res.ANIMATION_KIND.MAP1 + _atlasNumber - 1);
 		
 		for(int i = 0; i < mMapSsaData.Length; ++i)
 		{
@@ -1137,7 +1137,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		return false;
 	}
 
-	public static bool IsSNSInviteEnabled(BIJSNS _sns)
+	public static bool IsSNSInviteEnabled(BIJSNS _sns = null)
 	{
 		GameMain gm = GameMain.Instance;
 		if (gm.mNetworkProfile != null && gm.mNetworkProfile.sns_inv == 1)

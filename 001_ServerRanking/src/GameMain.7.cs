@@ -391,7 +391,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 	{
 		JALTAROLog.I("Server_OnRegisterToJive: " + result);
 
-		if (result == (int)ServerCram.ErrorCode.SUCCESS)
+		if (result == Server.SUCCESS)
 		{
 			mPlayer.UpdataForRegistHiveServer(mUserProfile.name, mUserProfile.uid);
 			if (mPlayer.HasChangeNetworkID())
@@ -617,7 +617,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 
 		bool success = false;
 
-		if (result == (int)ServerCram.ErrorCode.SUCCESS)
+		if (result == Server.SUCCESS)
 		{
 			try
 			{
@@ -794,7 +794,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 
 		bool success = false;
 
-		if (result == (int)ServerCram.ErrorCode.SUCCESS)
+		if (result == Server.SUCCESS)
 		{
 			try
 			{

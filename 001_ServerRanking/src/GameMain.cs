@@ -357,7 +357,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		// The per-level gem spend is read and then cleared here, so each result report carries
 		// only the gems spent since the previous report. Calling WinRate twice for one stage sends
 		// zero the second time.
-		this.mPlayer.mSpendGemInLevel = 0L;
+		this.mPlayer.mSpendGemInLevel = 0;
 		// Total play time is floored to whole units before sending.
 		long num20 = (long)Math.Floor(this.mPlayer.TotalPlayTime);
 		int selectedCompanion = this.mPlayer.SelectedCompanion;
@@ -452,7 +452,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		ServerCram.UseBooster(par12, par, par2, par3, par4, par5, par6, par7, par8, par13, par14, par9, par15, par11, par10, cramBoosterString, lifeCount, null);
 	}
 	
-	public void AddGiftLocal(GiftItem item, Def.ITEM_GET_KIND getKind) {
+	public void AddGiftLocal(GiftItem item, Def.ITEM_GET_KIND getKind = Def.ITEM_GET_KIND.UNDEFINED) {
 		// Only gem-like gifts are tagged with an acquisition source: MC, MEDAL and ITEM kinds 2
 		// and 5. All other gifts are added untagged.
 		if (item.GiftKind == GiftKind.MC || 
@@ -513,7 +513,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		this.mPlayer.AddGift(item);
 	}
 	
-	public void CramSpendGem(Def.GEM_SPEND_KIND kind, int mc, int price, int evntID) {
+	public void CramSpendGem(Def.GEM_SPEND_KIND kind, int mc, int price, int evntID = 0) {
 		int mCAmount = 0;
 		int chargeAmount = 0;
 		// Splits the price between held MC and the charged remainder. With mc 30 and price 50, the
@@ -649,7 +649,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 
 	public List<TrialEventBadgeData> mTrialEventBadgeData = new List<TrialEventBadgeData>();
 	
-	public GalreroEngine mGalreroEngine = new GalreroEngine();
+	public AkiraEngine mGalreroEngine = new AkiraEngine();
 	
 	public string GetUserSegment()
 	{

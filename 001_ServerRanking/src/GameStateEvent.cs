@@ -41,7 +41,7 @@ public class GameStateEvent : GameState
             case STATE.LOAD_WAIT:
             // INIT starts only after loading and the main state's fade have both finished. No case
             // handles INIT or MAIN, so they stay put.
-            if (isLoadFinished() && mGameState.IsFadeFinished())
+            if (isLoadFinished() && mGameState.IsFadeFinished)
             {
                mState.Change(STATE.INIT);
             }

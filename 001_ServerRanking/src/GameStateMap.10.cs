@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RPC;
 using ExitGames.Client.Photon;
 
 public partial class GameStateMap : GameState, IMapAvater
@@ -103,7 +102,7 @@ public partial class GameStateMap : GameState, IMapAvater
 	/// ignoreState lets a caller open the event outside the main state. The deep link check still
 	/// runs first, so a hidden or locked event shows an error dialog instead of a request.
 	/// </summary>
-	private bool DoSeasonEventPushed(GameObject go, bool fromDeeplLink, bool ignoreState)
+	private bool DoSeasonEventPushed(GameObject go, bool fromDeeplLink, bool ignoreState = false)
 	{
 		if (!ignoreState && (!IsStateMain || IsShowingMarketingScreen))
 		{
@@ -537,7 +536,7 @@ public partial class GameStateMap : GameState, IMapAvater
 
 	public void OnPurchaseDialogClosed()
 	{
-		SingletonMonoBehaviour<GameMain>.Instance.PurchasePlace = Def.PURCHASE_PLACE.NONE;
+		SingletonMonoBehaviour<GameMain>.Instance.PurchasePlace = (int)Def.PURCHASE_PLACE.NONE;
 		StartCoroutine("GrayIn");
 		HandleDeepLink();
 		mPurchaseDialog = null;

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public partial class GameStateMap : GameState, IMapAvater
 {
-	private SeasonEventDialog mSeasonEventDialog;
-
 	public void OnEvent2StageButtonPushed(int stage, int displayStageNumber, int limitTimeOrMoves, int noticeStageNo = 0)
 	{
 		if (!(mLevelInfo != null))
@@ -156,7 +154,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			if (mSeasonEventDialog != null)
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
-				mLevelInfo.Init(is_tutorial: false, is_stage_evented: true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
+				mLevelInfo.Init(false, true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
 				// The puzzle-rule tutorial is shown once. It is marked complete as it is shown, so
 				// the next stage open skips it even if the dialog is dismissed early.
 				if (puzzleRuleData.Count > 0 && !mGame.mPlayer.EventSaveData.IsTutorialCompleted(EventSaveData.TUTORIAL_INDEX.PUZZLERULE))
@@ -170,7 +168,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
 				d_depth = 70;
-				mLevelInfo.Init(is_tutorial: false, is_stage_evented: true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
+				mLevelInfo.Init(false, true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
 				if (puzzleRuleData.Count > 0 && !mGame.mPlayer.Event2SaveData.flagTable.IsEnable(Event2SaveData.FLAG_INDEX.Tut_PuzzleRule))
 				{
 					mGame.mPlayer.Event2SaveData.flagTable.Set(Event2SaveData.FLAG_INDEX.Tut_PuzzleRule);
@@ -181,7 +179,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			else if (mSeasonEvent3Dialog != null)
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
-				mLevelInfo.Init(false, is_stage_evented: true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
+				mLevelInfo.Init(false, true, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
 				if (puzzleRuleData.Count > 0 && !mGame.mPlayer.Event3SaveData.IsTutorialCompleted(Event3SaveData.TUTORIAL_INDEX.PUZZLE_RULE))
 				{
 					mGame.mPlayer.Event3SaveData.TutorialComplete(Event3SaveData.TUTORIAL_INDEX.PUZZLE_RULE);
@@ -200,7 +198,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				{
 					flag = true;
 				}
-				mLevelInfo.Init(false, is_stage_evented: true, mGameState, this, puzzleRuleData, infiniteFlag, flag, false);
+				mLevelInfo.Init(false, true, mGameState, this, puzzleRuleData, infiniteFlag, flag, false);
 				mSeasonEvent5Dialog.SetStageDialogClosedCallback(mLevelInfo, OnLevelInfoDialogClosed);
 				if (flag)
 				{
@@ -219,7 +217,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				// Skip is fixed at false here, so the skip callback below is never registered in
 				// this branch.
 				bool bSkip = false;
-				mLevelInfo.Init(false, is_stage_evented: true, mGameState, this, puzzleRuleData, infiniteFlag, bSkip, false);
+				mLevelInfo.Init(false, true, mGameState, this, puzzleRuleData, infiniteFlag, bSkip, false);
 				mLevelInfo.SetEv6CanBuyLuckyBooster(mGame.mPlayer.Event6SaveData.IsExistBoosterValidRequest(mSeasonEvent6Dialog.mDialogInfo));
 				mSeasonEvent6Dialog.SetStageDialogClosedCallback(mLevelInfo, OnLevelInfoDialogClosed);
 				if (bSkip)
@@ -232,7 +230,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				// Fallback when event mode is on but no season dialog is open: a plain dialog with
 				// no rule data, so no puzzle-rule tutorial.
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
-				mLevelInfo.Init(is_tutorial: false, is_stage_evented: false, mGameState, this, null, infiniteFlag, false, false);
+				mLevelInfo.Init(false, false, mGameState, this, null, infiniteFlag, false, false);
 				mLevelInfo.SetClosedCallback(OnLevelInfoDialogClosed);
 			}
 		}
@@ -245,7 +243,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				// The trial map dialog parents to the map's own object rather than root, and the
 				// map keeps a reference to it.
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", levelInfoDialogParent).AddComponent<TMLevelInfoDialog>();
-				(mLevelInfo as TMLevelInfoDialog).Init(is_tutorial: false, is_tutorial_puzzle: false, mGameState, this, puzzleRuleData, infiniteFlag, map.eventAtlas);
+				(mLevelInfo as TMLevelInfoDialog).Init(false, false, mGameState, this, puzzleRuleData, infiniteFlag, map.eventAtlas);
 				map.SetStageDialogClosedCallback(mLevelInfo as TMLevelInfoDialog, OnLevelInfoDialogClosed_TE);
 				map.SetLevelInfoDialog(mLevelInfo as TMLevelInfoDialog);
 				if (puzzleRuleData.Count > 0 && !mGame.mPlayer.TrialEventSaveData.IsEventCompleted(TrialEventSaveData.EVENT_INDEX.TUTORIAL_PUZZLE_RULE))
@@ -257,7 +255,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			else if (mTrialEvent2Dialog != null)
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<MPLevelInfoDialog>();
-				(mLevelInfo as MPLevelInfoDialog).Init(is_tutorial: false, is_stage_evented: true, mGameState, this, infiniteFlag, mGame.mMPEventRule, mGame.mMPCourseNumber);
+				(mLevelInfo as MPLevelInfoDialog).Init(false, true, mGameState, this, infiniteFlag, mGame.mMPEventRule, mGame.mMPCourseNumber);
 				(mLevelInfo as MPLevelInfoDialog).tutorialMode = mTrialEvent2Dialog.mTutMPLevelInfoDialogMode;
 				(mLevelInfo as MPLevelInfoDialog).eventAtlas = mTrialEvent2Dialog.eventAtlas;
 				// The MP dialog has separate opened, close-start and closed callbacks, unlike the
@@ -268,7 +266,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			else if (mTrialEvent3Dialog != null)
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<ButtonRemoteLevelInfoDialog>();
-				mLevelInfo.Init(false, is_stage_evented: false, mGameState, this, puzzleRuleData, infiniteFlag, false, is_stagepara_set: true);
+				mLevelInfo.Init(false, false, mGameState, this, puzzleRuleData, infiniteFlag, false, true);
 				mLevelInfo.SetSpecialTitle(mTrialEvent3Dialog.GetStageTitle());
 				mTrialEvent3Dialog.SetStageDialogCallback(mLevelInfo as ButtonRemoteLevelInfoDialog, OnLevelInfoDialogClosed_SPSTAGE);
 				d_depth = 65;
@@ -281,22 +279,22 @@ public partial class GameStateMap : GameState, IMapAvater
 			else if (mTrialEvent4Dialog != null)
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", mTrialEvent4Dialog.GetLevelInfoParent()).AddComponent<PlanetTourLevelInfoDialog>();
-				mLevelInfo.Init(false, is_stage_evented: false, mGameState, this, puzzleRuleData, infiniteFlag, false, is_stagepara_set: true);
+				mLevelInfo.Init(false, false, mGameState, this, puzzleRuleData, infiniteFlag, false, true);
 				mTrialEvent4Dialog.SetStageDialogCallback(mLevelInfo as PlanetTourLevelInfoDialog, OnLevelInfoDialogClosed_PlanetTour);
 				d_depth = 65;
 			}
 			else
 			{
 				mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
-				mLevelInfo.Init(is_tutorial: false, is_stage_evented: false, mGameState, this, null, infiniteFlag, false, false);
+				mLevelInfo.Init(false, false, mGameState, this, null, infiniteFlag, false, false);
 				mLevelInfo.SetClosedCallback(OnLevelInfoDialogClosed);
 			}
 		}
 		else
 		{
 			mLevelInfo = Util.CreateGameObject("StageInfoDialog", root).AddComponent<LevelInfoDialog>();
-			mLevelInfo.Init(is_tutorial: false, is_stage_evented: false, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
-			mLevelInfo.SetDispSkipChicket(is_set: true);
+			mLevelInfo.Init(false, false, mGameState, this, puzzleRuleData, infiniteFlag, false, false);
+			mLevelInfo.SetDispSkipChicket(true);
 			// Main-map puzzle-rule tutorial, tracked by player tutorial id 794 rather than by
 			// event save data.
 			if (puzzleRuleData.Count > 0 && !mGame.mPlayer.IsTutorialCompleted(794))
@@ -525,7 +523,7 @@ public partial class GameStateMap : GameState, IMapAvater
 		// Turns the reward balloon off once the reward for the centred page is claimed.
 		if (mPage[GetRingIndex(0)] != null && mGame.mPlayer.IsCompleteRoadBlockReward(mPage[GetRingIndex(0)].mData.pageIndex))
 		{
-			mPage[GetRingIndex(0)].RoadBlockRewardBalloonEnable(is_disable_type: false);
+			mPage[GetRingIndex(0)].RoadBlockRewardBalloonEnable(false);
 		}
 		// After the reward: if the roadblock is already passed, return to the map; if the page has
 		// no roadblock and the player has reached beyond it, unlock automatically; otherwise

@@ -19,7 +19,7 @@ public partial class GameStateMap : GameState, IMapAvater
             return;
         }
 
-        if (result == (int)Server.Error.NONE)
+        if (result == Server.SUCCESS)
         {
             try
             {
@@ -562,7 +562,7 @@ public partial class GameStateMap : GameState, IMapAvater
     #endregion
 
     #region 誘導
-    public void OnExit(bool force)
+    public void OnExit(bool force = true)
     {
         // When force is true, the exit goes ahead even outside the main state or over a marketing
         // screen. Maintenance mode relies on this.
@@ -1020,7 +1020,7 @@ public partial class GameStateMap : GameState, IMapAvater
         {
             STATE succ = STATE.NETWORK_01_80;
             JALTAROLog.I("Server_OnGetGifts(" + _kind + "): " + GameMain.Server_Result(result));
-            if (result == (int)Server.Error.NONE)
+            if (result == Server.SUCCESS)
             {
                 try
                 {
@@ -1120,7 +1120,7 @@ public partial class GameStateMap : GameState, IMapAvater
             System.DateTime now = System.DateTime.Now;
             foreach(GiftItem gift in mGotAllGifts)
             {
-                if (gift.GiftSource != Server.GetGiftKind.GIFT)
+                if (gift.GiftSource != GiftSource.GIFT)
                 {
                     continue;
                 }

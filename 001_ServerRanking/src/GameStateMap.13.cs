@@ -5,10 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
-using UI;
-using AssetBundles;
-using SpecialStageConstants;
-using PlanetTourConstants;
 
 public partial class GameStateMap : GameState, IMapAvater
 {

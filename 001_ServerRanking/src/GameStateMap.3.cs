@@ -1,4 +1,3 @@
-using KTable;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -806,7 +805,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				return false;
 			}
 			this.mGame.mPlayer.LastForceTransitionEventID = seasonEventInfo.ID;
-			base.TutorialStart(Def.TUTORIAL_INDEX.EVENT_IN_SESSION, false);
+			TutorialStart(Def.TUTORIAL_INDEX.EVENT_IN_SESSION, false);
 			this.mState.Change(GameStateMap.STATE.WAIT);
 			return true;
 		}
@@ -941,7 +940,7 @@ public partial class GameStateMap : GameState, IMapAvater
 		{
 			if (!isCheckOnly)
 			{
-				base.TutorialStart(Def.TUTORIAL_INDEX.STAMP_BONUS_IN_SESSION, false);
+				TutorialStart(Def.TUTORIAL_INDEX.STAMP_BONUS_IN_SESSION, false);
 				this.mState.Change(GameStateMap.STATE.WAIT);
 			}
 			return true;

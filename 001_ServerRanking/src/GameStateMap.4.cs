@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SaveData;
 
 public partial class GameStateMap : GameState, IMapAvater
 {
@@ -235,7 +234,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			}
 		}
 
-        StartCoroutine(LoadTrialEventScene(event_type, ev, is_debug, _reentrance, is_event_route_deep_link));
+        StartCoroutine(DoMapTrialEvent(event_type, ev, _reentrance, is_event_route_deep_link));
 		return true;
 	}
 
@@ -532,7 +531,7 @@ public partial class GameStateMap : GameState, IMapAvater
 		// Only the rare trophy reward marks the grade as received; medals and append rewards below
 		// are added on every call while ReceivedReward stays false.
 		if (reward_data.GiftSendType != 0
-			&& reward_data.GiftSendType == (int)Server.GetGiftKind.OBTAIN_ACHIEVEMENT_REWARD
+			&& reward_data.GiftSendType == (int)GiftKind.ACHIEVEMENT
 			&& reward_data.ItemType == (int)RareAchievement.TROPHY_TYPE.RARE_ACH_NUM)
 		{
 			gss.ReceivedReward = true;
@@ -557,7 +556,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			// When the companion is already unlocked, the alternative reward replaces it; if the
 			// alternative index is missing, nothing is added.
 			if (reward_data.GiftSendType != 0
-				&& reward_data.GiftSendType == (int)Server.GetGiftKind.COMPANION
+				&& reward_data.GiftSendType == (int)GiftKind.ACCESSORIES
 				&& reward_data.ItemType == (int)Def.SERIES.SM_FIRST
 				&& mGame.mPlayer != null
 				&& mGame.mPlayer.IsCompanionUnlock(reward_data.ItemId)

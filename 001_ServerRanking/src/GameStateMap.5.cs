@@ -199,9 +199,9 @@ public partial class GameStateMap : GameState ,IMapAvater
 			// frames. The callback then chooses the next state.
 			mSNS.Login(delegate(BIJSNS.Response res, object userdata)
 			{
-				mGame.mPlayer.SetPhotonPlayerName(mGame.Def.CONNECT_PHOTON_MULTI);
+				mGame.mPlayer.SetPhotonPlayerName(Def.CONNECT_PHOTON_MULTI);
 				mGame.mIsPhotonRndPlayerNameOnceCanceled = false;
-				if (SNSSuccess(res)) //success login
+				if (res != null && res.result == BIJSNS.RESULT_SUCCEED) //success login
 				{
 					mState.Change(STATE.NETWORK_LOGIN01); // login success and getuserinfo
 				}
@@ -219,7 +219,7 @@ public partial class GameStateMap : GameState ,IMapAvater
 			mState.Change(STATE.WAIT);
 			mSNS.GetUserInfo(null, delegate(BIJSNS.Response res, object userdata)
 			{
-				if (!SNSSuccess(res) )	//error
+				if (res == null || res.result != BIJSNS.RESULT_SUCCEED)	//error
 				{
 					mSNS.Logout();
 				}
@@ -1317,7 +1317,7 @@ public partial class GameStateMap : GameState ,IMapAvater
 				mGame.mSkinIndex = mGame.mPlayer.SelectedSkin;
 				mGame.mCompanionIndex = mGame.mPlayer.CompanionID;
 			}
-			mGame.Sound.StopAllMusic(0.5f, canResume:true);
+			mGame.Sound.StopAllMusic(0.5f, true);
 			// The puzzle state starts only after the map assets have unloaded.
 			mGameState.SetNextGameState(GameStateMain.GAME_STATE.PUZZLE);
 			mState.Change(STATE.UNLOAD_WAIT); // マップ用の素材のアンロード待ち
@@ -1337,7 +1337,7 @@ public partial class GameStateMap : GameState ,IMapAvater
 				mGame.mSkinIndex = mGame.mPlayer.SelectedSkin;
 				mGame.mCompanionIndex = mGame.mPlayer.CompanionID;
 			}
-			mGame.Sound.StopMusic(0,0.5f, canResume:true);
+			mGame.Sound.StopMusic(0,0.5f, true);
 			mGameState.SetNextGameState(GameStateMain.GAME_STATE.MP_PUZZLE);
 			mState.Change(STATE.UNLOAD_WAIT); // マップ用の素材のアンロード待ち
 			break;

@@ -100,7 +100,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			// When the map is entered from the title screen, mNeedReplayBGMAtMap alone decides
 			// whether the menu music plays now. From any other state it plays now unless an event
 			// map delays it until after the event dialog check below.
-			if (((mGameState.mPrevGameState == GameState.STATE.TITLE) ? mGame.mNeedReplayBGMAtMap : (!needPlayDelayedBGM)))
+			if (((mGameState.mPrevGameState == GameStateMain.GAME_STATE.TITLE) ? mGame.mNeedReplayBGMAtMap : (!needPlayDelayedBGM)))
 			{
 				mGame.Sound.PlayMusic(Res.SOUND_INDEX.BGM_MENU, 0);
 				mGame.Sound.SetMusicVolume(1f, 0);

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using IAP;
 
 public partial class GameStateMap : GameState ,IMapAvater
 {
@@ -191,7 +190,7 @@ public partial class GameStateMap : GameState ,IMapAvater
 
                     // Infinite life makes a heart sale pointless, and an already raised heart cap
                     // makes HEART_MAX pointless.
-                    if (spot.Kind == (int)SpotlightSale.SaleKind.HEART)
+                    if (spot.Kind == (int)SpotlightSale.KIND.INFINITE_LIFE)
                     {
                         if (mGame.mPlayer.InfiniteLife)
                         {
@@ -199,7 +198,7 @@ public partial class GameStateMap : GameState ,IMapAvater
                         }
                     }
 
-                    if (spot.Kind == (int)SpotlightSale.SaleKind.HEART_MAX)
+                    if (spot.Kind == (int)SpotlightSale.KIND.MAX_HEART_UP)
                     {
                         if (mGame.mPlayer.MaxHeartUp)
                         {

@@ -581,7 +581,7 @@ public partial class GameStateMap : GameState, IMapAvater
 		}
 	}
 
-	public bool SocialRankingDisappear(string key, bool force)
+	public bool SocialRankingDisappear(string key, bool force = false)
 	{
 		if (mSocialRanking != null)
 		{
@@ -590,7 +590,7 @@ public partial class GameStateMap : GameState, IMapAvater
 		return false;
 	}
 
-	public bool SocialRankingAppear(string key, bool force)
+	public bool SocialRankingAppear(string key, bool force = false)
 	{
 		if (mSocialRanking != null)
 		{

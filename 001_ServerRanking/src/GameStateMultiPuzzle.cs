@@ -1121,7 +1121,7 @@ public class GameStateMultiPuzzle : GameState
 			// localized UI or multiplayer sets. It yields after each one to spread the load across
 			// frames.
 			if ((Res.AnimationDatas[i].preload == false) ||
-				((Res.AnimationDatas[i].animeKind != Res.ANIMATION_KIND.COMMON) && 
+				((Res.AnimationDatas[i].animeKind != Res.ANIMATION_KIND.UI) && 
 				(Res.AnimationDatas[i].animeKind != Res.ANIMATION_KIND.LOCALIZEUI) && 
 				(Res.AnimationDatas[i].animeKind != Res.ANIMATION_KIND.MULTIPLAY))) continue;
 

@@ -215,8 +215,8 @@ public class GameStateStaffRoll : GameState
 				// One second of silence before the music starts and the scroll begins.
 				if( mBgCounter > 1f )
 				{
-					mGame.PlayMusic( Res.SOUND_INDEX.BGM_STAGE00, 0, true, false );
-					mGame.SetMusicVolume( 1f, 0 );
+					mGame.Sound.PlayMusic( Res.SOUND_INDEX.BGM_MENU, 0, true, false );
+					mGame.Sound.SetMusicVolume( 1f, 0 );
 
 					mBgState.Change( BGSTATE.STEP01 );
 				}
@@ -287,7 +287,7 @@ public class GameStateStaffRoll : GameState
 				}
 				else
 				{
-					UIFont font = GameMain.LoadFont();
+					UIFont font = SDGraphics.LoadFont();
 
 					do
 					{
@@ -350,7 +350,7 @@ public class GameStateStaffRoll : GameState
 				// animation starts.
 				if( mCharTimer > 2f )
 				{
-					mGame.StopMusic( 0, 2f, false );
+					mGame.Sound.StopMusic( 0, 2f, false );
 
 					mCharState.Change( CHARSTATE.STEP04 );
 
@@ -433,7 +433,7 @@ public class GameStateStaffRoll : GameState
 		yield return 0;
 
 		mBgCloud0 = Util.CreateGameObject( "BgCloud0" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		mBgCloud0.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.MAP_CLOUD );
+		mBgCloud0.Animation = SDGraphics.LoadAnimation( Res.ANIMATION_INDEX.MAP_CLOUD );
 		// Play followed by Pause shows a fixed first frame. The sprite is then disabled so its own
 		// update does not run.
 		mBgCloud0.PlayCount = 0;
@@ -443,7 +443,7 @@ public class GameStateStaffRoll : GameState
 		mBgCloud0.enabled = false;
 
 		mBgCloud1 = Util.CreateGameObject( "BgCloud1" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		mBgCloud1.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.MAP_CLOUD );
+		mBgCloud1.Animation = SDGraphics.LoadAnimation( Res.ANIMATION_INDEX.MAP_CLOUD );
 		mBgCloud1.PlayCount = 0;
 		mBgCloud1.Play();
 		mBgCloud1.Pause();
@@ -452,7 +452,7 @@ public class GameStateStaffRoll : GameState
 		yield return 0;
 
 		mBgGround0 = Util.CreateGameObject( "BgGround0" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		mBgGround0.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.MAP_01_GROUND );
+		mBgGround0.Animation = GameMain.LoadMapAnimation( AnimeInfosMapPage.ANIMATION_INDEX.MAP_01_GROUND_A );
 		mBgGround0.PlayCount = 0;
 		mBgGround0.Play();
 		mBgGround0.Pause();
@@ -461,7 +461,7 @@ public class GameStateStaffRoll : GameState
 		yield return 0;
 
 		mBgGround1 = Util.CreateGameObject( "BgGround1" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		mBgGround1.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.MAP_02_GROUND );
+		mBgGround1.Animation = GameMain.LoadMapAnimation( AnimeInfosMapPage.ANIMATION_INDEX.MAP_02_GROUND_A );
 		mBgGround1.PlayCount = 0;
 		mBgGround1.Play();
 		mBgGround1.Pause();
@@ -470,7 +470,7 @@ public class GameStateStaffRoll : GameState
 		mBgGround1.enabled = false;
 		yield return 0;
 
-		mGame.LoadSoundResources();
+		mGame.Sound.LoadSoundResources();
 		yield return 0;
 
 		// Counters are reset here so that re-entering this state starts the credits from the
@@ -497,11 +497,11 @@ public class GameStateStaffRoll : GameState
 		GameObject.Destroy( mRoot ); //必要
 		yield return 0;
 
-		GameMain.UnloadAnimationAll();
+		SDGraphics.UnloadAnimationAll();
 		yield return 0;
 
-		GameMain.UnloadImageAll();
-		mGame.UnloadSoundResources( false );
+		SDGraphics.UnloadImageAll();
+		mGame.Sound.UnloadSoundResources( false );
 		yield return 0;
 
 		// event invoke
@@ -583,7 +583,7 @@ public class GameStateStaffRoll : GameState
 	public IEnumerator WoodStockFly( Vector2 orign, Vector2 target, float speed )
 	{
 		SsSprite sprite = Util.CreateGameObject( "ws" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		sprite.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.WOODSTOCK_FLY );
+		sprite.Animation = SDGraphics.LoadAnimation( Res.ANIMATION_INDEX.WOODSTOCK_FLY );
 
 		float angle = 0f;
 		// The angle sweeps 0 to 180 at speed degrees per second (speed 30 takes 6 s) and drives a
@@ -613,7 +613,7 @@ public class GameStateStaffRoll : GameState
 	public IEnumerator SnoopyWalk( bool flip )
 	{
 		SsSprite sprite = Util.CreateGameObject( "snoopy" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		sprite.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.MAP_SNOOPY_WALK );
+		sprite.Animation = SDGraphics.LoadAnimation( Res.ANIMATION_INDEX.MAP_SNOOPY_WALK );
 
 		Vector2 orign;
 		Vector2 target;
@@ -662,9 +662,9 @@ public class GameStateStaffRoll : GameState
 		}
 
 		SsSprite sprite = Util.CreateGameObject( "ws" , mAnchorBottom.gameObject ).AddComponent<SsSprite>();
-		sprite.Animation = GameMain.LoadAnimation( Res.ANIMATION_INDEX.WOODSTOCK_FLY );
+		sprite.Animation = SDGraphics.LoadAnimation( Res.ANIMATION_INDEX.WOODSTOCK_FLY );
 
-		mGame.PlaySe( Res.SOUND_INDEX.SE_WOODSTOCK01, 2, 1f );
+		mGame.Sound.PlaySe( Res.SOUND_INDEX.SE_WOODSTOCK01, 2, 1f );
 
 		Vector2 orign = new Vector2( -600f, 600f );
 		Vector2 target = new Vector2( 0f, 700f );
@@ -704,11 +704,11 @@ public class GameStateStaffRoll : GameState
 
 		Util.CreateOneShotAnime( "effect", Res.ANIMATION_INDEX.EFFECT_WOODSTOCK_BONUS, mAnchorBottom.gameObject, effectPos, Vector3.one, 0, 0, true );
 
-		mGame.PlaySe( Res.SOUND_INDEX.SE_WOODSTOCK02, 2, 1f );
+		mGame.Sound.PlaySe( Res.SOUND_INDEX.SE_WOODSTOCK02, 2, 1f );
 
 		GameObject.Destroy( sprite.gameObject );
 
-		UIFont font = GameMain.LoadFont();
+		UIFont font = SDGraphics.LoadFont();
 
 		UILabel label = Util.CreateLabel( "label", mAnchorBottom.gameObject, font );
 		Util.SetLabelInfo( label, "2014 Sample Games, Inc. ", 30, new Vector3( 0f, 700f, 0f ), 32, 0, 0, UIWidget.Pivot.Center );
@@ -736,7 +736,7 @@ public class GameStateStaffRoll : GameState
 			yield return 0;
 		}
 
-		mGame.PlaySe( Res.SOUND_INDEX.SE_WIN_MESSAGE, 2, 1f );
+		mGame.Sound.PlaySe( Res.SOUND_INDEX.SE_WIN_MESSAGE, 2, 1f );
 
 		yield return 0;
 	}

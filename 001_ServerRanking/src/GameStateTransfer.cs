@@ -446,7 +446,7 @@ public class GameStateTransfer : GameState
 		{
 			// Cancel and an empty password are handled the same way. A player from the new-player
 			// path is sent back there instead of to this screen's menu.
-			if (result.mSelectItem == TransferPasswordInputDialog.SELECT.CANCEL || string.IsNullOrEmpty(result.mPassword))
+			if (result.mSelectItem == TransferPasswordInputDialog.SELECT_ITEM.NEGATIVE || string.IsNullOrEmpty(result.mPassword))
 			{
 				if (fromNewPlayer)
 				{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ServerDataDefine;
 
 /// <summary>
 /// Row model shared by both list modes: a row is a gift when gift is set, a friend when friend is

@@ -5,7 +5,6 @@ using UnityEngine;
 using System;
 using System.Text;
 using System.Collections.Generic;
-using JALTARO.Extensions;
 
 public class HelpPageController : MonoBehaviour
 {

@@ -27,7 +27,8 @@ public class HttpAsync : IDisposable
 				ERROR,
 				TIMEOUT,
 				NOTFOUND,
-				ABORT
+				ABORT,
+				CANCELED = ABORT
 		}
 
 		/// <summary>

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public interface IMultiPO
 {
+    UnityEngine.GameObject gameObject { get; }
+
     void StageStart();
 
     //メンバー状態リセット.

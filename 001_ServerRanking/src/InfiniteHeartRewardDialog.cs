@@ -1,5 +1,4 @@
 using UnityEngine;
-using ServerDataDefine;
 
 /// <summary>
 /// Announces a reward of unlimited lives for a number of minutes. The close callback runs once the

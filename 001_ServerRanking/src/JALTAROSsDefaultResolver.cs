@@ -235,7 +235,7 @@ public class JALTAROSsDefaultResolver : JALTAROSs.IResolver, IDisposable
     /// </summary>
     /// <param name="_unloadAssets">Resources.UnloadUnusedAssetsを実行します.</param>
     /// <param name="_gc">GCを実行します.</param>
-    public IEnumerator Clear(bool _unloadAssets, bool _gc)
+    public IEnumerator Clear(bool _unloadAssets = true, bool _gc = true)
     {
         // With both caches empty the coroutine ends without yielding, so neither unloading nor GC
         // runs.

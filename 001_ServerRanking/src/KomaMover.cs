@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SehmLib.Unity;
+using SelvanoLib.Unity;
 using System.Runtime.CompilerServices;
 
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Neko;
 
 // 配置情報
 public class LayoutInfo : BaseEventData<LayoutInfo>
@@ -22,6 +21,9 @@ public class LayoutInfo : BaseEventData<LayoutInfo>
 	public List<RoadInfo>  RoadInfoList{get; set;}				// 土台
 	public List<StageInfo> StageInfoList{get; set;}				// 物体
 	public List<CharmInfo> CharmInfoList{get; set;}				// チャーム
+
+	// Layouts named by MapInfo.LayoutType (MapInfoExtension); this build carries no preset layout data.
+	public static readonly LayoutInfo Layout1 = new LayoutInfo(), Layout2 = new LayoutInfo(), Layout3 = new LayoutInfo(), Layout4 = new LayoutInfo(), Layout5 = new LayoutInfo();
 
 	/// <summary>
 	/// Each block goes into exactly one list, picked by its runtime type with road checked first; a

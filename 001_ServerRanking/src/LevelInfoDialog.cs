@@ -22,6 +22,7 @@ public class LevelInfoDialog : DialogBase {
 		MP_MAKEROOM,
 		MP_JOIN,
 		SKIP,
+		GO_STAGE = PLAY,
 	}
 	//**************************************************
 	//
@@ -988,7 +989,7 @@ public class LevelInfoDialog : DialogBase {
 	/// Raises the cancel pushed event.
 	/// </summary>
 	/// <param name="go">Go.</param>
-	public virtual void OnCancelPushed(GameObject go)
+	public virtual void OnCancelPushed(GameObject go = null)
 	{
 		if (!IsButtonEnable())
 		{

@@ -624,7 +624,7 @@ public class LoadingManager : SingletonMonoBehaviour<LoadingManager>
     /// <summary>
     /// フェードイン開始.
     /// </summary>
-    public void In(EFFECT effect, bool isInPuzzle)
+    public void In(EFFECT effect, bool isInPuzzle = false)
     {
         // isInPuzzle is not read; the puzzle case is chosen only by FADE_TIPS_PUZZLE.
         mEffect = effect;
@@ -673,7 +673,7 @@ public class LoadingManager : SingletonMonoBehaviour<LoadingManager>
     /// <summary>
     /// フェードアウト開始.
     /// </summary>
-    public void Out(EFFECT effect, bool isOutPuzzle)
+    public void Out(EFFECT effect, bool isOutPuzzle = false)
     {
         mEffect = effect;
         switch (effect)

@@ -321,14 +321,14 @@ public class LoginLotteryDialog : MonoBehaviour
 		// Runs after the spin and before the hit animation. A null delegate here throws and stops
 		// the sequence.
 		compleateLotteryFunc.Invoke();
-		animation = SDGraphics.LoadAnimation((!IsBigWin) ? Res.ANIMATION_INDEX.LOGINLOTTERY_HIT : Res.ANIMATION_INDEX.LOGINLOTTERY_GETTABLE);
+		animation = SDGraphics.LoadAnimation((!IsBigWin) ? Res.ANIMATION_INDEX.LOGINLOTTERY_RESULTA_IN : Res.ANIMATION_INDEX.LOGINLOTTERY_RESULTB_IN);
 		onEndTurnAnim = false;
 		this.mMainAnimation.ChangeAnime(animation, atlas_Anim, changeImageDict, 1, delegate(UISsSprite sp)
 		{
 			onEndTurnAnim = true;
 		});
 		yield return new WaitUntil(() => onEndTurnAnim);
-		animation = SDGraphics.LoadAnimation((!IsBigWin) ? Res.ANIMATION_INDEX.LOGINLOTTERY_TWINKLE : Res.ANIMATION_INDEX.LOGINLOTTERY_TWINKLE2);
+		animation = SDGraphics.LoadAnimation((!IsBigWin) ? Res.ANIMATION_INDEX.LOGINLOTTERY_RESULTA_IDLE : Res.ANIMATION_INDEX.LOGINLOTTERY_RESULTB_IDLE);
 		// Count 0 and no callback, as with the idle animation in Start, so nothing waits on it.
 		this.mMainAnimation.ChangeAnime(animation, atlas_Anim, changeImageDict, 0, null);
 		yield break;

@@ -18,6 +18,7 @@ public class MPBuyBoosterDialog : DialogBase {
 		BUY_COMPLETE,
 		CANCEL,
 		BUY_DOLLAR,
+		SELECT = BUY_COMPLETE, BUY = BUY_COMPLETE,
 	};
 
 	
@@ -116,7 +117,7 @@ public class MPBuyBoosterDialog : DialogBase {
 	/// Call before BuildDialog. BuildDialog may replace the price and effect time with campaign
 	/// values.
 	/// </summary>
-	public void Init( Def.BOOSTER_KIND kind, TUTORIALMODE _tutorial, bool bStore = false )
+	public void Init( Def.BOOSTER_KIND kind, TUTORIALMODE _tutorial = TUTORIALMODE.NONE, bool bStore = false )
 	{
 		mBoosterKind = kind;
 		tutorialMode = _tutorial;

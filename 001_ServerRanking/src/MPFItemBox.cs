@@ -15,6 +15,7 @@ public class MPFItemBox : MPScFSpriteState
 		/// 箱
 		/// </summary>
 		BOX,
+		SPEEDUP,
 	};
 
 	public delegate void OnStateFinished( MPFItemBox _box );

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SGNFW;
-using SGNFW.HiveEx;
 
 public class MPGamePlayerManager : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SGNFW.Common;
 
 public class MPGetItemObject : SimpleSprite
 {

@@ -1611,7 +1611,7 @@ public class MPInRoomPlayersDialog : DialogBase
 
         if (m_MPInRoomPlayersList != null && m_MPInRoomPlayersList.initilized)
         {
-            int hiveID = NetworkManager.GetHiveID(player);
+            string hiveID = NetworkManager.GetHiveID(player);
             int puBooster = NetworkManager.GetPUBooster(player);
             m_MPInRoomPlayersList.UpdateBoosterIcon(hiveID, puBooster);
         }

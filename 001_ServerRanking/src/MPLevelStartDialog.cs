@@ -106,7 +106,7 @@ public class MPLevelStartDialog : DialogBase
 		this.SetYourPlayerBox(base.gameObject, true, playerIndex, mPGamePlayerInfo.woodstockIndex, mPGamePlayerInfo.GetColorNickName(Def.DEFAULT_MESSAGE_COLOR), new Vector3(0f, -300f, 0f), this.mBaseDepth + 3, mPGamePlayerInfo.ranking_rank);
 		int num = 0;
 		float num2 = 160f;
-		List<MPGamePlayerInfo>.Enumerator enumerator = MPGamePlayerManager.instance.mpGMPMArray.GetEnumerator();
+		List<MPGamePlayerInfo>.Enumerator enumerator = new List<MPGamePlayerInfo>(MPGamePlayerManager.instance.mpGMPMArray).GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			MPGamePlayerInfo current = enumerator.Current;

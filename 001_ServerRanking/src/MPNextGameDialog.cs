@@ -75,6 +75,9 @@ public class MPNextGameDialog : DialogBase
 
 	public const int RESULT_PLAY_CLIENT = 32;
 
+	// Results as GameStateMultiPuzzle names them: both play results replay in the same room.
+	public enum RESULTFLAG { RANDOM_GAME = RESULT_BACK, IDENTICAL_GAME = RESULT_PLAY_SERVER, MODE_CHANGE = RESULT_PLAY_CLIENT }
+
 	public int resultflag;
 
 	public bool timeoutflag;
@@ -185,7 +188,7 @@ public class MPNextGameDialog : DialogBase
 		descLabel.SetDimensions(w, h);
 		descLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		mTimeOutCountIS = Util.CreateGameObject("Count", base.gameObject).AddComponent<NumberImageString>();
-		mTimeOutCountIS.Init(3, (int)mGameStateMultiPuzzle.mCountDownTimer, mBaseDepth + 3, 1f, UIWidget.Pivot.Center, _loop: true, _sign: false, 0);
+		mTimeOutCountIS.Init(3, (int)mGameStateMultiPuzzle.mCountDownTimer, mBaseDepth + 3, 1f, UIWidget.Pivot.Center, true, false, 0);
 		mTimeOutCountIS.SetColor(Def.DEFAULT_MESSAGE_COLOR);
 		mTimeOutCountIS.transform.localPosition = new Vector3(0f, -200f, 0f);
 		GameObject frontPanelGO = Util.CreateGameObject("FrontPanel", base.gameObject.transform.parent.gameObject);

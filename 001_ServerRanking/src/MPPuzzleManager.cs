@@ -1647,7 +1647,7 @@ public class MPPuzzleManager : PuzzleManager {
 				// Candidates are settled, normal-form colored candies that are not held by a
 				// captor attribute.
 				if ( (candy != null) && candy.isNormalForm && candy.isColor &&
-				    (candy.GetFallState() == Def.TILE_FALL_STATE.STAY) && (candy.GetState() == Def.TILE_STATE.NONE) ) {
+				    (candy.GetFallState() == PuzzleTile.TILE_FALL_STATE.STAY) && (candy.GetState() == PuzzleTile.TILE_STATE.STAY) ) {
 					//カテゴリーに乗ってない判定
 					PuzzleTile attr = GetAttribute(candy.getTilePos());
 					if( attr == null || ( attr != null && !attr.isCandyCaptor ) )

@@ -70,7 +70,7 @@ public class MPRankDialog : DialogBase
     /// <summary>
     /// 初期化.
     /// </summary>
-    public void Init(JALTAROImage _atlas, string _nickName, int _wPoint, Def.MULTIPLAY_PLAYER_RANK _userRank, List<WoodStockRaceRankDispInfo> _rankDatas, bool _isRankUpDown, bool _isRankUp, bool _bHideBorder, bool _dispReward)
+    public void Init(JALTAROImage _atlas, string _nickName, int _wPoint, Def.MULTIPLAY_PLAYER_RANK _userRank, List<WoodStockRaceRankDispInfo> _rankDatas, bool _isRankUpDown, bool _isRankUp, bool _bHideBorder, bool _dispReward = false)
     {
         mEventAtras = _atlas;
         mNickName = _nickName;

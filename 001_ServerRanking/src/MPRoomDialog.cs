@@ -271,8 +271,8 @@ public class MPRoomDialog : DialogBase
 		
 		UILabel descLabel;
 		if (!string.IsNullOrEmpty(this.mMessage)) {
-			descLabel = this.Util.CreateLabel("Desc", this.gameObject, atlasFont);
-			this.Util.SetLabelInfo(
+			descLabel = Util.CreateLabel("Desc", this.gameObject, atlasFont);
+			Util.SetLabelInfo(
 					descLabel, this.mMessage, this.mBaseDepth + 3,
 					new UnityEngine.Vector3 (0.0f, -100.0f, 0.0f),
 					28, 0, 0, UIWidget.Pivot.Center);
@@ -285,7 +285,7 @@ public class MPRoomDialog : DialogBase
 		}
 
 		//選択に利用しない部分対策用のパネル
-		UnityEngine.GameObject FrontPanelGO = this.Util.CreateGameObject("FrontPanel", this.gameObject.transform.parent.gameObject);
+		UnityEngine.GameObject FrontPanelGO = Util.CreateGameObject("FrontPanel", this.gameObject.transform.parent.gameObject);
 		UIPanel panel = FrontPanelGO.AddComponent<UIPanel>();
 		if (this.mMPRoomList != null && this.mMPRoomList.ListPanel != null) {
 			panel.sortingOrder = this.mMPRoomList.ListPanel.sortingOrder + 100;
@@ -309,8 +309,8 @@ public class MPRoomDialog : DialogBase
 		//タップを吸収
 		JALTAROImage blackAtlas = SDGraphics.LoadImage(Res.IMAGE.FADE);
 		// The 3000x3000 filter with a collider swallows taps outside the dialog.
-		UISprite tapFilter = this.Util.CreateSprite("Filter", this.gameObject, blackAtlas);
-		this.Util.SetSpriteInfo(tapFilter, "2", this.mBaseDepth, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
+		UISprite tapFilter = Util.CreateSprite("Filter", this.gameObject, blackAtlas);
+		Util.SetSpriteInfo(tapFilter, "2", this.mBaseDepth, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
 		tapFilter.type = UIBasicSprite.Type.Sliced;
 		tapFilter.SetDimensions(3000, 3000);
 		// ROOMMASTERの時はnguifilterを非表示にする
@@ -430,7 +430,7 @@ public class MPRoomDialog : DialogBase
 			MPRoomItem item = this.mMPRoomList.FindListItem (go);
 			if (item != null) {
 				// Items whose kind is the enum default are not selectable.
-				if(item.kind != default(MPRoomItem.MPRoomItem_KIND))
+				if(item.kind != default(MPRoomItem.KIND))
 				{
 					this.selectRoomData = item.roomData;
 
@@ -1321,7 +1321,7 @@ public class MPRoomDialog : DialogBase
 
 			// The players dialog is created under the front panel, above the room list. Its result
 			// is read in + 0x1000.
-			this.mMPInRoomPlayersDialog = this.Util.CreateGameObject("MPInRoomPlayersDialog", this.mFrontUIPanelGO).AddComponent<MPInRoomPlayersDialog>();
+			this.mMPInRoomPlayersDialog = Util.CreateGameObject("MPInRoomPlayersDialog", this.mFrontUIPanelGO).AddComponent<MPInRoomPlayersDialog>();
 			this.mMPInRoomPlayersDialog.Init(
 					this.mode
 					, this.selectStageData
@@ -1444,7 +1444,7 @@ public class MPRoomDialog : DialogBase
 		{
 			string text = dialogtext;
 			
-			this.mConfirmDialog = this.Util.CreateGameObject("ConfirmDialog", this.mFrontUIPanelGO).AddComponent<ConfirmDialog>();
+			this.mConfirmDialog = Util.CreateGameObject("ConfirmDialog", this.mFrontUIPanelGO).AddComponent<ConfirmDialog>();
 			this.mConfirmDialog.Init(dialogtitle, text, ConfirmDialog.CONFIRM_DIALOG_STYLE.OK_ONLY, this.dialogSize);
 			this.mConfirmDialog.SetClosedCallback(this.OnCommonDialogClosed);
 			this.mConfirmDialog.SetBaseDepth (this.mBaseDepth + 20);
@@ -1514,7 +1514,7 @@ public class MPRoomDialog : DialogBase
 			// failKind indexes the table, so each FAILKIND value needs an entry at its int value.
 			string failText = Localization.Get(failTextTbl[(int)this.failKind]);
 			
-			this.mConfirmDialog = this.Util.CreateGameObject("ConfirmDialog", this.mFrontUIPanelGO).AddComponent<ConfirmDialog>();
+			this.mConfirmDialog = Util.CreateGameObject("ConfirmDialog", this.mFrontUIPanelGO).AddComponent<ConfirmDialog>();
 			this.mConfirmDialog.Init(Localization.Get("Purchase fail title"), failText, ConfirmDialog.CONFIRM_DIALOG_STYLE.OK_ONLY, true);
 			this.mConfirmDialog.SetClosedCallback(this.OnErrorDialogClosed);
 			this.mConfirmDialog.SetBaseDepth (this.mBaseDepth + 20);

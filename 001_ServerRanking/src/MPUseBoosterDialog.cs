@@ -10,6 +10,7 @@ public class MPUseBoosterDialog : DialogBase
 	{
 		USE_COMPLETE,
 		CANCEL,
+		YES = USE_COMPLETE,
 	}
 	public delegate void OnDialogClosed(SELECT_ITEM i, Def.BOOSTER_KIND kind);
 	

@@ -5,6 +5,7 @@ public class MPWinPointDialog : DialogBase
     public enum SELECT_ITEM
     {
         NEXT,
+        YES = NEXT,
     }
 
     public enum STATE

@@ -11,7 +11,8 @@ public class MapAvater : ScSpriteObject
 	{
 		STAY,
 		LEVELOPEN_WAIT,
-		LEVELOPEN_WALK
+		LEVELOPEN_WALK,
+		WAIT = STAY
 	}
 
 	private GameMain mGame;

@@ -11,7 +11,8 @@ public class MedalExchangeDialog : DialogBase
     public enum SELECT_ITEM
     {
         POSITIVE,
-        NEGATIVE
+        NEGATIVE,
+        EXCHANGE = POSITIVE
     }
 
     /// <summary>

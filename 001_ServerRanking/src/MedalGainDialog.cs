@@ -201,7 +201,7 @@ public class MedalGainDialog : DialogBase
 		{
 			imageKey = "158";
 		}
-		JellyImageButton jellyImageButton = Util.CreateJellyImageButton("ButtonNext", base.gameObject, atlas3);
+		UIImageButton jellyImageButton = Util.CreateJellyImageButton("ButtonNext", base.gameObject, atlas3);
 		Util.SetImageButtonInfo(jellyImageButton, imageKey, imageKey, imageKey, mBaseDepth + 4, new Vector3(num4, num, 0f), Vector3.one);
 		Util.AddImageButtonMessage(jellyImageButton, base.gameObject, "OnNextPushed", UIButtonMessage.Trigger.OnClick);
 		// Next and Replay stay disabled until the extra-stage offer is declined.

@@ -4,7 +4,7 @@ using UnityEngine;
 /// One room of the mansion map, showing locked, open or complete state, plus the counts, room
 /// number, reward balloon and tap callback.
 /// </summary>
-public class MissionMansionBlock : SehmLib.Unity.UIController
+public class MissionMansionBlock : SelvanoLib.Unity.UIController
 {
 	public const float WIDTH = 150f;
 

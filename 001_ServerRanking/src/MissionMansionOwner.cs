@@ -48,7 +48,7 @@ public class MissionMansionOwner : MonoBehaviour
 	public MissionMansionCharacterData.CharacterData.ANIMEKIND GetAnimeKindTap()
 	{
 		// Once cleared, the character switches to the second tap and idle animations.
-		return mCleared ? MissionMansionCharacterData.CharacterData.ANIMEKIND.TAP2 : MissionMansionCharacterData.CharacterData.ANIMEKIND.TAP;
+		return mCleared ? MissionMansionCharacterData.CharacterData.ANIMEKIND.CLEAR : MissionMansionCharacterData.CharacterData.ANIMEKIND.TALK;
 	}
 
 	/// <summary>
@@ -56,8 +56,16 @@ public class MissionMansionOwner : MonoBehaviour
 	/// </summary>
 	public MissionMansionCharacterData.CharacterData.ANIMEKIND GetAnimeKindWait()
 	{
-		return mCleared ? MissionMansionCharacterData.CharacterData.ANIMEKIND.IDLE2 : MissionMansionCharacterData.CharacterData.ANIMEKIND.IDLE;
+		return mCleared ? MissionMansionCharacterData.CharacterData.ANIMEKIND.CLEAR_WAIT : MissionMansionCharacterData.CharacterData.ANIMEKIND.WAIT;
 	}
+
+	// The character data has no sad clip, so an angry reaction plays the wait clip once.
+	public MissionMansionCharacterData.CharacterData.ANIMEKIND GetAnimeKindSad()
+	{
+		return GetAnimeKindWait();
+	}
+	public int GetLoopnumSad() { return 1; }
+	public int GetLoopnum2() { return 1; }
 
 	/// <summary>
 	/// 表示更新

@@ -35,6 +35,13 @@ public class MissionMansionScenarioInfo
 	public int Trigger { get; set; }
 	public int LR { get; set; }
 	public string Word { get; set; }
+
+	// Animations around a line; the data on this build has none, so they stay None.
+	public enum SnoopyAnimeKind { None, Walk }
+	public enum OwnerAnimeKind { None, Happy, Anger, Fun, Wait }
+	public SnoopyAnimeKind mPreSnoopyAnime;
+	public SnoopyAnimeKind mPostSnoopyAnime;
+	public OwnerAnimeKind mPostOwnerAnime;
 }
 
 public class MissionMansionScenarioSequence
@@ -43,4 +50,5 @@ public class MissionMansionScenarioSequence
 	public int RoomID;
 	public MissionMansionScenarioInfo.TRIGGER Trigger;
 	public List<MissionMansionScenarioInfo> words;
+	public MissionMansionScenarioInfo.SnoopyAnimeKind mPostSnoopyAnime;
 }

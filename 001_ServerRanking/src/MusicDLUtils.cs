@@ -6,6 +6,7 @@ using UnityEditor;
 using System;
 using System.IO;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public class MusicDLUtils
 {

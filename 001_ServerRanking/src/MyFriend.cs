@@ -362,4 +362,7 @@ public class MyFriend : ICloneable, IComparable {
     /// </summary>
     [MiniJSONAlias("tstar")]
     public long TotalStars { get; set; }
+
+    // Server attribute value; only copied along with the other fields.
+    public int Attr { get; set; }
 }

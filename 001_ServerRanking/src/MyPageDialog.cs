@@ -525,7 +525,7 @@ public class MyPageDialog : DialogBase
 		// digit cells.
 		if (badgeNum != 0){
 			TrialEventBadgeData badge = mGame.GetTrialEventBadgeData(grade);
-			ssAnime = SDGraphics.LoadAnimation(Res.ANIMATION_INDEX.TE_BADGE_BASE+badge.animeIndex);
+			ssAnime = SDGraphics.LoadAnimation(Res.ANIMATION_INDEX.TE_BADGE_MAYPAGE+badge.animeIndex);
 			switch (grade) {
 				case Def.TRIAL_MOUNTAIN_GRADE.NORMAL:
 					replace_cells["badge"] = badge.normalImageName;

@@ -35,6 +35,7 @@ public class NetworkManager : MonoBehaviour {
     /// after a max-CCU hit gives 1 | 8 = 9.
     /// </summary>
     public const int ERCODE_MAXCCU = 1;
+    public const int PlayerMaximum = Def.MULTIPLAYER_MAX;	// players in one room
     public const int ERCODE_CREATEROOMFAILED = 2;
     public const int ERCODE_RANDOMJOINROOMFAILED = 4;
     public const int ERCODE_JOINROOMFAILED = 8;

@@ -3,7 +3,6 @@ using System.Text;
 
 using UnityEngine;
 
-using Network;
 
 
 

@@ -38,9 +38,9 @@ public class NumberImageString : MonoBehaviour
 	public void Init( int keta
 	                , int num
 	                , int depth
-	                , float scale
-	                , UIWidget.Pivot pivot
-	                , bool useJelly
+	                , float scale       = 1.0f
+	                , UIWidget.Pivot pivot = UIWidget.Pivot.Center
+	                , bool useJelly    = false
 	                , bool zeroPadding = false
 	                , int  theme       = 0 )
 	{

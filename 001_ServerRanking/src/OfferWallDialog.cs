@@ -11,6 +11,7 @@ using UnityEngine;
 /// </summary>
 public class OfferWallDialog : DialogBase
 {
+	private GameMain kr { get { return mGame; } }	// the game instance, under the name this dialog uses
 	// =====================================================================
 	// inner class, enums, delegates
 	// =====================================================================
@@ -112,9 +113,9 @@ public class OfferWallDialog : DialogBase
 
 	public override void BuildDialog()
 	{
-		JALTAROImage atlas = GameMain.LoadImage( Res.IMAGE.HUD );
-		JALTAROImage atlasL = GameMain.LoadImage( Res.IMAGE.LOCALIZEHUD );
-		UIFont font = GameMain.LoadFont();
+		JALTAROImage atlas = SDGraphics.LoadImage( Res.IMAGE.HUD );
+		JALTAROImage atlasL = SDGraphics.LoadImage( Res.IMAGE.LOCALIZEHUD );
+		UIFont font = SDGraphics.LoadFont();
 		UILabel label = null;
 		string text = Localization.Get( "FreeSD_Title" );
 		
@@ -422,7 +423,7 @@ public class OfferWallDialog : DialogBase
 		if( GetBusy() ) return;
 		if( mState.GetStatus() != STATE.MAIN ) return;
 		
-		kr.PlaySe( Res.SOUND_INDEX.SE_NEGATIVE, -1, 1.0f );
+		kr.Sound.PlaySe( Res.SOUND_INDEX.SE_NEGATIVE, -1, 1.0f );
 		Close();
 	}
 	

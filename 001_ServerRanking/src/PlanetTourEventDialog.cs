@@ -843,7 +843,7 @@ public class PlanetTourEventDialog : DialogBase
 		UISprite uISprite6 = Util.CreateSprite("RewardList", rightObject.gameObject, mEventAtlas);
 		Util.SetSpriteInfo(uISprite6, "24", mBaseDepth + 3, Vector3.zero, Vector3.one, false);
 		uISprite6.gameObject.transform.localPosition = new Vector3(130f, 10f, 0f);
-		JellyImageButton jellyImageButton = Util.CreateJellyImageButton("ButtonRewardList", uISprite6.gameObject, mEventAtlas);
+		UIImageButton jellyImageButton = Util.CreateJellyImageButton("ButtonRewardList", uISprite6.gameObject, mEventAtlas);
 		Util.SetImageButtonInfo(jellyImageButton, "83", "83", "83", mBaseDepth + 4, new Vector3(115f, 0f, 0f), Vector3.one);
 		Util.AddImageButtonMessage(jellyImageButton, base.gameObject, "OnRewardListPushed", UIButtonMessage.Trigger.OnClick);
 		downObject = Util.CreateGameObject("downObject", base.gameObject).AddComponent<PlanetTourEventDialogParts>();

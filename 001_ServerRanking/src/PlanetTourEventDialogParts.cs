@@ -24,7 +24,7 @@ public class PlanetTourEventDialogParts : MonoBehaviour
 		DisenablePos = disenablepos;
 	}
 
-	public void Reset(bool enable)
+	public void Reset(bool enable = true)
 	{
 		isMove = false;
 

@@ -103,6 +103,8 @@ public class Player : IPlayer, ICloneable
 
 	// MP
 	public string MPNickName { get; set; }		// MPで使用するニックネーム
+	public void SetPhotonPlayerName(string name) { MPNickName = name; }
+	public Dictionary<string, int> FriendETags { get; set; }	// friend list ETags, cleared on SNS login
 	public int MPWoodStockIndex { get; set; }	// MPで使用する板情報
 	public int MPFirstSettingFlags { get; set; }
 	public bool MPUseLocation { get; set; }		// 位置情報設定
@@ -3601,7 +3603,7 @@ public class Player : IPlayer, ICloneable
 			if(this.IsRandomCompanion) {
 				GameMain gm = SingletonMonoBehaviour<GameMain>.Instance;
 				IEnumerable<KeyValuePair<int, bool>> SelectedCompanions = this.Companion.Companions.Where(t =>
-					t.Value == true && (gm.mCompanionData[t.Key].maskType != Def.MASK_TYPE.NONE)
+					t.Value == true && (gm.mCompanionData[t.Key].maskType != (short)Def.MASK_TYPE.NONE)
 				);
 				var Index = UnityEngine.Random.Range(0, SelectedCompanions.Count());
 				return (short) SelectedCompanions.ElementAtOrDefault(Index).Key;
@@ -4375,11 +4377,13 @@ public class Player : IPlayer, ICloneable
 	{
 		CompleteTutorials[index] = true;
 	}
+	public bool IsTutorialCompleted(Def.TUTORIAL_INDEX index) { return IsTutorialCompleted((int)index); }
+	public void TutorialComplete(Def.TUTORIAL_INDEX index) { TutorialComplete((int)index); }
 
 	public bool IsEventTutorialCompleted(SeasonEventType type) {
 		switch(type) {
 		case SeasonEventType.MISSIONMANSION:
-			return CompleteEventTutorials.IsEnable(Def.EV6_TUTORIAL_INDEX.MISSION_MANSION);
+			return CompleteEventTutorials.IsEnable((int)Def.EV6_TUTORIAL_INDEX.MISSION_MANSION);
 		}
 
 		return false;
@@ -4388,7 +4392,7 @@ public class Player : IPlayer, ICloneable
 	public void EventTutorialComplete(SeasonEventType type) {
 		switch(type) {
 		case SeasonEventType.MISSIONMANSION:
-			CompleteEventTutorials.Set(Def.EV6_TUTORIAL_INDEX.MISSION_MANSION);
+			CompleteEventTutorials.Set((int)Def.EV6_TUTORIAL_INDEX.MISSION_MANSION);
 			break;
 		}
 	}
@@ -5017,7 +5021,7 @@ public class Player : IPlayer, ICloneable
 		return 0;
 	}
 
-	public void SetLastBuyItemInfo(int kind, int id)
+	public void SetLastBuyItemInfo(int kind, int id = 0)
 	{
 		LastBuyItemKind = kind;
 		LastBuyItemID = id;
@@ -5749,5 +5753,6 @@ public class Player : IPlayer, ICloneable
 		MaybeTransfered = 1,
 		WillAlreadyTransferedProc = 2,
 		AlreadyTransfered = 3,
+		NotAssigned = None, OfferSuccess = MaybeTransfered,	// names other callers use
 	}
 }

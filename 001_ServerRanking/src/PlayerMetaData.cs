@@ -140,7 +140,7 @@ public class PlayerMetaData : System.ICloneable
 
 
 	// 初期化.
-	public void Init(int stage, Player pPlayer, int usePartnerID)
+	public void Init(int stage, Player pPlayer, int usePartnerID = -1)
 	{
 		// Replaying the same stage only bumps PlayCount and keeps the totals. Any other stage
 		// resets all per-stage statistics.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Server_SV;
 
 public class PurchaceItemInfo
 {

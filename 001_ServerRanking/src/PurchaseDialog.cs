@@ -1,11 +1,8 @@
-using AI;
 using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using Prime31;
-using UI;
-using ServerDataDefine;
 using UnityEngine;
 
 public class PurchaseDialog : MonoBehaviour
@@ -264,7 +261,7 @@ public class PurchaseDialog : MonoBehaviour
 
                 foreach (KeyValuePair<string, PurchaseLog.PLog> kvp in PurchaseManager.LogData.Logs)
                 {
-                    if (kvp.Value.purchaseState == (int)PurchaseLog.LogState.PURCHASE_SUCCESS &&
+                    if (kvp.Value.purchaseState == (int)PurchaseLog.PLog.State.PURCHASED &&
                         DateTimeUtil.JavaTimeStampToDateTime(kvp.Value.purchaseTime) > IAP_V7_DATE)
                     {
                         KeyList.Add(kvp.Key);

@@ -141,7 +141,7 @@ public class PurchaseItemList : ListBase<PLItem>
 
 	protected override void CreateScrollBar(GameObject parent, string name)
 	{
-		JALTAROImage atlas = GameMain.LoadImage(Res.IMAGE.HUD);
+		JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.HUD);
 		UISprite oNormalScrollbar = Util.CreateSprite("scf", parent, atlas );
 		// The bar is 14 wide and centered 7 in from the right edge, so it sits flush inside the
 		// list width.
@@ -165,9 +165,9 @@ public class PurchaseItemList : ListBase<PLItem>
 	protected override void CreateItem(
 		GameObject itemGO, int index, PLItem item, PLItem lastItem)
 	{
-		JALTAROImage atlas  = GameMain.LoadImage(Res.IMAGE.HUD);
-		JALTAROImage atlasL = GameMain.LoadImage(Res.IMAGE.LOCALIZEHUD);
-		UIFont font = GameMain.LoadFont();
+		JALTAROImage atlas  = SDGraphics.LoadImage(Res.IMAGE.HUD);
+		JALTAROImage atlasL = SDGraphics.LoadImage(Res.IMAGE.LOCALIZEHUD);
+		UIFont font = SDGraphics.LoadFont();
 		UISprite oItemBaseSprite = null;
 		float itemwidth = mList.cellWidth;
 		float itemheight = mList.cellHeight;
@@ -328,7 +328,7 @@ public class PurchaseItemList : ListBase<PLItem>
 	{
 		if( mTween != null && mTween.gameObject != null)
 		{
-			GameMain.SafeDestroy(mTween.gameObject);
+			JALTARO.SafeDestroy(mTween.gameObject);
 			mTween = null;
 		}
 	}

@@ -497,7 +497,7 @@ public class PuzzleAttribute : PuzzleTile
 		}
 	}
 
-	public bool AttributeCrush(float timer, bool side)
+	public bool AttributeCrush(float timer, bool side = false)
 	{
 		// A tile that is not idle cannot take a new hit now. Growing plants, lemonade glasses and
 		// unfinished candy factories count the hit in mReserveCrush so it is replayed after the

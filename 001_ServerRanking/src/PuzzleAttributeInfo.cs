@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Data;
 
 /// <summary>
 /// One board attribute entry: a tile's grid position and kind.

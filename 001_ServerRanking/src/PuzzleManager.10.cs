@@ -128,7 +128,7 @@ public partial class PuzzleManager : MonoBehaviour
             Def.TILE_KIND kind = TimeOverEffect();
             // The kind is used as an array index, so NONE and anything at or past NUM are rejected
             // before indexing TIMER_BIG_IMAGE_LIST.
-            if (kind != Def.TILE_KIND.NONE && kind < Def.TILE_KIND.NUM)
+            if (kind != Def.TILE_KIND.NONE && kind < Def.TILE_KIND.MAXNUM)
             {
                 mTimerColorChangeArray = new int[1];
                 int index = (int)kind;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using GalreroEngine;
+using static AkiraEngine;
 
 public partial class PuzzleManager : MonoBehaviour {
 
@@ -185,7 +185,7 @@ public partial class PuzzleManager : MonoBehaviour {
 							} else if( tile != null && form == Def.TILE_FORM.SECRET ) {
 								TileInfo tileInfo = ( mGame.mCurrentStage.GetTileInfo( x, y ) as TileInfo );
 								if( ( tileInfo != null ) && ( tileInfo.TileAttribute_SECRET_CANDY == true ) ) {
-									Def.TILE_KIND kindSecret = tileInfo.SecretCandyKind;
+									Def.SECRET_CANDY_KIND kindSecret = tileInfo.SecretCandyKind;
 
 									tile.SetSecretKind( kindSecret );
 								}

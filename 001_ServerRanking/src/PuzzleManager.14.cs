@@ -729,7 +729,7 @@ public partial class PuzzleManager : MonoBehaviour
 	/// crush returns false.
 	/// </summary>
 	public bool BeginCrush( PuzzleTile candy, float timer, 
-		Def.EFFECT_OVERRIDE effectOverride, Def.TILE_KIND nextKind, Def.TILE_FORM nextForm, int score, int bombSize )
+		Def.EFFECT_OVERRIDE effectOverride, Def.TILE_KIND nextKind, Def.TILE_FORM nextForm, int score, int bombSize = 0 )
 	{
 		if (candy == null) return false;
 
@@ -779,7 +779,7 @@ public partial class PuzzleManager : MonoBehaviour
 	/// Crushes the attribute at pos. When effectCrush is false, the attributes on the neighbouring
 	/// cells are hit as well.
 	/// </summary>
-	public void BeginAttributeCrush( IntVector2 pos, float timer, bool effectCrush, bool swapSp = false)
+	public void BeginAttributeCrush( IntVector2 pos, float timer, bool effectCrush = true, bool swapSp = false)
 	{
 		PuzzleAttribute attribute = GetAttribute(pos);
 		Def.TILE_KIND before = Def.TILE_KIND.NONE;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Def = DefineExtender;
 
 public partial class PuzzleManager : MonoBehaviour
 {
@@ -382,28 +381,28 @@ public partial class PuzzleManager : MonoBehaviour
 				}
 
 				// 紙
-				if(attr != null && attr.isPaper && attr.GetState() == Def.CELL_STATE.NORMAL)
+				if(attr != null && attr.isPaper && attr.GetState() == PuzzleTile.TILE_STATE.STAY)
 				{
 					// ここを通るということは付近にキャンディがあるということです
 					colorcanterlist.Add(new IntVector2(cx , cy));
 				}
-				else if(attr != null && attr.GetState() == Def.CELL_STATE.NORMAL && (attr.isCandyCaptor || attr.isAttrCookie))
+				else if(attr != null && attr.GetState() == PuzzleTile.TILE_STATE.STAY && (attr.isCandyCaptor || attr.isAttrCookie))
 				{
 					// ハチミツが消えないようにアトリビュートがあったらハチミツ以外を標的にしてるのに、
 					// この処理のせいでハチミツに取られてるのでちょっと書き直し
 					colorcanterlist.Add(new IntVector2(cx , cy));
 				}
 				// 真珠を割る
-				else if(candy != null && candy.GetState() == Def.CELL_STATE.NORMAL && candy.isPearlOyster)
+				else if(candy != null && candy.GetState() == PuzzleTile.TILE_STATE.STAY && candy.isPearlOyster)
 				{
 					colorcanterlist.Add(new IntVector2(cx , cy));
 				}
 				// フレッシュクッキーを変える
-				else if(candy != null && candy.GetState() == Def.CELL_STATE.NORMAL && (candy.isFCookie || candy.isPopCorn))
+				else if(candy != null && candy.GetState() == PuzzleTile.TILE_STATE.STAY && (candy.isFCookie || candy.isPopCorn))
 				{
 					formList.Add(new IntVector2(cx , cy));
 				}
-				else if(candy != null && candy.GetState() == Def.CELL_STATE.NORMAL && candy.isCanMuch && !candy.isSpecialForm)
+				else if(candy != null && candy.GetState() == PuzzleTile.TILE_STATE.STAY && candy.isCanMuch && !candy.isSpecialForm)
 				{
 					formList.Add(new IntVector2(cx , cy));
 				}
@@ -443,8 +442,8 @@ public partial class PuzzleManager : MonoBehaviour
 		float fromY = candy.transform.localPosition.y;
 
 		// 変身したタイルは飛べない
-		candy.changeForm(DefineExtender.TILE_KIND.CANDY_FACTORY1 ,
-		                 DefineExtender.TILE_FORM.NORMAL ,
+		candy.changeForm(Def.TILE_KIND.CANDY_FACTORY1 ,
+		                 Def.TILE_FORM.NORMAL ,
 		                 0.0f,
 		                 0.0f,
 		                 0,
@@ -489,8 +488,8 @@ public partial class PuzzleManager : MonoBehaviour
 			// 移動中に特殊になってしまったら変えない。
 			if(newCandy != null && IsChangeableYellowCandy(newCandy))
 			{
-				newCandy.changeForm(DefineExtender.TILE_KIND.COLOR3 ,
-				                    DefineExtender.TILE_FORM.NORMAL ,
+				newCandy.changeForm(Def.TILE_KIND.COLOR3 ,
+				                    Def.TILE_FORM.NORMAL ,
 				                    0.0f,
 				                    0.0f,
 				                    0,
@@ -540,7 +539,7 @@ public partial class PuzzleManager : MonoBehaviour
 					continue;
 				}
 
-				if(IsChangeableYellowCandy(candy) && candy.GetState() == Def.CELL_STATE.NORMAL)
+				if(IsChangeableYellowCandy(candy) && candy.GetState() == PuzzleTile.TILE_STATE.STAY)
 				{
 					commonblocklist.Add(new IntVector2(cx , cy));
 				}
@@ -963,7 +962,7 @@ public partial class PuzzleManager : MonoBehaviour
 	}
 
 	// ミルキーボーナスゲージを測る必要がある出来事があったら呼ばれます
-	public void AddChocoChipCookieNum(DefineExtender.TILE_KIND kind)
+	public void AddChocoChipCookieNum(Def.TILE_KIND kind)
 	{
 		int addnum = 1;
 		// Kinds not in the table count 1.
@@ -980,13 +979,13 @@ public partial class PuzzleManager : MonoBehaviour
 	}
 
 	// ステージにより出現率が変動したりするのでとりあえず作ります
-	protected DefineExtender.TILE_KIND RandamChocoChipCookieKind()
+	protected Def.TILE_KIND RandamChocoChipCookieKind()
 	{
-		DefineExtender.TILE_KIND[] kinds = new DefineExtender.TILE_KIND[4]{
-			DefineExtender.TILE_KIND.CHOCOCHIPCOCKIE_BROWN,
-			DefineExtender.TILE_KIND.CHOCOCHIPCOOKIE_COPPER,
-			DefineExtender.TILE_KIND.CHOCOCHIPCOOKIE_SILVER,
-			DefineExtender.TILE_KIND.CHOCOCHIPCOOKIE_GOLD
+		Def.TILE_KIND[] kinds = new Def.TILE_KIND[4]{
+			Def.TILE_KIND.CHOCOCHIPCOCKIE_BROWN,
+			Def.TILE_KIND.CHOCOCHIPCOOKIE_COPPER,
+			Def.TILE_KIND.CHOCOCHIPCOOKIE_SILVER,
+			Def.TILE_KIND.CHOCOCHIPCOOKIE_GOLD
 		};
 		float[] freq = new float[4]{
 			mGame.mCurrentStage.ChocoChipCookieBrownFreq,
@@ -1016,7 +1015,7 @@ public partial class PuzzleManager : MonoBehaviour
 		
 		// Reached only when all frequencies are zero or rand falls outside the sum; brown is the
 		// fallback.
-		return DefineExtender.TILE_KIND.CHOCOCHIPCOCKIE_BROWN;
+		return Def.TILE_KIND.CHOCOCHIPCOCKIE_BROWN;
 	}
 
 	// プレイ前に発生させたいチュートリアルの初期化

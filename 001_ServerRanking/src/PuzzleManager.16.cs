@@ -90,7 +90,6 @@ public partial class PuzzleManager : MonoBehaviour
 	public delegate void OnCollectIngredientCallback(PuzzleTile candy);
 	public delegate void OnCollectLemonadeCallback(Def.TILE_KIND kind, Vector3 glassPosition);
 	public delegate void OnCollectLemonadeIngredientCallback(Def.TILE_KIND kind, Vector3 glassPosition, PuzzleTile candy);
-	public delegate void OnEffect(GameObject gameObject);
 	public delegate void OnJewelCrushCallback(PuzzleTile candy);
 	public delegate void OnTriggerCallback();
 	public delegate void OnTriggerCallbackInt(int o);
@@ -655,12 +654,12 @@ public partial class PuzzleManager : MonoBehaviour
 		}
 	}
 	
-	public void SetDifficultyMode( GalreroEngine.DIFFICULTY_MODE mode, object[] paramArray )
+	public void SetDifficultyMode( AkiraEngine.DIFFICULTY_MODE mode, object[] paramArray )
 	{
 		mDifficultyMode = mode;
 		mDifficultyModeParamArray = paramArray;
 
-		if( mode == GalreroEngine.DIFFICULTY_MODE.FILL_MATCH )
+		if( mode == AkiraEngine.DIFFICULTY_MODE.FILL_MATCH )
 		{
 			// With fewer candy colours the fill-match range is scaled down
 			float ratio = 1.0f;
@@ -687,7 +686,7 @@ public partial class PuzzleManager : MonoBehaviour
 		UpdateDifficultyMode();
 	}
 
-	public GalreroEngine.DIFFICULTY_MODE GetDifficultyMode()
+	public AkiraEngine.DIFFICULTY_MODE GetDifficultyMode()
 	{
 		return mDifficultyMode;
 	}
@@ -706,7 +705,7 @@ public partial class PuzzleManager : MonoBehaviour
 	{
 		switch( mDifficultyMode )
 		{
-		case GalreroEngine.DIFFICULTY_MODE.FILL_MATCH:
+		case AkiraEngine.DIFFICULTY_MODE.FILL_MATCH:
 			if( mDifficultyModeParamArray != null && mDifficultyModeParamArray.Length >= 2 )
 			{
 				int start = (int)mDifficultyModeParamArray[0];
@@ -719,7 +718,7 @@ public partial class PuzzleManager : MonoBehaviour
 				mDifficultyModeWork0 = ratio * (end - start) + start;
 			}
 			break;
-		case GalreroEngine.DIFFICULTY_MODE.COLOR_MODIFY_LESS:
+		case AkiraEngine.DIFFICULTY_MODE.COLOR_MODIFY_LESS:
 			// Applies only with more than four candy colours and at least five parameters. Index 1
 			// and 2 are the ratio range, and index 3 and 4 are the DropDrops range it is mapped
 			// from.

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 ///プレイマネージャ
-public class PuzzleManager : MonoBehaviour
+public partial class PuzzleManager : MonoBehaviour
 {
     /// <summary>
     /// Sets up one tutorial step: it registers the step, shows the guidance dialog where the step's

@@ -7,36 +7,6 @@ using ExitGames.Client.Photon;
 /// </summary>
 public partial class PuzzleManager : MonoBehaviour
 {
-    protected enum STATE		// 遷移表 (MainGame.txt 参照)
-    {
-        WAIT,
-        INIT,
-        SHUFFLE,				// シャッフル
-        INITIALPLAY,
-        BEFOREBOOSTERWAIT,		// PlayState開始前 ブースター待ち
-        BEFOREBOOSTERNOACTIVATEWAIT,
-        BEFORE_DOUBLECHANCE_WAIT,
-        BEFORE_ANYCHANCE,
-        BEFOREPLAY,				// Play開始前
-        BEFOREPLAYWAIT,
-        PLAY,					// ユーザーの入力待ち
-        CHAIN,					// クリア判定
-        EFFECT,
-        GIMMICKCHAINFFECT,
-        SELECT,
-        BOOSTERWAIT,			// プレイ中ブースター選択中
-        SUPER_RAINBOW_WAIT,
-        PAUSE,
-        WIN,
-        WIN_TEXTLOADWAIT,		// 文言が出るまで待つ時間
-        LOSE,
-        CONTINUEWAIT,
-        WINEFFECTWAIT,
-        CRUSHSPECIALCANDY,		// 残った特殊キャンディを消費する演出
-        CLEARBONUS,				// 残りMoveを点数に変換する演出
-        CLEARBONUSEND,
-        FINISH,
-    }
     public virtual float mTime { get; set; }
     public int PlayMoves { get; protected set; }
     public float PlayTime { get; protected set; }
@@ -46,9 +16,6 @@ public partial class PuzzleManager : MonoBehaviour
     /// while the state is SHUFFLE.
     /// </summary>
     public bool Shuffling { get { return mShuffleRequest || !mShuffleFinished || mState.GetStatus() == STATE.SHUFFLE; } }
-    public bool ShuffleChanceEnable { get; set; }
-
-    public delegate void OnEffect();
 
     /// <summary>
     /// A form that was never added counts as 0, so callers need no key check.
@@ -71,8 +38,6 @@ public partial class PuzzleManager : MonoBehaviour
         mSpecialGenerateCount[form] = value + 1;
     }
 	public OnJewelCrushCallback jewelCrushCallback { set { mJewelCrushCallback = value; } get { return mJewelCrushCallback; } }
-    protected event OnEffect mOnComboEffectStart;
-    protected event OnEffect mOnComboEffectFinish;
     /// <summary>
     /// This sorts matches with the most tiles first (horizontal plus vertical). When counts are
     /// equal, it sorts by smaller y first. For example, a 3+2 match comes before a 4+0 match only

@@ -18,7 +18,7 @@ public partial class PuzzleManager : MonoBehaviour
 			if (mButterfly.mAppear) {
 				bool allBloom = true;
 				foreach (var f in mButterfly.FlowerList) {
-					if (f.mState != Def.FLOWERSTATE.NORMAL) {
+					if (f.mState != PuzzleTile.TILE_STATE.STAY) {
 						allBloom = false;
 						break;
 					}
@@ -548,7 +548,7 @@ public partial class PuzzleManager : MonoBehaviour
 				mGame.Sound.PlaySe(Res.SOUND_INDEX.SE_RALLY_COURSE_CLEAR, 2);
 				mButterfly.mCount = 0;
 				foreach (var f in mButterfly.FlowerList) {
-					if (f.getKind() == Def.TILE_KIND.BUTTERFLYFLOWER && f.GetState() == Def.FLOWERSTATE.NORMAL) {
+					if (f.getKind() == Def.TILE_KIND.BUTTERFLYFLOWER && f.GetState() == PuzzleTile.TILE_STATE.STAY) {
 						f.changeForm(Def.TILE_KIND.NONBUTTERFLYFLOWER, Def.TILE_FORM.NORMAL, 0f, 0f, 0, false, true);
 					}
 				}
@@ -564,7 +564,7 @@ public partial class PuzzleManager : MonoBehaviour
 			int reqCount = mButterfly.ButterFlyNum - count;
 			List<PuzzleAttribute> normalTree = new List<PuzzleAttribute>();
 			foreach (var f in mButterfly.FlowerList) {
-				if (f.getKind() == Def.TILE_KIND.NONBUTTERFLYFLOWER && f.GetState() == Def.FLOWERSTATE.NORMAL) normalTree.Add(f);
+				if (f.getKind() == Def.TILE_KIND.NONBUTTERFLYFLOWER && f.GetState() == PuzzleTile.TILE_STATE.STAY) normalTree.Add(f);
 			}
 			for (int i = 0; i < reqCount; i++) {
 				// Range with a count of zero returns 0; the emptiness check below breaks out

@@ -810,13 +810,13 @@ public partial class PuzzleManager
 							// callback and is never added to the exit counts.
 							mCollectIngredientCallback(tile);
 							RemoveAttribute(tile);
-							DestroyAttribute(tile);
+							DestroyAttribute(tile as PuzzleAttribute);
 						}
 						else
 						{
 							RemoveAttribute(tile);
 							AddExitCount(tile.getKind(), 1);
-							DestroyAttribute(tile);
+							DestroyAttribute(tile as PuzzleAttribute);
 						}
 					}
 					else

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
-using AkiraEngine;
-using message;
+using static AkiraEngine;
 
 public partial class PuzzleManager : MonoBehaviour {
 

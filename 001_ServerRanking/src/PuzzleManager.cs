@@ -334,7 +334,7 @@ public partial class PuzzleManager : MonoBehaviour
 	/// </summary>
 	private bool mWinDicide = false;
 
-	public GalreroEngine.DIFFICULTY_MODE mDifficultyMode;
+	public AkiraEngine.DIFFICULTY_MODE mDifficultyMode;
 	/// <summary>
 	/// NonSerialized keeps these work values out of Unity serialization, so they start at defaults
 	/// rather than inspector values.

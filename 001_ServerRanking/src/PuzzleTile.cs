@@ -1840,13 +1840,13 @@ public class PuzzleTile : MonoBehaviour
 		case Def.TILE_KIND.FCOOKIE_2:
 			Util.SetPuzzleObjectImageName(mAnimeSprite, mGame.mTileData[36].imageIndecies[(int)mForm], new Vector3(1.0f, 1.0f, 1.0f), false);
 			changeAnime(Res.ANIMATION_INDEX.DROP_NORMAL, 1, true);
-			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.EFFECT_COOKIE_BREAK, mManager.mRoot, new Vector3(_transform.localPosition.x, _transform.localPosition.y, -2.0f), Vector3.one, 0.0f, 0.0f, true);
+			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.EFFECT_COOKIE_EXPLOSION, mManager.mRoot, new Vector3(_transform.localPosition.x, _transform.localPosition.y, -2.0f), Vector3.one, 0.0f, 0.0f, true);
 			CreateScoreEffect(0.1f, mScore);
 			break;
 		case Def.TILE_KIND.FCOOKIE_3:
 			Util.SetPuzzleObjectImageName(mAnimeSprite, mGame.mTileData[37].imageIndecies[(int)mForm], new Vector3(1.0f, 1.0f, 1.0f), false);
 			changeAnime(Res.ANIMATION_INDEX.DROP_NORMAL, 1, true);
-			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.EFFECT_COOKIE_BREAK, mManager.mRoot, new Vector3(_transform.localPosition.x, _transform.localPosition.y, -2.0f), Vector3.one, 0.0f, 0.0f, true);
+			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.EFFECT_COOKIE_EXPLOSION, mManager.mRoot, new Vector3(_transform.localPosition.x, _transform.localPosition.y, -2.0f), Vector3.one, 0.0f, 0.0f, true);
 			CreateScoreEffect(0.1f, mScore);
 			break;
 		case Def.TILE_KIND.POP_CORN_NORMAL:
@@ -1866,7 +1866,7 @@ public class PuzzleTile : MonoBehaviour
 		
 		case Def.TILE_KIND.MARSHMALLOW:
 			changeAnime(Res.ANIMATION_INDEX.DROP_EXPLOSION, 1, false );
-			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.MARSHMALLOW_BREAK, mManager.mRoot, new Vector3(
+			Util.CreateOneShotAnime("Effect", Res.ANIMATION_INDEX.MARSHMALLOW_EXP, mManager.mRoot, new Vector3(
 							_transform.localPosition.x, _transform.localPosition.y, -2.0f), Vector3.one, 0.0f, 0.0f, true);
 			CreateScoreEffect(0.1f, mScore);
 			break;
@@ -2541,7 +2541,7 @@ public class PuzzleTile : MonoBehaviour
 	}
 
 	//FillTile　キャンデーの爆発演出　爆発タイス終了時発生
-	public bool crush( float waitTime, Def.EFFECT_OVERRIDE effectOverride, int score, Def.TILE_KIND nextKind, Def.TILE_FORM nextForm, int bombSize )
+	public bool crush( float waitTime, Def.EFFECT_OVERRIDE effectOverride = Def.EFFECT_OVERRIDE.NORMAL, int score = 0, Def.TILE_KIND nextKind = Def.TILE_KIND.NONE, Def.TILE_FORM nextForm = Def.TILE_FORM.NORMAL, int bombSize = 0 )
 	{
 		if( changeState( TILE_STATE.CRUSHWAIT ) )
 		{
@@ -2626,7 +2626,7 @@ public class PuzzleTile : MonoBehaviour
 	/// Crush caused by an adjacent match. It applies only to obstacle kinds and only while the tile
 	/// is in STAY.
 	/// </summary>
-	public bool ArroundTileCrush(float timer, bool side)
+	public bool ArroundTileCrush(float timer, bool side = false)
 	{
 		if(mState != TILE_STATE.STAY)
 		{
@@ -2819,7 +2819,7 @@ public class PuzzleTile : MonoBehaviour
 	/// with waitTime 0. Otherwise the new sprite and the change animation are applied now, and the
 	/// tile enters CHANGEFORM.
 	/// </summary>
-	public void changeForm( Def.TILE_KIND kind, Def.TILE_FORM form, float afterCrushTimer, float waitTime, int addScore = 0, bool revertSilkHat = false, bool changeTurn = false )
+	public void changeForm( Def.TILE_KIND kind, Def.TILE_FORM form, float afterCrushTimer = 0f, float waitTime = 0f, int addScore = 0, bool revertSilkHat = false, bool changeTurn = false )
 	{
 		mTargetUsed = false;
 		if( kind != Def.TILE_KIND.NONE )

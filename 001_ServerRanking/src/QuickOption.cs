@@ -111,7 +111,7 @@ public class QuickOption : MonoBehaviour
     {
         mGame = GameMain.Instance;
 
-        JALTAROImage atlas = GameMain.LoadImage(Res.IMAGE.HUD);
+        JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.HUD);
         mPauseButton = Util.CreateJellyImageButton("PauseButton", gameObject, atlas);
         Util.SetImageButtonInfo(mPauseButton, "47", "47", "47", mBaseDepth + 8, new Vector3(-55, 40, 0), Vector3.one);
         Util.AddImageButtonMessage(mPauseButton, gameObject, "OnPausePushed", UIButtonMessage.Trigger.OnClick);
@@ -332,7 +332,7 @@ public class QuickOption : MonoBehaviour
                 mSeButton.target.depth = mBaseDepth + 10;
 
                 Util.SetImageButtonGpathic(mPauseButton, "48", "48", "48");
-                mGame.PlaySe(Res.SOUND_INDEX.SE_DIALOG_OPEN, -1, 1.0f);
+                mGame.Sound.PlaySe(Res.SOUND_INDEX.SE_DIALOG_OPEN, -1, 1.0f);
             }
             else
             {
@@ -363,7 +363,7 @@ public class QuickOption : MonoBehaviour
             mOnExitCallback(false);
         }
 
-        mGame.PlaySe(Res.SOUND_INDEX.SE_NEGATIVE, -1, 1.0f);
+        mGame.Sound.PlaySe(Res.SOUND_INDEX.SE_NEGATIVE, -1, 1.0f);
     }
 
     public void OnBgmPushed()
@@ -379,7 +379,7 @@ public class QuickOption : MonoBehaviour
             mOnBgmCallback();
         }
 
-        mGame.PlaySe(Res.SOUND_INDEX.SE_PUSH, -1, 1.0f);
+        mGame.Sound.PlaySe(Res.SOUND_INDEX.SE_PUSH, -1, 1.0f);
     }
 
     public void OnSePushed()
@@ -395,7 +395,7 @@ public class QuickOption : MonoBehaviour
             mOnSeCallback();
         }
 
-        mGame.PlaySe(Res.SOUND_INDEX.SE_PUSH, -1, 1.0f);
+        mGame.Sound.PlaySe(Res.SOUND_INDEX.SE_PUSH, -1, 1.0f);
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using MultiPlay;
 
 public class R_MultiBF : Photon.MonoBehaviour
     , IMultiPO

@@ -936,6 +936,9 @@ public static class Res{
 		/// </summary>
 		MAXNUM,
 	}
+	public const int ANIMATION_NUM = (int)ANIMATION_INDEX.MAXNUM;
+	// Background image numbers the multiplay puzzle asks for (indices into the BACKGROUND atlas).
+	public enum IMG_BACKGROUND { MULTI_PLAYING_01_BG01, MULTI_PLAYING_01_BG02, MULTI_PLAYING_01_BG03 }
 
 	// ANIMATION_INDEXの範囲区切りに使う
 	public enum ANIMATION_KIND {

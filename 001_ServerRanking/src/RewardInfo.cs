@@ -480,6 +480,7 @@ public class MapInfo : BaseEventData<MapInfo> {
 	public List<StarRewardInfo> StarRewardInfoList { get; set; }
 	/** レイアウト情報 */
 	public LayoutInfo LayoutList { get; set; }
+	public int LayoutType { get; set; }	// LayoutType.LAYOUT1..5, read by MapInfoExtension
 	/** 難易度 */
 	public int Difficulty { get; set; }
 }

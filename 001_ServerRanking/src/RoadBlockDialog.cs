@@ -7,6 +7,7 @@ public class RoadBlockDialog : DialogBase
 	{
 		CLEAR = 0,
 		CANCEL,
+		OPEN = CLEAR,
 	}
 
 	public enum STATE

@@ -178,7 +178,7 @@ public class SDGraphics
 	/// With isReplace, a cached BACKGROUND or HUD atlas is destroyed first so the new name is
 	/// loaded; other indices keep their cache and ignore name.
 	/// </summary>
-	public static JALTAROImage LoadImage(Res.IMAGE index, string name, bool isReplace)
+	public static JALTAROImage LoadImage(Res.IMAGE index, string name, bool isReplace = false)
 	{
 		if(isReplace)
 			ClearReplacedAtlas(index);

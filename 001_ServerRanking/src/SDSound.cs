@@ -91,7 +91,7 @@ public class SDSound
 		SoundManager.instance.removeSound(name);
 	}
 	
-	public void UnloadSoundResoueceForce(string name,int _playChannel)
+	public void UnloadSoundResoueceForce(string name,int _playChannel = 0)
 	{
 		SoundManager.instance.UnloadMusic( name, _playChannel);
 	}
@@ -101,12 +101,12 @@ public class SDSound
 		SoundManager.instance.UnloadAndDestoryMusic( name, _playChannel);
 	}
 
-	public bool PlayMusic(Res.SOUND_INDEX index, int channel, bool loop, bool stream = false)
+	public bool PlayMusic(Res.SOUND_INDEX index, int channel = 0, bool loop = true, bool stream = false)
 	{
 		return PlayMusic(Res.SoundDatas[(int)index].ResourcePath, channel, loop, stream);
 	}
 
-	public bool PlayMusic(string name, int channel, bool loop, bool stream)
+	public bool PlayMusic(string name, int channel = 0, bool loop = true, bool stream = true)
 	{
 		JALTAROLog.I("PlayMusic : " + name + " ch:" + channel +" stream "+stream);
 		// The request is recorded even when music is off, so turning it on later plays this track.
@@ -184,7 +184,7 @@ public class SDSound
 		}
 	}
 
-	public void StopMusic(int channel, float fadeTime, bool remind = true)
+	public void StopMusic(int channel = 0, float fadeTime = 0, bool remind = true)
 	{
 		JALTAROLog.I("StopMusic : " + mLastBGM.name);
 		SoundManager.instance.stopMusic(channel, fadeTime);
@@ -194,13 +194,13 @@ public class SDSound
 		}
 	}
 
-	public void SetMusicVolume(float vol, int channel)
+	public void SetMusicVolume(float vol = 1.0f, int channel = 0)
 	{
 		// The channel argument is not used; the volume always goes to channel 0.
 		SoundManager.instance.setMusicVolume(0, vol);
 	}
 
-	public bool PlaySe(Res.SOUND_INDEX index, int channel, float vol = 1.0f)
+	public bool PlaySe(Res.SOUND_INDEX index, int channel = -1, float vol = 1.0f)
 	{
 		// Sounds that are not preloaded are played with unload-at-end set, so their clip is
 		// released once done.

@@ -643,19 +643,19 @@ public class SeasonEvent2Dialog : DialogBase
 			// medals. Icon positions follow the page order of the pages that do have one.
 			if(li.RewardIndex != 0 || li.GainMedalNum > 0)
 			{
-				E2RewardData info = null;
-				if(li.RewardIndex != 0) info = mDialogInfo.RewardList[li.RewardIndex];
+				E2RewardData rewardInfo = null;
+				if(li.RewardIndex != 0) rewardInfo = mDialogInfo.RewardList[li.RewardIndex];
 
 				JALTAROImage iconAtlas;
 				string sprKey;
 
                 // リワードがパートナーなら、パートナーのアトラスを使うため別の定義を使う
                 Vector3 ofs_scale = Vector3.one;
-                if (info != null && mDialogInfo.RewardList[li.RewardIndex].GiftSendType == 5
+                if (rewardInfo != null && mDialogInfo.RewardList[li.RewardIndex].GiftSendType == 5
                 && mDialogInfo.RewardList[li.RewardIndex].ItemType == 2)
                 {
-                    iconAtlas = SDGraphics.LoadImage(Res.GetCompanionAtrasType(info.ItemId));
-                    sprKey = mGame.mCompanionData[info.ItemId].iconName;
+                    iconAtlas = SDGraphics.LoadImage(Res.GetCompanionAtrasType(rewardInfo.ItemId));
+                    sprKey = mGame.mCompanionData[rewardInfo.ItemId].iconName;
                     ofs_scale = new Vector3(0.683f, 0.683f, 1);
                 }
                 else
@@ -1010,19 +1010,19 @@ public class SeasonEvent2Dialog : DialogBase
 			position.x += mRouteRect.xMin;
 			position.y += mRouteRect.yMin;
 
-			UISprite sp = Util.CreateSprite(string.Format("Charm_{0}", index++), go, atlas);
-			Util.SetSpriteInfo(sp, ri.SpriteName, mBaseDepth+2, position + new Vector3(ri.Offset.X, ri.Offset.Y, 0), Vector3.one, ri.Flip, UIWidget.Pivot.Center);
+			UISprite charmSprite = Util.CreateSprite(string.Format("Charm_{0}", index++), go, atlas);
+			Util.SetSpriteInfo(charmSprite, ri.SpriteName, mBaseDepth+2, position + new Vector3(ri.Offset.X, ri.Offset.Y, 0), Vector3.one, ri.Flip, UIWidget.Pivot.Center);
 			switch(ri.SpriteName)
 			{
 				case "71": // ゴールアイコン
-					sp_GoalIcon = sp;
+					sp_GoalIcon = charmSprite;
 					break;
 				case "64": // はじまり
 				case "65":
 				case "66":
 				case "67":
 				case "68":
-					sp_startIcon = sp;
+					sp_startIcon = charmSprite;
 					break;
 			}
 		}

@@ -473,7 +473,7 @@ public class SeasonEvent4Dialog : DialogBase
 
 					// A request is started only when the manager is idle, so staying in MAIN for
 					// many frames does not start overlapping requests.
-					if (GPSManager.instance.workingstatus == GPSManager.WorkingStatus.READY)
+					if (GPSManager.instance.workingstatus == GPSManager.WORKINGSTATUS.NOTWORKING)
 					{
 						GPSManager.instance.StartGetLocationInfo(OnGetLocationFinished);
 					}
@@ -889,7 +889,7 @@ public class SeasonEvent4Dialog : DialogBase
 					mNoInputFilter.SetBaseDepth(mBaseDepth + 30);
 
 
-					if (GPSManager.instance.workingstatus == GPSManager.WorkingStatus.READY)
+					if (GPSManager.instance.workingstatus == GPSManager.WORKINGSTATUS.NOTWORKING)
 					{
 						GPSManager.instance.StartGetLocationInfo();
 					}

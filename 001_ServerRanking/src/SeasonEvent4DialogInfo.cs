@@ -71,7 +71,7 @@ public class			SeasonEvent4DialogInfo
         SortedMPRewardInfoList.Sort();
     }
 
-	public E2RewardData GetTrophyFromIndex(int _index, bool enableAltReward)
+	public E2RewardData GetTrophyFromIndex(int _index, bool enableAltReward = false)
 	{
 		// The index counts into the sorted list, not the original one, and must be in range.
 		MPRewardInfo info = SortedMPRewardInfoList[_index];

@@ -5,6 +5,11 @@ using System;
 
 [RequireComponent(typeof(SelvanoLib.Unity.UIController))]
 public class SeasonEvent6Dialog : DialogBase {
+	// No timeline message window on this build, so a room talk never waits on one.
+	public bool IsActiveMessageWindow { get { return true; } }
+	public bool IsEndTimeLineWindowMessage { get { return true; } }
+	public void SetTimeLineParseFlag(bool _enable) {}
+
 	SeasonEvent6Dialog.MODE mMode = SeasonEvent6Dialog.MODE.MAP;
 
 	bool mImmediateOpen;

@@ -32,8 +32,8 @@ public partial class SeasonEventDialog : DialogBase
 
 		List<UISprite> Frames = new List<UISprite>();
 		switch (type) {
-		case SeasonEventDialog.LAMP_FRAME.HORIZONTAL:
-		case SeasonEventDialog.LAMP_FRAME.VERTICAL:
+		case LAMP_FRAME.HORIZONTAL:
+		case LAMP_FRAME.VERTICAL:
 			//親を探す
 			GameObject paret = GameObject.Find("CellButton_" + num);
 			if (paret == null) {
@@ -45,7 +45,7 @@ public partial class SeasonEventDialog : DialogBase
 			// frame does not overshoot along either axis.
 			float min = Mathf.Min(bingo_scale, cell_scale);
 			LampFrame.transform.localScale = Vector3.one * min;
-			if (type == SeasonEventDialog.LAMP_FRAME.HORIZONTAL) {
+			if (type == LAMP_FRAME.HORIZONTAL) {
 				LampFrame.SetDimensions(dim_bingo_size, dim_cell_size);
 				LampFrame.transform.localPosition = new Vector3(0, paret.transform.localPosition.y, 0);
 			} else {
@@ -65,7 +65,7 @@ public partial class SeasonEventDialog : DialogBase
 			//リーチのポケモンブロックの点滅
 			for (int i = 0; i < size; ++i) {
 				int TeamNum = i;
-				if (type == SeasonEventDialog.LAMP_FRAME.HORIZONTAL) {
+				if (type == LAMP_FRAME.HORIZONTAL) {
 					// num - num % 3 is the first cell of num's row, with rows taken as 3 cells
 					// wide. For num = 5, the cells are 3, 4 and 5.
 					TeamNum = num - (num % 3) + i;
@@ -82,12 +82,12 @@ public partial class SeasonEventDialog : DialogBase
 				Frames.Add(BlinkFrame);
 			}
 			break;
-		case SeasonEventDialog.LAMP_FRAME.RIGHT_UP:
-		case SeasonEventDialog.LAMP_FRAME.LEFT_UP:
+		case LAMP_FRAME.RIGHT_UP:
+		case LAMP_FRAME.LEFT_UP:
 			//斜めのリーチラインの点滅
 			for (int i = 0; i < size; ++i) {
 				int TeamNum;
-				if (type == SeasonEventDialog.LAMP_FRAME.LEFT_UP) {
+				if (type == LAMP_FRAME.LEFT_UP) {
 					// This diagonal steps by size + 1. With size 3, the cells are 0, 4 and 8.
 					TeamNum = i + size * i;
 				} else {
@@ -120,7 +120,7 @@ public partial class SeasonEventDialog : DialogBase
 				Frames.Add(BlinkFrame);
 			}
 			break;
-		case SeasonEventDialog.LAMP_FRAME.ALL:
+		case LAMP_FRAME.ALL:
 			// The whole-sheet frame is centred on the middle cell. With 9 stages, this is cell 9 /
 			// 2 = 4.
 			int centerNum = mDialogInfo.GetStageNum(mSelectPageNo) / 2;

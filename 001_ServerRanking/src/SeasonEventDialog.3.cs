@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using AnimationOrTween;
 using System.Linq;
-using MiniJSON;
 using UnityEngine;
 
 public partial class SeasonEventDialog : DialogBase
@@ -106,7 +105,7 @@ public partial class SeasonEventDialog : DialogBase
 		Util.SetSpriteInfo(uisprite, this.mDialogInfo.skin[EvSkin.BINGO_BORD], this.mBaseDepth, new Vector3(0f, -505f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		this.CreateBingoCountText(uisprite.gameObject, this.mBaseDepth + 2);
 		this.UpdateBingoCountText();
-		Rect bounds = new Rect(0f, 0f, (float)base.GetRewardScrollViewWidth(false), 210f);
+		Rect bounds = new Rect(0f, 0f, (float)GetRewardScrollViewWidth(false), 210f);
 		int num = -1;
 		// While a stamp is being shown, the reward list uses the count from before the stamp, so
 		// that the newly earned rewards can be animated afterwards.
@@ -310,7 +309,7 @@ public partial class SeasonEventDialog : DialogBase
 	{
 		string descStr = string.Empty;
 		string second = string.Empty;
-		base.GetRewardText(bingoNum, out descStr, out second);
+		GetRewardText(bingoNum, out descStr, out second);
 		this.mRewardLabel.text = descStr + second;
 	}
 	private void CreatePatnerRewardText(GameObject parent, int depth)

@@ -2,10 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using RewardSetting;
-using Text;
-using AnimationOrder;
-using Event;
 /// ------------------------------------------
 /// シーズンイベントダイアログ画面
 /// ※毎週内容の変わるビンゴゲームのイベント

@@ -19,8 +19,8 @@ public class SeasonEventSelectDialog : DialogBase
     /// <summary>
     /// These initializers run when the component is added, before Init or BuildDialog.
     /// </summary>
-    private JALTAROImage atlas = GameMain.LoadImage( Res.IMAGE.HUD );
-	private UIFont font = GameMain.LoadFont();
+    private JALTAROImage atlas = SDGraphics.LoadImage( Res.IMAGE.HUD );
+	private UIFont font = SDGraphics.LoadFont();
 
 	// =====================================================================
 	// Fields
@@ -122,6 +122,6 @@ public class SeasonEventSelectDialog : DialogBase
 	}
 	
 	private void PlaySE( Res.SOUND_INDEX index, Res.SE_CHANNEL cannel = Res.SE_CHANNEL.AUTO, float vol = 1.0f){
-		kr.PlaySe( index, (int)cannel, vol );
+		mGame.Sound.PlaySe( index, (int)cannel, vol );
 	}
 }

@@ -10,6 +10,9 @@ using System.Threading;
  */
 public class ServerCram : MonoBehaviour
 {
+	// Event places the buy dialogs report (the event-5 revive place is the only one callers use).
+	public static class AmazonEventRecord { public enum EVENT_PLACE { REBIRTH_EVENT5 = 7 } }
+
 	/** キュー中最大要求件数 */
 	private const int POST_MAX = 10;
 
@@ -500,7 +503,7 @@ public class ServerCram : MonoBehaviour
 	/**
 	 * PurchaseIAPによって得られた情報をサーバに送信する
 	 */
-	public static bool ServerSetPurchace(IPurchaseInfo info, long time, bool isDebug){
+	public static bool ServerSetPurchace(IPurchaseInfo info, long time, bool isDebug = false){
 		// This overload forwards with restore set to false, which is sent as rt=99.
 		return ServerSetPurchace(info, time, false, isDebug);
 	}
@@ -515,7 +518,7 @@ public class ServerCram : MonoBehaviour
 		}
 
 		StringBuilder url = new StringBuilder();
-		url.Append(Server.NortetoURL);
+		url.Append(GetCramBaseURL(0));
 		url.Append("malta_iap.php");
 		Dictionary<string, object> p = new Dictionary<string, object>();
 

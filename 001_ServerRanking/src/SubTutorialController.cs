@@ -17,7 +17,7 @@ public class SubTutorialController : MonoBehaviour
 	private float	mDescOffsetY	= -90f;
 	
 
-	public void Init( float dispOffseY, float descOffsetY, int baseDepth, System.Action finishCallBack, System.Action<Def.TUTORIAL_INDEX> startTutorialCallBack )
+	public void Init( float dispOffseY, float descOffsetY, int baseDepth, System.Action finishCallBack, System.Action<Def.TUTORIAL_INDEX> startTutorialCallBack = null )
 	{
 		mFinishTutorialEvent = finishCallBack;
 		mStartTutoriallEvent = startTutorialCallBack;

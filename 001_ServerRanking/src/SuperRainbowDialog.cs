@@ -164,7 +164,7 @@ public class SuperRainbowDialog : DialogBase
 		label.color = Color.red;
 
 		//SD購入ボタン
-		JellyImageButton jelly = Util.CreateJellyImageButton ("BuyButton", m_windowBase, atlasTitle);
+		UIImageButton jelly = Util.CreateJellyImageButton ("BuyButton", m_windowBase, atlasTitle);
 		Util.SetImageButtonInfo (jelly, "15", "15", "15", mBaseDepth + 3, new Vector3 (0, -485, 0), Vector3.one);
 		Util.AddImageButtonMessage (jelly, gameObject, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
 		label = Util.CreateLabel ("Price", jelly.gameObject, font);

@@ -248,7 +248,7 @@ public class TMLevelInfoDialog : LevelInfoDialog
         // Booster選択フレーム
         sprite = Util.CreateSprite("BoosterSheet", gameObject, eventAtlas);
         string idSpriteBoosterSheet;
-        if (mGame.mTEEventGrade == Def.TE_REWARD_GRADE.HIGH)
+        if (mGame.mTEEventGrade == Def.TRIAL_MOUNTAIN_GRADE.HARD)
         {
             idSpriteBoosterSheet = "24";
         }

@@ -196,7 +196,7 @@ public class TestManyRoom : MonoBehaviour
 				roomdata.hiveid				= hiveid;
 				roomdata.characterIndex		= characterIndex;
 				roomdata.stageIndex			= stageindex;
-				roomdata.mBoosterKind		= Defines.BOOSTER_KIND.NONE;
+				roomdata.mBoosterKind		= (int)Def.BOOSTER_KIND.NONE;
 				roomdata.mBirthTimeTick		= DateTime.Now.Ticks;
 				string jsontxt				= roomdata.Serialize();
 
@@ -320,7 +320,7 @@ public class TestManyRoom : MonoBehaviour
 	protected void SetupMyPhotonPlayer()
 	{
 		// ブースターの番号情報プロパティ
-		NetworkManager.SetPUBooster(NetworkManager.instance.player, (int)Defines.BOOSTER_KIND.NONE);
+		NetworkManager.SetPUBooster(NetworkManager.instance.player, (int)Def.BOOSTER_KIND.NONE);
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Text;
 
 using UnityEngine;
-using JALTAROSs;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Debug scene that pages through companions and their motions, loads the chosen motion from the

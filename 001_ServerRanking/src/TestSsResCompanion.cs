@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using JALTAROSs;
 
 /// <summary>
 /// Debug scene that waits for boot, then creates a single companion object and shows it.

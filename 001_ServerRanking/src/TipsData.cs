@@ -13,6 +13,8 @@ public class TipsData
 	{
 	}
 
+	public static class KindT { public const int BOOT = 5; }	// boot-screen tip kind (after the four kinds listed for Kind)
+
 	public int ID{get; private set;}					//ID
 	public string Title{get; private set;}				//タイトル（全角最大16文字　半角最大32文字）
 	public int Kind{get; private set;}					//種類		　1:ギミック 2:障害物 3:操作系 4:その他

@@ -367,7 +367,7 @@ public class TransferPasswordQuizDialog : DialogBase
 		dialog.InitQuiz(mBaseDepth + (int)DEPTH_ADD_INDEX.MADAL);
 		dialog.SetClosedCallback((TransferPasswordInputDialog.Result result) => {
 
-			if (result.mSelectItem == TransferPasswordInputDialog.Result.SELECT.BUTTON_YES)
+			if (result.mSelectItem == TransferPasswordInputDialog.SELECT_ITEM.POSITIVE)
 			{
 				// Anything other than BUTTON_YES just returns to MAIN without sending a crumb, so
 				// the player may try again.

@@ -13,6 +13,8 @@ public class TransferPasswordViewDialog : DialogBase
 		POSITIVE,
 		NEGATIVE
 	}
+	// Depth offsets of this dialog's parts.
+	private enum eTransferInputPassword_DepthAdd { eDepthAdd_InputBord = 1, eDepthAdd_Exp, eDepthAdd_Chara }
 
 	// 表示.
 	private TransferPasswordViewDialog.SELECT_ITEM mSelectItem;

@@ -1072,7 +1072,7 @@ public class TransferPlayerData
 		JALTAROLog.D("[TransferPlayerData] Server_OnGotTransferEvent: " + Server.ResultString(result));
 		
 		ErrorCode errorCode = ToErrorCode(ApiType.GotTransfer, result);
-		LogTransfer(ErrorCode.NONE == errorCode ? Server.TransferLogStateKind.GOT_TRANSFER_SUCCESS : Server.TransferLogStateKind.GOT_TRANSFER_FAILURE);
+		LogTransfer(ErrorCode.NONE == errorCode ? Server.TransferLogStateKind.SEND_GOT_OK : Server.TransferLogStateKind.SEND_GOT_NG);
 		if (null != mDidEndOfGetTransferEnd)
 		{
 			mDidEndOfGetTransferEnd(errorCode);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Ohana;
 using UnityEngine;
 
 /// <summary>
@@ -126,7 +125,7 @@ public class TransferScreenFlow : UnityEngine.MonoBehaviour
 		{
 			// The fifth argument tells the server which step was reached: 1 code generated, 2
 			// offer closed, 3 code shown, 4 screen closed.
-			ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 2, (int)this.place, (int)this.reason, (Action<ServerCram.Error>)null);
+			ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 2, (int)this.place, (int)this.reason, null);
 		}
 		this.DispTransferCode(false);
 	}
@@ -149,7 +148,7 @@ public class TransferScreenFlow : UnityEngine.MonoBehaviour
 			{
 				if (this.reason != TransferScreenFlow.FirstTransferCodeGenerateReason.NONE && this.place != TransferScreenFlow.FirstTransferCodeGeneratePlace.NONE)
 				{
-					ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 1, (int)this.place, (int)this.reason, (Action<ServerCram.Error>)null);
+					ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 1, (int)this.place, (int)this.reason, null);
 				}
 				View_OfferTransferCode.Create(this.mRoot, new System.Action(this.DidCloseOfferTransferCode), this.mBaseDepth);
 			}
@@ -267,7 +266,7 @@ public class TransferScreenFlow : UnityEngine.MonoBehaviour
 	{
 		if (this.reason != TransferScreenFlow.FirstTransferCodeGenerateReason.NONE && this.place != TransferScreenFlow.FirstTransferCodeGeneratePlace.NONE)
 		{
-			ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 3, (int)this.place, (int)this.reason, (Action<ServerCram.Error>)null);
+			ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 3, (int)this.place, (int)this.reason, null);
 		}
 		string title;
 		if (afterGenerateCode)
@@ -288,7 +287,7 @@ public class TransferScreenFlow : UnityEngine.MonoBehaviour
 			{
 				if (this.reason != TransferScreenFlow.FirstTransferCodeGenerateReason.NONE && this.place != TransferScreenFlow.FirstTransferCodeGeneratePlace.NONE)
 				{
-					ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 4, (int)this.place, (int)this.reason, (Action<ServerCram.Error>)null);
+					ServerCram.DataTransferPassOffer(SingletonMonoBehaviour<Network>.Instance.HiveId, SingletonMonoBehaviour<Network>.Instance.UUID, Network.RegisteredGUID, 4, (int)this.place, (int)this.reason, null);
 				}
 				this.Finish();
 			}

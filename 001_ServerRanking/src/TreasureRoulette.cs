@@ -1,4 +1,3 @@
-using SMNetwork;
 using System;
 using System.Collections;
 using System.Collections.Generic;

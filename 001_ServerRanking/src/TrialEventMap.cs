@@ -725,6 +725,11 @@ public partial class TrialEventMap : MonoBehaviour
 			mRootChangeParts["change_"+stage.ToString("D3")] = StageColor[(int)state];
 		}
 	}
+	// The route animation gives no stage icon positions on this build, so no target is reported.
+	private bool GetTargetStageIconPosition(int stage, ref Vector3 pos)
+	{
+		return false;
+	}
 	private void UpdateStageColor()
 	{
 		if (mGame.mTEEventGrade == Def.TRIAL_MOUNTAIN_GRADE.NORMAL)

@@ -27,6 +27,7 @@ public class TrialEventSaveData
     public int LastPlayLevel;
     public int LastPlayStageNo;
     public int LastPlayReliefNo;
+    public static class PlayStage { public const int CHALLENGE_INIT = 0; }	// relief number of a fresh challenge
 
     public Dictionary<int, bool> CompleteEvents { get; private set; }
 

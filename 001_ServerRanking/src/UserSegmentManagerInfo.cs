@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Network;
 
 /// <summary>
 /// Holds the thresholds an event defines for classifying players; read from

@@ -206,7 +206,12 @@ public static class Util
 		return sprite;
 	}
 	
-	public static void SetSpriteInfo(UISprite sprite, string imageName, int depth, Vector3 position, Vector3 scale, bool flip, UIWidget.Pivot _pivot = UIWidget.Pivot.Center)
+	public static void SetSpriteInfo(UISprite sprite, string imageName, int depth, Vector3 position = default(Vector3))
+	{
+		SetSpriteInfo(sprite, imageName, depth, position, Vector3.one, false);
+	}
+
+	public static void SetSpriteInfo(UISprite sprite, string imageName, int depth, Vector3 position, Vector3 scale, bool flip = false, UIWidget.Pivot _pivot = UIWidget.Pivot.Center)
 	{
 
 		sprite.pivot = _pivot;
@@ -243,7 +248,12 @@ public static class Util
 		
 	}
 	
-	public static void SetSpriteImageName(UISprite sprite, string imageName, Vector3 scale, bool flip)
+	public static void SetSpriteImageName(UISprite sprite, string imageName)
+	{
+		SetSpriteImageName(sprite, imageName, Vector3.one, false);
+	}
+
+	public static void SetSpriteImageName(UISprite sprite, string imageName, Vector3 scale, bool flip = false)
 	{
 		sprite.spriteName = imageName;
 		
@@ -344,6 +354,11 @@ public static class Util
 		}
 		
 		return button;
+	}
+
+	public static void SetImageButtonInfo(UIImageButton button, string normal, string hover, string push, int depth, Vector3 position = default(Vector3))
+	{
+		SetImageButtonInfo(button, normal, hover, push, depth, position, Vector3.one);
 	}
 
 	public static void SetImageButtonInfo(UIImageButton button, string normal, string hover, string push, int depth, Vector3 position, Vector3 scale)
@@ -536,7 +551,7 @@ public static class Util
 		bm.trigger = trigger;
 	}
 	
-	public static void AddImageButtonMessage(UIImageButton button, GameObject targetObject, string funcName, UIButtonMessage.Trigger trigger)
+	public static void AddImageButtonMessage(UIImageButton button, GameObject targetObject, string funcName, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
 	{
 		UIButtonMessage bm = button.gameObject.AddComponent<UIButtonMessage>();
 		
@@ -601,7 +616,7 @@ public static class Util
 		return label;
 	}
 	
-	public static void SetLabelInfo(UILabel label, string text, int depth, Vector3 position, int fontSize, int linewidth, int linecount, UIWidget.Pivot pivot)
+	public static void SetLabelInfo(UILabel label, string text, int depth, Vector3 position, int fontSize, int linewidth = 0, int linecount = 0, UIWidget.Pivot pivot = UIWidget.Pivot.Center)
 	{
 		label.text = text;
 		label.color = new Color32(255, 255, 255, 255);
@@ -781,7 +796,7 @@ public static class Util
 		sprite._scl = scale;
 	}
 	
-	public static OneShotAnime CreateOneShotAnime(string name, Res.ANIMATION_INDEX index, GameObject parent, Vector3 pos, Vector3 scale, float rotateDeg, float delay, bool autoDestroy = true)
+	public static OneShotAnime CreateOneShotAnime(string name, Res.ANIMATION_INDEX index, GameObject parent, Vector3 pos, Vector3 scale, float rotateDeg = 0f, float delay = 0f, bool autoDestroy = true)
 	{
 		GameObject go = (GameObject)GameObject.Instantiate(SDGraphics.GetOriginalPrefabGOs(Res.PREFAB.ONESHOTANIME));
 		SetGameObject(go, name, parent);
@@ -857,7 +872,7 @@ public static class Util
 		return ani;
 	}
 	
-	public static OneShotAnime_UI CreateOneShotAnimeUI(string name, Res.ANIMATION_INDEX index, int[] replaceArray, JALTAROImage atlas, GameObject parent, Vector3 pos, Vector3 scale, float rotateDeg, float delay, bool autoDestroy = true)
+	public static OneShotAnime_UI CreateOneShotAnimeUI(string name, Res.ANIMATION_INDEX index, int[] replaceArray, JALTAROImage atlas, GameObject parent, Vector3 pos, Vector3 scale, float rotateDeg = 0f, float delay = 0f, bool autoDestroy = true)
 	{
 		GameObject go = CreateGameObject(name, parent);
 		OneShotAnime_UI ani = go.AddComponent<OneShotAnime_UI>();

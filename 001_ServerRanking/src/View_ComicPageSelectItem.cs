@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// One cell of the regular comic list; shows a page number, collected-panel progress or a complete
 /// badge, a new badge, and a selection cursor, or a locked background.
 /// </summary>
-public class View_ComicPageSelectItem : SehmLib.Unity.UIController
+public class View_ComicPageSelectItem : SelvanoLib.Unity.UIController
 {
 	public ComicPageSelectListItem	Item;
 	

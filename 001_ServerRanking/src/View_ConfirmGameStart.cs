@@ -1,5 +1,4 @@
 using System;
-using Ohana;
 using UnityEngine;
 
 /// <summary>

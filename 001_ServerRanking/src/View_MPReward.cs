@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using SehmLib.Unity;
+using SelvanoLib.Unity;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CylaTo.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// Main menu overlay: fades its widgets in, toggles BGM, SE and notifications in place, and hands

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using CylaTo.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// One map cell; the prefab and contents differ by lock state, and Kind is the 1-based map number.

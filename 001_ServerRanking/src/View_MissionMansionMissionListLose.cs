@@ -78,7 +78,7 @@ public class View_MissionMansionMissionListLose  : SelvanoLib.Unity.UIController
 			
 			// Only missions that are both unlocked (OPEN) and still CHALLENGING get a row. Mission
 			// data that is null is skipped instead of throwing.
-			if( _e6sd.GetMissionUnlockStatus( _missionMansionRoomInfo.id, i ) == Event6SaveData.UnlockStatus.OPEN && _e6sd.GetMissionStatus( _missionMansionRoomInfo.id, i ) == Event6SaveData.MissionStatus.CHALLENGING && _mmmi != null) {
+			if( _e6sd.GetMissionUnlockStatus( _missionMansionRoomInfo.id, i ) == Event6SaveData.UnlockStatus.OPEN && _e6sd.GetMissionStatus( _missionMansionRoomInfo.id, i ) == Event6SaveData.MissionSaveData.STATUS.NOTCLEAR && _mmmi != null) {
 				if( res == null )
 				{
 					res = Resources.Load("UI/MissionMansionEvent/View_MissionMansionMissionListItem");

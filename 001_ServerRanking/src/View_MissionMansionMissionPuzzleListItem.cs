@@ -7,7 +7,7 @@ using UnityEngine;
 /// List row for one mansion mission: shows icon, description and gauges in open state, a cleared
 /// state, and a result state that counts up the gain after a puzzle.
 /// </summary>
-public class View_MissionMansionMissionPuzzleListItem : CylaTo.Unity.UIController
+public class View_MissionMansionMissionPuzzleListItem : SelvanoLib.Unity.UIController
 {
 
     [SerializeField]

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Room row: window state, room number and up to mIcons.Length mission rewards.
 /// </summary>
-public class View_MissionMansionMissionRewardListItem : CylaTo.Unity.UIController
+public class View_MissionMansionMissionRewardListItem : SelvanoLib.Unity.UIController
 {
 
     [SerializeField]

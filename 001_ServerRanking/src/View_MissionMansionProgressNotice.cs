@@ -6,7 +6,7 @@ using UnityEngine;
 /// Short popup that shows a progress number, then hides itself about one second after it was last
 /// updated.
 /// </summary>
-public class View_MissionMansionProgressNotice : CylaTo.Unity.UIController
+public class View_MissionMansionProgressNotice : SelvanoLib.Unity.UIController
 {
     public bool playing = false;
 

@@ -536,7 +536,7 @@ public class View_MissionMansionRoom : MonoBehaviour
 	{
 		// For each scenario entry: an optional walk-out, then the owner's reaction, then an
 		// optional walk-in, then one line of dialogue.
-		List<MissionMansionScenarioInfo>.Enumerator _enumerator = _mmss.MissionMansionScenarios.GetEnumerator();
+		List<MissionMansionScenarioInfo>.Enumerator _enumerator = _mmss.words.GetEnumerator();
 		MissionMansionOwner owner = mOwner.GetComponent<MissionMansionOwner>();
 		SsAnimation _anime = null;
 		// After any one-shot animation, the owner goes back to the looping wait animation.
@@ -626,7 +626,7 @@ public class View_MissionMansionRoom : MonoBehaviour
 				}
 				talking = true;
 				left = !left;
-				string talktext = Localization.Get(_mmsi.mDescKey);
+				string talktext = Localization.Get(_mmsi.Word);
 				mTalkBaloonL.SetActive(left);
 				mTalkBaloonR.SetActive(!left);
 				mTalkTap.SetActive(false);

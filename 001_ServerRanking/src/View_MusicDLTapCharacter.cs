@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class View_MusicDLTapCharacter : MonoBehaviour
 {
-	Res.ANIMATION_INDEX		mIidleAnimeIndex	= Res.ANIMATION_INDEX.NULL;	// 待機アニメーション
+	Res.ANIMATION_INDEX		mIidleAnimeIndex	= Res.ANIMATION_INDEX.NONE;	// 待機アニメーション
 	List<Res.ANIMATION_INDEX>	mTapAnimeIndex		= null;		// タップアニメーション
 	Vector3						mColliderOfs		= Vector3.zero;		// コライダー位置調整
 	Vector3						mColliderSize		= Vector3.zero;		// コライダーサイズ

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.GZip;
-using CylaTo.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// Shop tile for one special-offer pack. Create places it; Start waits for Init, then builds

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Collections.Generic;
 using ICSharpCode.SharpZipLib.GZip;
-using CylaTo.Unity;
+using SelvanoLib.Unity;
 
 /// <summary>
 /// Shop tile for a currency pack, showing icon, optional campaign badge, price, and the normal or

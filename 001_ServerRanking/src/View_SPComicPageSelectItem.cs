@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// One cell of the special event comic list; shows the event icon and name looked up by comic ID
 /// instead of page progress.
 /// </summary>
-public class View_SPComicPageSelectItem : SehmLib.Unity.UIController
+public class View_SPComicPageSelectItem : SelvanoLib.Unity.UIController
 {
 	public SPComicPageSelectListItem	Item;
 	

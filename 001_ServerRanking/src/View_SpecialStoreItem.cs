@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Network;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// One cell of the special store list, filled from a SpecialStoreListItem once Init has run; the

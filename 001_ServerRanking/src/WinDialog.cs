@@ -132,7 +132,7 @@ public class WinDialog : DialogBase
 						SsAnimation a2 = SDGraphics.LoadAnimation(playAnimIdle);
 						System.Collections.Generic.Dictionary<string, string> partImageNameList = new System.Collections.Generic.Dictionary<string, string>();
 						JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.ANIMATIONHUD);
-						mSnoopyStarAnim.ChangeAnime(fileSS: a2, atlasImage: atlas, partImageNameList: partImageNameList, defaultMotionIndex: 0, callBack: null);
+						mSnoopyStarAnim.ChangeAnime(a2, atlas, partImageNameList, 0, null);
 						endSnoopyAnim = true;
 					}
 				}
@@ -150,7 +150,7 @@ public class WinDialog : DialogBase
 						SsAnimation a = SDGraphics.LoadAnimation(playAnimLBLIdle);
 						System.Collections.Generic.Dictionary<string, string> partImageNameList2 = new System.Collections.Generic.Dictionary<string, string>();
 						JALTAROImage atlas2 = SDGraphics.LoadImage(Res.IMAGE.ANIMATIONHUD);
-						mLBLStarAnim.ChangeAnime(fileSS: a, atlasImage: atlas2, partImageNameList: partImageNameList2, defaultMotionIndex: 1, callBack: null);
+						mLBLStarAnim.ChangeAnime(a, atlas2, partImageNameList2, 1, null);
 						endLBLAnim = true;
 					}
 				}
@@ -263,8 +263,8 @@ public class WinDialog : DialogBase
 		{
 			// A found booster box only moves the search index forward; this state never plays any
 			// animation for it.
-			GameMain.PresentBox presentBox = mGame.GetPresentBox(Def.BOX_TYPE.BOOSTER, mBoxSearchIndex);
-			if (presentBox != null)
+			GameMain.PresentBox boosterBox = mGame.GetPresentBox(Def.BOX_TYPE.BOOSTER, mBoxSearchIndex);
+			if (boosterBox != null)
 			{
 				mBoxSearchIndex++;
 			}

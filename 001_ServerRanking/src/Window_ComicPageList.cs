@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Comic selection panel with a regular tab and an event tab. It slides up from below, rebuilds its
 /// list on tab change, and reports the picked ID through the change callback before sliding away.
 /// </summary>
-public class Window_ComicPageList : SehmLib.Unity.UIController
+public class Window_ComicPageList : SelvanoLib.Unity.UIController
 {
 	[SerializeField]
 	private GameObject	mButtonLeft	= null;

@@ -1,15 +1,15 @@
 using UnityEngine;
-using API = AldaTix.Android.API;
+using API = AldaTix.API;
 
 /// <summary>
 /// Thin static wrapper: every call forwards straight to AldaTix.Android.API, with no caching or
 /// checks on this side.
 /// </summary>
-public static class JALTAROUnity {
+public static partial class JALTAROUnity {
 	public const int LOCAL_NOTIFICATION_DEFAULT = 0;
 
 	// セットアップ（内部初期化用）
-	public static void	setup(string _gameObject, string _callback) {
+	public static void	setup(string _gameObject, string _callback, string _ud = null) {
 		// Application.isEditor is passed through so the native side is told whether it runs inside
 		// the editor.
 		API.JALTAROUnity_setup(_gameObject, _callback, Application.isEditor);
@@ -31,7 +31,7 @@ public static class JALTAROUnity {
 	}
 
 	// データパス
-	public static string	getDataPath() {
+	public static string	getDataPath(bool _ext = false) {
 		return API.JALTAROUnity_getDataPath();
 	}
 	

@@ -183,7 +183,7 @@ public class DefaultMiniJSONConverter : IMiniJSONConverter
   #endregion
 }
 
-public class MiniJSONSerializer
+public class MiniJSONSerializer : IMiniJSONSerializer
 {
   private const int MAXT_CALL_DEPTH = 32;
   private int mCallDepth;

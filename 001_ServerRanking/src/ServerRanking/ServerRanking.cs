@@ -28,6 +28,29 @@ namespace ServerRanking
 		public int cnt { get; set; }
 	}
 
+	public class GetRewardResponse : ParameterObject<GetRewardResponse>
+	{
+		public class Result
+		{
+			public int id { get; set; }
+			public int category { get; set; }
+			public int sub_category { get; set; }
+			public string ranking_id { get; set; }
+			public int itemid { get; set; }
+			public int quantity { get; set; }
+			public string message { get; set; }
+		}
+
+		public List<Result> results { get; set; }
+
+		public int code {get; set;}
+
+		public bool IsNotError()
+		{
+			return code == 0;
+		}
+	}
+
 	public class GetRankResponse : ParameterObject<GetRankResponse>
 	{
 		public class RewardInfo

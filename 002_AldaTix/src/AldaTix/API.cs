@@ -1,8 +1,8 @@
 using UnityEngine;
 
 namespace AldaTix {
-	internal static class API {
-		public static void	JALTAROUnity_setup(string _gameObject, string _callback) {}
+	internal static partial class API {
+		public static void	JALTAROUnity_setup(string _gameObject, string _callback, bool _isEditor = false) {}
 		/// <summary>
 		/// Uses Unity's SystemInfo.deviceUniqueIdentifier.
 		/// </summary>

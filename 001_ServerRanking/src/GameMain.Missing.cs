@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+// GameMain members the game's files use and the given GameMain parts lack.
+public partial class GameMain
+{
+	public enum OfferWallKind
+	{
+		ANY,
+		NOAH,
+		ADWAYS,
+		CAREWARD,
+	}
+
+	public enum AdvertiseOfferWallKind
+	{
+		ANY,
+		LOSE_DIALOG_GIVEUP,
+	}
+
+	// TransferMode values (server "trans_mode"); 0 allows every transfer.
+	public static class TRANSFER_MODE
+	{
+		public const int ALL_ALLOW = 0;
+		public const int DENY_STRADDLE_OS = 1;
+		public const int DENY_ANDROID_TO_IOS = 2;
+		public const int DENY_IOS_TO_ANDROID = 3;
+	}
+
+	public class ResourceDownloadInfo
+	{
+		public List<BIJDLData> DLList = new List<BIJDLData>();
+		public List<AssetBundleInfo> AssetBundleList = new List<AssetBundleInfo>();
+	}
+
+	// The play modes follow the info set when an event / trial / stamp bonus is entered.
+	public bool mEventMode { get { return mEventInfo != null; } }
+	public bool mTrialEventMode { get { return mTrialEventInfo != null; } }
+	public bool mStampBonusMode { get { return mStampBonusInfo != null; } }
+
+	public static bool IsServerSaving { get { return TransferPlayerData.IsServerSaving; } }
+
+	public float mGameSpeedMultiple { get { return Def.GameSpeedTbl[(int)mGameSpeed]; } }
+	public bool mIsPhotonRndPlayerNameOnceCanceled;
+	public bool mColorModifyMode;
+	public int mDebugForceScore = -1;
+	public bool mDebugForceClear;
+
+	// Boot steps, one a frame (BootLoadProc). A step that sends a request sets init_step_wait;
+	// the reply handler clears it. Returns true once all is loaded.
+	private bool InitGameStep(int step)
+	{
+		init_step_wait = false;
+		switch (step)
+		{
+		case 0:
+			LoadOptions(IsCanBootApp);
+			LoadMetadata(IsCanBootApp);
+			break;
+		case 1:
+			LoadMapPageData();
+			LoadTrialBadgeData();
+			break;
+		case 2:
+			LoadPlayerData(IsCanBootApp);
+			mTutorial = new TutorialManager(this);
+			break;
+		case 3:
+			InitNetwork();
+			InitSocialPlugin();
+			break;
+		case 4:
+			InitMarketing();
+			InitPurchase();
+			mAdManger = GameObject.Find("AdManager") != null ? AdManager.Instance : null;
+			break;
+		case 5:
+			init_step_wait = Server_GetEntry();
+			break;
+		case 6:
+			init_step_wait = Server_RegisterToJive();
+			break;
+		case 7:
+			Server_GetEventSchedule();
+			break;
+		default:
+			IsPlayable = true;
+			return true;
+		}
+		return false;
+	}
+
+	private static void ReadTable(string name, Action<JALTAROBinaryReader> read)
+	{
+		if (Resources.Load(name) == null) return;
+		try
+		{
+			using (JALTAROResourceBinaryReader r = new JALTAROResourceBinaryReader(name)) read(r);
+		}
+		catch (Exception e)
+		{
+			JALTAROLog.W("Could not read " + name, e);
+		}
+	}
+
+	// Tips for the loading screen: Data/Tips (kind 1 gimmick, 2 win condition, 5 boot, others general) and Data/TipsCharacter.
+	public void LoadTipsData()
+	{
+		mTipsDatas.Clear();
+		ReadTable("Data/Tips", r => mTipsAllDatas = TipsData.ReadFrom(r));
+		ReadTable("Data/TipsCharacter", r => mTipsCharacterDatas = TipsCharacterData.ReadFrom(r));
+		foreach (TipsData t in mTipsAllDatas)
+		{
+			Def.TIPS_TYPE type = t.Kind == 1 ? Def.TIPS_TYPE.GIMMICK : t.Kind == 2 ? Def.TIPS_TYPE.WIN_CONDITION : t.Kind == TipsData.KindT.BOOT ? Def.TIPS_TYPE.STARTUP : Def.TIPS_TYPE.GENERAL;
+			if (!mTipsDatas.ContainsKey(type)) mTipsDatas[type] = new List<TipsData>();
+			mTipsDatas[type].Add(t);
+		}
+	}
+
+	// No runtime permissions off the device: each check reports granted.
+	private IEnumerator CheckPermission_READ_PHONE_STATE(Action<bool, bool> result) { result(true, false); yield break; }
+	private IEnumerator CheckPermission_GET_ACCOUNTS(Action<bool, bool> result) { result(true, false); yield break; }
+	private IEnumerator CheckPermission_WRITE_EXTERNAL_STORAGE(Action<bool, bool> result) { result(true, false); yield break; }
+
+	// Campaign entries of today's game info, while open.
+	public DailyCampaignEntry GetDailyCampaignFreeRB()
+	{
+		return OpenCampaign(EventInfo != null && EventInfo.DailyCampaign != null ? EventInfo.DailyCampaign.FreeRB : null, true);
+	}
+
+	public DailyCampaignEntry GetDailyCampaignStampBonus(bool enableCheck)
+	{
+		return OpenCampaign(EventInfo != null && EventInfo.DailyCampaign != null ? EventInfo.DailyCampaign.StampBonus : null, enableCheck);
+	}
+
+	private DailyCampaignEntry OpenCampaign(DailyCampaignEntry e, bool enableCheck)
+	{
+		return e != null && (!enableCheck || e.IsEnableCampaign(GetFastTime(true))) ? e : null;
+	}
+
+	public void ResetPlayerData(bool complete)
+	{
+		CreateNewPlayerData(true);
+		if (complete)
+		{
+			mOptions = global::Options.CreateForNewPlayer();
+			SaveOptions();
+		}
+	}
+
+	// Offer walls: none on this machine, so none is enabled, opened or rewarded.
+	public bool FreeRewardingSucceed { get; set; }
+	public bool IsOfferEnabled(OfferWallKind kind) { return false; }
+	public bool OpenOffer(OfferWallKind kind) { return false; }
+	public bool IsOfferShowing(OfferWallKind kind) { return false; }
+	public bool WaitBackFromRewarding(OfferWallKind kind) { return false; }
+	public bool CheckAndShowRewardNotice(OfferWallKind kind) { return false; }
+}

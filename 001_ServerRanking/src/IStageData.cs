@@ -1,0 +1,153 @@
+// What the game reads from a stage: its rules, goals, gimmick settings and grid.
+using System;
+using System.Collections.Generic;
+
+public interface IStageData
+{
+	Def.STAGE_TYPE StageType { get; set; }
+	int StageNumber { get; set; }
+	int DisplayStageNumber { get; set; }
+	int BronzeScore { get; set; }
+	int RedGrownUp { get; set; }
+	int BlueGrownUp { get; set; }
+	int YellowGrownUp { get; set; }
+	int OrangeGrownUp { get; set; }
+	int Color0 { get; set; }
+	int Color1 { get; set; }
+	int Color2 { get; set; }
+	int Color3 { get; set; }
+	int Color4 { get; set; }
+	int Color5 { get; set; }
+	int Ingredient0 { get; set; }
+	int Ingredient1 { get; set; }
+	int Ingredient2 { get; set; }
+	int Ingredient3 { get; set; }
+	int Color6 { get; set; }
+	int Wave { get; set; }
+	int Bomb { get; set; }
+	int Rainbow { get; set; }
+	int WaveWave { get; set; }
+	int BombBomb { get; set; }
+	int RainbowRainbow { get; set; }
+	int WaveBomb { get; set; }
+	int BombRainbow { get; set; }
+	int WaveRainbow { get; set; }
+	int FindStencil0 { get; set; }
+	int FindStencil1 { get; set; }
+	int FindStencil2 { get; set; }
+	int FindStencil3 { get; set; }
+	int LimitMoves { get; set; }
+	int TimerRemainMax { get; set; }
+	int JewelLimit { get; set; }
+	int AddMoveMax { get; set; }
+	int OverwriteLimitTimeSec { get; set; }
+	int OverwriteLimitMoves { get; set; }
+	int TimerRemainMin { get; set; }
+	int Pair0 { get; set; }
+	int GoldScore { get; set; }
+	int SilverScore { get; set; }
+	Def.HUNGRY_WS_ATTACK_TILE AttackUseCandy0 { get; set; }
+	Def.HUNGRY_WS_ATTACK_TILE AttackUseCandy1 { get; set; }
+	Def.HUNGRY_WS_ATTACK_TILE AttackUseCandy2 { get; set; }
+	Def.HUNGRY_WS_ATTACK_TILE AttackUseCandy3 { get; set; }
+	int FCookie1Limit { get; set; }
+	int PopCornLimit { get; set; }
+	int SmallPopCornLimit { get; set; }
+	int BonusLimit1 { get; set; }
+	int SecretCandyLimit { get; set; }
+	int ColorSugarLimit { get; set; }
+	int MarshmallowLimit { get; set; }
+	int SilkHatLimit { get; set; }
+	int Marshmallow2Limit { get; set; }
+	int SodaLimit { get; set; }
+	int SecretTimerRemainMax { get; set; }
+	int SecretTimerRemainMin { get; set; }
+	int LimitTimeSec { get; set; }
+	int AddMoveMin { get; set; }
+	int ChocoChipCookieBrownFreq { get; set; }
+	int ChocoChipCookieCopperFreq { get; set; }
+	int ChocoChipCookieSilverFreq { get; set; }
+	int ChocoChipCookieGoldFreq { get; set; }
+	string TestCode { get; set; }
+	int CottonCandyLimit { get; set; }
+	int CottonCandyClearNum { get; set; }
+	int Lemonade { get; set; }
+	float JewelFreq { get; set; }
+	int TimerLimit { get; set; }
+	int CandyKindNum { get; set; }
+	int HungryWSID { get; set; }
+	int HungryWSHP { get; set; }
+	Def.HUNGRY_WS_ATTACK HungryWSPattern { get; set; }
+	int BossFirstAttack { get; set; }
+	int BossAttackInterval { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy1Kind { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy2Kind { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy3Kind { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy4Kind { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy5Kind { get; set; }
+	Def.SECRET_CANDY_KIND SecretCandy6Kind { get; set; }
+	float SecretCandy1Freq { get; set; }
+	float SecretCandy2Freq { get; set; }
+	float SecretCandy3Freq { get; set; }
+	float SecretCandy4Freq { get; set; }
+	float SecretCandy5Freq { get; set; }
+	float SecretCandy6Freq { get; set; }
+	Def.SILK_HAT_KIND SilkHat1Kind { get; set; }
+	Def.SILK_HAT_KIND SilkHat2Kind { get; set; }
+	Def.SILK_HAT_KIND SilkHat3Kind { get; set; }
+	Def.SILK_HAT_KIND SilkHat4Kind { get; set; }
+	Def.SILK_HAT_KIND SilkHat5Kind { get; set; }
+	Def.SILK_HAT_KIND SilkHat6Kind { get; set; }
+	float SilkHat1Freq { get; set; }
+	float SilkHat2Freq { get; set; }
+	float SilkHat3Freq { get; set; }
+	float SilkHat4Freq { get; set; }
+	float SilkHat5Freq { get; set; }
+	float SilkHat6Freq { get; set; }
+	int Paper0 { get; set; }
+	int Paper1 { get; set; }
+	int Paper2 { get; set; }
+	int Revision { get; set; }
+	int CottonCandyGeneNum { get; set; }
+	float CottonCandyFreq { get; set; }
+	int PairLimit0 { get; set; }
+	float LemonadeIngredientFreq { get; set; }
+	int LemonadeIngredientLimit { get; set; }
+	int MakeCandyClearNum { get; set; }
+	int CollectBoneCookie { get; set; }
+	int CollectButterfly { get; set; }
+	float FCookie1Freq { get; set; }
+	int FCookie2Limit { get; set; }
+	float FCookie2Freq { get; set; }
+	int FCookie3Limit { get; set; }
+	float FCookie3Freq { get; set; }
+	float PopCornFreq { get; set; }
+	float SecretCandyFreq { get; set; }
+	float MarshmallowFreq { get; set; }
+	float SmallPopCornFreq { get; set; }
+	int ChocoChipCookieLimit { get; set; }
+	float ChocoChipCookieFreq { get; set; }
+	float ColorSugarFreq { get; set; }
+	float SilkHatFreq { get; set; }
+	int Rainbow_Limit { get; set; }
+	float Rainbow_Freq { get; set; }
+	int Wave_V_Limit { get; set; }
+	float Wave_V_Freq { get; set; }
+	int Wave_H_Limit { get; set; }
+	float Wave_H_Freq { get; set; }
+	int Bomb_Limit { get; set; }
+	float Bomb_Freq { get; set; }
+	float Marshmallow2Freq { get; set; }
+	float SodaFreq { get; set; }
+	float BonusFreq1 { get; set; }
+	float TimerFreq { get; set; }
+	int AddMoveLimit { get; set; }
+	float AddMoveFreq { get; set; }
+	int Width { get; }
+	int Height { get; }
+	List<Def.BOOSTER_KIND> InPazzleBoosterSlots { get; }
+	List<Def.BOOSTER_KIND> PrePazzleBoosterSlots { get; }
+	ITileInfo GetTileInfo(int x, int y);
+	ITile GetTile(int x, int y);
+	IAttributeTile GetAttributeTile(int x, int y);
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+// Calls the game makes on JALTAROUnity that the wrapper lacks: no device behind them, so stores, posts and permissions answer "not available".
+public static partial class JALTAROUnity {
+	public static string	getLanguageCode() { return CultureInfo.CurrentCulture.TwoLetterISOLanguageName; }
+	public static string	getCountryCode() { return RegionInfo.CurrentRegion.TwoLetterISORegionName; }
+	public static string	getMobileCountryCode() { return string.Empty; }
+	public static string	GetGUID() { return Guid.NewGuid().ToString(); }
+	public static void	enableInput(bool _enable) {}
+	public static string	ClipboardText;	// no device clipboard: kept here
+	public static void	setClipboardText(string _text) { ClipboardText = _text; }
+	public static void	requestReview() {}
+	public static void	OpenApplicationDetailsSettings() {}
+	public static void	invokeTwitterStore() {}
+	public static void	invokeFacebookStore() {}
+	public static bool	invokeFacebookWithImage(string _url) { return false; }
+	public static void	checkPermissionPhoto(GameObject _gameObject, string _callback) {
+		// no photo album on this machine: the permission is refused
+		if (_gameObject != null) _gameObject.SendMessage(_callback, "false", SendMessageOptions.DontRequireReceiver);
+	}
+	public static bool	writeToPhotoAlbumAsync(string _path, GameObject _gameObject, string _callback) { return false; }
+	public static double	getFreeDiskSpace(string _path) {
+		try { return new DriveInfo(Path.GetFullPath(_path)).AvailableFreeSpace; } catch (Exception) { return 0; }
+	}
+}

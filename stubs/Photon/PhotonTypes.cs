@@ -1,0 +1,140 @@
+// Stand-in for the Photon networking client (PUN): players, rooms, views, RPC, stream and the ExitGames Hashtable.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ExitGames.Client.Photon;
+
+namespace ExitGames.Client.Photon
+{
+	// A missing key reads as null; setting null removes the key when merged.
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get { object v; TryGetValue(key, out v); return v; }
+			set { base[key] = value; }
+		}
+		internal void Merge(Hashtable h)
+		{
+			foreach (KeyValuePair<object, object> kv in h) if (kv.Value == null) Remove(kv.Key); else base[kv.Key] = kv.Value;
+		}
+		public override string ToString()
+		{
+			List<string> s = new List<string>();
+			foreach (KeyValuePair<object, object> kv in this) s.Add(kv.Key + "=" + kv.Value);
+			return "{" + string.Join(", ", s) + "}";
+		}
+	}
+}
+
+namespace Photon
+{
+	public class MonoBehaviour : UnityEngine.MonoBehaviour
+	{
+		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
+	}
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+public class PunRPCAttribute : Attribute { }
+
+public class PhotonPlayer
+{
+	public readonly bool isLocal;
+	public int ID { get; internal set; }
+	internal string name;
+	public readonly Hashtable customProperties = new Hashtable();
+
+	public PhotonPlayer(bool isLocal, int actorID, string name) { this.isLocal = isLocal; ID = actorID; this.name = name; }
+
+	public void SetCustomProperties(Hashtable propertiesToSet) { SetCustomProperties(propertiesToSet, null, false); }
+	public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues, bool webForward)
+	{
+		if (propertiesToSet == null) return;
+		customProperties.Merge(propertiesToSet);
+		if (PhotonNetwork.InRoom(this)) PhotonNetwork.Later(() => PhotonNetwork.Send("OnPhotonPlayerPropertiesChanged", new object[] { this, propertiesToSet }));
+	}
+
+	public string ToStringFull() { return string.Format("#{0:00} '{1}' {2}", ID, name, customProperties); }
+	public override string ToString() { return string.Format("#{0:00} '{1}'", ID, name); }
+}
+
+public class RoomOptions
+{
+	public byte maxPlayers;
+	public Hashtable customRoomProperties;
+	public string[] customRoomPropertiesForLobby;
+}
+
+public class RoomInfo
+{
+	internal readonly List<PhotonPlayer> mPlayers = new List<PhotonPlayer>();
+	internal byte maxPlayers;
+	public string name { get; protected set; }
+	public readonly Hashtable customProperties = new Hashtable();
+	public bool open = true, visible = true, removedFromList;
+	public int playerCount { get { return mPlayers.Count; } }
+
+	public RoomInfo(string roomName, Hashtable properties)
+	{
+		name = roomName;
+		if (properties != null) customProperties.Merge(properties);
+	}
+
+	public string ToStringFull()
+	{
+		return string.Format("Room: '{0}' visible: {1} open: {2} max: {3} count: {4} customProps: {5}", name, visible, open, maxPlayers, playerCount, customProperties);
+	}
+}
+
+public class Room : RoomInfo
+{
+	internal int mMasterId, mLastActor;
+	public string[] propertiesListedInLobby;
+
+	internal Room(string roomName, RoomOptions o) : base(roomName, o.customRoomProperties)
+	{
+		maxPlayers = o.maxPlayers;
+		propertiesListedInLobby = o.customRoomPropertiesForLobby ?? new string[0];
+	}
+
+	public void SetCustomProperties(Hashtable propertiesToSet)
+	{
+		if (propertiesToSet == null) return;
+		customProperties.Merge(propertiesToSet);
+		PhotonNetwork.Later(() => PhotonNetwork.Send("OnPhotonCustomRoomPropertiesChanged", propertiesToSet));
+	}
+}
+
+public class PhotonView : Photon.MonoBehaviour
+{
+	public object[] instantiationData;
+
+	// Runs the [PunRPC] method of that name on this object's components; only the local player exists, so Others reaches nobody.
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	{
+		if (target == PhotonTargets.Others) return;
+		foreach (UnityEngine.MonoBehaviour b in GetComponents<UnityEngine.MonoBehaviour>()) {
+			MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (m != null && m.IsDefined(typeof(PunRPCAttribute), true)) m.Invoke(b, parameters);
+		}
+	}
+}
+
+public class PhotonStream
+{
+	readonly List<object> mData = new List<object>();
+	int mRead;
+	public PhotonStream(bool write) { isWriting = write; }
+	public bool isWriting { get; private set; }
+	public bool isReading { get { return !isWriting; } }
+	public void SendNext(object obj) { mData.Add(obj); }
+	public object ReceiveNext() { return mRead < mData.Count ? mData[mRead++] : null; }
+}
+
+public struct PhotonMessageInfo
+{
+	public readonly PhotonPlayer sender;
+	public PhotonMessageInfo(PhotonPlayer sender) { this.sender = sender; }
+	public override string ToString() { return "[PhotonMessageInfo: Sender='" + sender + "']"; }
+}

@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine (UnityEngine): Input (no touch, no key), immediate-mode GUI (draws nothing), GL, location, Android JNI (calls return defaults).
+
+namespace UnityEngine
+{
+	using System;
+
+	public enum KeyCode { Return = 13, Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+	}
+
+	public struct LocationInfo
+	{
+		public float latitude { get; set; }
+		public float longitude { get; set; }
+	}
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class GUIContent
+	{
+		public string text { get; set; }
+		public GUIContent() { }
+		public GUIContent(string text) { this.text = text; }
+	}
+	public class GUIStyleState
+	{
+		public Color textColor { get; set; }
+	}
+	public class GUIStyle
+	{
+		public GUIStyle() { normal = new GUIStyleState(); }
+		public GUIStyle(GUIStyle other) { normal = other.normal; fontSize = other.fontSize; alignment = other.alignment; contentOffset = other.contentOffset; }
+		public int fontSize { get; set; }
+		public TextAnchor alignment { get; set; }
+		public GUIStyleState normal { get; set; }
+		public Vector2 contentOffset { get; set; }
+	}
+	public sealed class GUISkin : Object
+	{
+		public GUIStyle GetStyle(string styleName) { return new GUIStyle(); }
+	}
+	public sealed class GUILayoutOption { }
+
+	public static class GUI
+	{
+		static GUISkin sSkin;
+		public static int depth { get; set; }
+		public static GUISkin skin { get { if (sSkin == null) sSkin = new GUISkin(); return sSkin; } set { sSkin = value; } }
+		public static bool Button(Rect position, string text) { return false; }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+		public static void Box(Rect position, string text, GUIStyle style) { }
+		public static bool Toggle(Rect position, bool value, string text) { return value; }
+	}
+
+	public static class GUILayout
+	{
+		public static void Box(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+		public static void EndScrollView() { }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+	}
+
+	public static class GL
+	{
+		public static bool invertCulling { get; set; }
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public void Set<T>(string fieldName, T val) { }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+		public void Dispose() { }
+	}
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+	public static class AndroidJNI
+	{
+		public static IntPtr FindClass(string name) { return IntPtr.Zero; }
+		public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return IntPtr.Zero; }
+		public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID) { return 0; }
+	}
+}
