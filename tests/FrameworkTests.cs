@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class FrameworkTests
+{
+	static GameMain NewGame()
+	{
+		EnginePlayer.Reset();
+		EnginePlayer.DataFolder = Path.Combine(Path.GetTempPath(), "fw-" + Guid.NewGuid().ToString("N"));
+		Network.NetworkConstants = NetworkConstants_Android.Load();
+		return SingletonMonoBehaviour<GameMain>.Instance;
+	}
+
+	[Fact]
+	public void PlayerSavedZippedWithThePasswordLoadsBackOnlyWithIt()
+	{
+		GameMain game = NewGame();
+		Player p = Player.CreateForNewPlayer();
+		p.DollarAtPurchase = 12;
+		game.SavePlayerData(p);
+
+		string dir = Application.persistentDataPath;
+		Assert.True(BIJIOUtils.IsCompressedFile(Path.Combine(dir, Constants.PLAYER_FILE)));
+		Player back = GameMain.LoadPlayerData(dir, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, game.ComicDatas);
+		Assert.NotNull(back);
+		Assert.False(back.mSumError);
+		Assert.Equal(p.GUID, back.GUID);
+		Assert.Equal(12, back.MasterCurrency);
+		Assert.Equal(DateTimeUtil.UnitTimeEpoch, back.FutureLastPlayLocalCheatTime);
+		Assert.Null(GameMain.LoadPlayerData(dir, Constants.PLAYER_FILE, "another-password", false, game.ComicDatas));
+	}
+
+	[Fact]
+	public void ServerTimeIsCountedPerLocalDayAndNeverSurvivesWritingOut()
+	{
+		GameMain game = NewGame();
+		string tz = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
+		try {
+			DateTime late = new DateTime(2026, 3, 1, 23, 50, 0, DateTimeKind.Local);
+			Assert.Equal(1772376600L, DateTimeUtil.DateTimeToUnixTimeStamp(late));
+			game.mNetworkProfile = new NetworkProfile { time = 1772376600 };
+			DayCountData views = new DayCountData();
+			views.CountDayViewNum();
+			game.mNetworkProfile.time += 5 * 60;
+			views.CountDayViewNum();
+			Assert.Equal(2, views.GetNum());
+			Assert.Equal(late.AddMinutes(5), views.GetLastTime());
+			game.mNetworkProfile.time += 15 * 60;	// 00:10 the next day in Tokyo, the same day in UTC
+			Assert.Equal(0, views.GetNum());
+
+			MemoryStream ms = new MemoryStream();
+			JALTAROBinaryWriter w = new JALTAROBinaryWriter(new BinaryWriter(ms));
+			w.WriteDateTime(DateTimeUtil.UnitTimeEpoch);
+			w.Flush();
+			JALTAROBinaryReader r = new JALTAROBinaryReader(new BinaryReader(new MemoryStream(ms.ToArray())));
+			Assert.Equal(DateTimeUtil.UnitTimeEpoch, r.ReadDateTime());
+		} finally {
+			Environment.SetEnvironmentVariable("TZ", tz);
+			TimeZoneInfo.ClearCachedData();
+		}
+	}
+
+	[Fact]
+	public void Md5IsLowercaseHexOfUtf8Bytes()
+	{
+		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", new BIJMD5("abc").ToString());
+		Assert.Equal(16, new BIJMD5("abc").Hash.Length);
+	}
+
+	[Fact]
+	public void ResourceDownloadPathHasOneSeparatorBeforeDL()
+	{
+		EnginePlayer.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "fw-" + Guid.NewGuid().ToString("N"));
+		EnginePlayer.DataFolder = dir + "/";	// the data path never keeps a trailing slash, so only this case can be produced
+		Assert.Equal(dir + "/persistent/DL/", JALTAROUnity.getResourceDLPath());
+	}
+}
