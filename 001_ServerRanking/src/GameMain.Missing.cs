@@ -49,10 +49,12 @@ public partial class GameMain
 	public bool mDebugForceClear;
 
 	// Boot steps, one a frame (BootLoadProc). A step that sends a request sets init_step_wait;
-	// the reply handler clears it. Returns true once all is loaded.
+	// the reply handler clears it, and the step is not run again. Returns true once all is loaded.
+	private int mInitStepRun = -1;
 	private bool InitGameStep(int step)
 	{
-		init_step_wait = false;
+		if (init_step_wait || step == mInitStepRun) return false;
+		mInitStepRun = step;
 		switch (step)
 		{
 		case 0:
@@ -64,12 +66,12 @@ public partial class GameMain
 			LoadTrialBadgeData();
 			break;
 		case 2:
-			LoadPlayerData(IsCanBootApp);
-			mTutorial = new TutorialManager(this);
-			break;
-		case 3:
 			InitNetwork();
 			InitSocialPlugin();
+			break;
+		case 3:
+			LoadPlayerData(IsCanBootApp);
+			mTutorial = new TutorialManager(this);
 			break;
 		case 4:
 			InitMarketing();

@@ -296,12 +296,11 @@ public class MiniJSONSerializer : IMiniJSONSerializer
     foreach (var method in methods)
     {
       // Returns the first private generic instance method with this name, closed over paramTypes;
-      // the type must meet its class and new() constraints.
+      // a type that fails its class and new() constraints (int, string) gets null.
       if (method.IsGenericMethod && method.IsGenericMethodDefinition
         && method.ContainsGenericParameters && method.Name == methodName)
       {
-        var m = method.MakeGenericMethod(paramTypes);
-        return m;
+        try { return method.MakeGenericMethod(paramTypes); } catch (ArgumentException) { return null; }
       }
     }
 
@@ -355,7 +354,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
         {
           // Invoke writes the ref result into its argument array, not into item_obj, so a string
           // item keeps the copy made above, and a class item is filled in place.
-          m.Invoke(this, new object[] {item_obj, jval});
+          if (m != null) m.Invoke(this, new object[] {item_obj, jval});
         }
 
         ((IList)obj).Add(item_obj);
@@ -457,7 +456,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
                 }
                 else
                 {
-                  m.Invoke(this, new object[] {item_obj, jval});
+                  if (m != null) m.Invoke(this, new object[] {item_obj, jval});
                 }
 
                 ((IList)field_obj).Add(item_obj);

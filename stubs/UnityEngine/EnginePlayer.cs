@@ -293,7 +293,7 @@ namespace UnityEngine
 		}
 		static void Step(Coroutine c)
 		{
-			while (!c.mDone) {
+			for (int n = 0; !c.mDone; n++) {
 				IEnumerator top = c.mStack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
@@ -305,7 +305,9 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator) { c.mStack.Push((IEnumerator)y); continue; }
+				// a nested routine starts at once; one that keeps ending at once waits a frame
+				if (y is IEnumerator && n < 1000) { c.mStack.Push((IEnumerator)y); continue; }
+				if (y is IEnumerator) { c.mStack.Push((IEnumerator)y); y = null; }
 				c.mWait = y;
 				c.mWaitFrame = sFrame;
 				c.mWaitTick = sTick;

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using ServerRanking;
+using UnityEngine;
+using Xunit;
+
+// The game's own request code (Server, Network, HttpAsync) against the game-server stand-in, at the addresses the game's constants give.
+public class ServerTests : IDisposable
+{
+	class Me : IPlayer, NetworkInterface
+	{
+		public string Uuid = "100500";
+		public string RegisteredGUID { get { return ""; } }
+		public string SupportID { get { return NetworkProfile.SupportID; } }
+		public string HiveId { get { return ""; } }
+		public string InitialHiveId { get { return ""; } }
+		public string UUID { get { return Uuid; } }
+		public string NickName { get { return ""; } }
+		public int Level { get { return 1; } }
+		public int MasterCurrency { get { return 0; } }
+		public int SecondaryCurrency { get { return 0; } }
+		public int Experience { get { return 0; } }
+		public IOptions Options { get { return null; } }
+		public IPlayer Player { get { return this; } }
+		public NetworkProfile NetworkProfile { get; } = new NetworkProfile();
+		public UserProfile UserProfile { get { return null; } }
+	}
+
+	readonly GameServer.Host mHost;
+	readonly Me mMe = new Me();
+	readonly string mData = Directory.CreateTempSubdirectory().FullName;
+
+	public ServerTests()
+	{
+		EnginePlayer.Reset();
+		EnginePlayer.DataFolder = mData;
+		mHost = GameServer.Host.Start(18080, 18443);
+		// Server caches the component it finds under "Network"; a new Network per test needs it cleared.
+		typeof(Server).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Network.NetworkConstants = NetworkConstants_Android.Load();
+		Network.NetworkInterface = mMe;
+		Network.CreateInstance(null);
+	}
+
+	public void Dispose()
+	{
+		EnginePlayer.Reset();
+		mHost.Dispose();
+		Directory.Delete(mData, true);
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!done() && sw.ElapsedMilliseconds < 15000) {
+			EnginePlayer.RunFrame();
+			Thread.Sleep(2);
+		}
+		Assert.True(done(), "no answer from the stand-in");
+	}
+
+	int mResult;
+
+	// Sends through one of Server's calls and runs frames until the handler h (on Server's event evt) sets mResult.
+	void Send(string evt, Delegate h, Func<bool> send)
+	{
+		mResult = -1;
+		System.Reflection.EventInfo e = typeof(Server).GetEvent(evt);
+		e.AddEventHandler(null, h);
+		try {
+			Assert.True(send());
+			Until(() => mResult >= 0);
+		} finally {
+			e.RemoveEventHandler(null, h);
+		}
+	}
+
+	int Done(string evt, Func<bool> send)
+	{
+		Send(evt, new Action<int>(x => mResult = x), send);
+		return mResult;
+	}
+
+	T Ranking<T>(string evt, Func<bool> send) where T : class
+	{
+		T res = null;
+		Send(evt, new Action<int, object>((x, o) => { res = o as T; mResult = x; }), send);
+		Assert.Equal(Server.SUCCESS, mResult);
+		return res;
+	}
+
+	// The body handed to a (result, stream) event, read during the call as the game's handlers do.
+	string Body(string evt, Func<bool> send)
+	{
+		string text = null;
+		Send(evt, new Action<int, Stream>((x, st) => { if (st != null) text = new StreamReader(st).ReadToEnd(); mResult = x; }), send);
+		Assert.Equal(Server.SUCCESS, mResult);
+		return text;
+	}
+
+	// Registers this device (getEntry); the common parameters read GameMain's player, so GameMain exists but is left unstarted.
+	string Register()
+	{
+		GameMain.Instance.enabled = false;
+		Assert.Equal(Server.SUCCESS, Done("GetEntryEvent", Server.GetEntry));
+		return mMe.NetworkProfile.uuid;
+	}
+
+	[Fact]
+	public void ScorePostedThenRankReadBack()
+	{
+		ScoreResponse score = Ranking<ScoreResponse>("RankingScoreEvent", () => Server.RankingScore("mp_open", 2000, 2000, 3));
+		Assert.Equal(0, score.code);
+
+		GetRankResponse rank = Ranking<GetRankResponse>("RankingGetRankEvent", () => Server.RankingGetRank("mp_open", 2000, 3));
+		Assert.True(rank.IsNotError());
+		Assert.Equal("2000", rank.total_score);
+		// Above the rival's 1800.
+		Assert.Equal(1, rank.rank);
+		Assert.Equal(1, rank.grade);
+		Assert.Equal(3, rank.grade_info.Count);
+		Assert.Equal(10, rank.grade_info[0].reward_infos[0].quantity);
+	}
+
+	[Fact]
+	public void RankingStatusEndedDecidedAndUnknown()
+	{
+		StatusResponse ended = Ranking<StatusResponse>("RankingStatusEvent", () => Server.RankingStatus("mp_ended"));
+		Assert.True(ended.IsNotError(0) && ended.IsEndStatus(0));
+		Assert.False(ended.IsInvalidRankID());
+		StatusResponse decided = Ranking<StatusResponse>("RankingStatusEvent", () => Server.RankingStatus("mp_decided"));
+		Assert.True(decided.IsNotError(0) && decided.IsDecideStatus(0));
+		Assert.True(decided.results[0].endtime < DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		StatusResponse unknown = Ranking<StatusResponse>("RankingStatusEvent", () => Server.RankingStatus("no_such"));
+		Assert.True(unknown.IsInvalidRankID());
+		Assert.False(unknown.IsNotError(0));
+	}
+
+	[Fact]
+	public void ErrorCodesReachTheGameAsErrors()
+	{
+		// Score to a ranking that has ended: the post itself succeeds, the code says no.
+		ScoreResponse score = Ranking<ScoreResponse>("RankingScoreEvent", () => Server.RankingScore("mp_ended", 10, 10, 1));
+		Assert.NotEqual(0, score.code);
+		GetRankResponse rank = Ranking<GetRankResponse>("RankingGetRankEvent", () => Server.RankingGetRank("no_such", 10, 1));
+		Assert.False(rank.IsNotError());
+	}
+
+	[Fact]
+	public void EntryRegistersTheDeviceOnceAndKeepsIt()
+	{
+		mMe.Uuid = "";
+		string uuid = Register();
+		NetworkProfile p = mMe.NetworkProfile;
+		Assert.Equal(1, p.IsGuid);
+		Assert.False(string.IsNullOrEmpty(uuid));
+		Assert.False(string.IsNullOrEmpty(p.SupportID));
+		Assert.Equal(1, p.ranking_flag);
+
+		mMe.Uuid = uuid;
+		p.uuid = null;
+		Assert.Equal(uuid, Register());
+	}
+
+	[Fact]
+	public void GameInfoGivesTheRunningEvents()
+	{
+		GameMain.Instance.enabled = false;
+		EventInfo info = new EventInfo();
+		new MiniJSONSerializer().Populate(ref info, Body("GetGameInfoEvent", Server.GetGameInfo));
+		Assert.True(info.DisplayFlag);
+		Assert.True(info.SeasonEvent.IsEnableSeasonEvent(DateTime.Now));
+		Assert.Single(info.TrialEvents);
+		Assert.NotNull(info.MedalStore);
+	}
+
+	[Fact]
+	public void SavedBackupMetadataReadsBack()
+	{
+		string uuid = Register();
+		byte[] meta = { 1, 2, 3, 250 };
+		Assert.Equal(Server.SUCCESS, Done("SetBackupDataEvent", () => Server.SetBackupData(
+			new JALTAROMemoryBinaryReader(new byte[] { 9, 9 }, "player.dat"), new JALTAROMemoryBinaryReader(meta, "meta.dat"), false)));
+		byte[] got = null;
+		Send("GetMetadataEvent", new Action<int, Stream>((x, st) => { MemoryStream ms = new MemoryStream(); st.CopyTo(ms); got = ms.ToArray(); mResult = x; }), () => Server.GetMetadata(uuid));
+		Assert.Equal(meta, got);
+	}
+
+	[Fact]
+	public void GiftSentIsReceivedOnceThenMarkedGot()
+	{
+		string uuid = Register();
+		GiftItem sent = new GiftItem { FromID = "900001", FromName = "Rival", ToID = uuid, Kind = 1, ItemKind = 2, ItemID = 3, Quantity = 4 };
+		Assert.Equal(Server.SUCCESS, Done("GiveGiftEvent", () => Server.GiveGift(sent)));
+
+		Func<List<GiftItem>> fetch = () => {
+			string json = null;
+			Send("GetGiftEvent", new Action<int, Server.GetGiftKind, Stream>((x, k, st) => { json = new StreamReader(st).ReadToEnd(); mResult = x; }), () => Server.GetGift(10));
+			List<GiftItem> gifts = new List<GiftItem>();
+			new MiniJSONSerializer().Populate(ref gifts, json);
+			return gifts;
+		};
+		GiftItem got = Assert.Single(fetch());
+		Assert.Equal("900001", got.FromID);
+		Assert.Equal(3, got.ItemID);
+		Assert.Equal(4, got.Quantity);
+		Send("GotGiftEvent", new Action<int, Server.GetGiftKind>((x, k) => mResult = x), () => Server.GotGift(Server.GetGiftKind.GIFT, new List<string> { got.RemoteID }));
+		Assert.Equal(Server.SUCCESS, mResult);
+		Assert.Empty(fetch());
+	}
+
+	class Clear : IStageInfo
+	{
+		public int ClearScore { get { return 1234; } }
+		public int ClearTime { get { return 60; } }
+		public byte[] GetMetaData() { return new byte[] { 7 }; }
+	}
+
+	class StageRanks
+	{
+		public int stg { get; set; }
+		public List<StageRankingData> results { get; set; }
+	}
+
+	[Fact]
+	public void StageClearScoreShowsInTheStageRanking()
+	{
+		string uuid = Register();
+		Assert.Equal(Server.SUCCESS, Done("SetStageClearDataEvent", () => Server.SetStageClearData(5, "", uuid, "Me", new Clear())));
+		StageRanks ranks = new StageRanks();
+		new MiniJSONSerializer().Populate(ref ranks, Body("GetStageRankingDataEvent", () => Server.GetStageRankingData(5, new List<string> { uuid, "900001" })));
+		Assert.Equal(5, ranks.stg);
+		StageRankingData mine = Assert.Single(ranks.results);
+		Assert.Equal(uuid, mine.uuid);
+		Assert.Equal(1234, mine.clrscore);
+	}
+
+	T Transfer<T>(string evt, Func<bool> send) where T : class, new()
+	{
+		T res = new T();
+		new MiniJSONSerializer(null).Populate(ref res, Body(evt, send));
+		return res;
+	}
+
+	[Fact]
+	public void TransferPasswordWorksOnlyFromAnotherDevice()
+	{
+		Register();
+		string support = mMe.NetworkProfile.SupportID;
+		TransferPlayerData.SetTransferResponseData set = Transfer<TransferPlayerData.SetTransferResponseData>("SetTransferEvent", () => Server.SetTransfer(1));
+		Assert.True(set.IsValidPassword);
+
+		TransferPlayerData.GetTransferResponseData get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd + "1", 1));
+		Assert.False(get.IsSuccess);
+		get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd, 1));
+		Assert.Equal((int)TransferPlayerData.GetTransferResponseData.CodeType.SAME_DEVICE, get.code);
+
+		// The new device: the game caches its device id once.
+		FieldInfo id = typeof(Network).GetField("mUniqueDeviceIdentifierCache", BindingFlags.NonPublic | BindingFlags.Static);
+		id.SetValue(null, "another-device");
+		try {
+			get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd, 1));
+		} finally {
+			id.SetValue(null, null);
+		}
+		Assert.True(get.IsSuccess);
+		Assert.False(string.IsNullOrEmpty(get.transferid));
+	}
+
+	[Fact]
+	public void DecidedRankingRewardIsGivenOnce()
+	{
+		// The rival listed in the data holds a score in the decided ranking.
+		mMe.Uuid = "900001";
+		GetRewardResponse.Result r = Assert.Single(Ranking<GetRewardResponse>("RankingGetRewardEvent", () => Server.RankingGetReward("mp_decided")).results);
+		Assert.Equal("mp_decided", r.ranking_id);
+		Assert.Equal(10, r.quantity);
+		Assert.Equal(0, Ranking<GotRewardResponse>("RankingGotRewardEvent", () => Server.RankingGotReward("mp_decided", new List<int> { r.id })).code);
+		Assert.Empty(Ranking<GetRewardResponse>("RankingGetRewardEvent", () => Server.RankingGetReward("mp_decided")).results);
+	}
+
+	[Fact]
+	public void EventDataComesFromThePinnedTlsEdge()
+	{
+		byte[] raw = null;
+		bool done = false;
+		Network.Instance.StartCoroutine(new CDNDataDownloader().DownloadParamData(CDNDataDownloader.DataType.SeasonEvent, 1, b => { raw = b; done = true; }));
+		Until(() => done);
+		SeasonEventInfo ev = SeasonEventInfo.ConvertRawData(new SeasonEventInfo { ID = 1, eventBaseInfo = new EventBaseInfo() }, raw);
+		Assert.Equal("Spring Bingo", ev.eventBaseInfo.Name);
+		Assert.Equal(9, ev.bingoSheetInfo[0].OpenNum);
+	}
+}
