@@ -40,6 +40,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		FriendRanking = new SDFriendRanking(this);
 		Tips = new SDTips(this);
 		MedalStore = new MedalStore(this);
+		mTutorial = new TutorialManager(this);
 	}
 
 	/// <summary>

@@ -64,6 +64,7 @@ public partial class GameMain
 		case 1:
 			LoadMapPageData();
 			LoadTrialBadgeData();
+			LoadLocalMusicDLFileList();
 			break;
 		case 2:
 			InitNetwork();
@@ -79,6 +80,7 @@ public partial class GameMain
 			mAdManger = GameObject.Find("AdManager") != null ? AdManager.Instance : null;
 			break;
 		case 5:
+			Server_DLFilelistCheck();
 			init_step_wait = Server_GetEntry();
 			break;
 		case 6:

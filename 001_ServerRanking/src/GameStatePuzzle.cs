@@ -92,6 +92,7 @@ public class GameStatePuzzle : GameState
 			mPuzzleManager.SetForceLoseCallback(OnForceLose);
 			mPuzzleManager.SetBeforeBoosterFinishedCallback(OnBeforeBoosterFinished);
 			mPuzzleManager.SetBooster6EffectEndCallback(OnBooster6EffectEnd);
+			mPuzzleManager.SetTutorialArrowCallback(OnTutorialArrow);
 		}
 		yield return 0;
 		LoadGameStateFinished();
@@ -146,6 +147,13 @@ public class GameStatePuzzle : GameState
 			break;
 		}
 		mState.Update();
+	}
+
+	// A tutorial step points at a HUD element.
+	public void OnTutorialArrow(Def.TUTORIAL_INDEX index, bool vFlip = false)
+	{
+		GameObject target = mHudManager.GetTutorialArrowTarget(index);
+		mGame.mTutorial.SetTutorialArrow(target.transform.parent.gameObject, target, vFlip);
 	}
 
 	public void OnBeforeBoosterFinished()

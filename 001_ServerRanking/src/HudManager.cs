@@ -27,6 +27,12 @@ public class HudManager : MonoBehaviour
 	{
 		return mMissionButton;
 	}
+
+	// The element a tutorial step points at; nothing is drawn, so the HUD root stands for each.
+	public GameObject GetTutorialArrowTarget(Def.TUTORIAL_INDEX index)
+	{
+		return mRoot;
+	}
 }
 
 public class MPHudManager : MonoBehaviour

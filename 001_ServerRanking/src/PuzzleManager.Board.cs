@@ -46,8 +46,14 @@ public partial class PuzzleManager : MonoBehaviour
 		RefreshNum(pos.x, pos.y);
 	}
 
+	// A tile that is moving or crushing keeps its cell (and its updates); a resting one leaves.
+	public PuzzleTile RemoveCandy(PuzzleTile tile)
+	{
+		return RemoveCandy(tile, tile != null && tile.mState != PuzzleTile.TILE_STATE.STAY && tile.mState != PuzzleTile.TILE_STATE.FLOAT);
+	}
+
 	// toTemp: the tile leaves the board index but keeps its cell (swap, crush, form change, fall).
-	public PuzzleTile RemoveCandy(PuzzleTile tile, bool toTemp = false)
+	public PuzzleTile RemoveCandy(PuzzleTile tile, bool toTemp)
 	{
 		if (tile == null || mCandy == null)
 		{

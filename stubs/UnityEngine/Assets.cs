@@ -34,12 +34,14 @@ namespace UnityEngine
 		}
 		static bool IsArt(Type t)
 		{
-			return typeof(Texture).IsAssignableFrom(t) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Font) || t == typeof(Sprite);
+			// an asset object such as an animation counts as art too
+			return typeof(Texture).IsAssignableFrom(t) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Font) || t == typeof(Sprite) || typeof(ScriptableObject).IsAssignableFrom(t);
 		}
 		static Object Make(string path, Type type)
 		{
 			string name = Path.GetFileName(path);
 			string file = Find(path, false);
+			if (file != null && file.EndsWith(".prefab") && (type == typeof(Object) || type == typeof(GameObject))) return LoadPrefab(file);
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			if (!IsArt(type)) return null;
 			Object o;
@@ -49,6 +51,37 @@ namespace UnityEngine
 			else o = (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
+		}
+
+		// A prefab kept as a plain view (<name>.prefab): one line an object, "path/of/object: Component, Component",
+		// the root first. Its objects are an asset, outside the scene, with their components' default values.
+		static GameObject LoadPrefab(string file)
+		{
+			GameObject root = null;
+			foreach (string line in File.ReadAllLines(file)) {
+				if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+				string[] kv = line.Split(':');
+				string path = kv[0].Trim();
+				GameObject go = new GameObject(Path.GetFileName(path), true);
+				go.mTransform = (Transform)EnginePlayer.NewComponent(typeof(Transform), go);
+				go.mComponents.Add(go.mTransform);
+				if (root == null) root = go;
+				else {
+					Transform parent = path.IndexOf('/') < 0 ? root.mTransform : root.mTransform.Find(Path.GetDirectoryName(path).Replace('\\', '/'));
+					go.mTransform.mParent = parent;
+					parent.mChildren.Add(go.mTransform);
+				}
+				if (kv.Length < 2) continue;
+				foreach (string n in kv[1].Split(',')) {
+					if (n.Trim().Length == 0) continue;
+					Type t = Type.GetType(n.Trim()) ?? Type.GetType("UnityEngine." + n.Trim());
+					Component c = EnginePlayer.NewComponent(t, go);
+					go.mComponents.Add(c);
+					if (c is MonoBehaviour) EnginePlayer.sBehaviours.Remove((MonoBehaviour)c);
+				}
+			}
+			root.name = Path.GetFileNameWithoutExtension(file);
+			return root;
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
