@@ -143,8 +143,8 @@ public class SDGraphics
     {
         // Prefab 指定で画像を取得
         GameObject go = Resources.Load(imageName, typeof(GameObject)) as GameObject;
-        // A missing atlas (art) gives no atlas: the image is then a blank placeholder.
-        UIAtlas atlas = go == null ? null : go.GetComponent<UIAtlas>();
+        // No null check: a missing resource makes go null and this line throws.
+        UIAtlas atlas = go.GetComponent<UIAtlas>();
         return atlas;
     }
 

@@ -189,8 +189,17 @@ public class UIAtlas : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(name) || mSprites == null) return null;
 		foreach (UISpriteData s in mSprites) if (s != null && s.name == name) return s;
+		if (mBlank == null) mBlank = mSprites.Count == 0;
+		if (mBlank == true) {
+			// a blank placeholder atlas (its art is missing) holds a blank sprite for every name asked
+			UISpriteData b = new UISpriteData { name = name, width = 2, height = 2 };
+			mSprites.Add(b);
+			return b;
+		}
 		return null;
 	}
+
+	bool? mBlank;
 }
 
 public class UIFont : MonoBehaviour

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class PuzzleTests : IDisposable
+{
+	public void Dispose()
+	{
+		EnginePlayer.Reset();
+	}
+
+	// The puzzle state as the map starts it, under the first scene's UI root, with a player, options, sound and a companion.
+	static GameStatePuzzle StartStage(int stage, bool tutorialsDone)
+	{
+		EnginePlayer.Reset();
+		EnginePlayer.DataFolder = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
+		Network.NetworkConstants = NetworkConstants_Android.Load();
+		GameObject ui = new GameObject("UI Root (2D)");
+		GameObject cam = new GameObject("Camera");
+		cam.transform.parent = ui.transform;
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<UICamera>();
+		new GameObject("StateUIRoot").transform.parent = ui.transform;
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		GameMain game = SingletonMonoBehaviour<GameMain>.Instance;
+		game.enabled = false;
+		game.mPlayer = Player.CreateForNewPlayer();
+		game.mPlayer.CurrentLevel = stage;
+		if (tutorialsDone)
+			foreach (Def.TUTORIAL_INDEX t in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) game.mPlayer.TutorialComplete(t);
+		game.mOptions = Options.CreateForNewPlayer();
+		game.mCompanionData.Add(new CompanionData());
+		game.mCurrentStage = null;
+		return new GameObject("GameStatePuzzle").AddComponent<GameStatePuzzle>();
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 1200 && !done(); i++) EnginePlayer.RunFrame();
+		Assert.True(done(), "not reached in 1200 frames");
+	}
+
+	static PuzzleManager Play(GameStatePuzzle state)
+	{
+		RunUntil(() => state.mPuzzleManager != null && state.mPuzzleManager.IsMovable());
+		return state.mPuzzleManager;
+	}
+
+	[Fact]
+	public void StageIsReadFromItsJsonAsTheMapLoadsIt()
+	{
+		GameStatePuzzle state = StartStage(1, true);
+		StageData.ClearCache();
+		Dictionary<int, IStageData> got = new Dictionary<int, IStageData>();
+		foreach (int n in new[] { 1, 3, 99 })
+			state.StartCoroutine(StageData.CreateAsync(n, "", (stage, e) => got[stage] = e.StageData));
+		EnginePlayer.RunFrame();
+
+		IStageData s1 = got[1];
+		Assert.Equal(1, s1.StageNumber);
+		Assert.Equal(11, s1.Width);
+		Assert.Equal(11, s1.Height);
+		Assert.Equal(15, s1.LimitMoves);
+		Assert.Equal(Def.STAGE_WIN_CONDITION.SCORE, s1.StageType.ToWin());
+		Assert.Equal(Def.STAGE_LOSE_CONDITION.MOVES, s1.StageType.ToLose());
+		Assert.Equal(500, s1.BronzeScore);
+		Assert.Equal(Def.TILE_KIND.COLOR3, s1.GetTile(1, 1).Kind);
+		Assert.Equal(Def.TILE_KIND.NONE, s1.GetTile(0, 0).Kind);
+		Assert.Equal(Def.TILE_KIND.SPAWN, s1.GetAttributeTile(1, 10).Kind);
+		s1.OverwriteLimitMoves = 30;
+		Assert.Equal(30, s1.LimitMoves);
+
+		IStageData s3 = got[3];
+		Assert.Equal(25, s3.LimitMoves);
+		Assert.Equal(Def.STAGE_WIN_CONDITION.CLEAN, s3.StageType.ToWin());
+		Assert.Equal(Def.TILE_KIND.BLUE_PAPER, s3.GetAttributeTile(5, 5).Next.Kind);
+		Assert.Null(s3.GetAttributeTile(1, 1).Next);
+		Assert.Null(got[99]);
+	}
+
+	[Fact]
+	public void SwapMakingThreeIsCrushedAndScoredOtherwiseSwappedBack()
+	{
+		PuzzleManager pm = Play(StartStage(1, true));
+		Assert.Equal(15, pm.mMoves);
+		PuzzleTile a = pm.GetCandy(3, 3), b = pm.GetCandy(4, 3);
+		Assert.NotEqual(a.getKind(), b.getKind());
+		pm.BeginMove(a, Def.DIR.RIGHT);
+		Assert.False(pm.IsMovable());
+		RunUntil(pm.IsMovable);
+		Assert.Same(a, pm.GetCandy(3, 3));
+		Assert.Same(b, pm.GetCandy(4, 3));
+		Assert.Equal(15, pm.mMoves);
+		Assert.Equal(0, pm.mScore);
+
+		// nothing to swap with beyond the board's edge
+		pm.BeginMove(pm.GetCandy(9, 3), Def.DIR.RIGHT);
+		Assert.True(pm.IsMovable());
+
+		// row 5 reads 1 0 1 0 0: the 0 moved right makes three
+		PuzzleTile c = pm.GetCandy(2, 5);
+		pm.BeginMove(c, Def.DIR.RIGHT);
+		RunUntil(pm.IsMovable);
+		Assert.Equal(14, pm.mMoves);
+		Assert.True(pm.mScore > 0);
+		for (int y = 1; y <= 9; y++)
+			for (int x = 1; x <= 9; x++) {
+				Assert.NotNull(pm.GetCandy(x, y));
+				Assert.NotSame(c, pm.GetCandy(x, y));
+				Assert.False(pm.IsThreeOrMoreGather(new IntVector2(x, y)));
+			}
+	}
+
+	[Fact]
+	public void StageIsWonWhenItsGoalIsMetAndLostWhenItsMovesRunOut()
+	{
+		// one move (the map's override) and a match worth less than the target
+		GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 1;
+		GameStatePuzzle state;
+		try {
+			state = StartStage(1, true);
+			PuzzleManager pm = Play(state);
+			Assert.Equal(1, pm.mMoves);
+			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+			RunUntil(() => state.mIsLose);
+			EnginePlayer.RunFrame();
+		} finally {
+			GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 0;
+		}
+		Assert.Equal(0, state.mPuzzleManager.mMoves);
+		Assert.False(state.mIsWin);
+		Assert.Equal(GameStatePuzzle.STATE.LOSE_DIALOG, state.mState.GetStatus());
+		PlayerStageData psd;
+		Assert.False(GameMain.Instance.mPlayer.GetStageData(1, out psd));
+
+		// the stage the map loaded, its target below one match
+		state = StartStage(1, true);
+		GameMain.Instance.mCurrentStage = StageData.Load(1);
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		PuzzleManager won = Play(state);
+		won.BeginMove(won.GetCandy(2, 5), Def.DIR.RIGHT);
+		RunUntil(() => state.mIsWin);
+		Assert.Equal(14, won.mMoves);
+		Assert.False(state.mIsLose);
+		Assert.True(won.IsGameFinished());
+		Assert.True(GameMain.Instance.mPlayer.GetStageData(1, out psd));
+		Assert.Equal(won.mScore, psd.HightScore);
+
+		// a jelly stage past its target is not won while jelly is left; a match over jelly clears it
+		state = StartStage(3, true);
+		GameMain.Instance.mCurrentStage = StageData.Load(3);
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		PuzzleManager jelly = Play(state);
+		Assert.Equal(9, jelly.GetPaperTiles().Length);
+		jelly.BeginMove(jelly.GetCandy(3, 5), Def.DIR.RIGHT);
+		RunUntil(jelly.IsMovable);
+		for (int i = 0; i < 30; i++) EnginePlayer.RunFrame();
+		Assert.Equal(7, jelly.GetPaperTiles().Length);
+		Assert.True(jelly.mScore >= 50);
+		Assert.False(state.mIsWin);
+		Assert.True(jelly.IsMovable());
+	}
+
+	[Fact]
+	public void TutorialStartsOnceAndItsCompletionIsSavedWithThePlayer()
+	{
+		StartStage(1, false);
+		GameMain game = GameMain.Instance;
+		TutorialManager tut = game.mTutorial;
+		Assert.True(tut.IsTutorialStart(Def.TUTORIAL_INDEX.PROLOGUE));
+		tut.TutorialStart(Def.TUTORIAL_INDEX.PROLOGUE);
+		Assert.True(tut.IsTutorialPlaying());
+		Assert.False(tut.IsTutorialStart(Def.TUTORIAL_INDEX.LEVEL1_AFTER));
+		tut.TutorialComplete(Def.TUTORIAL_INDEX.PROLOGUE);
+		Assert.False(tut.IsTutorialPlaying());
+		Assert.False(tut.IsTutorialStart(Def.TUTORIAL_INDEX.PROLOGUE));
+		Assert.True(tut.IsTutorialStart(Def.TUTORIAL_INDEX.LEVEL1_AFTER));
+
+		game.SavePlayerData(game.mPlayer);
+		game.mPlayer = GameMain.LoadPlayerData(Application.persistentDataPath, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, game.ComicDatas);
+		Assert.True(game.mPlayer.IsTutorialCompleted(Def.TUTORIAL_INDEX.PROLOGUE));
+		Assert.False(new TutorialManager(game).IsTutorialStart(Def.TUTORIAL_INDEX.PROLOGUE));
+		game.mPlayer = Player.CreateForNewPlayer();
+		Assert.True(new TutorialManager(game).IsTutorialStart(Def.TUTORIAL_INDEX.PROLOGUE));
+	}
+
+	[Fact]
+	public void StageTutorialStartsOnceTakesOnlyItsSwapAndIsKeptDone()
+	{
+		GameStatePuzzle state = StartStage(1, false);
+		GameMain game = GameMain.Instance;
+		TutorialManager tut = game.mTutorial;
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<TutorialMessageDialog>() != null);
+		Assert.Equal(Def.TUTORIAL_INDEX.LEVEL1_0, tut.mCurrentTutorial);
+		PuzzleManager pm = state.mPuzzleManager;
+		// the message's Next button, tapped until it closes
+		TutorialMessageDialog message = UnityEngine.Object.FindObjectOfType<TutorialMessageDialog>();
+		RunUntil(() => { if (message != null) message.OnNextPushed(); return tut.mWantMoveTile != null; });
+		Assert.Equal(Def.TUTORIAL_INDEX.LEVEL1_1, tut.mCurrentTutorial);
+		Assert.True(game.mPlayer.IsTutorialCompleted(Def.TUTORIAL_INDEX.LEVEL1_0));
+
+		PuzzleTile a = pm.GetCandy(3, 3);
+		pm.BeginMove(a, Def.DIR.RIGHT);
+		pm.BeginMove(tut.mWantMoveTile, Def.DIR.UP);
+		EnginePlayer.RunFrame();
+		Assert.Same(a, pm.GetCandy(3, 3));
+		Assert.Equal(15, pm.mMoves);
+		pm.BeginMove(tut.mWantMoveTile, tut.mWantMoveDir);
+		RunUntil(() => tut.mCurrentTutorial == Def.TUTORIAL_INDEX.LEVEL1_2);
+		Assert.Equal(14, pm.mMoves);
+		Assert.True(pm.mScore > 0);
+		Assert.True(game.mPlayer.IsTutorialCompleted(Def.TUTORIAL_INDEX.LEVEL1_1));
+		// the next step's swap, then a step that points at the HUD
+		pm.BeginMove(tut.mWantMoveTile, tut.mWantMoveDir);
+		RunUntil(() => tut.mCurrentTutorial == Def.TUTORIAL_INDEX.LEVEL1_3);
+		Assert.NotNull(GameObject.Find("TutorialArrow"));
+
+		// the same player plays the stage again: no tutorial, free play
+		Player player = game.mPlayer;
+		state = StartStage(1, false);
+		GameMain.Instance.mPlayer = player;
+		Play(state);
+		Assert.False(GameMain.Instance.mTutorial.IsTutorialPlaying());
+	}
+}
