@@ -27,14 +27,15 @@ public static class Program
 			if (args[i] == "--data") EnginePlayer.DataFolder = args[i + 1];
 		}
 		LoadFirstScene();
-		if (frames >= 0) {
-			Run(frames);
-			return 0;
+		if (frames >= 0) Run(frames);
+		else {
+			string line;
+			while (!EnginePlayer.QuitRequested && (line = Console.ReadLine()) != null) {
+				if (!Command(line.Trim())) break;
+			}
 		}
-		string line;
-		while (!EnginePlayer.QuitRequested && (line = Console.ReadLine()) != null) {
-			if (!Command(line.Trim())) break;
-		}
+		// The player ends the process, whatever threads the game still runs.
+		Environment.Exit(0);
 		return 0;
 	}
 
@@ -61,7 +62,13 @@ public static class Program
 
 	public static void Run(int frames)
 	{
-		for (int i = 0; i < frames && !EnginePlayer.QuitRequested; i++) EnginePlayer.RunFrame();
+		// in real time, as the player runs them: network answers arrive between frames
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < frames && !EnginePlayer.QuitRequested; i++) {
+			EnginePlayer.RunFrame();
+			int wait = (int)((i + 1) * 1000 * EnginePlayer.FrameTime - clock.ElapsedMilliseconds);
+			if (wait > 0) System.Threading.Thread.Sleep(wait);
+		}
 	}
 
 	// Plain commands in place of a screen: click NAME | frames N | screen | quit

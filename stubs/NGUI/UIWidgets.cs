@@ -182,7 +182,9 @@ public class UIAtlas : MonoBehaviour
 {
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
 
-	public Material spriteMaterial { get; set; }
+	[SerializeField] Material mMaterial;
+	// an atlas whose art is missing has a blank material and texture
+	public Material spriteMaterial { get { return mMaterial ?? (mMaterial = new Material((Shader)null) { mainTexture = new Texture2D(2, 2) }); } set { mMaterial = value; } }
 	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
 
 	public UISpriteData GetSprite(string name)
