@@ -34,6 +34,8 @@ public class PuzzleTests : IDisposable
 		game.mOptions = Options.CreateForNewPlayer();
 		game.mCompanionData.Add(new CompanionData());
 		game.mCurrentStage = null;
+		// the same refills every run
+		UnityEngine.Random.InitState(1);
 		return new GameObject("GameStatePuzzle").AddComponent<GameStatePuzzle>();
 	}
 
