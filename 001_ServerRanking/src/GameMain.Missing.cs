@@ -63,6 +63,7 @@ public partial class GameMain
 			break;
 		case 1:
 			LoadMapPageData();
+			LoadCompanionData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -107,6 +108,20 @@ public partial class GameMain
 		{
 			JALTAROLog.W("Could not read " + name, e);
 		}
+	}
+
+	// Companion table (the device build got it with its downloaded data; GameMain.4 LoadCompanionDatasFromDLC is empty):
+	// Data/CompanionData, a short count then CompanionData records.
+	public void LoadCompanionData()
+	{
+		ReadTable("Data/CompanionData", r => {
+			for (int n = r.ReadShort(), i = 0; i < n; i++)
+			{
+				CompanionData c = new CompanionData();
+				c.deserialize(r);
+				mCompanionData.Add(c);
+			}
+		});
 	}
 
 	// Tips for the loading screen: Data/Tips (kind 1 gimmick, 2 win condition, 5 boot, others general) and Data/TipsCharacter.

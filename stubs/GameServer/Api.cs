@@ -140,7 +140,7 @@ namespace GameServer
 				return new Dictionary<string, object> {
 					{ "time", Now }, { "uuid", me.Uuid }, { "is_guid", 1 }, { "supportid", me.SupportId },
 					{ "av", 1560 }, { "iv", 1560 }, { "afu", 0 }, { "asto", 0 }, { "arck", 1 },
-					{ "gifrq", 60 }, { "rkr_frq", 60 }, { "sptfrq", 60 }, { "log", 0 }, { "mnt_mode", 0 },
+					{ "gifrq", 60 }, { "rkr_frq", 60 }, { "sptfrq", 60 }, { "log", 2 }, { "mnt_mode", 0 },
 					{ "trans_flag", 1 }, { "trans_mode", 1 }, { "ranking_flag", 1 }, { "admov_enable", 0 }, { "quiz_gem", 0 },
 				};
 			case "register.php":

@@ -39,6 +39,7 @@ namespace GameServer
 					default: Console.Error.WriteLine("usage: --port N --tls-port M --data DIR [--pfx FILE] | --write-constants PATH | --make-cert PFX"); return 2;
 				}
 			}
+			Host.LogRequests = true;
 			Host host = Host.Start(port, tlsPort, data, pfx);
 			Console.WriteLine("GameServer listening on http://127.0.0.1:{0}/ and https://127.0.0.1:{1}/ (data {2})", port, tlsPort, host.Api.DataDir);
 			host.App.WaitForShutdownAsync().GetAwaiter().GetResult();
@@ -87,6 +88,7 @@ namespace GameServer
 	// Runs the stand-in in this process (tests) or from Main.
 	public class Host : IDisposable
 	{
+		public static bool LogRequests;
 		public WebApplication App;
 		public Api Api;
 
@@ -106,6 +108,8 @@ namespace GameServer
 				}
 			});
 			h.App = builder.Build();
+			// each request and its answer's status, on this program's output
+			h.App.Use(async (ctx, next) => { await next(); if (LogRequests) Console.WriteLine("GameServer: {0} {1} -> {2}", ctx.Request.Method, ctx.Request.Path, ctx.Response.StatusCode); });
 			h.App.Run(h.Api.Handle);
 			h.App.StartAsync().GetAwaiter().GetResult();
 			return h;

@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The start as the program runs it: first scene, boot against the game-server stand-in, title, start button, map's first page.
+public class BootTests : IDisposable
+{
+	readonly string mData = Directory.CreateTempSubdirectory().FullName;
+	readonly GameServer.Host mHost;
+
+	public BootTests()
+	{
+		EnginePlayer.Reset();
+		EnginePlayer.DataFolder = mData;
+		mHost = GameServer.Host.Start(18080, 18443);
+		typeof(Server).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	public void Dispose()
+	{
+		// the game's own unsubscribing from Server's static events, as on quit
+		typeof(GameMain).GetMethod("TermNetwork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameMain.Instance, null);
+		EnginePlayer.Reset();
+		// the boot's singletons (GameMain, Network, LoadingManager...) stay in their statics: clear them for the next test
+		foreach (Type t in typeof(GameMain).Assembly.GetTypes())
+			if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(SingletonMonoBehaviour<>))
+				t.BaseType.GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// and a request still in flight keeps its kind marked busy
+		((System.Collections.IDictionary)typeof(Server).GetField("mConnectFlags", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		mHost.Dispose();
+		Directory.Delete(mData, true);
+	}
+
+	static void Until(Func<bool> done, string what)
+	{
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!done() && sw.ElapsedMilliseconds < 60000) {
+			EnginePlayer.RunFrame();
+			Thread.Sleep(1);
+		}
+		Assert.True(done(), what);
+	}
+
+	[Fact]
+	public void BootReachesTitleThenMap()
+	{
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		Assert.Equal(GameStateMain.GAME_STATE.TITLE, main.mCurrentGameState);
+		Assert.True((bool)typeof(GameMain).GetField("IsSucessOfServerGetEntry", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "getEntry failed");
+		Assert.Equal("c00", GameMain.Instance.mCompanionData[0].name);
+
+		// the button answers once the title has faded in: tap until it leaves
+		Until(() => {
+			GameObject b = GameObject.Find("StartButton");
+			if (b != null) UICamera.Click(b);
+			return main.mCurrentGameState == GameStateMain.GAME_STATE.MAP && main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
+		}, "no map");
+		// the first map page, read from Data/MapPage
+		Assert.Equal(0, ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
+	}
+}
