@@ -63,5 +63,14 @@ public class BootTests : IDisposable
 		}, "no map");
 		// the first map page, read from Data/MapPage
 		Assert.Equal(0, ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
+
+		// stage 1's button, placed from the route animation's level_1 part: the map hit-tests it from the raw touch, so its press is sent as its own callback
+		GameObject stage = GameObject.Find("level_1");
+		Assert.NotNull(stage);
+		// a new player's map first plays the prologue, whose tutorial points at stage 1
+		Until(() => GameMain.Instance.mTutorial.IsTutorialPlaying(), "no prologue tutorial");
+		stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
+		// the level info dialog opens (its play button waits for the HUD rule atlas from the downloaded asset bundles, absent here)
+		Until(() => GameObject.Find("StageInfoDialog") != null && GameObject.Find("StageInfoDialog").GetComponent<LevelInfoDialog>() != null, "no level info");
 	}
 }

@@ -64,6 +64,7 @@ public partial class GameMain
 		case 1:
 			LoadMapPageData();
 			LoadCompanionData();
+			LoadAccessoryData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -120,6 +121,19 @@ public partial class GameMain
 				CompanionData c = new CompanionData();
 				c.deserialize(r);
 				mCompanionData.Add(c);
+			}
+		});
+	}
+
+	// Accessory table (also downloaded data on the device): Data/AccessoryData, a short count then MapAccessoryData records; entry 0 stands for "none".
+	public void LoadAccessoryData()
+	{
+		ReadTable("Data/AccessoryData", r => {
+			for (int n = r.ReadShort(), i = 0; i < n; i++)
+			{
+				MapAccessoryData a = new MapAccessoryData();
+				a.deserialize((JALTAROResourceBinaryReader)r);
+				mAccessoryData.Add(a);
 			}
 		});
 	}

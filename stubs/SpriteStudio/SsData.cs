@@ -15,6 +15,26 @@ public class SsAnimation : ScriptableObject
 	public string OriginalPath;
 	public bool hvFlipForImageOnly;
 	public int ImportedTime, ImportedTimeHigh;
+
+	// A plain view (<name>.anim): one line a part, "name x y scale", values of frame 0 (y down as in the tool).
+	public static SsAnimation Read(string file)
+	{
+		SsAnimation a = CreateInstance<SsAnimation>();
+		List<SsPartRes> parts = new List<SsPartRes>();
+		foreach (string line in System.IO.File.ReadAllLines(file)) {
+			string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length < 3 || w[0].StartsWith("#")) continue;
+			float s = w.Length > 3 ? float.Parse(w[3], System.Globalization.CultureInfo.InvariantCulture) : 1f;
+			SsPartRes p = new SsPartRes { AnimeRes = a, Name = w[0], MyId = parts.Count, FrameNum = 1 };
+			p.PosXValues = new[] { new SsFloatAttrValue { Value = float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture) } };
+			p.PosYValues = new[] { new SsFloatAttrValue { Value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture) } };
+			p.ScaleXValues = new[] { new SsFloatAttrValue { Value = s } };
+			p.ScaleYValues = new[] { new SsFloatAttrValue { Value = s } };
+			parts.Add(p);
+		}
+		a.PartList = parts.ToArray();
+		return a;
+	}
 }
 
 public class SsImageFile

@@ -42,6 +42,7 @@ namespace UnityEngine
 			string name = Path.GetFileName(path);
 			string file = Find(path, false);
 			if (file != null && file.EndsWith(".prefab") && (type == typeof(Object) || type == typeof(GameObject))) return LoadPrefab(file);
+			if (file != null && file.EndsWith(".anim") && type == typeof(SsAnimation)) { SsAnimation a = SsAnimation.Read(file); a.name = name; return a; }
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			if (!IsArt(type)) return null;
 			Object o;
