@@ -1,16 +1,14 @@
 using System;
 using System.IO;
-using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 
 // Reads the one file stored in a password-protected zip (as JALTAROZippedOneFileBinaryWriter writes it).
-public class JALTAROZippedOneFileBinaryReader : JALTAROBinaryReader
+public class JALTAROZippedOneFileBinaryReader : JALTAROMemoryBinaryReader
 {
-	private MemoryStream mStream;
+	public JALTAROZippedOneFileBinaryReader(string path, string password) : base(ReadEntry(path, password), path) { }
 
-	public JALTAROZippedOneFileBinaryReader(string path, string password)
+	private static byte[] ReadEntry(string path, string password)
 	{
-		mPath = path;
 		byte[] data = null;
 		using (ZipFile zip = new ZipFile(path))
 		{
@@ -37,17 +35,6 @@ public class JALTAROZippedOneFileBinaryReader : JALTAROBinaryReader
 		{
 			throw new IOException("No file in zip: " + path);
 		}
-		mStream = new MemoryStream(data, false);
-		Reader = new BinaryReader(mStream, Encoding.UTF8);
-	}
-
-	public override void Close()
-	{
-		base.Close();
-		if (mStream != null)
-		{
-			mStream.Close();
-			mStream = null;
-		}
+		return data;
 	}
 }
