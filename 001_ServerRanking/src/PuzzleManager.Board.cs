@@ -786,7 +786,8 @@ public partial class PuzzleManager : MonoBehaviour
 			d.name = kind.ToString();
 			d.tileType = Array.IndexOf(ATTRIBUTE_KINDS, kind) >= 0 ? TileData.TILE_TYPE.ATTRIBUTE : TileData.TILE_TYPE.NORMAL;
 			d.throughType = Array.IndexOf(THROUGH_KINDS, kind) >= 0 ? TileData.THROUGH_TYPE.THROUGH : TileData.THROUGH_TYPE.NOTTHROUGH;
-			d.animationType = TileData.ANIMATION_TYPE.ANIMATION;
+			// the board's background cells are still pictures
+			d.animationType = kind == Def.TILE_KIND.NORMAL || kind == Def.TILE_KIND.EDGE ? TileData.ANIMATION_TYPE.NOTANIMATION : TileData.ANIMATION_TYPE.ANIMATION;
 			for (int f = 0; f < d.imageNames.Length; f++)
 			{
 				d.imageIndecies[f] = (short)i;

@@ -3,8 +3,11 @@
 namespace UnityEngine
 {
 	using System;
+	using System.Collections;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.IO;
+	using System.Reflection;
 	using System.Text;
 
 	public static class Resources
@@ -44,6 +47,20 @@ namespace UnityEngine
 			if (file != null && file.EndsWith(".prefab") && (type == typeof(Object) || type == typeof(GameObject))) return LoadPrefab(file);
 			if (file != null && file.EndsWith(".anim") && type == typeof(SsAnimation)) { SsAnimation a = SsAnimation.Read(file); a.name = name; return a; }
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+			return Blank(type, name);
+		}
+
+		// A prefab kept as a plain view (<name>.prefab): its objects are an asset, outside the scene.
+		static GameObject LoadPrefab(string file)
+		{
+			GameObject root = View.Read(File.ReadAllLines(file), false)[0];
+			root.name = Path.GetFileNameWithoutExtension(file);
+			return root;
+		}
+
+		// A blank placeholder for missing art of that type, or null for a type that is no art.
+		internal static Object Blank(Type type, string name)
+		{
 			if (!IsArt(type)) return null;
 			Object o;
 			if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(2, 2);
@@ -52,37 +69,6 @@ namespace UnityEngine
 			else o = (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
-		}
-
-		// A prefab kept as a plain view (<name>.prefab): one line an object, "path/of/object: Component, Component",
-		// the root first. Its objects are an asset, outside the scene, with their components' default values.
-		static GameObject LoadPrefab(string file)
-		{
-			GameObject root = null;
-			foreach (string line in File.ReadAllLines(file)) {
-				if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
-				string[] kv = line.Split(':');
-				string path = kv[0].Trim();
-				GameObject go = new GameObject(Path.GetFileName(path), true);
-				go.mTransform = (Transform)EnginePlayer.NewComponent(typeof(Transform), go);
-				go.mComponents.Add(go.mTransform);
-				if (root == null) root = go;
-				else {
-					Transform parent = path.IndexOf('/') < 0 ? root.mTransform : root.mTransform.Find(Path.GetDirectoryName(path).Replace('\\', '/'));
-					go.mTransform.mParent = parent;
-					parent.mChildren.Add(go.mTransform);
-				}
-				if (kv.Length < 2) continue;
-				foreach (string n in kv[1].Split(',')) {
-					if (n.Trim().Length == 0) continue;
-					Type t = Type.GetType(n.Trim()) ?? Type.GetType("UnityEngine." + n.Trim());
-					Component c = EnginePlayer.NewComponent(t, go);
-					go.mComponents.Add(c);
-					if (c is MonoBehaviour) EnginePlayer.sBehaviours.Remove((MonoBehaviour)c);
-				}
-			}
-			root.name = Path.GetFileNameWithoutExtension(file);
-			return root;
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -125,6 +111,99 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
+	// A plain view: one line an object, "path/of/object: Component, Component" (components with default values),
+	// or a field line "path/of/object: Component.field = VALUE" (VALUE "@path" another object of the view, "@" its root,
+	// "@a, @b" an array or list; else text converted to the field's type). "#" starts a comment. Its objects are assets,
+	// outside the scene. A prefab has one root, its first line; in an asset bundle each path without "/" starts an asset.
+	internal static class View
+	{
+		public static List<GameObject> Read(IEnumerable<string> lines, bool manyRoots)
+		{
+			List<GameObject> roots = new List<GameObject>();
+			Dictionary<string, GameObject> paths = null;
+			List<Action> fields = new List<Action>();
+			foreach (string line in lines) {
+				int colon = line.IndexOf(':');
+				if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+				string path = (colon < 0 ? line : line.Substring(0, colon)).Trim(), rest = colon < 0 ? "" : line.Substring(colon + 1);
+				if (paths == null || !paths.ContainsKey(path)) {
+					if (roots.Count == 0 || manyRoots && path.IndexOf('/') < 0) {
+						roots.Add(New(path, null));
+						paths = new Dictionary<string, GameObject> { { "", roots[roots.Count - 1] }, { path, roots[roots.Count - 1] } };
+					} else {
+						// in a bundle a child's path may start with its asset's name
+						string rel = manyRoots && path.StartsWith(paths[""].name + "/") ? path.Substring(path.IndexOf('/') + 1) : path;
+						int slash = rel.LastIndexOf('/');
+						paths[path] = New(Path.GetFileName(rel), slash < 0 ? paths[""].mTransform : paths[""].mTransform.Find(rel.Substring(0, slash)));
+					}
+				}
+				GameObject go = paths[path];
+				int eq = rest.IndexOf('=');
+				if (eq >= 0) {
+					Dictionary<string, GameObject> view = paths;
+					string field = rest.Substring(0, eq).Trim(), value = rest.Substring(eq + 1).Trim();
+					fields.Add(() => SetField(go, field, value, view));
+					continue;
+				}
+				foreach (string n in rest.Split(',')) {
+					if (n.Trim().Length == 0) continue;
+					Type t = Type.GetType(n.Trim()) ?? Type.GetType("UnityEngine." + n.Trim());
+					Component c = EnginePlayer.NewComponent(t, go);
+					go.mComponents.Add(c);
+					if (c is MonoBehaviour) EnginePlayer.sBehaviours.Remove((MonoBehaviour)c);
+				}
+			}
+			foreach (Action f in fields) f();
+			return roots;
+		}
+
+		static GameObject New(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name, true);
+			go.mTransform = (Transform)EnginePlayer.NewComponent(typeof(Transform), go);
+			go.mComponents.Add(go.mTransform);
+			if (parent != null) { go.mTransform.mParent = parent; parent.mChildren.Add(go.mTransform); }
+			return go;
+		}
+
+		// "Component.field": a field or property of that component of go, from its declaring type up.
+		static void SetField(GameObject go, string spec, string value, Dictionary<string, GameObject> view)
+		{
+			int dot = spec.LastIndexOf('.');
+			string type = spec.Substring(0, dot).Trim(), name = spec.Substring(dot + 1).Trim();
+			Component c = go.mComponents.Find(x => x.GetType().Name == type || x.GetType().FullName == type);
+			if (c == null) throw new InvalidDataException("view: " + go.name + " has no " + type);
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			for (Type t = c.GetType(); t != null; t = t.BaseType) {
+				FieldInfo f = t.GetField(name, all);
+				if (f != null) { f.SetValue(c, Value(f.FieldType, value, view)); return; }
+				PropertyInfo p = t.GetProperty(name, all);
+				if (p != null && p.CanWrite) { p.SetValue(c, Value(p.PropertyType, value, view)); return; }
+			}
+			throw new InvalidDataException("view: " + type + " has no field " + name);
+		}
+
+		static object Value(Type type, string value, Dictionary<string, GameObject> view)
+		{
+			if (!value.StartsWith("@")) {
+				if (type.IsEnum) return Enum.Parse(type, value);
+				return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+			}
+			bool many = type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+			Type one = type.IsArray ? type.GetElementType() : many ? type.GetGenericArguments()[0] : type;
+			IList items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(one));
+			foreach (string r in value.Split(',')) {
+				GameObject go = view[r.Trim().Substring(1).Trim()];
+				items.Add(one == typeof(GameObject) ? go : one == typeof(Transform) ? go.mTransform : (object)go.GetComponent(one));
+			}
+			if (!many) return items[0];
+			if (!type.IsArray) return items;
+			Array a = Array.CreateInstance(one, items.Count);
+			items.CopyTo(a, 0);
+			return a;
+		}
+	}
+
 	public class ResourceRequest : AsyncOperation
 	{
 		readonly Object mAsset;
@@ -150,22 +229,46 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
+	// A bundle file is a plain view (View) whose first line is "# asset bundle (plain view)": each asset is an object
+	// with its children, built once on opening; art named by an asset is a blank placeholder. Any other file is no bundle.
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) { return null; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(); }
-		public T LoadAsset<T>(string name) where T : Object { return null; }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(); }
-		public void Unload(bool unloadAllLoadedObjects) { mDestroyed = true; }
+		public const string Header = "# asset bundle (plain view)";
+		readonly List<GameObject> mAssets;
+		AssetBundle(List<GameObject> assets) { mAssets = assets; }
+
+		public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
+		public static AssetBundle LoadFromMemory(byte[] binary)
+		{
+			string[] lines = new TextAsset(binary ?? new byte[0]).text.Replace("\r\n", "\n").Split('\n');
+			return lines[0].Trim() == Header ? new AssetBundle(View.Read(lines, true)) : null;
+		}
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(LoadFromFile(path)); }
+		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+		public Object LoadAsset(string name, Type type)
+		{
+			GameObject go = mDestroyed ? null : mAssets.Find(a => string.Equals(a.name, name, StringComparison.OrdinalIgnoreCase));
+			if (go == null) return null;
+			if (type.IsAssignableFrom(typeof(GameObject))) return go;
+			if (typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			return Resources.Blank(type, go.name);
+		}
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name)); }
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			mDestroyed = true;
+			if (unloadAllLoadedObjects) foreach (GameObject a in mAssets) EnginePlayer.DestroyNow(a);
+		}
 	}
-	public class AssetBundleRequest : AsyncOperation
+	public class AssetBundleRequest : ResourceRequest
 	{
-		public Object asset { get { return null; } }
+		internal AssetBundleRequest(Object asset) : base(asset) { }
 	}
 	public class AssetBundleCreateRequest : AsyncOperation
 	{
-		public AssetBundle assetBundle { get { return null; } }
+		readonly AssetBundle mBundle;
+		internal AssetBundleCreateRequest(AssetBundle bundle) { mBundle = bundle; }
+		public AssetBundle assetBundle { get { return mBundle; } }
 	}
 
 	public enum TextureFormat { ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's and the device's part of the jobs: views, downloaded bundles, touches, pause and quit, the device's id.
+public class EngineTests : IDisposable
+{
+	readonly string mData = Directory.CreateTempSubdirectory().FullName;
+
+	public EngineTests()
+	{
+		EnginePlayer.Reset();
+		EnginePlayer.DataFolder = mData;
+	}
+
+	public void Dispose()
+	{
+		EnginePlayer.Reset();
+		Directory.Delete(mData, true);
+	}
+
+	// GameMain as the first scene wakes it (its screen set up from the UI camera), its boot not run
+	static GameMain Game()
+	{
+		GameObject cam = new GameObject("Camera");
+		cam.transform.parent = new GameObject("UI Root (2D)").transform;
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<UICamera>();
+		GameMain game = SingletonMonoBehaviour<GameMain>.Instance;
+		game.enabled = false;
+		return game;
+	}
+
+	[Fact]
+	public void LoadingTipIsLaidOutOnTheAnchorsOfItsView()
+	{
+		GameMain game = Game();
+		game.LoadTipsData();
+		GameObject root = new GameObject("UIRoot");
+		TipsMaker boot = TipsMaker.Make(root, game.Tips.GetPlayTipsData(SDTips.TipsDispScene.STARTUP), game.Tips.GetPlayTipsCharacterData());
+		TipsMaker other = TipsMaker.Make(root, game.Tips.GetPlayTipsData(SDTips.TipsDispScene.STARTUP), game.Tips.GetPlayTipsCharacterData());
+		EnginePlayer.RunFrame();
+		// each copy's anchors are its own objects, and the boot tip's texts moved onto them
+		Assert.Same(boot.transform, boot.BootDescAnchor.transform.parent);
+		Assert.NotSame(boot.BootDescAnchor, other.BootDescAnchor);
+		Assert.Same(boot.BootDescAnchor.transform, boot.Labels["Desc"].transform.parent);
+		Assert.Same(boot.BootAnchor.transform, boot.Labels["Title"].transform.parent);
+		Assert.NotEqual("", boot.Labels["Desc"].text);
+	}
+
+	[Fact]
+	public void DownloadedAtlasBundleOpensAndAnythingElseIsNoBundle()
+	{
+		Game();
+		string dir = Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset");
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, Res.IMAGE.HUDRULE.ToAssetBundleName()), "# asset bundle (plain view)\nHudRuleAtlas: UIAtlas\nHudRuleAtlas/Part: UISprite\nOther: UIAtlas\n");
+		JALTAROImage got = null;
+		SDGraphics.LoadImageFromAssetBundle(Res.IMAGE.HUDRULE, "HudRuleAtlas", img => got = img);
+		for (int i = 0; i < 5; i++) EnginePlayer.RunFrame();
+		Assert.NotNull(got);
+
+		// a file that is no bundle opens as none, as a missing one does
+		File.WriteAllText(Path.Combine(dir, "plain.dat"), "HudRuleAtlas: UIAtlas\n");
+		Assert.Null(AssetBundle.LoadFromFile(Path.Combine(dir, "plain.dat")));
+		Assert.Null(AssetBundle.LoadFromFile(Path.Combine(dir, "missing.dat")));
+		AssetBundle b = AssetBundle.LoadFromFile(Path.Combine(dir, Res.IMAGE.HUDRULE.ToAssetBundleName()));
+		Assert.NotNull(b.LoadAsset<GameObject>("HudRuleAtlas").transform.Find("Part").GetComponent<UISprite>());
+		Assert.Null(b.LoadAsset<GameObject>("Missing"));
+	}
+}
