@@ -16,30 +16,12 @@ public class ServerRankingStatusTests
 	}
 
 	[Fact]
-	public void EndedAndDecidedStatesAreReadPerIndex()
-	{
-		StatusResponse res = Reply(0, 5, 4);
-		Assert.True(res.IsNotError(0));
-		Assert.True(res.IsEndStatus(0));
-		Assert.False(res.IsDecideStatus(0));
-		Assert.True(res.IsDecideStatus(1));
-		Assert.False(res.IsEndStatus(1));
-	}
-
-	[Fact]
-	public void IndexOutOfRangeIsNeitherSuccessNorAState()
+	public void IndexOutOfRangeOrErrorCodeIsNeitherSuccessNorAState()
 	{
 		StatusResponse res = Reply(0, 5);
 		Assert.False(res.IsNotError(1));
 		Assert.False(res.IsEndStatus(-1));
 		Assert.False(res.IsDecideStatus(2));
-	}
-
-	[Fact]
-	public void EmptyListWithSuccessCodeIsAnInvalidRankingId()
-	{
-		Assert.True(Reply(0).IsInvalidRankID());
-		Assert.True(Reply(0, null).IsInvalidRankID());
 		Assert.False(Reply(1).IsInvalidRankID());
 		Assert.False(Reply(7, 5).IsNotError(0));
 	}

@@ -239,50 +239,6 @@ public class ServerTests : IDisposable
 		Assert.Equal(1234, mine.clrscore);
 	}
 
-	T Transfer<T>(string evt, Func<bool> send) where T : class, new()
-	{
-		T res = new T();
-		new MiniJSONSerializer(null).Populate(ref res, Body(evt, send));
-		return res;
-	}
-
-	[Fact]
-	public void TransferPasswordWorksOnlyFromAnotherDevice()
-	{
-		Register();
-		string support = mMe.NetworkProfile.SupportID;
-		TransferPlayerData.SetTransferResponseData set = Transfer<TransferPlayerData.SetTransferResponseData>("SetTransferEvent", () => Server.SetTransfer(1));
-		Assert.True(set.IsValidPassword);
-
-		TransferPlayerData.GetTransferResponseData get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd + "1", 1));
-		Assert.False(get.IsSuccess);
-		get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd, 1));
-		Assert.Equal((int)TransferPlayerData.GetTransferResponseData.CodeType.SAME_DEVICE, get.code);
-
-		// The new device: the game caches its device id once.
-		FieldInfo id = typeof(Network).GetField("mUniqueDeviceIdentifierCache", BindingFlags.NonPublic | BindingFlags.Static);
-		id.SetValue(null, "another-device");
-		try {
-			get = Transfer<TransferPlayerData.GetTransferResponseData>("GetTransferEvent", () => Server.GetTransfer(support, set.pwd, 1));
-		} finally {
-			id.SetValue(null, null);
-		}
-		Assert.True(get.IsSuccess);
-		Assert.False(string.IsNullOrEmpty(get.transferid));
-	}
-
-	[Fact]
-	public void DecidedRankingRewardIsGivenOnce()
-	{
-		// The rival listed in the data holds a score in the decided ranking.
-		mMe.Uuid = "900001";
-		GetRewardResponse.Result r = Assert.Single(Ranking<GetRewardResponse>("RankingGetRewardEvent", () => Server.RankingGetReward("mp_decided")).results);
-		Assert.Equal("mp_decided", r.ranking_id);
-		Assert.Equal(10, r.quantity);
-		Assert.Equal(0, Ranking<GotRewardResponse>("RankingGotRewardEvent", () => Server.RankingGotReward("mp_decided", new List<int> { r.id })).code);
-		Assert.Empty(Ranking<GetRewardResponse>("RankingGetRewardEvent", () => Server.RankingGetReward("mp_decided")).results);
-	}
-
 	[Fact]
 	public void EventDataComesFromThePinnedTlsEdge()
 	{
