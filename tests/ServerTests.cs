@@ -158,7 +158,8 @@ public class ServerTests : IDisposable
 		NetworkProfile p = mMe.NetworkProfile;
 		Assert.Equal(1, p.IsGuid);
 		Assert.False(string.IsNullOrEmpty(uuid));
-		Assert.False(string.IsNullOrEmpty(p.SupportID));
+		// The transfer screen takes a 6-character support id.
+		Assert.Equal(6, p.SupportID.Length);
 		Assert.Equal(1, p.ranking_flag);
 
 		mMe.Uuid = uuid;
@@ -208,6 +209,7 @@ public class ServerTests : IDisposable
 		Assert.Equal("900001", got.FromID);
 		Assert.Equal(3, got.ItemID);
 		Assert.Equal(4, got.Quantity);
+		Assert.Equal(DateTime.UtcNow.Year, got.RemoteTime.Year);
 		Send("GotGiftEvent", new Action<int, Server.GetGiftKind>((x, k) => mResult = x), () => Server.GotGift(Server.GetGiftKind.GIFT, new List<string> { got.RemoteID }));
 		Assert.Equal(Server.SUCCESS, mResult);
 		Assert.Empty(fetch());

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: answers each request the game sends, keeping what it was sent in memory; content files come from the data folder.
+// Stand-in for the game's servers: answers each request the game sends through its own handler, keeping what it was sent (in a state file when one is given); content files come from the data folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,7 +18,6 @@ namespace GameServer
 	{
 		public string Uuid, Ud, SupportId, HiveId, Name, Password, TransferId;
 		public byte[] Save, Meta;
-		public long TotalScore;
 		public Dictionary<string, long> Totals = new Dictionary<string, long>();
 		public HashSet<int> GotRewards = new HashSet<int>();
 	}
@@ -32,29 +31,114 @@ namespace GameServer
 		public bool Got;
 	}
 
-	public class Api
+	// What the servers keep between runs.
+	public class State
+	{
+		public List<Player> Players = new List<Player>();
+		public List<Gift> Gifts = new List<Gift>();
+		// "s<stage>:<uuid>" / "e<stage>:<uuid>" (event stages): best clear score and the stage's metadata.
+		public Dictionary<string, int> StageScores = new Dictionary<string, int>();
+		public Dictionary<string, byte[]> StageMeta = new Dictionary<string, byte[]>();
+		public List<string> Journals = new List<string>();
+		public int NextUuid = 100001, NextHive = 2000001, NextGift = 1;
+	}
+
+	// One request: its parameters (query and form), uploaded files, JSON body, and the player its device id names.
+	public class Call
+	{
+		public string Key;
+		public Dictionary<string, string> P = new Dictionary<string, string>();
+		public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+		public JsonObject Json;
+		public Player Me;
+		public int Status = 200;
+		public string Type = "text/plain; charset=utf-8";
+
+		public string this[string k]
+		{
+			get { string v; return P.TryGetValue(k, out v) && v != null ? v : ""; }
+		}
+
+		public int Int(string k)
+		{
+			int i;
+			return int.TryParse(this[k], out i) ? i : 0;
+		}
+	}
+
+	public partial class Api
 	{
 		public string DataDir;
+		public string StateFile;
+		public State S = new State();
+		// Analytics records (cram): "name key=value ...", kept in arrival order.
+		public List<string> Analytics = new List<string>();
+		// The game's requests by path (the version folder left out), e.g. "app/getEntry.php".
+		public readonly Dictionary<string, Func<Call, object>> Handlers = new Dictionary<string, Func<Call, object>>();
 		readonly object mLock = new object();
-		readonly List<Player> mPlayers = new List<Player>();
-		readonly List<Gift> mGifts = new List<Gift>();
-		readonly Dictionary<string, int> mStageScores = new Dictionary<string, int>();
-		int mNextUuid = 100001, mNextGift = 1;
+		static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true };
+		const string Letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+		readonly Random mRandom = new Random();
 
-		public Api(string dataDir)
+		public Api(string dataDir, string stateFile = null)
 		{
 			DataDir = dataDir;
+			StateFile = stateFile;
+			if (stateFile != null && System.IO.File.Exists(stateFile))
+			{
+				S = JsonSerializer.Deserialize<State>(System.IO.File.ReadAllText(stateFile), StateJson);
+			}
 			// Rival scores listed in rankings.json stand in for other players.
 			foreach (JsonNode r in JsonNode.Parse(DataText("rankings.json"))["rankings"].AsArray())
 			{
 				foreach (JsonNode s in r["scores"] as JsonArray ?? new JsonArray())
 				{
 					string uuid = (string)s["uuid"];
-					Player pl = mPlayers.FirstOrDefault(x => x.Uuid == uuid);
-					if (pl == null) pl = NewPlayer(uuid, null);
+					Player pl = S.Players.FirstOrDefault(x => x.Uuid == uuid) ?? NewPlayer(uuid, null);
 					pl.Totals[(string)r["ranking_id"]] = (long)s["total_score"];
 				}
 			}
+			Handlers["app/getEntry.php"] = GetEntry;
+			Handlers["account/register.php"] = Register;
+			Handlers["account/updateHiveid.php"] = Register;
+			Handlers["event/getGameInfo.php"] = c => Json(c, Timed(DataText("gameinfo.json")));
+			Handlers["event/getEventSchedule.php"] = c => Json(c, Timed(DataText("schedule.json")));
+			Handlers["app/setToken.php"] = c => c.Me == null ? "0" : "1";
+			Handlers["app/setGameStateCheck.php"] = c => c.Me == null ? "0" : "1";
+			Handlers["app/setBackupData.php"] = SetBackup;
+			Handlers["app/setForceGameState.php"] = SetBackup;
+			Handlers["app/getMetadata.php"] = c => Find(c["tgt_uuid"])?.Meta ?? new byte[0];
+			Handlers["app/giveGift.php"] = GiveGift;
+			Handlers["app/giveGiftAll.php"] = GiveGift;
+			Handlers["app/getGifts.php"] = GetGifts;
+			Handlers["app/gotGifts.php"] = GotGifts;
+			// Support, campaign and reward gifts: the servers here hand out none.
+			Handlers["app/getSupport.php"] = c => Json(c, "[]");
+			Handlers["campaign/getCampaignValue.php"] = c => Json(c, "[]");
+			Handlers["reward/getRewardValue.php"] = c => Json(c, "[]");
+			Handlers["app/gotSupport.php"] = c => "1";
+			Handlers["campaign/gotCampaignValue.php"] = c => "1";
+			Handlers["reward/gotRewardValue.php"] = c => "1";
+			// Purchases: the receipt is never valid here, so nothing is bought through the stand-in.
+			Handlers["bijin/malta_iap.php"] = c => "0";
+			Handlers["app/setJournal.php"] = c => { S.Journals.Add(c["uuid"] + " " + c["rcpt"]); return "1"; };
+			Handlers["app/deleteJournal.php"] = c => "1";
+			Handlers["app/getFriendListFB.php"] = c => Json(c, "[]");
+			Handlers["app/getFriendListGC.php"] = c => Json(c, "[]");
+			Handlers["app/getFriendListGP.php"] = c => Json(c, "[]");
+			Handlers["app/setStgClearData.php"] = c => SetStageClear(c, "s", c["stg"]);
+			Handlers["app/setEvtStgClearData.php"] = c => SetStageClear(c, "e", c["estg"]);
+			Handlers["app/getStgRankingDataForUuid.php"] = StageRanking;
+			Handlers["app/getStgMetadata.php"] = c => StageMeta(c, "s");
+			Handlers["app/getEvtStgMetadata.php"] = c => StageMeta(c, "e");
+			Handlers["app/accomplishResult.php"] = c => "1";
+			Handlers["transfer/app/setTransfer.php"] = SetTransfer;
+			Handlers["transfer/app/getTransfer.php"] = GetTransfer;
+			Handlers["app/getBackupData.php"] = c => S.Players.FirstOrDefault(x => x.TransferId != null && x.TransferId == c["transferid"])?.Save ?? new byte[0];
+			Handlers["transfer/app/gotTransfer.php"] = GotTransfer;
+			Handlers["app/updateTransferStatus.php"] = c => S.Players.Any(x => x.TransferId != null && x.TransferId == c["transferid"]) ? "1" : "0";
+			Handlers["transfer/app/logTransfer.php"] = c => { Record("transfer state=" + c["state"]); return "1"; };
+			Handlers["transfer/app/clearTransfer.php"] = c => { if (c.Me != null) { c.Me.Password = null; c.Me.TransferId = null; } return "1"; };
 		}
 
 		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -62,226 +146,294 @@ namespace GameServer
 		public async Task Handle(HttpContext ctx)
 		{
 			string path = ctx.Request.Path.Value ?? "/";
-			Dictionary<string, string> p = new Dictionary<string, string>();
-			Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
-			JsonObject json = null;
-			foreach (var q in ctx.Request.Query) p[q.Key] = q.Value[0];
+			Call c = new Call();
+			foreach (var q in ctx.Request.Query) c.P[q.Key] = q.Value[0];
 			if (HttpMethods.IsPost(ctx.Request.Method))
 			{
 				string ct = ctx.Request.ContentType ?? "";
 				if (ct.StartsWith("application/json"))
 				{
 					string body = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
-					try { json = JsonNode.Parse(body) as JsonObject; } catch (Exception) { }
+					try { c.Json = JsonNode.Parse(body) as JsonObject; } catch (Exception) { }
 					// The game's optional wrapper only adds a hash beside the plain JSON.
-					if (json != null && json["original_json"] != null)
+					if (c.Json != null && c.Json["original_json"] != null)
 					{
-						json = JsonNode.Parse((string)json["original_json"]) as JsonObject;
+						c.Json = JsonNode.Parse((string)c.Json["original_json"]) as JsonObject;
 					}
 				}
 				else if (ctx.Request.HasFormContentType)
 				{
 					var form = await ctx.Request.ReadFormAsync();
-					foreach (var f in form) p[f.Key] = f.Value[0];
+					foreach (var f in form) c.P[f.Key] = f.Value[0];
 					foreach (var file in form.Files)
 					{
 						using (var ms = new MemoryStream())
 						{
 							await file.CopyToAsync(ms);
-							files[file.Name] = ms.ToArray();
+							c.Files[file.Name] = ms.ToArray();
 						}
 					}
 				}
 			}
-			int status = 200;
-			string type = "text/plain; charset=utf-8";
 			object res;
 			lock (mLock)
 			{
-				res = Route(path, p, files, json, ref status, ref type);
+				res = Route(path, c);
 			}
 			byte[] bytes = res as byte[] ?? Encoding.UTF8.GetBytes(res as string ?? JsonSerializer.Serialize(res));
-			ctx.Response.StatusCode = status;
-			ctx.Response.ContentType = type;
+			ctx.Response.StatusCode = c.Status;
+			ctx.Response.ContentType = c.Type;
 			ctx.Response.ContentLength = bytes.Length;
 			await ctx.Response.Body.WriteAsync(bytes, 0, bytes.Length);
 		}
 
-		object Route(string path, Dictionary<string, string> p, Dictionary<string, byte[]> files, JsonObject json, ref int status, ref string type)
+		object Route(string path, Call c)
 		{
 			Match m = Regex.Match(path, @"/ranking/([^/]+)/(?:([^/]*)/)?(info|score|rank/reward-multi|reward/get|reward/got)$");
 			if (m.Success)
 			{
-				type = "application/json";
-				return Ranking(m.Groups[1].Value, m.Groups[2].Value, m.Groups[3].Value, json ?? new JsonObject());
+				c.Type = "application/json";
+				object r = Ranking(m.Groups[1].Value, m.Groups[2].Value, m.Groups[3].Value, c.Json ?? new JsonObject());
+				SaveState();
+				return r;
 			}
-			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (!name.EndsWith(".php"))
+			// API paths without their version folder: /v1560/app/getEntry.php -> app/getEntry.php
+			c.Key = Regex.Replace(path.TrimStart('/'), @"^v\d+/", "");
+			Func<Call, object> h;
+			if (Handlers.TryGetValue(c.Key, out h))
 			{
-				return File(path, ref status, ref type);
+				c.Me = FindDevice(c);
+				object r = h(c);
+				SaveState();
+				return r;
 			}
-			Player me = Find(p);
-			switch (name)
+			m = Regex.Match(c.Key, @"^cram2?/(dau|malta_iap|[a-z]+_([A-Z0-9]+))\.php$");
+			if (m.Success)
 			{
-			case "getEntry.php":
-				string asked = Get(p, "uuid");
-				if (me == null && asked.Length > 0 && asked != "0")
-				{
-					// A uuid the game already holds (or one listed in rankings.json) is kept.
-					me = mPlayers.FirstOrDefault(x => x.Uuid == asked && x.Ud == null);
-					if (me != null) me.Ud = Get(p, "ud");
-					else if (!mPlayers.Any(x => x.Uuid == asked)) me = NewPlayer(asked, Get(p, "ud"));
-				}
-				if (me == null)
-				{
-					while (mPlayers.Any(x => x.Uuid == "" + mNextUuid)) mNextUuid++;
-					me = NewPlayer("" + mNextUuid++, Get(p, "ud"));
-				}
-				return new Dictionary<string, object> {
-					{ "time", Now }, { "uuid", me.Uuid }, { "is_guid", 1 }, { "supportid", me.SupportId },
-					{ "av", 1560 }, { "iv", 1560 }, { "afu", 0 }, { "asto", 0 }, { "arck", 1 },
-					{ "gifrq", 60 }, { "rkr_frq", 60 }, { "sptfrq", 60 }, { "log", 2 }, { "mnt_mode", 0 },
-					{ "trans_flag", 1 }, { "trans_mode", 1 }, { "ranking_flag", 1 }, { "admov_enable", 0 }, { "quiz_gem", 0 },
-				};
-			case "register.php":
-			case "updateHiveid.php":
-				if (me == null) return "0";
-				return new Dictionary<string, object> { { "uid", me.HiveId }, { "name", me.Name }, { "private", 0 }, { "cheater", 0 } };
-			case "getGameInfo.php":
-				type = "application/json";
-				return Timed(DataText("gameinfo.json"));
-			case "getEventSchedule.php":
-				type = "application/json";
-				return Timed(DataText("schedule.json"));
-			case "setBackupData.php":
-			case "setForceGameState.php":
-				if (me == null) return "0";
-				byte[] dat;
-				if (files.TryGetValue("dat", out dat)) me.Save = dat;
-				if (files.TryGetValue("mdat", out dat)) me.Meta = dat;
-				return "1";
-			case "getMetadata.php":
-				Player tgt = mPlayers.FirstOrDefault(x => x.Uuid == Get(p, "tgt_uuid"));
-				return tgt == null || tgt.Meta == null ? new byte[0] : tgt.Meta;
-			case "giveGift.php":
-			case "giveGiftAll.php":
-				List<string> to = new List<string>();
-				if (name == "giveGift.php") to.Add(Get(p, "tid"));
-				else for (int i = 0; i < Int(Get(p, "t")); i++) to.Add(Get(p, "tid" + i));
-				foreach (string t in to)
-				{
-					mGifts.Add(new Gift { Id = mNextGift++, To = t, FromUuid = Get(p, "fuuid"), FromName = Get(p, "fname"),
-						Category = Int(Get(p, "ctg")), SubCategory = Int(Get(p, "sctg")), ItemId = Int(Get(p, "iid")), Quantity = Int(Get(p, "q")), Time = Now });
-				}
-				return name == "giveGift.php" ? "1" : "" + to.Count;
-			case "getGifts.php":
-				type = "application/json";
-				string uuid = me == null ? Get(p, "uuid") : me.Uuid;
-				return mGifts.Where(g => g.To == uuid && !g.Got).Select(g => new Dictionary<string, object> {
-					{ "id", "" + g.Id }, { "fromuuid", g.FromUuid }, { "fromuname", g.FromName }, { "category", g.Category },
-					{ "subcategory", g.SubCategory }, { "itemid", g.ItemId }, { "quantity", g.Quantity }, { "ctime", g.Time } }).ToList();
-			case "getSupport.php":
-			case "getCampaignValue.php":
-			case "getRewardValue.php":
-			case "getFriendListFB.php":
-			case "getFriendListGC.php":
-			case "getFriendListGP.php":
-				type = "application/json";
-				return "[]";
-			case "gotGifts.php":
-				for (int i = 0; i < Int(Get(p, "t")); i++)
-				{
-					foreach (Gift g in mGifts.Where(g => "" + g.Id == Get(p, "i" + i))) g.Got = true;
-				}
-				return "1";
-			case "malta_iap.php":
-			case "setJournal.php":
-				// Purchases: the receipt is never valid here, so nothing is bought through the stand-in.
-				return "0";
-			case "setStgClearData.php":
-			case "setEvtStgClearData.php":
-				if (me == null) return "0";
-				string key = (name == "setStgClearData.php" ? "s" : "e") + Get(p, name == "setStgClearData.php" ? "stg" : "estg") + ":" + me.Uuid;
-				int score = Int(Get(p, "clrscore"));
-				int old;
-				if (!mStageScores.TryGetValue(key, out old) || score > old) mStageScores[key] = score;
-				return "1";
-			case "getStgRankingDataForUuid.php":
-				type = "application/json";
-				string prefix = (Get(p, "is_evt") == "1" ? "e" : "s") + Get(p, "stg") + ":";
-				var list = new List<object>();
-				for (int i = 0; i < Int(Get(p, "t")); i++)
-				{
-					Player f = mPlayers.FirstOrDefault(x => x.Uuid == Get(p, "h" + i) || x.HiveId == Get(p, "h" + i));
-					int s;
-					if (f != null && mStageScores.TryGetValue(prefix + f.Uuid, out s))
-					{
-						list.Add(new Dictionary<string, object> { { "uuid", f.Uuid }, { "hiveid", f.HiveId }, { "clrscore", s }, { "clrtime", 0 }, { "dispname", f.Name }, { "time", Now } });
-					}
-				}
-				return new Dictionary<string, object> { { "count", list.Count }, { "stg", Int(Get(p, "stg")) }, { "results", list } };
-			case "getStgMetadata.php":
-			case "getEvtStgMetadata.php":
-				return new byte[0];
-			case "setTransfer.php":
-				type = "application/json";
-				if (me == null) return new Dictionary<string, object> { { "code", 400 } };
-				if (me.Password == null) me.Password = "" + (10000000 + new Random().Next(90000000));
-				me.TransferId = "T" + me.Uuid;
-				return new Dictionary<string, object> { { "code", 100 }, { "pwd", me.Password }, { "limittime", DateTime.Now.AddDays(30).ToString("yyyy/MM/dd HH:mm") } };
-			case "getTransfer.php":
-				type = "application/json";
-				Player src = mPlayers.FirstOrDefault(x => x.SupportId == Get(p, "supportid") && x.Password != null && x.Password == Get(p, "pwd"));
-				if (src == null) return new Dictionary<string, object> { { "code", 211 }, { "title", "Transfer" }, { "msg", "The ID or password is wrong." } };
-				if (src.Ud == Get(p, "udid") || src.Ud == Get(p, "ud")) return new Dictionary<string, object> { { "code", 213 } };
-				return new Dictionary<string, object> { { "code", 110 }, { "transferid", src.TransferId }, { "transferapp", "asdjp" }, { "old_version_code", "0" } };
-			case "getBackupData.php":
-				Player from = mPlayers.FirstOrDefault(x => x.TransferId != null && x.TransferId == Get(p, "transferid"));
-				return from == null || from.Save == null ? new byte[0] : from.Save;
-			case "gotTransfer.php":
-				Player done = mPlayers.FirstOrDefault(x => x.TransferId != null && x.TransferId == Get(p, "transferid"));
-				if (done == null) return "0";
-				if (Get(p, "actionflg") == "1" && me != null)
-				{
-					// The new device takes over the old account.
-					mPlayers.Remove(me);
-					done.Ud = me.Ud; done.Password = null; done.TransferId = null;
-				}
-				return "1";
-			case "clearTransfer.php":
-				if (me != null) { me.Password = null; me.TransferId = null; }
-				return "1";
-			default:
-				// setToken, setGameStateCheck, deleteJournal, updateTransferStatus, logTransfer, accomplishResult and the analytics records.
+				// Analytics reports: kept and printed; the game does not read the answer.
+				Record((m.Groups[2].Success ? m.Groups[2].Value : m.Groups[1].Value) + " " + string.Join(" ", c.P.Select(kv => kv.Key + "=" + kv.Value)));
 				return "1";
 			}
+			if (c.Key.EndsWith(".php"))
+			{
+				c.Status = 404;
+				return "";
+			}
+			return File(path, c);
+		}
+
+		void Record(string line)
+		{
+			Analytics.Add(line);
+			if (Host.LogRequests) Console.WriteLine("GameServer: analytics " + line);
+		}
+
+		void SaveState()
+		{
+			if (StateFile == null) return;
+			string tmp = StateFile + ".tmp";
+			System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(S, StateJson));
+			System.IO.File.Move(tmp, StateFile, true);
+		}
+
+		static string Json(Call c, string text)
+		{
+			c.Type = "application/json";
+			return text;
+		}
+
+		// ---- accounts ----
+
+		object GetEntry(Call c)
+		{
+			Player me = c.Me;
+			string asked = c["uuid"];
+			if (me == null && asked.Length > 0 && asked != "0")
+			{
+				// A uuid the game already holds (or one listed in rankings.json) is kept.
+				me = S.Players.FirstOrDefault(x => x.Uuid == asked && x.Ud == null);
+				if (me != null) me.Ud = c["ud"];
+				else if (Find(asked) == null) me = NewPlayer(asked, c["ud"]);
+			}
+			if (me == null)
+			{
+				while (Find("" + S.NextUuid) != null) S.NextUuid++;
+				me = NewPlayer("" + S.NextUuid++, c["ud"]);
+			}
+			// The service's switches (maintenance, versions, quiz, invites, ads) come from entry.json.
+			JsonObject o = JsonNode.Parse(DataText("entry.json")).AsObject();
+			o["time"] = Now;
+			o["uuid"] = me.Uuid;
+			o["is_guid"] = 1;
+			o["supportid"] = me.SupportId;
+			return Json(c, o.ToJsonString());
+		}
+
+		object Register(Call c)
+		{
+			if (c.Me == null) return "0";
+			return new Dictionary<string, object> { { "uid", c.Me.HiveId }, { "name", c.Me.Name }, { "private", 0 }, { "cheater", 0 } };
 		}
 
 		Player NewPlayer(string uuid, string ud)
 		{
-			Player pl = new Player { Uuid = uuid, Ud = ud, SupportId = "S" + uuid, HiveId = "H" + uuid, Name = "Player" + uuid };
-			mPlayers.Add(pl);
+			// The support id is the 6 characters the transfer screen takes; the hive id a number.
+			string support;
+			do support = Code(6); while (S.Players.Any(x => x.SupportId == support));
+			Player pl = new Player { Uuid = uuid, Ud = ud, SupportId = support, HiveId = "" + S.NextHive++, Name = "Player" + uuid };
+			S.Players.Add(pl);
 			return pl;
 		}
 
-		Player Find(Dictionary<string, string> p)
+		string Code(int n)
 		{
-			string ud = Get(p, "ud");
-			if (ud.Length == 0) ud = Get(p, "udid");
-			return mPlayers.FirstOrDefault(x => ud.Length > 0 && x.Ud == ud);
+			char[] a = new char[n];
+			for (int i = 0; i < n; i++) a[i] = Letters[mRandom.Next(Letters.Length)];
+			return new string(a);
 		}
 
-		static string Get(Dictionary<string, string> p, string k)
+		Player Find(string uuid)
 		{
-			string v;
-			return p.TryGetValue(k, out v) && v != null ? v : "";
+			return S.Players.FirstOrDefault(x => x.Uuid == uuid);
 		}
 
-		static int Int(string s)
+		Player FindDevice(Call c)
 		{
-			int i;
-			return int.TryParse(s, out i) ? i : 0;
+			string ud = c["ud"];
+			if (ud.Length == 0) ud = c["udid"];
+			return S.Players.FirstOrDefault(x => ud.Length > 0 && x.Ud == ud);
 		}
+
+		object SetBackup(Call c)
+		{
+			if (c.Me == null) return "0";
+			byte[] dat;
+			if (c.Files.TryGetValue("dat", out dat)) c.Me.Save = dat;
+			if (c.Files.TryGetValue("mdat", out dat)) c.Me.Meta = dat;
+			return "1";
+		}
+
+		// ---- gifts ----
+
+		object GiveGift(Call c)
+		{
+			List<string> to = new List<string>();
+			bool one = c.Key.EndsWith("giveGift.php");
+			if (one) to.Add(c["tid"]);
+			else for (int i = 0; i < c.Int("t"); i++) to.Add(c["tid" + i]);
+			foreach (string t in to)
+			{
+				S.Gifts.Add(new Gift { Id = S.NextGift++, To = t, FromUuid = c["fuuid"], FromName = c["fname"],
+					Category = c.Int("ctg"), SubCategory = c.Int("sctg"), ItemId = c.Int("iid"), Quantity = c.Int("q"), Time = Now });
+			}
+			return one ? "1" : "" + to.Count;
+		}
+
+		object GetGifts(Call c)
+		{
+			string uuid = c.Me == null ? c["uuid"] : c.Me.Uuid;
+			c.Type = "application/json";
+			return S.Gifts.Where(g => g.To == uuid && !g.Got).Select(g => new Dictionary<string, object> {
+				{ "id", "" + g.Id }, { "fromuuid", g.FromUuid }, { "fromuname", g.FromName }, { "category", g.Category },
+				{ "subcategory", g.SubCategory }, { "itemid", g.ItemId }, { "quantity", g.Quantity }, { "ctime", g.Time } }).ToList();
+		}
+
+		object GotGifts(Call c)
+		{
+			for (int i = 0; i < c.Int("t"); i++)
+			{
+				foreach (Gift g in S.Gifts.Where(g => "" + g.Id == c["i" + i])) g.Got = true;
+			}
+			return "1";
+		}
+
+		// ---- stages ----
+
+		object SetStageClear(Call c, string kind, string stage)
+		{
+			if (c.Me == null) return "0";
+			string key = kind + stage + ":" + c.Me.Uuid;
+			int score = c.Int("clrscore");
+			int old;
+			if (!S.StageScores.TryGetValue(key, out old) || score >= old)
+			{
+				S.StageScores[key] = score;
+				byte[] meta;
+				if (c.Files.TryGetValue("mdat", out meta)) S.StageMeta[key] = meta;
+			}
+			return "1";
+		}
+
+		object StageRanking(Call c)
+		{
+			string prefix = (c["is_evt"] == "1" ? "e" : "s") + c["stg"] + ":";
+			var list = new List<object>();
+			for (int i = 0; i < c.Int("t"); i++)
+			{
+				Player f = S.Players.FirstOrDefault(x => x.Uuid == c["h" + i] || x.HiveId == c["h" + i]);
+				int s;
+				if (f != null && S.StageScores.TryGetValue(prefix + f.Uuid, out s))
+				{
+					list.Add(new Dictionary<string, object> { { "uuid", f.Uuid }, { "hiveid", f.HiveId }, { "clrscore", s }, { "clrtime", 0 }, { "dispname", f.Name }, { "time", Now } });
+				}
+			}
+			c.Type = "application/json";
+			return new Dictionary<string, object> { { "count", list.Count }, { "stg", c.Int("stg") }, { "results", list } };
+		}
+
+		object StageMeta(Call c, string kind)
+		{
+			Player f = S.Players.FirstOrDefault(x => x.Uuid == c["fuuid"] || (c["fuuid"].Length == 0 && x.HiveId == c["fhiveid"]));
+			byte[] meta;
+			return f != null && S.StageMeta.TryGetValue(kind + c["stg"] + ":" + f.Uuid, out meta) ? meta : new byte[0];
+		}
+
+		// ---- account transfer ----
+
+		object SetTransfer(Call c)
+		{
+			c.Type = "application/json";
+			if (c.Me == null) return new Dictionary<string, object> { { "code", 400 } };
+			int code = 101;
+			if (c.Me.Password == null)
+			{
+				// Shown as four groups of four, as the input screen takes it.
+				string p = Code(16);
+				c.Me.Password = p.Substring(0, 4) + "-" + p.Substring(4, 4) + "-" + p.Substring(8, 4) + "-" + p.Substring(12, 4);
+				code = 100;
+			}
+			c.Me.TransferId = "T" + c.Me.Uuid;
+			return new Dictionary<string, object> { { "code", code }, { "pwd", c.Me.Password }, { "limittime", DateTime.Now.AddDays(30).ToString("yyyy/MM/dd HH:mm") } };
+		}
+
+		static string Plain(string password)
+		{
+			return password.Replace("-", "").Replace(" ", "").ToUpperInvariant();
+		}
+
+		object GetTransfer(Call c)
+		{
+			c.Type = "application/json";
+			Player src = S.Players.FirstOrDefault(x => string.Equals(x.SupportId, c["supportid"], StringComparison.OrdinalIgnoreCase) && x.Password != null && Plain(x.Password) == Plain(c["pwd"]));
+			if (src == null) return new Dictionary<string, object> { { "code", 211 }, { "title", "Transfer" }, { "msg", "The ID or password is wrong." } };
+			if (src.Ud == c["udid"] || src.Ud == c["ud"]) return new Dictionary<string, object> { { "code", 213 } };
+			return new Dictionary<string, object> { { "code", 110 }, { "transferid", src.TransferId }, { "transferapp", "asdjp" }, { "old_version_code", "0" } };
+		}
+
+		object GotTransfer(Call c)
+		{
+			Player done = S.Players.FirstOrDefault(x => x.TransferId != null && x.TransferId == c["transferid"]);
+			if (done == null) return "0";
+			if (c["actionflg"] == "1" && c.Me != null)
+			{
+				// The new device takes over the old account.
+				S.Players.Remove(c.Me);
+				done.Ud = c.Me.Ud; done.Password = null; done.TransferId = null;
+			}
+			return "1";
+		}
+
+		// ---- data files ----
 
 		string DataText(string name)
 		{
@@ -319,24 +471,24 @@ namespace GameServer
 		}
 
 		// Content edge: files under data/, "x.dat" served gzip-compressed from "x.json" when only the JSON is kept.
-		object File(string path, ref int status, ref string type)
+		object File(string path, Call c)
 		{
 			string rel = Uri.UnescapeDataString(path).TrimStart('/');
 			string full = Path.GetFullPath(Path.Combine(DataDir, rel));
 			if (!full.StartsWith(Path.GetFullPath(DataDir)) || rel.Contains(".."))
 			{
-				status = 404;
+				c.Status = 404;
 				return "";
 			}
 			if (System.IO.File.Exists(full))
 			{
-				type = full.EndsWith(".json") ? "application/json" : full.EndsWith(".html") ? "text/html; charset=utf-8" : "application/octet-stream";
+				c.Type = full.EndsWith(".json") ? "application/json" : full.EndsWith(".html") ? "text/html; charset=utf-8" : "application/octet-stream";
 				return System.IO.File.ReadAllBytes(full);
 			}
 			string js = Path.ChangeExtension(full, ".json");
 			if (full.EndsWith(".dat") && System.IO.File.Exists(js))
 			{
-				type = "application/octet-stream";
+				c.Type = "application/octet-stream";
 				using (var ms = new MemoryStream())
 				{
 					using (var gz = new GZipStream(ms, CompressionLevel.Optimal))
@@ -347,78 +499,8 @@ namespace GameServer
 					return ms.ToArray();
 				}
 			}
-			status = 404;
+			c.Status = 404;
 			return "";
-		}
-
-		// Ranking server. code 0 = ok, 404 = unknown ranking, 2 = ranking no longer takes scores.
-		object Ranking(string id, string uuid, string op, JsonObject req)
-		{
-			JsonObject data = JsonNode.Parse(Timed(DataText("rankings.json"))).AsObject();
-			JsonArray all = data["rankings"].AsArray();
-			int index = all.ToList().FindIndex(r => (string)r["ranking_id"] == id);
-			JsonNode rk = index < 0 ? null : all[index];
-			if (op == "info")
-			{
-				var results = new JsonArray();
-				if (rk != null) results.Add(new JsonObject { ["ranking_id"] = id, ["starttime"] = rk["starttime"].DeepClone(), ["endtime"] = rk["endtime"].DeepClone(), ["status"] = rk["status"].DeepClone() });
-				return new JsonObject { ["results"] = results, ["code"] = 0 };
-			}
-			if (rk == null)
-			{
-				return new JsonObject { ["code"] = 404 };
-			}
-			int st = (int)rk["status"];
-			Player me = mPlayers.FirstOrDefault(x => x.Uuid == uuid);
-			if (me == null)
-			{
-				me = NewPlayer(uuid, null);
-			}
-			long mine;
-			me.Totals.TryGetValue(id, out mine);
-			switch (op)
-			{
-			case "score":
-				if (st >= 4) return new JsonObject { ["code"] = 2 };
-				me.Totals[id] = Math.Max(mine, Math.Max(Num(req["total_score"]), Num(req["score"])));
-				return new JsonObject { ["code"] = 0 };
-			case "rank/reward-multi":
-				if (st < 4) me.Totals[id] = mine = Math.Max(mine, Num(req["total_score"]));
-				int rank = 1 + mPlayers.Count(x => x != me && x.Totals.TryGetValue(id, out long o) && o > mine);
-				return new JsonObject { ["total_score"] = "" + mine, ["rank"] = rank, ["grade"] = Grade(data, rank), ["grade_info"] = data["grade_info"].DeepClone(), ["code"] = 0 };
-			case "reward/get":
-				var list = new JsonArray();
-				int rewardId = index + 1;
-				if (st >= 4 && me.Totals.ContainsKey(id) && !me.GotRewards.Contains(rewardId))
-				{
-					int r = 1 + mPlayers.Count(x => x != me && x.Totals.TryGetValue(id, out long o) && o > mine);
-					JsonNode g = data["grade_info"].AsArray().FirstOrDefault(x => (int)x["grade"] == Grade(data, r));
-					foreach (JsonNode ri in g == null ? new JsonArray() : g["reward_infos"].AsArray())
-					{
-						list.Add(new JsonObject { ["id"] = rewardId, ["category"] = ri["category"].DeepClone(), ["sub_category"] = ri["sub_category"].DeepClone(),
-							["ranking_id"] = id, ["itemid"] = ri["itemid"].DeepClone(), ["quantity"] = ri["quantity"].DeepClone(), ["message"] = "Ranking reward" });
-					}
-				}
-				return new JsonObject { ["results"] = list, ["code"] = 0 };
-			default:
-				foreach (JsonNode t in req["targets"] as JsonArray ?? new JsonArray()) me.GotRewards.Add((int)Num(t["id"]));
-				return new JsonObject { ["code"] = 0 };
-			}
-		}
-
-		static long Num(JsonNode n)
-		{
-			double d;
-			return n != null && double.TryParse(n.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (long)d : 0;
-		}
-
-		static int Grade(JsonObject data, int rank)
-		{
-			foreach (JsonNode g in data["grade_info"].AsArray())
-			{
-				if (rank >= (int)g["upper_limit"] && rank <= (int)g["lower_limit"]) return (int)g["grade"];
-			}
-			return 0;
 		}
 	}
 }

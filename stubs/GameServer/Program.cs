@@ -24,6 +24,7 @@ namespace GameServer
 		{
 			int port = DefaultPort, tlsPort = DefaultTlsPort;
 			string data = null, pfx = null;
+			string state = "";
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				switch (args[i])
@@ -32,16 +33,20 @@ namespace GameServer
 					case "--tls-port": tlsPort = int.Parse(args[i + 1]); break;
 					case "--data": data = args[i + 1]; break;
 					case "--pfx": pfx = args[i + 1]; break;
+					case "--state": state = args[i + 1]; break;
 					case "--make-cert": MakeCert(args[i + 1]); return 0;
 					case "--write-constants":
 						Constants.Write(args[i + 1], port, tlsPort, Thumbprint(pfx ?? DefaultPfx()));
 						return 0;
-					default: Console.Error.WriteLine("usage: --port N --tls-port M --data DIR [--pfx FILE] | --write-constants PATH | --make-cert PFX"); return 2;
+					default: Console.Error.WriteLine("usage: --port N --tls-port M --data DIR [--pfx FILE] [--state FILE] | --write-constants PATH | --make-cert PFX"); return 2;
 				}
 			}
+			// What the servers keep (players, gifts, passwords) lasts across runs in this file ("--state none": in memory only).
+			if (state == "") state = Path.Combine(Path.GetTempPath(), "gameserver-" + port + ".json");
+			if (state == "none") state = null;
 			Host.LogRequests = true;
-			Host host = Host.Start(port, tlsPort, data, pfx);
-			Console.WriteLine("GameServer listening on http://127.0.0.1:{0}/ and https://127.0.0.1:{1}/ (data {2})", port, tlsPort, host.Api.DataDir);
+			Host host = Host.Start(port, tlsPort, data, pfx, state);
+			Console.WriteLine("GameServer listening on http://127.0.0.1:{0}/ and https://127.0.0.1:{1}/ (data {2}, state {3})", port, tlsPort, host.Api.DataDir, state);
 			host.App.WaitForShutdownAsync().GetAwaiter().GetResult();
 			return 0;
 		}
@@ -92,10 +97,10 @@ namespace GameServer
 		public WebApplication App;
 		public Api Api;
 
-		public static Host Start(int port, int tlsPort, string dataDir = null, string pfx = null)
+		public static Host Start(int port, int tlsPort, string dataDir = null, string pfx = null, string stateFile = null)
 		{
 			Host h = new Host();
-			h.Api = new Api(dataDir ?? Program.DefaultData());
+			h.Api = new Api(dataDir ?? Program.DefaultData(), stateFile);
 			X509Certificate2 cert = X509CertificateLoader.LoadPkcs12FromFile(pfx ?? Program.DefaultPfx(), Program.PfxPassword);
 			var builder = WebApplication.CreateSlimBuilder();
 			builder.Logging.ClearProviders();
