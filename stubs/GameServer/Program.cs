@@ -115,6 +115,7 @@ namespace GameServer
 			h.App = builder.Build();
 			// each request and its answer's status, on this program's output
 			h.App.Use(async (ctx, next) => { await next(); if (LogRequests) Console.WriteLine("GameServer: {0} {1} -> {2}", ctx.Request.Method, ctx.Request.Path, ctx.Response.StatusCode); });
+			new PhotonRelay().Map(h.App);
 			h.App.Run(h.Api.Handle);
 			h.App.StartAsync().GetAwaiter().GetResult();
 			return h;

@@ -52,7 +52,7 @@ public class PhotonPlayer
 	{
 		if (propertiesToSet == null) return;
 		customProperties.Merge(propertiesToSet);
-		if (PhotonNetwork.InRoom(this)) PhotonNetwork.Later(() => PhotonNetwork.Send("OnPhotonPlayerPropertiesChanged", new object[] { this, propertiesToSet }));
+		PhotonNetwork.PropertiesSet(this, propertiesToSet);
 	}
 
 	public string ToStringFull() { return string.Format("#{0:00} '{1}' {2}", ID, name, customProperties); }
@@ -68,12 +68,16 @@ public class RoomOptions
 
 public class RoomInfo
 {
-	internal readonly List<PhotonPlayer> mPlayers = new List<PhotonPlayer>();
 	internal byte maxPlayers;
+	internal bool mOpen = true, mVisible = true;
+	// the players in a lobby's room
+	internal int mCount;
 	public string name { get; protected set; }
 	public readonly Hashtable customProperties = new Hashtable();
-	public bool open = true, visible = true, removedFromList;
-	public int playerCount { get { return mPlayers.Count; } }
+	public bool removedFromList;
+	public bool open { get { return mOpen; } }
+	public bool visible { get { return mVisible; } }
+	public int playerCount { get { Room r = this as Room; return r != null ? r.mPlayers.Count : mCount; } }
 
 	public RoomInfo(string roomName, Hashtable properties)
 	{
@@ -89,6 +93,7 @@ public class RoomInfo
 
 public class Room : RoomInfo
 {
+	internal readonly List<PhotonPlayer> mPlayers = new List<PhotonPlayer>();
 	internal int mMasterId, mLastActor;
 	public string[] propertiesListedInLobby;
 
@@ -98,27 +103,39 @@ public class Room : RoomInfo
 		propertiesListedInLobby = o.customRoomPropertiesForLobby ?? new string[0];
 	}
 
+	public new bool open { get { return mOpen; } set { mOpen = value; PhotonNetwork.RoomFlagsSet(this); } }
+	public new bool visible { get { return mVisible; } set { mVisible = value; PhotonNetwork.RoomFlagsSet(this); } }
+
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
 		if (propertiesToSet == null) return;
 		customProperties.Merge(propertiesToSet);
-		PhotonNetwork.Later(() => PhotonNetwork.Send("OnPhotonCustomRoomPropertiesChanged", propertiesToSet));
+		PhotonNetwork.PropertiesSet(null, propertiesToSet);
 	}
 }
 
 public class PhotonView : Photon.MonoBehaviour
 {
 	public object[] instantiationData;
+	// the view's number in the room (0: not networked) and its owner's actor number (0: a scene object)
+	internal int viewID, ownerId;
 
-	// Runs the [PunRPC] method of that name on this object's components; only the local player exists, so Others reaches nobody.
+	// Runs the [PunRPC] method here (unless for Others), and in the room's other games through the relay.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		if (target == PhotonTargets.Others) return;
+		if (target != PhotonTargets.Others) Run(methodName, parameters);
+		PhotonNetwork.SendRpc(this, methodName, target, parameters);
+	}
+
+	internal void Run(string methodName, object[] parameters)
+	{
 		foreach (UnityEngine.MonoBehaviour b in GetComponents<UnityEngine.MonoBehaviour>()) {
 			MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (m != null && m.IsDefined(typeof(PunRPCAttribute), true)) m.Invoke(b, parameters);
 		}
 	}
+
+	void OnDestroy() { PhotonNetwork.Forget(this); }
 }
 
 public class PhotonStream
@@ -126,10 +143,13 @@ public class PhotonStream
 	readonly List<object> mData = new List<object>();
 	int mRead;
 	public PhotonStream(bool write) { isWriting = write; }
+	internal PhotonStream(bool write, object[] data) : this(write) { mData.AddRange(data); }
 	public bool isWriting { get; private set; }
 	public bool isReading { get { return !isWriting; } }
 	public void SendNext(object obj) { mData.Add(obj); }
 	public object ReceiveNext() { return mRead < mData.Count ? mData[mRead++] : null; }
+	internal int Count { get { return mData.Count; } }
+	internal object[] ToArray() { return mData.ToArray(); }
 }
 
 public struct PhotonMessageInfo
