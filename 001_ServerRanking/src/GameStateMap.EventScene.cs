@@ -82,7 +82,10 @@ public partial class GameStateMap : GameState, IMapAvater
 				Event6SaveData save;
 				PrepareSeasonEventMissionMansion(ref _ev, out info, out save, _reentrance, _route);
 				SetSeasonEventSaves(null, null, null, null, save);
-				mSeasonEvent6Dialog = Util.CreateGameObject("SeasonEvent6Dialog", mRoot).AddComponent<SeasonEvent6Dialog>();
+				// Built from its prefab: the dialog's serialized members are its view's objects.
+				UnityEngine.GameObject view = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/MissionMansionEvent/SeasonEvent6Dialog"));
+				view.transform.SetParent(mRoot.transform, false);
+				mSeasonEvent6Dialog = view.GetComponent<SeasonEvent6Dialog>();
 				mSeasonEvent6Dialog.Init(_ev, info, save, _reentrance, SeasonEvent6Dialog.MODE.MAP);
 				mSeasonEvent6Dialog.SetCreateStageDialogCallback(OnEvent6StageButtonPushed);
 			}

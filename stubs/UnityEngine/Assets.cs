@@ -67,8 +67,21 @@ namespace UnityEngine
 			else if (type == typeof(Material)) o = new Material((Shader)null);
 			else if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
 			else o = (Object)Activator.CreateInstance(type, true);
+			if (o is ScriptableObject) FillSerialized(o);
 			o.name = name;
 			return o;
+		}
+
+		// A blank asset as the engine's serializer makes it: an array of serializable classes holds blank instances, not nulls.
+		static void FillSerialized(object o)
+		{
+			foreach (System.Reflection.FieldInfo f in o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)) {
+				Array a = f.GetValue(o) as Array;
+				Type e = a == null ? null : a.GetType().GetElementType();
+				if (e == null || !e.IsClass || !e.IsSerializable || e == typeof(string) || typeof(Object).IsAssignableFrom(e)) continue;
+				for (int i = 0; i < a.Length; i++)
+					if (a.GetValue(i) == null) { object x = Activator.CreateInstance(e, true); FillSerialized(x); a.SetValue(x, i); }
+			}
 		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
