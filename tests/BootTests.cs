@@ -55,12 +55,14 @@ public class BootTests : IDisposable
 		Assert.True((bool)typeof(GameMain).GetField("IsSucessOfServerGetEntry", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "getEntry failed");
 		Assert.Equal("c00", GameMain.Instance.mCompanionData[0].name);
 
-		// the button answers once the title has faded in: tap until it leaves
+		// the button answers once the title has faded in: tap until it leaves; then the downloads (bundles, music) end with a tap to start
 		Until(() => {
-			GameObject b = GameObject.Find("StartButton");
+			GameObject b = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
 			if (b != null) UICamera.Click(b);
 			return main.mCurrentGameState == GameStateMain.GAME_STATE.MAP && main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
+		// on its way the game's downloader put the server's bundles in DL/Asset
+		Assert.True(File.Exists(Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset", "hudrule.dat")));
 		// the first map page, read from Data/MapPage
 		Assert.Equal(0, ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
 

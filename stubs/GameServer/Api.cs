@@ -225,7 +225,7 @@ namespace GameServer
 		void Record(string line)
 		{
 			Analytics.Add(line);
-			if (Host.LogRequests) Console.WriteLine("GameServer: analytics " + line);
+			if (Host.LogRequests) Console.WriteLine("GameServer: analytics " + (line.Length > 150 ? line.Substring(0, 150) + " ..." : line));
 		}
 
 		void SaveState()
@@ -470,6 +470,18 @@ namespace GameServer
 			}
 		}
 
+		// The download list, each file's DataSize taken from the file served beside it (DL/<Name>), so a placeholder edited stays downloadable.
+		static string DLList(string js)
+		{
+			JsonNode list = JsonNode.Parse(System.IO.File.ReadAllText(js));
+			foreach (JsonNode f in list["DLList"].AsArray())
+			{
+				string file = Path.Combine(Path.GetDirectoryName(js), "DL", (string)f["Name"]);
+				if (System.IO.File.Exists(file)) f["DataSize"] = new FileInfo(file).Length;
+			}
+			return list.ToJsonString();
+		}
+
 		// Content edge: files under data/, "x.dat" served gzip-compressed from "x.json" when only the JSON is kept.
 		object File(string path, Call c)
 		{
@@ -493,7 +505,7 @@ namespace GameServer
 				{
 					using (var gz = new GZipStream(ms, CompressionLevel.Optimal))
 					{
-						byte[] b = Encoding.UTF8.GetBytes(Timed(System.IO.File.ReadAllText(js)));
+						byte[] b = Encoding.UTF8.GetBytes(Path.GetFileName(js) == "DLfilelist.json" ? DLList(js) : Timed(System.IO.File.ReadAllText(js)));
 						gz.Write(b, 0, b.Length);
 					}
 					return ms.ToArray();
