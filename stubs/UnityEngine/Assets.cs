@@ -126,7 +126,7 @@ namespace UnityEngine
 
 	// A plain view: one line an object, "path/of/object: Component, Component" (components with default values),
 	// or a field line "path/of/object: Component.field = VALUE" (VALUE "@path" another object of the view, "@" its root,
-	// "@a, @b" an array or list; else text converted to the field's type). "#" starts a comment. Its objects are assets,
+	// "@a, @b" an array or list; an asset's Resources path; else text converted to the field's type). "#" starts a comment. Its objects are assets,
 	// outside the scene. A prefab has one root, its first line; in an asset bundle each path without "/" starts an asset.
 	internal static class View
 	{
@@ -179,19 +179,29 @@ namespace UnityEngine
 			return go;
 		}
 
-		// "Component.field": a field or property of that component of go, from its declaring type up.
+		// "Component.field": a field or property of that component of go, from its declaring type up;
+		// "Component.array[i].field": a field of element i of an array of plain data rows, made as needed.
 		static void SetField(GameObject go, string spec, string value, Dictionary<string, GameObject> view)
 		{
-			int dot = spec.LastIndexOf('.');
+			int dot = spec.LastIndexOf('.', spec.IndexOf('[') < 0 ? spec.Length - 1 : spec.IndexOf('['));
 			string type = spec.Substring(0, dot).Trim(), name = spec.Substring(dot + 1).Trim();
 			Component c = go.mComponents.Find(x => x.GetType().Name == type || x.GetType().FullName == type);
 			if (c == null) throw new InvalidDataException("view: " + go.name + " has no " + type);
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-			for (Type t = c.GetType(); t != null; t = t.BaseType) {
+			object o = c;
+			for (int b; (b = name.IndexOf('[')) >= 0; name = name.Substring(name.IndexOf("].") + 2)) {
+				FieldInfo rows = o.GetType().GetField(name.Substring(0, b), all & ~BindingFlags.DeclaredOnly);
+				int i = int.Parse(name.Substring(b + 1, name.IndexOf(']') - b - 1));
+				Array a = (Array)rows.GetValue(o);
+				if (a == null || a.Length <= i) { Array n = Array.CreateInstance(rows.FieldType.GetElementType(), i + 1); if (a != null) a.CopyTo(n, 0); rows.SetValue(o, a = n); }
+				if (a.GetValue(i) == null) a.SetValue(Activator.CreateInstance(rows.FieldType.GetElementType()), i);
+				o = a.GetValue(i);
+			}
+			for (Type t = o.GetType(); t != null; t = t.BaseType) {
 				FieldInfo f = t.GetField(name, all);
-				if (f != null) { f.SetValue(c, Value(f.FieldType, value, view)); return; }
+				if (f != null) { f.SetValue(o, Value(f.FieldType, value, view)); return; }
 				PropertyInfo p = t.GetProperty(name, all);
-				if (p != null && p.CanWrite) { p.SetValue(c, Value(p.PropertyType, value, view)); return; }
+				if (p != null && p.CanWrite) { p.SetValue(o, Value(p.PropertyType, value, view)); return; }
 			}
 			throw new InvalidDataException("view: " + type + " has no field " + name);
 		}
@@ -199,6 +209,8 @@ namespace UnityEngine
 		static object Value(Type type, string value, Dictionary<string, GameObject> view)
 		{
 			if (!value.StartsWith("@")) {
+				// an asset (such as another view) by its Resources path
+				if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(value, type);
 				if (type.IsEnum) return Enum.Parse(type, value);
 				return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 			}
