@@ -1,0 +1,63 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The screens built from the plain views under Resources/UI, opened from the map as a player does, through the game's own handlers.
+public class ViewTests : IDisposable
+{
+	// the boot test's own start and clean-up: server stand-in, data folder, the game's statics
+	readonly BootTests mStart = new BootTests();
+
+	public void Dispose() { mStart.Dispose(); }
+
+	static void Until(Func<bool> done, string what)
+	{
+		for (int frame = 0; frame < 3000 && !done(); frame++) {
+			EnginePlayer.RunFrame();
+			Thread.Sleep(2);
+		}
+		Assert.True(done(), what);
+	}
+
+	static void Tap(string name)
+	{
+		GameObject button = GameObject.Find(name);
+		Assert.True(button != null, "no " + name);
+		UICamera.Click(button);
+		for (int i = 0; i < 3; i++) EnginePlayer.RunFrame();
+	}
+
+	// A player past the tutorials, on the map with nothing else open.
+	static GameStateMap Map()
+	{
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) GameMain.Instance.mPlayer.TutorialComplete(done);
+		Until(() => {
+			GameObject start = GameObject.Find("StartButton");
+			if (start != null) UICamera.Click(start);
+			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
+		}, "no map");
+		GameStateMap map = (GameStateMap)main.mGameState;
+		Until(map.IsEnableButton, "the map never waits for the player");
+		return map;
+	}
+
+	[Fact]
+	public void MenuTogglesMusicAndOpensMapSelect()
+	{
+		Map();
+		Tap("Menu");
+		bool music = GameMain.Instance.mOptions.BGMEnable;
+		Tap("MainMenu_Icon_Bgm");
+		Assert.NotEqual(music, GameMain.Instance.mOptions.BGMEnable);
+		// the notices need a cleared stage: the button is off and the menu stays
+		Tap("MainMenu_Icon_Infomation");
+		Tap("MainMenu_Icon_MapSelect");
+		Assert.Null(GameObject.Find("MainMenu"));
+		// map 1, where the player is, is reached: its row shows its stars
+		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<View_MapSelectItem>(), v => v.Item.Kind == 1 && v.mStarNum != null && v.mStarNum.text == "0/45"), "map 1 not listed");
+	}
+}
