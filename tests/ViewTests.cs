@@ -36,7 +36,7 @@ public class ViewTests : IDisposable
 		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
 		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) GameMain.Instance.mPlayer.TutorialComplete(done);
 		Until(() => {
-			GameObject start = GameObject.Find("StartButton");
+			GameObject start = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
 			if (start != null) UICamera.Click(start);
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
