@@ -91,6 +91,9 @@ public static class Program
 			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
 				if (c.gameObject.activeInHierarchy) Console.WriteLine(Path(c.transform) + " [click]");
 			break;
+		case "cancel-login": // the user cancels the next sign-in
+			Facebook.Unity.FB.CancelNextLogin = true;
+			break;
 		case "quit":
 			return false;
 		case "":

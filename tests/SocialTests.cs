@@ -1,8 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-public class SocialTests
+// Sign-in, friends, stage rankings and posts, from the start against the server stand-in (its data/players.json are the friends).
+public class SocialTests : IDisposable
 {
+	// a start as BootTests makes and ends it: its own data folder, the server stand-in, the game's statics cleared after
+	BootTests mStart;
+
+	public void Dispose()
+	{
+		if (mStart != null) mStart.Dispose();
+		EnginePlayer.Reset();
+	}
+
+	static void Until(Func<bool> done, string what)
+	{
+		for (int i = 0; i < 6000 && !done(); i++) {
+			EnginePlayer.RunFrame();
+			Thread.Sleep(1);
+		}
+		Assert.True(done(), what);
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) EnginePlayer.RunFrame();
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	static void Click(string path)
+	{
+		UICamera.Click(GameObject.Find(path));
+		EnginePlayer.RunFrame();
+	}
+
+	// The stage ranking under the level info: name and score of each row.
+	static string[] Ranking()
+	{
+		return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "Name" && l.transform.parent.parent.name == "ItemList")
+			.Select(l => l.text + " " + l.transform.parent.Find("Score").GetComponent<UILabel>().text).ToArray();
+	}
+
+	// The first scene on the server stand-in, to the title.
+	GameStateMain Start()
+	{
+		mStart = new BootTests();
+		Program.LoadFirstScene();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("FacebookButton") != null, "no title");
+		return GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+	}
+
 	[Fact]
 	public void PostToANetworkWithoutItsAppEndsInNoAppOnALaterFrame()
 	{
@@ -19,5 +76,100 @@ public class SocialTests
 		Assert.Equal(1, calls);
 		Assert.Equal(BIJSNS.RESULT_CODE.ERROR_INVITE_NO_APP, got.result);
 		Assert.False(SocialManager.Instance.IsNetworking);
+	}
+
+	[Fact]
+	public void TitleSignsInShowsTheNameAndTheOptionsSignOut()
+	{
+		Start();
+		// the user cancels the sign-in: the game says it failed, and nothing is kept
+		FB.CancelNextLogin = true;
+		Until(() => { Click("FacebookButton"); return GameObject.Find("ConfirmDialog/ButtonPositive") != null; }, "no login error");
+		Assert.Equal("SNS Login Error Title", Label("ConfirmDialog/Title"));
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal("", GameMain.Instance.mOptions.Fbid);
+		Until(() => { Click("ConfirmDialog/ButtonPositive"); return GameObject.Find("ConfirmDialog") == null; }, "error stays");
+
+		Until(() => { Click("FacebookButton"); return FB.IsLoggedIn; }, "no login");
+		string[] user = File.ReadAllLines(Path.Combine(EnginePlayer.DataFolder, "facebook.txt"));
+		Until(() => Label("FacebookButton/FacebookName") == user[1], "no name");
+		Assert.Equal(user[0], GameMain.Instance.mOptions.Fbid);
+
+		Until(() => { if (GameObject.Find("OptionDialog") == null) Click("OptionButton"); return Label("ItemList/Item0/Button/Status") == "Option_Logout"; }, "no option dialog");
+		Click("ItemList/Item0/Button");
+		Until(() => { Click("ConfirmDialog/ButtonPositive"); return Label("ItemList/Item0/Button/Status") == "Option_Login"; }, "no sign-out");
+		Assert.False(FB.IsLoggedIn);
+		Assert.Equal("", GameMain.Instance.mOptions.Fbid);
+		// the same user signs in again
+		Click("ItemList/Item0/Button");
+		Until(() => FB.IsLoggedIn && GameMain.Instance.mOptions.Fbid == user[0], "no second login");
+	}
+
+	[Fact]
+	public void SignedInPlayerSeesFriendsStageRankingWithItsOwnClearAndPostsFromTheWinScreen()
+	{
+		GameStateMain main = Start();
+		Until(() => { Click("FacebookButton"); return FB.IsLoggedIn; }, "no login");
+		Until(() => {
+			GameObject b = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
+			if (b != null) UICamera.Click(b);
+			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
+		}, "no map");
+		GameMain game = GameMain.Instance;
+		// the map's friend step (its network chain runs once the prologue has ended), as the map runs it
+		FriendManager friends = new FriendManager(game);
+		Assert.True(friends.Start());
+		Until(() => { friends.Update(); return friends.IsFinished(); }, "no friends");
+		Assert.Equal(new[] { "Anna 4", "Ben 3", "Chloe 2" }, game.mOptions.Friends.Values.Select(f => f.Name + " " + f.Level).OrderBy(s => s));
+
+		// stage 1's level info lists the friends' scores that the server holds
+		GameObject stage = GameObject.Find("level_1");
+		Until(() => game.mTutorial.IsTutorialPlaying(), "no prologue tutorial");
+		stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
+		Until(() => Ranking().Length == 3, "no ranking");
+		Assert.Equal(new[] { "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
+
+		// played from its Play answer (the prologue's tutorial set aside), a first swap that matches wins it
+		foreach (Def.TUTORIAL_INDEX t in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) game.mPlayer.TutorialComplete(t);
+		game.mTutorial.mCurrentTutorial = Def.TUTORIAL_INDEX.NONE;
+		game.mCurrentStage.BronzeScore = 50;
+		((GameStateMap)main.mGameState).OnLevelInfoDialogClosed(LevelInfoDialog.SELECT_ITEM.PLAY);
+		Until(() => main.mGameState is GameStatePuzzle && ((GameStatePuzzle)main.mGameState).mPuzzleManager != null && ((GameStatePuzzle)main.mGameState).mPuzzleManager.IsMovable(), "no puzzle");
+		GameStatePuzzle puzzle = (GameStatePuzzle)main.mGameState;
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		for (int y = 1; y <= 9 && !puzzle.mIsWin; y++)
+			for (int x = 1; x <= 8 && !puzzle.mIsWin; x++) {
+				pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
+				Until(() => pm.IsMovable() || puzzle.mIsWin, "no move");
+			}
+		Until(() => GameObject.Find("WinDialog/ButtonSNS") != null, "no win screen");
+		int score = pm.mScore;
+		Assert.True(score > 3400);
+
+		// posts from the win screen reach the device, which has none of the apps
+		Frames(300);
+		Click("WinDialog/ButtonSNS");
+		Until(() => GameObject.Find("PostDialog/LINEButton") != null, "no post dialog");
+		Frames(60);
+		foreach (string sns in new[] { "LINE", "Twitter", "Mail" }) {
+			Click("PostDialog/" + sns + "Button");
+			Until(() => GameObject.Find("ConfirmDialog/ButtonPositive") != null, "no answer to " + sns);
+			Assert.Equal(sns == "Twitter" ? "SNS Login Error No App TW Title" : "Post Error Title", Label("ConfirmDialog/Title"));
+			Frames(60);
+			Until(() => { Click("ConfirmDialog/ButtonPositive"); return GameObject.Find("ConfirmDialog") == null; }, "answer stays");
+			Frames(60);
+		}
+		Until(() => { Click("PostDialog/CloseButton"); return GameObject.Find("PostDialog") == null; }, "post dialog stays");
+
+		// leaving the win screen, the player has passed Anna on this stage
+		Until(() => { Click("WinDialog/ButtonNext"); return GameObject.Find("RankUpDialog/ButtonCancel") != null; }, "no rank up");
+		Assert.Equal(new[] { "Anna", "Score 3400", game.mOptions.FbName, "Score " + score }, GameObject.Find("RankUpDialog").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Click("RankUpDialog/ButtonCancel");
+
+		// back on the map, whose network chain now runs: friends at their levels, and stage 1 ranks the own clear first
+		Until(() => main.mGameState is GameStateMap && UnityEngine.Object.FindObjectsOfType<MapSNSIcon>().Length == 3, "no friends on the map");
+		stage = GameObject.Find("level_1");
+		Until(() => { stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage); return Ranking().Length == 4; }, "no ranking again");
+		Assert.Equal(new[] { game.mPlayer.NickName + " " + score, "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
 	}
 }

@@ -196,6 +196,7 @@ public class GameStatePuzzle : GameState
 
 	public void OnClearBonusFinished()
 	{
+		SendClearData();
 		mWinDialog = Util.CreateGameObject("WinDialog", mRoot).AddComponent<WinDialog>();
 		mWinDialog.Init(false, false, false, null, SeasonEvent3Dialog.RouletteResultType.None, false);
 		mWinDialog.SetClosedCallback(OnWinDialogClosed);
@@ -217,7 +218,45 @@ public class GameStatePuzzle : GameState
 			STAGE_DATA_REQUIRE = true;
 			mNextState = GameStateMain.GAME_STATE.PUZZLE;
 		}
+		// A friend passed on this stage's ranking (taken when the level info opened) is shown before leaving.
+		StageRankingData passed;
+		int newRank, oldRank;
+		if (mGame.FriendRanking.CheckRankUpStageScore(mGame.mCurrentStage.StageNumber, mPuzzleManager.mScore, out passed, out newRank, out oldRank))
+		{
+			RankUpDialog rankUp = Util.CreateGameObject("RankUpDialog", mRoot).AddComponent<RankUpDialog>();
+			rankUp.Init(newRank, oldRank, mGame.mCurrentStage.DisplayStageNumber, mPuzzleManager.mScore, passed);
+			rankUp.SetClosedCallback(() => mState.Change(STATE.END));
+			rankUp.SetBaseDepth(75);
+			mState.Change(STATE.WAIT);
+			return;
+		}
 		mState.Change(STATE.END);
+	}
+
+	// Signed in, the clear is sent for the stage's friend ranking, as the multiplayer puzzle sends it.
+	private void SendClearData()
+	{
+		if (!GameMain.IsSNSLogined(SocialManager.Instance[SNS.Facebook]))
+		{
+			return;
+		}
+		_StageWonInfo info = new _StageWonInfo();
+		info.ClearScore = mPuzzleManager.mScore;
+		info.ClearTime = (int)mPuzzleManager.PlayTime;
+		using (JALTAROMemoryBinaryWriter writer = new JALTAROMemoryBinaryWriter(Constants.METADATA_FILE))
+		{
+			mGame.mPlayerMetaData.Serialize(writer, 1560);
+			info.Metadata = writer.Bytes;
+		}
+		mGame.Server_SetStageClearData(mGame.mCurrentStage.StageNumber, mGame.mPlayer.HiveId, mGame.mPlayer.UUID, mGame.mOptions.FbName, info);
+	}
+
+	private class _StageWonInfo : IStageInfo
+	{
+		public int ClearScore { get; set; }
+		public int ClearTime { get; set; }
+		public byte[] Metadata { get; set; }
+		public byte[] GetMetaData() { return Metadata; }
 	}
 
 	public void OnLose(int type)

@@ -16,7 +16,7 @@ public static partial class JALTAROUnity {
 	public static void	OpenApplicationDetailsSettings() {}
 	public static void	invokeTwitterStore() {}
 	public static void	invokeFacebookStore() {}
-	public static bool	invokeFacebookWithImage(string _url) { return false; }
+	public static bool	invokeFacebookWithImage(string _url) { return AldaTix.API.NoApp("Facebook", _url, string.Empty); }
 	public static void	checkPermissionPhoto(GameObject _gameObject, string _callback) {
 		// no photo album on this machine: the permission is refused
 		if (_gameObject != null) _gameObject.SendMessage(_callback, "false", SendMessageOptions.DontRequireReceiver);

@@ -123,7 +123,7 @@ namespace GameServer
 			Handlers["bijin/malta_iap.php"] = c => "0";
 			Handlers["app/setJournal.php"] = c => { S.Journals.Add(c["uuid"] + " " + c["rcpt"]); return "1"; };
 			Handlers["app/deleteJournal.php"] = c => "1";
-			Handlers["app/getFriendListFB.php"] = c => Json(c, "[]");
+			Handlers["app/getFriendListFB.php"] = FriendList;
 			Handlers["app/getFriendListGC.php"] = c => Json(c, "[]");
 			Handlers["app/getFriendListGP.php"] = c => Json(c, "[]");
 			Handlers["app/setStgClearData.php"] = c => SetStageClear(c, "s", c["stg"]);
@@ -139,6 +139,7 @@ namespace GameServer
 			Handlers["app/updateTransferStatus.php"] = c => S.Players.Any(x => x.TransferId != null && x.TransferId == c["transferid"]) ? "1" : "0";
 			Handlers["transfer/app/logTransfer.php"] = c => { Record("transfer state=" + c["state"]); return "1"; };
 			Handlers["transfer/app/clearTransfer.php"] = c => { if (c.Me != null) { c.Me.Password = null; c.Me.TransferId = null; } return "1"; };
+			LoadPlayers();
 		}
 
 		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }

@@ -13,7 +13,11 @@ public class InstagramIF
 	public void onResume() {}
 	public bool isCanceled() { return false; }
 	// Instagram is not installed: nothing is opened.
-	public bool preview(string title, string message, string link, string imageUrl, string extra) { return false; }
+	public bool preview(string title, string message, string link, string imageUrl, string extra)
+	{
+		Debug.Log("device: no Instagram app to post \"" + title + "\": " + message);
+		return false;
+	}
 }
 
 public static class InstagramPlugin

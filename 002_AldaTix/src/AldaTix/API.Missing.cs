@@ -32,11 +32,16 @@ namespace AldaTix {
 		public static string	JALTAROUnity_getRemoteNotificationToken() { return string.Empty; }
 		public static void	JALTAROUnity_enableRemoteNotification(bool _enabled) {}
 		public static bool	JALTAROUnity_isEnableRemoteNotification() { return false; }
-		public static bool	JALTAROUnity_invokeLINEWithMessage(string _title, string _message, string _image) { return false; }
-		public static bool	JALTAROUnity_invokeLINEWithImage(string _title, string _message, string _image) { return false; }
-		public static bool	JALTAROUnity_invokeTwitterWithMessage(string _title, string _message, string _image) { return false; }
-		public static bool	JALTAROUnity_invokeSMSWithMessage(string _title, string _message, string _image) { return false; }
-		public static bool	JALTAROUnity_invokeMailWithMessageAndImage(string _title, string _message, string _image) { return false; }
+		public static bool	JALTAROUnity_invokeLINEWithMessage(string _title, string _message, string _image) { return NoApp("LINE", _title, _message); }
+		public static bool	JALTAROUnity_invokeLINEWithImage(string _title, string _message, string _image) { return NoApp("LINE", _title, _message); }
+		public static bool	JALTAROUnity_invokeTwitterWithMessage(string _title, string _message, string _image) { return NoApp("Twitter", _title, _message); }
+		public static bool	JALTAROUnity_invokeSMSWithMessage(string _title, string _message, string _image) { return NoApp("SMS", _title, _message); }
+		public static bool	JALTAROUnity_invokeMailWithMessageAndImage(string _title, string _message, string _image) { return NoApp("mail", _title, _message); }
+		// A post handed to an app this device does not have: nothing is opened.
+		public static bool	NoApp(string _app, string _title, string _message) {
+			Debug.Log("device: no " + _app + " app to post \"" + _title + "\": " + _message);
+			return false;
+		}
 		public static AdInfo	JALTAROUnity_getAdvertisingInfo() { return null; }
 		public static bool	JALTAROUnity_getAdvertisingInfoAsync(GameObject _gameObject) { return false; }
 	}
