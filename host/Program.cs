@@ -11,7 +11,7 @@ public static class Program
 		new[] { "UI Root (2D)/Camera", "Camera", "UICamera", "ScClippingCamera" },
 		new[] { "UI Root (2D)/StateUIRoot", "UIPanel" },
 		new[] { "OffscreenCamera", "Camera", "OffscreenCamera" },
-		new[] { "MapRoot" },
+		new[] { "MapRoot", "UIRoot" },
 		new[] { "SoundManager", "SoundManager" },
 		new[] { "AdManager", "AdManager" },
 		new[] { "GameMain", "GameMain" },
@@ -56,6 +56,10 @@ public static class Program
 				else go.AddComponent(t);
 			}
 		}
+		// NGUI's UI camera sees two units across the screen's height; its roots scale their pixels to that
+		made["UI Root (2D)/Camera"].GetComponent<Camera>().orthographic = true;
+		made["UI Root (2D)/Camera"].GetComponent<Camera>().orthographicSize = 1f;
+		made["MapRoot"].GetComponent<UIRoot>().manualHeight = Screen.height;
 		foreach (string[] o in FirstScene)
 			if (o[0].IndexOf('/') < 0) made[o[0]].SetActive(true);
 	}
@@ -71,38 +75,134 @@ public static class Program
 		}
 	}
 
-	// Plain commands in place of a screen: click NAME | frames N | screen | quit
+	// Plain commands in place of a screen, a finger and the device's keys (README).
 	public static bool Command(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, 2);
+		string arg = w.Length > 1 ? w[1].Trim() : "";
 		switch (w[0]) {
 		case "click":
-			GameObject go = w.Length > 1 ? GameObject.Find(w[1]) : null;
-			if (go == null) Console.WriteLine("no active object " + (w.Length > 1 ? w[1] : ""));
-			else UICamera.Click(go);
+			GameObject go = Active(arg);
+			if (go != null) UICamera.Click(go);
+			Run(1);
+			break;
+		case "tap":
+			go = Active(arg);
+			if (go != null) Touch(go, Vector2.zero);
+			break;
+		case "drag":
+			int sp = arg.LastIndexOf(' ');
+			Vector2 dir = sp < 0 ? Vector2.zero : Direction(arg.Substring(sp + 1));
+			if (dir == Vector2.zero) Console.WriteLine("drag NAME up|down|left|right");
+			else if ((go = Active(arg.Substring(0, sp))) != null) Touch(go, dir);
+			break;
+		case "type":
+			string[] nt = arg.Split(new[] { ' ' }, 2);
+			go = Active(nt[0]);
+			UIInput input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
+			if (go != null && input == null) Console.WriteLine(nt[0] + " is no input field");
+			if (input == null) break;
+			// the keyboard opens on a tap; its text replaces the field's, and its done key submits
+			Touch(go, Vector2.zero);
+			input.value = "";
+			input.Insert(nt.Length > 1 ? nt[1] : "");
+			input.Submit();
+			Run(1);
+			break;
+		case "back":
+			Input.SetKey(KeyCode.Escape, true);
+			Run(2);
+			Input.SetKey(KeyCode.Escape, false);
+			Run(1);
+			break;
+		case "pause":
+			EnginePlayer.SendFocus(false);
+			EnginePlayer.SendPause(true);
+			break;
+		case "resume":
+			EnginePlayer.SendPause(false);
+			EnginePlayer.SendFocus(true);
+			Run(1);
+			break;
+		case "webview":
+			if (!WebViewObject.Message(arg)) Console.WriteLine("no web view is open");
 			Run(1);
 			break;
 		case "frames":
-			Run(w.Length > 1 ? int.Parse(w[1]) : 1);
+			Run(arg.Length > 0 ? int.Parse(arg) : 1);
 			break;
 		case "screen":
 			foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (l.gameObject.activeInHierarchy) Console.WriteLine(Path(l.transform) + ": " + l.text);
 			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
-				if (c.gameObject.activeInHierarchy) Console.WriteLine(Path(c.transform) + " [click]");
+				if (c.enabled) Console.WriteLine(Path(c.transform) + " [click]" + At(c.gameObject));
+			// the sprites that the game hit-tests itself, from the raw touch
+			foreach (SsSprite s in UnityEngine.Object.FindObjectsOfType<SsSprite>())
+				if (s.HitIgnoreParts != null && s.bounds.size != Vector3.zero) Console.WriteLine(Path(s.transform) + " [tap]" + At(s.gameObject));
 			break;
 		case "cancel-login": // the user cancels the next sign-in
 			Facebook.Unity.FB.CancelNextLogin = true;
 			break;
 		case "quit":
+			// as the player quits: OnApplicationQuit to every object
+			Application.Quit();
 			return false;
 		case "":
 			break;
 		default:
-			Console.WriteLine("commands: click NAME | frames N | screen | quit");
+			Console.WriteLine("commands: click NAME | tap NAME | drag NAME up|down|left|right | type NAME TEXT | back | pause | resume | webview TEXT | cancel-login | frames N | screen | quit");
 			break;
 		}
 		return true;
+	}
+
+	static GameObject Active(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) Console.WriteLine("no active object " + name);
+		return go;
+	}
+
+	static Vector2 Direction(string dir)
+	{
+		return new Vector2(dir == "right" ? 1f : dir == "left" ? -1f : 0f, dir == "up" ? 1f : dir == "down" ? -1f : 0f);
+	}
+
+	// What a finger touches of go: its collider, else the parts of its sprite that have a size, else its position.
+	static Bounds Box(GameObject go)
+	{
+		Collider c = go.GetComponent<Collider>();
+		SsSprite s = go.GetComponent<SsSprite>();
+		return c != null ? c.bounds : s != null && s.bounds.size != Vector3.zero ? s.bounds : new Bounds(go.transform.position, Vector3.zero);
+	}
+
+	static string At(GameObject go)
+	{
+		Vector3 p = UICamera.mainCamera.WorldToScreenPoint(Box(go).center);
+		return " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+	}
+
+	// A finger on go's middle for a tenth of a second, then lifted (a tap); with a direction it first moves that
+	// way by go's size, or a quarter of the screen's width if that is more (a swipe: a swap, a page turn).
+	static void Touch(GameObject go, Vector2 dir)
+	{
+		Camera cam = UICamera.mainCamera;
+		Bounds b = Box(go);
+		Vector3 p = cam.WorldToScreenPoint(b.center), size = cam.WorldToScreenPoint(b.max) - cam.WorldToScreenPoint(b.min);
+		p.z = 0f;
+		if (p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) {
+			Console.WriteLine(go.name + " is off the screen" + At(go));
+			return;
+		}
+		Input.SetTouch(true, p);
+		Run(6);
+		float len = Mathf.Max(Mathf.Abs(size.x * dir.x + size.y * dir.y), Screen.width / 4f);
+		for (int i = 1; dir != Vector2.zero && i <= 8; i++) {
+			Input.SetTouch(true, p + (Vector3)(dir * len * i / 8f));
+			Run(1);
+		}
+		Input.SetTouch(false, p + (Vector3)(dir * len));
+		Run(1);
 	}
 
 	static string Path(Transform t)

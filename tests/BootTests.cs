@@ -45,6 +45,13 @@ public class BootTests : IDisposable
 		Assert.True(done(), what);
 	}
 
+	// A button answers once its screen has settled: tap it, give it a second, and tap again until done.
+	static void TapUntil(string name, Func<bool> done, string what)
+	{
+		int frame = 0;
+		Until(() => done() || frame++ % 60 == 0 && !Program.Command("tap " + name), what);
+	}
+
 	[Fact]
 	public void BootReachesTitleThenMap()
 	{
@@ -55,24 +62,18 @@ public class BootTests : IDisposable
 		Assert.True((bool)typeof(GameMain).GetField("IsSucessOfServerGetEntry", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "getEntry failed");
 		Assert.Equal("c00", GameMain.Instance.mCompanionData[0].name);
 
-		// the button answers once the title has faded in: tap until it leaves; then the downloads (bundles, music) end with a tap to start
-		Until(() => {
-			GameObject b = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
-			if (b != null) UICamera.Click(b);
-			return main.mCurrentGameState == GameStateMain.GAME_STATE.MAP && main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
-		}, "no map");
+		TapUntil("StartButton", () => GameObject.Find("StartButton") == null, "the start button stays");
+		// the downloads (bundles, music) end with a tap to start
+		TapUntil("Dialog_MusicDL/Filter", () => GameObject.Find("Dialog_MusicDL/Filter") == null && main.mCurrentGameState == GameStateMain.GAME_STATE.MAP && main.mGameState is GameStateMap && main.mGameState.isLoadFinished(), "no map");
 		// on its way the game's downloader put the server's bundles in DL/Asset
 		Assert.True(File.Exists(Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset", "hudrule.dat")));
 		// the first map page, read from Data/MapPage
 		Assert.Equal(0, ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
 
-		// stage 1's button, placed from the route animation's level_1 part: the map hit-tests it from the raw touch, so its press is sent as its own callback
-		GameObject stage = GameObject.Find("level_1");
-		Assert.NotNull(stage);
-		// a new player's map first plays the prologue, whose tutorial points at stage 1
-		Until(() => GameMain.Instance.mTutorial.IsTutorialPlaying(), "no prologue tutorial");
-		stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
-		// the level info dialog opens (its play button waits for the HUD rule atlas from the downloaded asset bundles, absent here)
-		Until(() => GameObject.Find("StageInfoDialog") != null && GameObject.Find("StageInfoDialog").GetComponent<LevelInfoDialog>() != null, "no level info");
+		// the prologue's story demo ends on the map with its closing message, which points at stage 1; its button, placed
+		// from the route animation's level_1 part and hit-tested by the map from the raw touch, answers once the map has
+		// settled; the level info dialog opens, its rules from the downloaded bundle's atlas
+		Until(() => GameObject.Find("TutMessageDialog") != null, "the prologue does not end on the map");
+		TapUntil("level_1", () => GameObject.Find("StageInfoDialog/ButtonPlay") != null, "no level info");
 	}
 }

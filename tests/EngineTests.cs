@@ -70,4 +70,27 @@ public class EngineTests : IDisposable
 		Assert.NotNull(b.LoadAsset<GameObject>("HudRuleAtlas").transform.Find("Part").GetComponent<UISprite>());
 		Assert.Null(b.LoadAsset<GameObject>("Missing"));
 	}
+
+	[Fact]
+	public void DraggedTileSwapsAndOneThatMakesNoMatchIsSwappedBack()
+	{
+		GameStatePuzzle state = PuzzleTests.StartStage(1, true);
+		// the first scene's UI root and its orthographic camera, sized as the game sizes it
+		GameObject.Find("UI Root (2D)").AddComponent<UIRoot>().manualHeight = (int)Util.CalculateCameraHeight();
+		Camera.main.orthographic = true;
+		Camera.main.orthographicSize = 1f;
+		PuzzleManager pm = PuzzleTests.Play(state);
+		PuzzleTile a = pm.GetCandy(3, 3), b = pm.GetCandy(4, 3);
+		Program.Command("drag " + a.name + " right");
+		PuzzleTests.RunUntil(pm.IsMovable);
+		Assert.Same(a, pm.GetCandy(3, 3));
+		Assert.Same(b, pm.GetCandy(4, 3));
+		Assert.Equal(15, pm.mMoves);
+
+		// row 5 reads 1 0 1 0 0: the 0 dragged right makes three
+		Program.Command("drag " + pm.GetCandy(2, 5).name + " right");
+		PuzzleTests.RunUntil(pm.IsMovable);
+		Assert.Equal(14, pm.mMoves);
+		Assert.True(pm.mScore > 0);
+	}
 }

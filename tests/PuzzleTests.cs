@@ -12,7 +12,7 @@ public class PuzzleTests : IDisposable
 	}
 
 	// The puzzle state as the map starts it, under the first scene's UI root, with a player, options, sound and a companion.
-	static GameStatePuzzle StartStage(int stage, bool tutorialsDone)
+	internal static GameStatePuzzle StartStage(int stage, bool tutorialsDone)
 	{
 		EnginePlayer.Reset();
 		EnginePlayer.DataFolder = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
@@ -39,13 +39,13 @@ public class PuzzleTests : IDisposable
 		return new GameObject("GameStatePuzzle").AddComponent<GameStatePuzzle>();
 	}
 
-	static void RunUntil(Func<bool> done)
+	internal static void RunUntil(Func<bool> done)
 	{
 		for (int i = 0; i < 1200 && !done(); i++) EnginePlayer.RunFrame();
 		Assert.True(done(), "not reached in 1200 frames");
 	}
 
-	static PuzzleManager Play(GameStatePuzzle state)
+	internal static PuzzleManager Play(GameStatePuzzle state)
 	{
 		RunUntil(() => state.mPuzzleManager != null && state.mPuzzleManager.IsMovable());
 		return state.mPuzzleManager;

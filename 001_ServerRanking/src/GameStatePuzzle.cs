@@ -70,11 +70,15 @@ public class GameStatePuzzle : GameState
 		}
 		if (mGame.mCurrentStage != null)
 		{
-			foreach (string name in new string[] { "PuzzleAnchorTop", "PuzzleAnchorTopLeft", "PuzzleAnchorBottom", "PuzzleAnchorBottomLeft", "PuzzleAnchorBottomRight" })
+			// the screen's anchors that the board and the HUD hang from, as the multiplayer puzzle makes them
+			Camera cam = GameObject.Find("Camera").GetComponent<Camera>();
+			UIAnchor.Side[] sides = { UIAnchor.Side.Top, UIAnchor.Side.TopLeft, UIAnchor.Side.Bottom, UIAnchor.Side.BottomLeft, UIAnchor.Side.BottomRight };
+			string[] names = { "PuzzleAnchorTop", "PuzzleAnchorTopLeft", "PuzzleAnchorBottom", "PuzzleAnchorBottomLeft", "PuzzleAnchorBottomRight" };
+			for (int i = 0; i < names.Length; i++)
 			{
-				if (GameObject.Find(name) == null)
+				if (GameObject.Find(names[i]) == null)
 				{
-					Util.CreateGameObject(name, mRoot);
+					Util.CreateAnchor(names[i], mRoot, sides[i], cam).runOnlyOnce = true;
 				}
 			}
 			// WinDialog looks the manager up by this name.

@@ -31,6 +31,74 @@ public class UICamera : MonoBehaviour
 	void Awake() { sList.Add(this); if (currentCamera == null) currentCamera = GetComponent<Camera>(); }
 	void OnDestroy() { sList.Remove(this); }
 
+	// The first UI camera turns the finger (Input) into events on the collider under it: OnPress(true) and
+	// OnSelect on touching, OnDragStart and OnDrag(delta) once it moves, OnPress(false) and OnDragEnd or
+	// OnClick (released on the same object, hardly moved) on lifting.
+	const float DragThreshold = 4f, ClickThreshold = 10f;
+	static GameObject sPressed;
+	static Vector3 sPressPos, sLastPos;
+	static bool sDragging;
+
+	void Update()
+	{
+		if (sList.Count == 0 || sList[0] != this || !useMouse) return;
+		Vector3 pos = Input.mousePosition;
+		currentCamera = GetComponent<Camera>();
+		currentTouchID = -1;
+		if (Input.GetMouseButtonDown(0)) {
+			hoveredObject = sPressed = Raycast(pos);
+			sPressPos = sLastPos = pos;
+			sDragging = false;
+			if (selectedObject != sPressed) {
+				Notify(selectedObject, "OnSelect", false);
+				selectedObject = sPressed;
+				Notify(selectedObject, "OnSelect", true);
+			}
+			Notify(sPressed, "OnPress", true);
+		} else if (Input.GetMouseButton(0) && pos != sLastPos) {
+			if (!sDragging && (pos - sPressPos).magnitude > DragThreshold) { sDragging = true; Notify(sPressed, "OnDragStart", null); }
+			if (sDragging) Notify(sPressed, "OnDrag", (Vector2)(pos - sLastPos));
+			sLastPos = pos;
+		}
+		if (Input.GetMouseButtonUp(0)) {
+			Notify(sPressed, "OnPress", false);
+			if (sDragging) Notify(sPressed, "OnDragEnd", null);
+			if ((pos - sPressPos).magnitude <= ClickThreshold && sPressed != null && Raycast(pos) == sPressed) Notify(sPressed, "OnClick", null);
+			sPressed = null;
+		}
+		currentTouchID = -100;
+	}
+
+	static void Notify(GameObject go, string message, object value)
+	{
+		if (go != null && go.activeInHierarchy) go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// The collider under a screen point that NGUI would hit: the highest depth (its panel's, then its widget's,
+	// or for a collider without a widget the lowest of the widgets below it), then the nearest.
+	public static GameObject Raycast(Vector3 screenPos)
+	{
+		Camera cam = mainCamera;
+		if (cam == null) return null;
+		Vector3 p = cam.ScreenToWorldPoint(screenPos);
+		GameObject best = null;
+		int bestDepth = 0;
+		float bestZ = 0f;
+		foreach (Collider c in FindObjectsOfType<Collider>()) {
+			Bounds b = c.bounds;
+			UIWidget w = c.GetComponent<UIWidget>();
+			if (!c.enabled || p.x < b.min.x || p.x > b.max.x || p.y < b.min.y || p.y > b.max.y || (w != null && !w.isVisible)) continue;
+			int depth = int.MaxValue;
+			if (w != null) depth = w.depth;
+			else foreach (UIWidget x in c.GetComponentsInChildren<UIWidget>()) depth = Math.Min(depth, x.depth);
+			UIPanel panel = NGUITools.FindInParents<UIPanel>(c.gameObject);
+			depth = (panel != null ? panel.depth * 1000 : 0) + (depth == int.MaxValue ? 0 : depth);
+			float z = cam.transform.InverseTransformPoint(b.center).z;
+			if (best == null || depth > bestDepth || depth == bestDepth && z <= bestZ) { best = c.gameObject; bestDepth = depth; bestZ = z; }
+		}
+		return best;
+	}
+
 	public void SetHoverEnable(bool enable) { mHoverEnable = enable; }
 
 	// Stand-in addition for the host: a tap on go (ignored when go is inactive or its collider is

@@ -16,7 +16,16 @@ public class SsAnimation : ScriptableObject
 	public bool hvFlipForImageOnly;
 	public int ImportedTime, ImportedTimeHigh;
 
-	// A plain view (<name>.anim): one line a part, "name x y scale", values of frame 0 (y down as in the tool).
+	// Missing art: one blank part (a quad, so one colour for each of its four vertices), nothing to hit.
+	public static SsAnimation Placeholder()
+	{
+		SsAnimation a = CreateInstance<SsAnimation>();
+		a.PartList = new[] { new SsPartRes { AnimeRes = a, Name = "blank", FrameNum = 1 } };
+		return a;
+	}
+
+	// A plain view (<name>.anim): one line a part, "name x y [scale [width height]]", values of frame 0 (y down as in
+	// the tool); a part with a size is a picture of that size around its position, which a touch can hit.
 	public static SsAnimation Read(string file)
 	{
 		SsAnimation a = CreateInstance<SsAnimation>();
@@ -30,6 +39,12 @@ public class SsAnimation : ScriptableObject
 			p.PosYValues = new[] { new SsFloatAttrValue { Value = float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture) } };
 			p.ScaleXValues = new[] { new SsFloatAttrValue { Value = s } };
 			p.ScaleYValues = new[] { new SsFloatAttrValue { Value = s } };
+			if (w.Length > 5) {
+				p.PicArea = new SsRect { Right = int.Parse(w[4]), Bottom = int.Parse(w[5]) };
+				p.OriginX = p.PicArea.Right / 2;
+				p.OriginY = p.PicArea.Bottom / 2;
+				p.OrgVertices = p.GetVertices(p.PicArea.WH());
+			}
 			parts.Add(p);
 		}
 		a.PartList = parts.ToArray();

@@ -66,6 +66,7 @@ namespace UnityEngine
 			if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(2, 2);
 			else if (type == typeof(Material)) o = new Material((Shader)null);
 			else if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(2, 2), new Rect(0f, 0f, 2f, 2f), new Vector2(0.5f, 0.5f));
+			else if (type == typeof(SsAnimation)) o = SsAnimation.Placeholder();
 			else o = (Object)Activator.CreateInstance(type, true);
 			if (o is ScriptableObject) FillSerialized(o);
 			o.name = name;
@@ -209,7 +210,8 @@ namespace UnityEngine
 		static object Value(Type type, string value, Dictionary<string, GameObject> view)
 		{
 			if (!value.StartsWith("@")) {
-				// an asset (such as another view) by its Resources path
+				// an asset (such as another view, or a component of one) by its Resources path
+				if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Resources.Load(value, typeof(GameObject))).GetComponent(type);
 				if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(value, type);
 				if (type.IsEnum) return Enum.Parse(type, value);
 				return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

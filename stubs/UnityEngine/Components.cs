@@ -30,14 +30,15 @@ namespace UnityEngine
 			float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z;
 			return new Vector2(h * pixelWidth / pixelHeight, h);
 		}
+		// The view is placed by the camera's position and rotation; its scale (a UI root's) does not size it.
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			Vector2 hs = HalfSize(p.z);
-			return transform.TransformPoint(new Vector3((p.x / pixelWidth * 2f - 1f) * hs.x, (p.y / pixelHeight * 2f - 1f) * hs.y, p.z));
+			return transform.position + transform.rotation * new Vector3((p.x / pixelWidth * 2f - 1f) * hs.x, (p.y / pixelHeight * 2f - 1f) * hs.y, p.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
-			Vector3 l = transform.InverseTransformPoint(p);
+			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			Vector2 hs = HalfSize(l.z);
 			return new Vector3(hs.x == 0f ? 0f : (l.x / hs.x + 1f) * 0.5f * pixelWidth, hs.y == 0f ? 0f : (l.y / hs.y + 1f) * 0.5f * pixelHeight, l.z);
 		}

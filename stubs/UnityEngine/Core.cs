@@ -126,7 +126,16 @@ namespace UnityEngine
 	{
 		public static int systemMemorySize { get { return 2048; } }
 		public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
+		// each data folder is one device: its id is made on first use and kept there
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string file = Path.Combine(EnginePlayer.DataFolder, "device-id.txt");
+				if (!File.Exists(file)) { Directory.CreateDirectory(EnginePlayer.DataFolder); File.WriteAllText(file, Guid.NewGuid().ToString("N")); }
+				return File.ReadAllText(file).Trim();
+			}
+		}
 		public static string deviceModel { get { return "StandIn Device"; } }
 		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
 		public static string graphicsDeviceVersion { get { return "OpenGL ES 3.0"; } }

@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine): Input (no touch, no key), immediate-mode GUI (draws nothing), GL, location, Android JNI (calls return defaults).
+// Stand-in for the Unity engine (UnityEngine): Input (one finger and the keys, as the host sets them), immediate-mode GUI (draws nothing), GL, location, Android JNI (calls return defaults).
 
 namespace UnityEngine
 {
 	using System;
+	using System.Collections.Generic;
 
 	public enum KeyCode { Return = 13, Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -10,18 +11,38 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
+	// One finger, which is also the mouse's left button, and the keys held: the host sets them between frames.
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		static bool sDown, sWasDown;
+		static Vector3 sPos, sWasPos;
+		static readonly HashSet<KeyCode> sKeys = new HashSet<KeyCode>(), sWasKeys = new HashSet<KeyCode>();
+
+		// For the host: the finger on the screen at pos (in pixels from the bottom left), or lifted; a key held or let go.
+		public static void SetTouch(bool down, Vector3 pos) { sDown = down; sPos = pos; }
+		public static void SetKey(KeyCode key, bool down) { if (down) sKeys.Add(key); else sKeys.Remove(key); }
+		// After each frame what was set becomes the last frame's state.
+		internal static void EndFrame() { sWasDown = sDown; sWasPos = sPos; sWasKeys.Clear(); sWasKeys.UnionWith(sKeys); }
+		internal static void Reset() { sDown = sWasDown = false; sPos = sWasPos = Vector3.zero; sKeys.Clear(); sWasKeys.Clear(); }
+
+		public static Vector3 mousePosition { get { return sPos; } }
+		public static bool GetMouseButton(int button) { return button == 0 && sDown; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && sDown && !sWasDown; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !sDown && sWasDown; }
+		// a finger lifted is still counted in the frame it ends
+		public static int touchCount { get { return sDown || sWasDown ? 1 : 0; } }
+		public static Touch GetTouch(int index)
+		{
+			if (index >= touchCount) throw new ArgumentOutOfRangeException("index");
+			TouchPhase phase = !sWasDown ? TouchPhase.Began : !sDown ? TouchPhase.Ended : sPos != sWasPos ? TouchPhase.Moved : TouchPhase.Stationary;
+			return new Touch { position = sPos, deltaPosition = sWasDown ? sPos - sWasPos : Vector3.zero, phase = phase };
+		}
+		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return sKeys.Contains(key) && !sWasKeys.Contains(key); }
 	}
 
 	public struct LocationInfo

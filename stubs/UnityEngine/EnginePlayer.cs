@@ -65,6 +65,7 @@ namespace UnityEngine
 			sEndTick = ++sTick;
 			foreach (Coroutine c in sRoutines.ToArray()) if (!c.mDone && c.mWait is WaitForEndOfFrame && c.mWaitTick < sEndTick) Step(c);
 			FlushDestroyed();
+			Input.EndFrame();
 		}
 
 		static void RunStarts()
@@ -101,6 +102,7 @@ namespace UnityEngine
 			Time.Reset();
 			PlayerPrefs.Forget();
 			Resources.Forget();
+			Input.Reset();
 			Application.OpenedURLs.Clear();
 		}
 

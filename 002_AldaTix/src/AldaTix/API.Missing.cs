@@ -24,14 +24,19 @@ namespace AldaTix {
 		public static void	JALTAROUnity_unregisterMemoryStats() {}
 		// no notification service: scheduled notifications are kept here by id
 		public static readonly System.Collections.Generic.Dictionary<int, string> Notifications = new System.Collections.Generic.Dictionary<int, string>();
-		public static void	JALTAROUnity_scheduleLocalNotification(int _nid, string _message, string _title, int _afterSeconds) { Notifications[_nid] = _message; }
+		public static void	JALTAROUnity_scheduleLocalNotification(int _nid, string _message, string _title, int _afterSeconds) {
+			Notifications[_nid] = _message;
+			System.Console.WriteLine("notification " + _nid + " in " + _afterSeconds + "s: " + _title + ": " + _message);
+		}
 		public static void	JALTAROUnity_cancelLocalNotification(int _nid) { Notifications.Remove(_nid); }
 		public static void	JALTAROUnity_cancelAllLocalNotification() { Notifications.Clear(); }
 		public static void	JALTAROUnity_registerForPushNotifications() {}
 		public static void	JALTAROUnity_unregisterForPushNotifications() {}
 		public static string	JALTAROUnity_getRemoteNotificationToken() { return string.Empty; }
-		public static void	JALTAROUnity_enableRemoteNotification(bool _enabled) {}
-		public static bool	JALTAROUnity_isEnableRemoteNotification() { return false; }
+		// the device's setting for this app's notifications, as the game last set it
+		static bool sRemoteNotification;
+		public static void	JALTAROUnity_enableRemoteNotification(bool _enabled) { sRemoteNotification = _enabled; }
+		public static bool	JALTAROUnity_isEnableRemoteNotification() { return sRemoteNotification; }
 		public static bool	JALTAROUnity_invokeLINEWithMessage(string _title, string _message, string _image) { return NoApp("LINE", _title, _message); }
 		public static bool	JALTAROUnity_invokeLINEWithImage(string _title, string _message, string _image) { return NoApp("LINE", _title, _message); }
 		public static bool	JALTAROUnity_invokeTwitterWithMessage(string _title, string _message, string _image) { return NoApp("Twitter", _title, _message); }
