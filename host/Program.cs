@@ -182,14 +182,19 @@ public static class Program
 		return " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
 	}
 
-	// A finger on go's middle for a tenth of a second, then lifted (a tap); with a direction it first moves that
-	// way by go's size, or a quarter of the screen's width if that is more (a swipe: a swap, a page turn).
+	// A finger on go for a tenth of a second, then lifted (a tap); with a direction it first moves that way by go's
+	// size, or a quarter of the screen's width if that is more (a swipe: a swap, a page turn). The finger aims at go's
+	// middle, or where a collider of go is on top if something covers its middle.
 	static void Touch(GameObject go, Vector2 dir)
 	{
 		Camera cam = UICamera.mainCamera;
 		Bounds b = Box(go);
-		Vector3 p = cam.WorldToScreenPoint(b.center), size = cam.WorldToScreenPoint(b.max) - cam.WorldToScreenPoint(b.min);
+		Vector3 min = cam.WorldToScreenPoint(b.min), size = cam.WorldToScreenPoint(b.max) - min, p = min + size * 0.5f;
 		p.z = 0f;
+		for (int i = 0; go.GetComponent<Collider>() != null && UICamera.Raycast(p) != go && i < 81; i++) {
+			Vector3 q = new Vector3(Mathf.Clamp(min.x + size.x * (i % 9 + 0.5f) / 9f, 0f, Screen.width), Mathf.Clamp(min.y + size.y * (i / 9 + 0.5f) / 9f, 0f, Screen.height), 0f);
+			if (UICamera.Raycast(q) == go) p = q;
+		}
 		if (p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height) {
 			Console.WriteLine(go.name + " is off the screen" + At(go));
 			return;
