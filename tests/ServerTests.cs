@@ -241,15 +241,63 @@ public class ServerTests : IDisposable
 		Assert.Equal(1234, mine.clrscore);
 	}
 
-	[Fact]
-	public void EventDataComesFromThePinnedTlsEdge()
+	byte[] EventData(CDNDataDownloader.DataType type, int id)
 	{
 		byte[] raw = null;
 		bool done = false;
-		Network.Instance.StartCoroutine(new CDNDataDownloader().DownloadParamData(CDNDataDownloader.DataType.SeasonEvent, 1, b => { raw = b; done = true; }));
+		Network.Instance.StartCoroutine(new CDNDataDownloader().DownloadParamData(type, id, b => { raw = b; done = true; }));
 		Until(() => done);
-		SeasonEventInfo ev = SeasonEventInfo.ConvertRawData(new SeasonEventInfo { ID = 1, eventBaseInfo = new EventBaseInfo() }, raw);
-		Assert.Equal("Spring Bingo", ev.eventBaseInfo.Name);
-		Assert.Equal(9, ev.bingoSheetInfo[0].OpenNum);
+		Assert.NotNull(raw);
+		return raw;
+	}
+
+	// Each event kind's data, fetched from the pinned TLS edge, goes through the game's own dialog info and save data set-up.
+	[Fact]
+	public void EachEventKindIsReadFromThePinnedTlsEdge()
+	{
+		GameMain.Instance.enabled = false;
+		Player me = GameMain.Instance.mPlayer;
+		Func<int, SeasonEventInfo> season = id => SeasonEventInfo.ConvertRawData(new SeasonEventInfo { ID = id, eventBaseInfo = new EventBaseInfo() }, EventData(CDNDataDownloader.DataType.SeasonEvent, id));
+
+		SeasonEventDialogInfo bingo = season(1).GetSeasonEventDialogInfo(me);
+		Assert.Equal(2, bingo.GetPageMax());
+		Assert.Equal(3, bingo.GetBingoSize(0));
+		Assert.True(bingo.StageInfoList[0].Difficulty >= 1);
+		new EventSaveData().ResetEventSaveData(bingo);
+
+		SeasonEvent2DialogInfo rally = season(2).GetSeasonEvent2DialogInfo(me);
+		Assert.Equal(rally.MapInfoList[1].LevelInfoList.Count, rally.MapInfoList[1].LayoutList.StageInfoList.Count);
+		new Event2SaveData().ResetEventSaveData(rally);
+
+		SeasonEventInfo treasureEv = season(3);
+		Assert.False(treasureEv.collaboInfo.Enable);
+		SeasonEvent3DialogInfo treasure = treasureEv.GetSeasonEvent3DialogInfo();
+		Assert.Equal(2, treasure.GetTotalTreasureNum());
+		new Event3SaveData().ResetEventSaveData(treasure);
+
+		SeasonEvent5DialogInfo dungeon = season(4).GetSeasonEvent5DialogInfo(me);
+		Assert.Equal(1, dungeon.GetRootMax(0));
+		Assert.Equal(1, dungeon.GetFirstPlayStage());
+		Assert.NotNull(dungeon.DungeonMap[1].GetOnRootRewardCell(0));
+		new Event5SaveData().ResetEventSaveData(dungeon);
+
+		SeasonEventInfo mansionEv = season(5);
+		Assert.Equal(SeasonEventType.MISSIONMANSION, mansionEv.eventBaseInfo.EventType);
+		SeasonEvent6DialogInfo mansion = mansionEv.GetSeasonEvent6DialogInfo();
+		Assert.Equal(new List<int> { -1, 0 }, mansion.mMissionMansionRoomInfo[0].mKeys);
+		Assert.Single(mansion.mMissionMansionRoomInfo[1].mCompleteScenarios);
+		new Event6SaveData().ResetEventSaveData(mansion);
+
+		Func<int, TrialEventInfo> trial = id => TrialEventInfo.ConvertRawData(new TrialEventInfo { ID = id, eventBaseInfo = new EventBaseInfo() }, EventData(CDNDataDownloader.DataType.TrialEvent, id));
+		TrialEventInfo mountainEv = trial(1);
+		// a normal and a hard grade
+		Assert.Equal(2, mountainEv.mountainInfo.gradeInfos.Count);
+		new TrialEventSaveData().ResetEventSaveData(mountainEv.GetTrialEventDialogInfo(me));
+		SeasonEvent4DialogInfo race = trial(2).GetTrialEvent2DialogInfo(me);
+		Assert.Equal(3, race.MapInfoList[0].LevelInfoList.Count);
+		new Event4SaveData().ResetEventSaveData(race);
+		Assert.Equal(TrialEventType.SPECIALSTAGE, trial(3).eventBaseInfo.TrialType);
+		PlanetTourEventInfo planets = trial(4).GetPlanetTourDialogInfo(me).PlanetTourInfo;
+		Assert.Equal(planets.Rewards.Count, planets.LevelInfos.Count);
 	}
 }
