@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using ServerRanking;
@@ -191,6 +192,21 @@ public class ServerTests : IDisposable
 		Assert.Equal(meta, got);
 	}
 
+	List<GiftItem> Gifts(Server.GetGiftKind kind)
+	{
+		string json = null;
+		Send("GetGiftEvent", new Action<int, Server.GetGiftKind, Stream>((x, k, st) => { json = new StreamReader(st).ReadToEnd(); mResult = x; }), () => Server.GetGift(kind, 10));
+		List<GiftItem> gifts = new List<GiftItem>();
+		new MiniJSONSerializer().Populate(ref gifts, json);
+		return gifts;
+	}
+
+	void Got(Server.GetGiftKind kind, List<string> ids)
+	{
+		Send("GotGiftEvent", new Action<int, Server.GetGiftKind>((x, k) => mResult = x), () => Server.GotGift(kind, ids));
+		Assert.Equal(Server.SUCCESS, mResult);
+	}
+
 	[Fact]
 	public void GiftSentIsReceivedOnceThenMarkedGot()
 	{
@@ -198,21 +214,29 @@ public class ServerTests : IDisposable
 		GiftItem sent = new GiftItem { FromID = "900001", FromName = "Rival", ToID = uuid, Kind = 1, ItemKind = 2, ItemID = 3, Quantity = 4 };
 		Assert.Equal(Server.SUCCESS, Done("GiveGiftEvent", () => Server.GiveGift(sent)));
 
-		Func<List<GiftItem>> fetch = () => {
-			string json = null;
-			Send("GetGiftEvent", new Action<int, Server.GetGiftKind, Stream>((x, k, st) => { json = new StreamReader(st).ReadToEnd(); mResult = x; }), () => Server.GetGift(10));
-			List<GiftItem> gifts = new List<GiftItem>();
-			new MiniJSONSerializer().Populate(ref gifts, json);
-			return gifts;
-		};
-		GiftItem got = Assert.Single(fetch());
+		GiftItem got = Assert.Single(Gifts(Server.GetGiftKind.GIFT));
 		Assert.Equal("900001", got.FromID);
 		Assert.Equal(3, got.ItemID);
 		Assert.Equal(4, got.Quantity);
 		Assert.Equal(DateTime.UtcNow.Year, got.RemoteTime.Year);
-		Send("GotGiftEvent", new Action<int, Server.GetGiftKind>((x, k) => mResult = x), () => Server.GotGift(Server.GetGiftKind.GIFT, new List<string> { got.RemoteID }));
-		Assert.Equal(Server.SUCCESS, mResult);
-		Assert.Empty(fetch());
+		Got(Server.GetGiftKind.GIFT, new List<string> { got.RemoteID });
+		Assert.Empty(Gifts(Server.GetGiftKind.GIFT));
+	}
+
+	// Support's gifts bring message cards, whose links the game reads from the edge.
+	[Fact]
+	public void SupportGivesMessageCardsOnceWithTheirLinks()
+	{
+		Register();
+		List<GiftItem> support = Gifts(Server.GetGiftKind.SUPPORT);
+		Assert.Equal(2, support.Count(g => g.GiftKind == GiftKind.MESSAGECARD));
+		Got(Server.GetGiftKind.SUPPORT, support.Select(g => g.RemoteID).ToList());
+		Assert.Empty(Gifts(Server.GetGiftKind.SUPPORT));
+
+		bool done = false;
+		GameMain.Instance.GetMessageCardUrlDataFromCDNServer(() => done = true);
+		Until(() => done);
+		Assert.StartsWith("http://127.0.0.1:", GameMain.Instance.GetMessageCardURL(support.First(g => g.GiftKind == GiftKind.MESSAGECARD).ItemID));
 	}
 
 	class Clear : IStageInfo

@@ -20,6 +20,7 @@ namespace GameServer
 		public byte[] Save, Meta;
 		public Dictionary<string, long> Totals = new Dictionary<string, long>();
 		public HashSet<int> GotRewards = new HashSet<int>();
+		public HashSet<string> GotSupport = new HashSet<string>();
 	}
 
 	public class Gift
@@ -112,11 +113,11 @@ namespace GameServer
 			Handlers["app/giveGiftAll.php"] = GiveGift;
 			Handlers["app/getGifts.php"] = GetGifts;
 			Handlers["app/gotGifts.php"] = GotGifts;
-			// Support, campaign and reward gifts: the servers here hand out none.
-			Handlers["app/getSupport.php"] = c => Json(c, "[]");
+			Handlers["app/getSupport.php"] = GetSupport;
+			// Campaign and reward gifts: the servers here hand out none.
 			Handlers["campaign/getCampaignValue.php"] = c => Json(c, "[]");
 			Handlers["reward/getRewardValue.php"] = c => Json(c, "[]");
-			Handlers["app/gotSupport.php"] = c => "1";
+			Handlers["app/gotSupport.php"] = c => { for (int i = 0; i < c.Int("t"); i++) c.Me?.GotSupport.Add(c["i" + i]); return "1"; };
 			Handlers["campaign/gotCampaignValue.php"] = c => "1";
 			Handlers["reward/gotRewardValue.php"] = c => "1";
 			// Purchases: the receipt is never valid here, so nothing is bought through the stand-in.
@@ -337,6 +338,21 @@ namespace GameServer
 			return S.Gifts.Where(g => g.To == uuid && !g.Got).Select(g => new Dictionary<string, object> {
 				{ "id", "" + g.Id }, { "fromuuid", g.FromUuid }, { "fromuname", g.FromName }, { "category", g.Category },
 				{ "subcategory", g.SubCategory }, { "itemid", g.ItemId }, { "quantity", g.Quantity }, { "ctime", g.Time } }).ToList();
+		}
+
+		// Support's gifts (data/support.json, message cards among them), each given to a player once, dated when sent.
+		object GetSupport(Call c)
+		{
+			JsonArray all = JsonNode.Parse(DataText("support.json")).AsArray();
+			JsonArray res = new JsonArray();
+			foreach (JsonNode g in all)
+			{
+				if (c.Me != null && c.Me.GotSupport.Contains((string)g["id"])) continue;
+				JsonNode n = g.DeepClone();
+				n["ctime"] = Now;
+				res.Add(n);
+			}
+			return Json(c, res.ToJsonString());
 		}
 
 		object GotGifts(Call c)
