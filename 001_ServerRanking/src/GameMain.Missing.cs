@@ -65,6 +65,7 @@ public partial class GameMain
 			LoadMapPageData();
 			LoadCompanionData();
 			LoadAccessoryData();
+			LoadTileData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -134,6 +135,20 @@ public partial class GameMain
 				MapAccessoryData a = new MapAccessoryData();
 				a.deserialize((JALTAROResourceBinaryReader)r);
 				mAccessoryData.Add(a);
+			}
+		});
+	}
+
+	// Tile table: Data/TileData, a short count then TileData records, one a TILE_KIND in its order.
+	public void LoadTileData()
+	{
+		mTileData.Clear();
+		ReadTable("Data/TileData", r => {
+			for (int n = r.ReadShort(), i = 0; i < n; i++)
+			{
+				TileData t = new TileData();
+				t.deserialize(r);
+				mTileData.Add(t);
 			}
 		});
 	}

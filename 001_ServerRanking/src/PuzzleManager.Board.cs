@@ -753,47 +753,12 @@ public partial class PuzzleManager : MonoBehaviour
 		CreateStage(levelInfo, multiplay);
 	}
 
-	// Board cells (attributes) and, among them, the ones a candy can sit on.
-	private static readonly Def.TILE_KIND[] ATTRIBUTE_KINDS = {
-		Def.TILE_KIND.NORMAL, Def.TILE_KIND.EDGE, Def.TILE_KIND.BLUE_PAPER, Def.TILE_KIND.YELLOW_PAPER, Def.TILE_KIND.BROKEN_COOKIE,
-		Def.TILE_KIND.COOKIE, Def.TILE_KIND.THROUGH, Def.TILE_KIND.WALL, Def.TILE_KIND.SPAWN, Def.TILE_KIND.EXIT, Def.TILE_KIND.RIBBON,
-		Def.TILE_KIND.BLANK, Def.TILE_KIND.WATER, Def.TILE_KIND.GROWN_UP, Def.TILE_KIND.JELLY3, Def.TILE_KIND.COOKIE2,
-		Def.TILE_KIND.SPAWN_PAIR_R, Def.TILE_KIND.PAIR0, Def.TILE_KIND.SPAWN_PAIR_L, Def.TILE_KIND.RIBBON2, Def.TILE_KIND.GUN_SWICTH,
-		Def.TILE_KIND.GUN_U, Def.TILE_KIND.GUN_R, Def.TILE_KIND.GUN_D, Def.TILE_KIND.GUN_L, Def.TILE_KIND.FIND0, Def.TILE_KIND.FIND1,
-		Def.TILE_KIND.FIND2, Def.TILE_KIND.FIND3, Def.TILE_KIND.LEMONADE1, Def.TILE_KIND.LEMONADE2, Def.TILE_KIND.LEMONADE3,
-		Def.TILE_KIND.LEMONADE4, Def.TILE_KIND.LEMONADE_FINISH, Def.TILE_KIND.HUNGRY_WOODSTOCK0, Def.TILE_KIND.CLOUD0, Def.TILE_KIND.CLOUD1,
-		Def.TILE_KIND.SPOWNCOTTONCANDY, Def.TILE_KIND.CANDY_FACTORY1, Def.TILE_KIND.CANDY_FACTORY2, Def.TILE_KIND.CANDY_FACTORY3,
-		Def.TILE_KIND.CANDY_FACTORY4, Def.TILE_KIND.SPAWN_SPECIAL, Def.TILE_KIND.COLLECTCOOCKIE1, Def.TILE_KIND.COLLECTCOOCKIE2,
-		Def.TILE_KIND.COLLECTCOOCKIE3, Def.TILE_KIND.BUTTERFLYFLOWER, Def.TILE_KIND.NONBUTTERFLYFLOWER,
-	};
-	private static readonly Def.TILE_KIND[] THROUGH_KINDS = {
-		Def.TILE_KIND.NORMAL, Def.TILE_KIND.BLUE_PAPER, Def.TILE_KIND.YELLOW_PAPER, Def.TILE_KIND.JELLY3, Def.TILE_KIND.THROUGH,
-		Def.TILE_KIND.SPAWN, Def.TILE_KIND.SPAWN_PAIR_R, Def.TILE_KIND.SPAWN_PAIR_L, Def.TILE_KIND.SPAWN_SPECIAL, Def.TILE_KIND.EXIT,
-		Def.TILE_KIND.WATER, Def.TILE_KIND.RIBBON, Def.TILE_KIND.RIBBON2, Def.TILE_KIND.FIND0, Def.TILE_KIND.FIND1, Def.TILE_KIND.FIND2,
-		Def.TILE_KIND.FIND3, Def.TILE_KIND.BUTTERFLYFLOWER, Def.TILE_KIND.NONBUTTERFLYFLOWER,
-	};
-
-	// The tile table (one entry per kind) when no table was read: attribute and pass-through kinds
-	// as listed above, one image per form.
+	// The tile table (one entry per kind), read once from its data file.
 	private void EnsureTileData()
 	{
-		int num = (int)Def.TILE_KIND.MAXNUM;
-		for (int i = mGame.mTileData.Count; i < num; i++)
+		if (mGame.mTileData.Count == 0)
 		{
-			Def.TILE_KIND kind = (Def.TILE_KIND)i;
-			TileData d = new TileData();
-			d.index = (short)i;
-			d.name = kind.ToString();
-			d.tileType = Array.IndexOf(ATTRIBUTE_KINDS, kind) >= 0 ? TileData.TILE_TYPE.ATTRIBUTE : TileData.TILE_TYPE.NORMAL;
-			d.throughType = Array.IndexOf(THROUGH_KINDS, kind) >= 0 ? TileData.THROUGH_TYPE.THROUGH : TileData.THROUGH_TYPE.NOTTHROUGH;
-			// the board's background cells are still pictures
-			d.animationType = kind == Def.TILE_KIND.NORMAL || kind == Def.TILE_KIND.EDGE ? TileData.ANIMATION_TYPE.NOTANIMATION : TileData.ANIMATION_TYPE.ANIMATION;
-			for (int f = 0; f < d.imageNames.Length; f++)
-			{
-				d.imageIndecies[f] = (short)i;
-				d.imageNames[f] = i.ToString();
-			}
-			mGame.mTileData.Add(d);
+			mGame.LoadTileData();
 		}
 	}
 
