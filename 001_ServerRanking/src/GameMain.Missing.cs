@@ -66,6 +66,9 @@ public partial class GameMain
 			LoadCompanionData();
 			LoadAccessoryData();
 			LoadTileData();
+			LoadEventThemeData();
+			LoadMessageCardData();
+			LoadComicData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -151,6 +154,31 @@ public partial class GameMain
 				mTileData.Add(t);
 			}
 		});
+	}
+
+	// Season event themes (the art folder of each theme id): Data/EventTheme/<SeasonEventType>, one EventThemeData list a type.
+	public void LoadEventThemeData()
+	{
+		foreach (SeasonEventType type in Enum.GetValues(typeof(SeasonEventType)))
+		{
+			ReadTable("Data/EventTheme/" + type, r => mEventThemeData[type] = EventThemeData.ReadFrom(r));
+		}
+	}
+
+	// Message cards that gifts name by ID: Data/MessageCardData; each card's story is Data/MessageCardStory/CARD_<StoryID>.
+	public void LoadMessageCardData()
+	{
+		ReadTable("Data/MessageCardData", r => mMessageCardData = MessageCardData.ReadFrom(r));
+	}
+
+	// The comics' komas: Data/ComicData, a JSON list of ComicData.
+	public void LoadComicData()
+	{
+		TextAsset text = Resources.Load("Data/ComicData") as TextAsset;
+		if (text != null)
+		{
+			new MiniJSONSerializer(null).Populate(ref mComicDatas, text.text);
+		}
 	}
 
 	// Tips for the loading screen: Data/Tips (kind 1 gimmick, 2 win condition, 5 boot, others general) and Data/TipsCharacter.
