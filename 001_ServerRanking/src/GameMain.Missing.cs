@@ -78,6 +78,7 @@ public partial class GameMain
 			break;
 		case 3:
 			LoadPlayerData(IsCanBootApp);
+			PurchaseManager.LoadPurchaseData(IsCanBootApp);
 			mTutorial = new TutorialManager(this);
 			break;
 		case 4:
