@@ -45,17 +45,14 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		public static AccessToken CurrentAccessToken { get { return FB.Session.Token == "" ? null : new AccessToken { TokenString = FB.Session.Token, UserId = FB.Session.Id }; } }
+		public static AccessToken CurrentAccessToken { get { return FB.Session.Token == "" ? null : new AccessToken { TokenString = FB.Session.Token }; } }
 		public string TokenString { get; private set; }
-		public string UserId { get; private set; }
 	}
 
 	public static class FB
 	{
 		// Stand-in setting: the next login is cancelled by the user (host command `cancel-login`).
 		public static bool CancelNextLogin;
-		// The players file that the game server stand-in also reads.
-		public static string PlayersFile;
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return Session.Token != ""; } }
@@ -143,7 +140,8 @@ namespace Facebook.Unity
 		// Each player of the data file as the graph gives a user: id, name, gender.
 		static List<Dictionary<string, object>> Players()
 		{
-			string file = PlayersFile ?? FindUp(Directory.GetCurrentDirectory()) ?? FindUp(AppContext.BaseDirectory);
+			// the file that the game server stand-in also reads
+			string file = FindUp(Directory.GetCurrentDirectory()) ?? FindUp(AppContext.BaseDirectory);
 			List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
 			if (file == null) return list;
 			foreach (JsonElement p in JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("players").EnumerateArray()) {
