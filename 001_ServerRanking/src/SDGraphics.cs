@@ -22,6 +22,7 @@ public class SDGraphics
 	public SDGraphics()
 	{
 		ComicCache = new ComicABundleCache();
+		ComicCache.Init();
 
 		Def.InitScreenConstant();
 		Init();
