@@ -32,6 +32,7 @@ public class PuzzleTests : IDisposable
 		if (tutorialsDone)
 			foreach (Def.TUTORIAL_INDEX t in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) game.mPlayer.TutorialComplete(t);
 		game.mOptions = Options.CreateForNewPlayer();
+		game.mPlayerMetaData = new PlayerMetaData();
 		game.mCompanionData.Add(new CompanionData());
 		game.mCurrentStage = null;
 		// the same refills every run
@@ -164,6 +165,42 @@ public class PuzzleTests : IDisposable
 		Assert.True(jelly.mScore >= 50);
 		Assert.False(state.mIsWin);
 		Assert.True(jelly.IsMovable());
+	}
+
+	[Fact]
+	public void LostStageOffersAContinueRefusedWithoutGemsAndTakenWithThem()
+	{
+		GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 1;
+		GameStatePuzzle state;
+		try {
+			state = StartStage(1, true);
+			PuzzleManager pm = Play(state);
+			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+			RunUntil(() => state.mIsLose);
+		} finally {
+			GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 0;
+		}
+		LoseDialog offer = null;
+		RunUntil(() => (offer = UnityEngine.Object.FindObjectOfType<LoseDialog>()) != null);
+		Player player = GameMain.Instance.mPlayer;
+		Assert.Equal(0, player.Dollar);
+		Assert.Equal(Def.CONTINUE_STEP[0].price, offer.ContinuePrice);
+
+		// no gems: the dialog (tapped until it has slid in) asks to buy some and the stage stays lost
+		ConfirmDialog buy = null;
+		RunUntil(() => { offer.OnContinuePushed(null); return (buy = UnityEngine.Object.FindObjectOfType<ConfirmDialog>()) != null; });
+		RunUntil(() => { buy.OnNegativePushed(null); return UnityEngine.Object.FindObjectOfType<ConfirmDialog>() == null; });
+		Assert.Equal(0, state.mPuzzleManager.mMoves);
+		Assert.Equal(GameStatePuzzle.STATE.LOSE_DIALOG, state.mState.GetStatus());
+
+		// with gems: paid, five more moves, play goes on
+		player.AddDollar(25, false);
+		RunUntil(() => { offer.OnContinuePushed(null); return state.mPuzzleManager.IsMovable(); });
+		Assert.Equal(15, player.Dollar);
+		Assert.Equal(Def.CONTINUE_STEP[0].addMove, state.mPuzzleManager.mMoves);
+		Assert.Equal(1, state.mPuzzleManager.mContinueCount);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LoseDialog>());
+		Assert.False(state.mIsLose);
 	}
 
 	[Fact]

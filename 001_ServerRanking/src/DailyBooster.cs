@@ -35,6 +35,13 @@ public class DailyContinue
 
 	public DateTime ExpirationDate { get; set; }
 
+	// The player's free continues (login lottery) and their end.
+	public DailyContinue(int remain, DateTime expirationDate)
+	{
+		mRemain = remain;
+		ExpirationDate = expirationDate;
+	}
+
 	public bool IsEnable()
 	{
 		return mRemain > 0 && DateTime.Now < ExpirationDate;

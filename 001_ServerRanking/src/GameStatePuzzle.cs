@@ -38,6 +38,8 @@ public class GameStatePuzzle : GameState
 	private GameStateMain.GAME_STATE mNextState = GameStateMain.GAME_STATE.MAP;
 	private WinDialog mWinDialog;
 	private LoseDialog mLoseDialog;
+	private FinishDialog mFinishDialog;
+	private PuzzuleAdMovie mPuzzuleAdMovie = new PuzzuleAdMovie();
 
 	public override IEnumerator LoadGameState()
 	{
@@ -86,6 +88,9 @@ public class GameStatePuzzle : GameState
 			mPuzzleManager.InitUseBooster(mGame.mUseBooster0, mGame.mUseBooster1, mGame.mUseBooster2,
 				mGame.mDailyPreBoosterExpirationDate, mGame.mFreeBooster0, mGame.mFreeBooster1, mGame.mFreeBooster2, false);
 			mPuzzleManager.InitStage(mGame.mCurrentStageInfo, false);
+
+			mGame.mPlayerMetaData.Init(mGame.mCurrentStage.StageNumber, mGame.mPlayer);
+			mPuzzuleAdMovie.SetLastGameInheritingInfo();
 
 			mHudManager = Util.CreateGameObject("HudManager", gameObject).AddComponent<HudManager>();
 			mHudManager.Init(mPuzzleManager, this);
@@ -178,24 +183,65 @@ public class GameStatePuzzle : GameState
 		mState.Change(STATE.WIN_WAIT);
 	}
 
+	// The stage's totals for the profile (as the multiplayer state keeps them).
+	private void CollectMetaData(bool isWon)
+	{
+		Dictionary<Def.BOOSTER_KIND, int> boosters = new Dictionary<Def.BOOSTER_KIND, int>();
+		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
+		{
+			boosters[kind] = mPuzzleManager.GetUseBoosterCount(kind);
+		}
+		Dictionary<Def.TILE_KIND, int> presents = new Dictionary<Def.TILE_KIND, int>();
+		foreach (Def.TILE_KIND kind in new Def.TILE_KIND[] { Def.TILE_KIND.PRESENTBOX0, Def.TILE_KIND.PRESENTBOX1, Def.TILE_KIND.PRESENTBOX2 })
+		{
+			presents[kind] = mPuzzleManager.GetExitCount(kind);
+		}
+		mGame.mPlayerMetaData.Update(mGame.mCurrentStage.StageNumber, mPuzzleManager.PlayMoves, mPuzzleManager.PlayTime, mPuzzleManager.mContinueCount,
+			boosters, presents, mGame.mPlayer, isWon, -1);
+	}
+
+	// The map's own rules for a passed stage (see its skip): best score and stars, the stage 1000 and
+	// 1500 rewards, the stamp bonus, and the next stage opened unless this one is its page's road block.
 	private void RecordClear()
 	{
 		int stage = mGame.mCurrentStage.StageNumber;
+		int score = mPuzzleManager.mScore;
 		int stars = mPuzzleManager.CheckGotStars(0);
 		PlayerStageData psd;
-		if (mGame.mPlayer.GetStageData(stage, out psd))
+		bool played = mGame.mPlayer.GetStageData(stage, out psd);
+		if (!mGame.mEventMode && !mGame.mTrialEventMode)
 		{
-			psd.HightScore = Math.Max(psd.HightScore, mPuzzleManager.mScore);
-			psd.GotStars = Math.Max(psd.GotStars, stars);
+			if ((stage == 1000 || stage == 1500) && !played)
+			{
+				if (stage == 1000) mGame.Stage1000ClearReward();
+				else mGame.Stage1500ClearReward();
+			}
+			if (mGame.mStampBonusMode && mGame.mPlayer.StampBonusSaveData != null)
+			{
+				mGame.mPlayer.StampBonusSaveData.SetClearInfo(stage);
+			}
+			if (played)
+			{
+				psd.HightScore = Math.Max(psd.HightScore, score);
+				psd.GotStars = Math.Max(psd.GotStars, stars);
+			}
+			else
+			{
+				psd = new PlayerStageData();
+				psd.StageNo = stage;
+				psd.HightScore = score;
+				psd.GotStars = stars;
+				mGame.mPlayer.AddStageData(psd);
+			}
+			MapPageData page = GameMain.GetStageMapData(stage);
+			if ((page == null || stage != page.roadBlockLevel) && mGame.mPlayer.MaxLevel >= stage + 1 && mGame.mPlayer.PlayableMaxLevel <= stage)
+			{
+				mGame.mPlayer.PlayableMaxLevel = stage + 1;
+				mGame.mPlayer.FrontierStageLoseNum = 0;
+			}
 		}
-		else
-		{
-			psd = new PlayerStageData();
-			psd.StageNo = stage;
-			psd.HightScore = mPuzzleManager.mScore;
-			psd.GotStars = stars;
-			mGame.mPlayer.AddStageData(psd);
-		}
+		CollectMetaData(true);
+		mGame.Save();
 	}
 
 	public void OnClearBonusFinished()
@@ -263,12 +309,18 @@ public class GameStatePuzzle : GameState
 		public byte[] GetMetaData() { return Metadata; }
 	}
 
+	// Moves or time run out: the continue offer for this step (LoseDialog), with the day's free
+	// continues if the player has any.
 	public void OnLose(int type)
 	{
 		mIsLose = true;
 		Def.STAGE_LOSE_REASON reason = (Def.STAGE_LOSE_REASON)Math.Max(0, type);
+		Def.ContinueStepData step = Def.CONTINUE_STEP[Math.Min(mPuzzleManager.mContinueCount, Def.CONTINUE_STEP.Length - 1)];
+		float amount = Def.ToLose(mGame.mCurrentStage.StageType) == Def.STAGE_LOSE_CONDITION.TIME ? step.addTime : step.addMove;
+		DateTime expiration;
+		int free = mGame.mPlayer.GetDailyContinue(out expiration);
 		mLoseDialog = Util.CreateGameObject("LoseDialog", mRoot).AddComponent<LoseDialog>();
-		mLoseDialog.Init(mPuzzleManager.mContinueCount, reason, 0, 0, false, 0, null);
+		mLoseDialog.Init(mPuzzleManager.mContinueCount, reason, amount, step.addTimerCount, false, 0, new DailyContinue(free, expiration));
 		mLoseDialog.SetClosedCallback(OnLoseDialogClosed);
 		mState.Change(STATE.LOSE_DIALOG);
 	}
@@ -276,13 +328,50 @@ public class GameStatePuzzle : GameState
 	public void OnForceLose()
 	{
 		mIsLose = true;
+		RecordLose();
 		mState.Change(STATE.END);
 	}
 
-	// No continue is sold offline: both answers give up.
+	// A continue (paid in the dialog) resumes play with the step's moves or time, twice them for a
+	// special continue; giving up records the loss and offers a retry.
 	public void OnLoseDialogClosed(LoseDialog.SELECT_ITEM item, bool isSpecial)
 	{
+		Destroy(mLoseDialog.gameObject);
 		mLoseDialog = null;
+		if (item == LoseDialog.SELECT_ITEM.CONTINUE)
+		{
+			mIsLose = false;
+			mPuzzleManager.Continue(Def.CONTINUE_STEP[Math.Min(mPuzzleManager.mContinueCount, Def.CONTINUE_STEP.Length - 1)], isSpecial);
+			mState.Change(STATE.PLAY);
+			return;
+		}
+		RecordLose();
+		mFinishDialog = Util.CreateGameObject("FinishDialog", mRoot).AddComponent<FinishDialog>();
+		mFinishDialog.Init(mPuzzuleAdMovie);
+		mFinishDialog.SetClosedCallback(OnFinishDialogClosed);
+	}
+
+	private void RecordLose()
+	{
+		if (!mGame.mEventMode && !mGame.mTrialEventMode && mGame.mCurrentStage.StageNumber == mGame.mPlayer.PlayableMaxLevel)
+		{
+			mGame.mPlayer.FrontierStageLoseNum++;
+		}
+		CollectMetaData(false);
+		mGame.Save();
+	}
+
+	// Retry (a life was spent by the dialog) plays the stage again; No goes back to the map.
+	public void OnFinishDialogClosed(FinishDialog.SELECT_ITEM item)
+	{
+		Destroy(mFinishDialog.gameObject);
+		mFinishDialog = null;
+		if (item == FinishDialog.SELECT_ITEM.RETRY)
+		{
+			mGame.mReplay = true;
+			STAGE_DATA_REQUIRE = true;
+			mNextState = GameStateMain.GAME_STATE.PUZZLE;
+		}
 		mState.Change(STATE.END);
 	}
 

@@ -842,6 +842,65 @@ public partial class PuzzleManager : MonoBehaviour
 		UpdateAll();
 	}
 
+	// The continue offer was taken (GameStatePuzzle.OnLoseDialogClosed): the lost stage goes on with
+	// the step's moves or time, twice them for a special continue, and the step's bonus, a booster
+	// for the player or special candies on the board.
+	public void Continue(Def.ContinueStepData step, bool special)
+	{
+		int rate = special ? 2 : 1;
+		if (mLoseCondition == Def.STAGE_LOSE_CONDITION.TIME)
+		{
+			mTime += step.addTime * rate;
+			SetTimerEnable(true);
+		}
+		else
+		{
+			mMoves += step.addMove * rate;
+		}
+		mTimerTimeOver = false;
+		mContinueCount++;
+		mContinueBonusTiles.Clear();
+		switch (step.item)
+		{
+		case Def.CONTINUE_ADDITIONALITEM.SELECT_ONE:
+			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.SELECT_ONE, step.num);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.RANDOM_THREE:
+			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.RANDOM_THREE, step.num);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.SELECT_LINE:
+			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.SELECT_LINE, step.num);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.WAVE:
+			AddContinueBonus(step.num, Def.TILE_FORM.WAVE_H);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.BOMB:
+			AddContinueBonus(step.num, Def.TILE_FORM.BOMB);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.RAINBOW:
+			AddContinueBonus(step.num, Def.TILE_FORM.RAINBOW);
+			break;
+		case Def.CONTINUE_ADDITIONALITEM.WAVE_BOMB:
+			AddContinueBonus(step.num, Def.TILE_FORM.WAVE_V);
+			AddContinueBonus(step.num, Def.TILE_FORM.BOMB);
+			break;
+		}
+		mGameFinished = false;
+		SetInputEnable(true);
+		mState.Change(STATE.BEFOREPLAY);
+	}
+
+	// Turns candies on the board into specials, as the pre-play boosters do.
+	private void AddContinueBonus(int num, Def.TILE_FORM form)
+	{
+		foreach (PuzzleTile cd in GetRandomTiles(num))
+		{
+			RemoveCandy(cd, true);
+			cd.changeForm(form == Def.TILE_FORM.RAINBOW ? Def.TILE_KIND.SPECIAL : Def.TILE_KIND.NONE, form);
+			mContinueBonusTiles.Add(cd);
+		}
+	}
+
 	private static bool IsEndState(STATE s)
 	{
 		return s == STATE.WIN || s == STATE.WIN_TEXTLOADWAIT || s == STATE.LOSE || s == STATE.CONTINUEWAIT || s == STATE.WINEFFECTWAIT
