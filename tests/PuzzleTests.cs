@@ -117,22 +117,27 @@ public class PuzzleTests : IDisposable
 			}
 	}
 
-	[Fact]
-	public void StageIsWonWhenItsGoalIsMetAndLostWhenItsMovesRunOut()
+	// Stage 1 with one move (the map's override), spent on a match worth less than the target.
+	static GameStatePuzzle LoseStageOne()
 	{
-		// one move (the map's override) and a match worth less than the target
 		GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 1;
-		GameStatePuzzle state;
 		try {
-			state = StartStage(1, true);
+			GameStatePuzzle state = StartStage(1, true);
 			PuzzleManager pm = Play(state);
 			Assert.Equal(1, pm.mMoves);
 			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
 			RunUntil(() => state.mIsLose);
-			EnginePlayer.RunFrame();
+			return state;
 		} finally {
 			GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 0;
 		}
+	}
+
+	[Fact]
+	public void StageIsWonWhenItsGoalIsMetAndLostWhenItsMovesRunOut()
+	{
+		GameStatePuzzle state = LoseStageOne();
+		EnginePlayer.RunFrame();
 		Assert.Equal(0, state.mPuzzleManager.mMoves);
 		Assert.False(state.mIsWin);
 		Assert.Equal(GameStatePuzzle.STATE.LOSE_DIALOG, state.mState.GetStatus());
@@ -170,16 +175,7 @@ public class PuzzleTests : IDisposable
 	[Fact]
 	public void LostStageOffersAContinueRefusedWithoutGemsAndTakenWithThem()
 	{
-		GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 1;
-		GameStatePuzzle state;
-		try {
-			state = StartStage(1, true);
-			PuzzleManager pm = Play(state);
-			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
-			RunUntil(() => state.mIsLose);
-		} finally {
-			GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 0;
-		}
+		GameStatePuzzle state = LoseStageOne();
 		LoseDialog offer = null;
 		RunUntil(() => (offer = UnityEngine.Object.FindObjectOfType<LoseDialog>()) != null);
 		Player player = GameMain.Instance.mPlayer;

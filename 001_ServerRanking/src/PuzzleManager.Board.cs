@@ -863,13 +863,10 @@ public partial class PuzzleManager : MonoBehaviour
 		switch (step.item)
 		{
 		case Def.CONTINUE_ADDITIONALITEM.SELECT_ONE:
-			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.SELECT_ONE, step.num);
-			break;
 		case Def.CONTINUE_ADDITIONALITEM.RANDOM_THREE:
-			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.RANDOM_THREE, step.num);
-			break;
 		case Def.CONTINUE_ADDITIONALITEM.SELECT_LINE:
-			mGame.mPlayer.AddBoosterNum(Def.BOOSTER_KIND.SELECT_LINE, step.num);
+			// the booster of the same name
+			mGame.mPlayer.AddBoosterNum((Def.BOOSTER_KIND)Enum.Parse(typeof(Def.BOOSTER_KIND), step.item.ToString()), step.num);
 			break;
 		case Def.CONTINUE_ADDITIONALITEM.WAVE:
 			AddContinueBonus(step.num, Def.TILE_FORM.WAVE_H);
