@@ -129,12 +129,14 @@ public class SocialTests : IDisposable
 		Until(() => Ranking().Length == 3, "no ranking");
 		Assert.Equal(new[] { "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
 
-		// played from its Play answer (the prologue's tutorial set aside), a first swap that matches wins it
+		// played from its Play button (the prologue's tutorial set aside), a first swap that matches wins it
 		foreach (Def.TUTORIAL_INDEX t in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) game.mPlayer.TutorialComplete(t);
 		game.mTutorial.mCurrentTutorial = Def.TUTORIAL_INDEX.NONE;
 		game.mCurrentStage.BronzeScore = 50;
-		((GameStateMap)main.mGameState).OnLevelInfoDialogClosed(LevelInfoDialog.SELECT_ITEM.PLAY);
-		Until(() => main.mGameState is GameStatePuzzle && ((GameStatePuzzle)main.mGameState).mPuzzleManager != null && ((GameStatePuzzle)main.mGameState).mPuzzleManager.IsMovable(), "no puzzle");
+		Until(() => {
+			if (GameObject.Find("StageInfoDialog/ButtonPlay") != null) Click("StageInfoDialog/ButtonPlay");
+			return main.mGameState is GameStatePuzzle && ((GameStatePuzzle)main.mGameState).mPuzzleManager != null && ((GameStatePuzzle)main.mGameState).mPuzzleManager.IsMovable();
+		}, "no puzzle");
 		GameStatePuzzle puzzle = (GameStatePuzzle)main.mGameState;
 		PuzzleManager pm = puzzle.mPuzzleManager;
 		for (int y = 1; y <= 9 && !puzzle.mIsWin; y++)
