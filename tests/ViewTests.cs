@@ -28,27 +28,42 @@ public class ViewTests : IDisposable
 		for (int i = 0; i < 3; i++) EnginePlayer.RunFrame();
 	}
 
-	// A player past the tutorials, on the map with nothing else open.
-	static GameStateMap Map()
+	// Taps the button (once it answers) until the result shows.
+	static void TapUntil(string name, Func<bool> done, string what)
+	{
+		Until(() => {
+			GameObject button = done() ? null : GameObject.Find(name);
+			if (button != null) UICamera.Click(button);
+			return done();
+		}, what);
+	}
+
+	// A player past the tutorials (and past stage 1 if cleared: the map then fetches the game info), on the map with nothing else open.
+	static GameStateMap Map(bool cleared)
 	{
 		Program.LoadFirstScene();
 		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
 		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
-		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) GameMain.Instance.mPlayer.TutorialComplete(done);
+		Player player = GameMain.Instance.mPlayer;
+		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) player.TutorialComplete(done);
+		if (cleared) {
+			player.AddStageData(new PlayerStageData { StageNo = 1, HightScore = 1000, GotStars = 3 });
+			player.PlayableMaxLevel = player.OpenNoticeLevel = 2;
+		}
 		Until(() => {
 			GameObject start = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
 			if (start != null) UICamera.Click(start);
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
 		GameStateMap map = (GameStateMap)main.mGameState;
-		Until(map.IsEnableButton, "the map never waits for the player");
+		Until(() => map.IsEnableButton() && (!cleared || GameMain.IsGetGameInfoDone), "the map never waits for the player");
 		return map;
 	}
 
 	[Fact]
 	public void MenuTogglesMusicAndOpensMapSelect()
 	{
-		Map();
+		Map(false);
 		Tap("Menu");
 		bool music = GameMain.Instance.mOptions.BGMEnable;
 		Tap("MainMenu_Icon_Bgm");
@@ -59,5 +74,16 @@ public class ViewTests : IDisposable
 		Assert.Null(GameObject.Find("MainMenu"));
 		// map 1, where the player is, is reached: its row shows its stars
 		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<View_MapSelectItem>(), v => v.Item.Kind == 1 && v.mStarNum != null && v.mStarNum.text == "0/45"), "map 1 not listed");
+	}
+
+	[Fact]
+	public void SaleListsTheServersSalesAndOffersOne()
+	{
+		Map(true);
+		Until(() => GameObject.Find("SpecialSale") != null, "no sale button");
+		Tap("SpecialSale");
+		// the server stand-in's two sales (a booster and hearts), each with its price
+		Until(() => Array.FindAll(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "NewPriceDesc" && l.text.Length > 0).Length == 2, "the sales are not listed");
+		TapUntil("View_SpecialStoreItem(Clone)", () => GameObject.Find("BuyBoosterDialog") != null, "the sale is not offered");
 	}
 }
