@@ -134,8 +134,12 @@ public static class Program
 		case "screen":
 			foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (l.gameObject.activeInHierarchy) Console.WriteLine(Path(l.transform) + ": " + l.text);
-			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
-				if (c.enabled) Console.WriteLine(Path(c.transform) + " [click]" + At(c.gameObject));
+			// a puzzle tile with what it shows: its kind and, when it is a special, its form
+			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>()) {
+				PuzzleTile t = c.GetComponent<PuzzleTile>();
+				string shows = t == null ? "" : ": " + t.getKind() + (t.getForm() == Def.TILE_FORM.NORMAL ? "" : " " + t.getForm());
+				if (c.enabled) Console.WriteLine(Path(c.transform) + " [click]" + At(c.gameObject) + shows);
+			}
 			// the sprites that the game hit-tests itself, from the raw touch
 			foreach (SsSprite s in UnityEngine.Object.FindObjectsOfType<SsSprite>())
 				if (s.HitIgnoreParts != null && s.bounds.size != Vector3.zero) Console.WriteLine(Path(s.transform) + " [tap]" + At(s.gameObject));
@@ -199,6 +203,8 @@ public static class Program
 			Console.WriteLine(go.name + " is off the screen" + At(go));
 			return;
 		}
+		GameObject top = UICamera.Raycast(p);
+		if (go.GetComponent<Collider>() != null && top != go) Console.WriteLine(go.name + " is under " + (top == null ? "nothing" : Path(top.transform)));
 		Input.SetTouch(true, p);
 		Run(6);
 		float len = Mathf.Max(Mathf.Abs(size.x * dir.x + size.y * dir.y), Screen.width / 4f);
