@@ -69,6 +69,8 @@ public partial class GameMain
 			LoadEventThemeData();
 			LoadMessageCardData();
 			LoadComicData();
+			LoadLotteryRewardData();
+			LoadWallpaperData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -180,6 +182,18 @@ public partial class GameMain
 		{
 			new MiniJSONSerializer(null).Populate(ref mComicDatas, text.text);
 		}
+	}
+
+	// The login lottery's prizes and their odds by segment: Data/LotteryReward.
+	public void LoadLotteryRewardData()
+	{
+		ReadTable("Data/LotteryReward", r => mLotteryRewardData = LotteryReward.ReadFrom(r));
+	}
+
+	// Wallpapers (the image each names on the content edge, with its sizes): Data/Wallpaper.
+	public void LoadWallpaperData()
+	{
+		ReadTable("Data/Wallpaper", r => mWallpaperDatas = Wallpaper.ReadFrom(r));
 	}
 
 	// Tips for the loading screen: Data/Tips (kind 1 gimmick, 2 win condition, 5 boot, others general) and Data/TipsCharacter.
