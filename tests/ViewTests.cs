@@ -56,7 +56,14 @@ public class ViewTests : IDisposable
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
 		GameStateMap map = (GameStateMap)main.mGameState;
-		Until(() => map.IsEnableButton() && (!cleared || GameMain.IsGetGameInfoDone), "the map never waits for the player");
+		// what the map offers on its own (a sale) is declined, until it waits for the player for a second
+		int calm = 0;
+		Until(() => {
+			GameObject offer = GameObject.Find("ButtonCancel");
+			if (offer != null) UICamera.Click(offer);
+			calm = map.IsEnableButton() && (!cleared || GameMain.IsGetGameInfoDone) ? calm + 1 : 0;
+			return calm > 60;
+		}, "the map never waits for the player");
 		return map;
 	}
 
@@ -85,5 +92,44 @@ public class ViewTests : IDisposable
 		// the server stand-in's two sales (a booster and hearts), each with its price
 		Until(() => Array.FindAll(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "NewPriceDesc" && l.text.Length > 0).Length == 2, "the sales are not listed");
 		TapUntil("View_SpecialStoreItem(Clone)", () => GameObject.Find("BuyBoosterDialog") != null, "the sale is not offered");
+	}
+
+	[Fact]
+	public void StampBonusShowsItsCardAndRewards()
+	{
+		GameStateMap map = Map(true);
+		// what the map's stamp bonus icon sends (the icon gives its place to the trial event's button while one runs)
+		map.OnStampBonusPushed(null);
+		Until(() => GameObject.Find("Card/Up/StampBordU") != null && GameObject.Find("Card/Up/StampBordU").transform.childCount == 7, "no stamp card");
+		Until(() => GameObject.Find("Card/Down/Reward").GetComponent<Collider>().enabled, "the card never answers");
+		TapUntil("Reward", () => GameObject.Find("Row3/RewardNum3") != null, "no reward list");
+		// the rewards for 3, 8 and 13 stamps: the last row has three items
+		Until(() => GameObject.Find("Row3/RewardNum3") != null && GameObject.Find("Row3/RewardNum3").GetComponent<UILabel>().text.Length > 0, "no reward list");
+	}
+
+	[Fact]
+	public void GemPurchaseIsRefusedAndGivesNothing()
+	{
+		Map(false);
+		Tap("GemPlus");
+		// the store's six gem packs, a tile each
+		Until(() => UnityEngine.Object.FindObjectsOfType<View_PurchaseSD>().Length == 6, "no gem packs");
+		// the billing stand-in answers unpaid: the store says so and the player has no gem more
+		TapUntil("SD0", () => GameObject.Find("ConfirmDialog/Title") != null, "the purchase is not answered");
+		Assert.Equal(Localization.Get("Purchase fail title"), GameObject.Find("ConfirmDialog/Title").GetComponent<UILabel>().text);
+		Assert.Equal(0, GameMain.Instance.mPlayer.Dollar);
+	}
+
+	[Fact]
+	public void MailListsTheMessageCardsRead()
+	{
+		Map(false);
+		// a player who has read the first card from support
+		GameMain.Instance.mPlayer.MessageCard.ReadMessage(1);
+		Tap("Mail");
+		TapUntil("Footer_GiftDialog(Clone)/Go", () => UnityEngine.Object.FindObjectsOfType<View_MessageCardItem>().Length > 0, "no card list");
+		View_MessageCardItem card = UnityEngine.Object.FindObjectsOfType<View_MessageCardItem>()[0];
+		Until(() => card.mTitle.text.Length > 0, "the card has no title");
+		Assert.Equal(GameMain.Instance.GetMessageCardData(1).Title, card.mTitle.text);
 	}
 }
