@@ -93,4 +93,33 @@ public class EngineTests : IDisposable
 		Assert.Equal(14, pm.mMoves);
 		Assert.True(pm.mScore > 0);
 	}
+
+	[Fact]
+	public void PauseSchedulesTheGamesNotificationsAsTheDeviceReportsThem()
+	{
+		using (new BootTests()) {
+			Program.LoadFirstScene();
+			for (int i = 0; i < 3000 && !(GameMain.IsBootLoaded && GameObject.Find("StartButton") != null); i++) {
+				EnginePlayer.RunFrame();
+				System.Threading.Thread.Sleep(2);
+			}
+			// a heart spent: its refill is what the game reminds of, once the player leaves the app
+			GameMain.Instance.mPlayer.SubLifeCountAtPuzzleStart(false);
+			StringWriter device = new StringWriter();
+			TextWriter was = Console.Out;
+			Console.SetOut(device);
+			try {
+				Program.Command("pause");
+				Program.Command("resume");
+				// the player turned reminders off in the options: nothing is scheduled
+				NotificationManager.IsNotificationEnabled = false;
+				Program.Command("pause");
+			} finally {
+				Console.SetOut(was);
+			}
+			string[] shown = Array.FindAll(device.ToString().Split('\n'), l => l.StartsWith("notification "));
+			Assert.Single(shown);
+			Assert.Contains("Heart", shown[0]);
+		}
+	}
 }

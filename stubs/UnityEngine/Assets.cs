@@ -127,7 +127,7 @@ namespace UnityEngine
 
 	// A plain view: one line an object, "path/of/object: Component, Component" (components with default values),
 	// or a field line "path/of/object: Component.field = VALUE" (VALUE "@path" another object of the view, "@" its root,
-	// "@a, @b" an array or list; an asset's Resources path; else text converted to the field's type). "#" starts a comment. Its objects are assets,
+	// "@a, @b" an array or list; an asset's Resources path; "x y [z]" a vector; else text converted to the field's type). "#" starts a comment. Its objects are assets,
 	// outside the scene. A prefab has one root, its first line; in an asset bundle each path without "/" starts an asset.
 	internal static class View
 	{
@@ -214,6 +214,12 @@ namespace UnityEngine
 				if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Resources.Load(value, typeof(GameObject))).GetComponent(type);
 				if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(value, type);
 				if (type.IsEnum) return Enum.Parse(type, value);
+				// a position or size: "x y" or "x y z"
+				if (type == typeof(Vector3) || type == typeof(Vector2)) {
+					float[] f = Array.ConvertAll(value.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, CultureInfo.InvariantCulture));
+					Vector3 v = new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0f);
+					return type == typeof(Vector3) ? (object)v : (Vector2)v;
+				}
 				return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 			}
 			bool many = type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);

@@ -116,7 +116,7 @@ namespace UnityEngine
 		public AudioClip audioClip { get { return GetAudioClip(); } }
 		public AudioClip GetAudioClip() { AudioClip c = new AudioClip(); c.name = Path.GetFileNameWithoutExtension(mUrl); return c; }
 		public AudioClip GetAudioClipCompressed() { return GetAudioClip(); }
-		public AssetBundle assetBundle { get { return null; } }
+		public AssetBundle assetBundle { get { return mDone ? AssetBundle.LoadFromMemory(mBytes) : null; } }
 		public void Dispose() { }
 
 	}
