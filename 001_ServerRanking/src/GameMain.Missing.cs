@@ -71,6 +71,8 @@ public partial class GameMain
 			LoadComicData();
 			LoadLotteryRewardData();
 			LoadWallpaperData();
+			LoadMPWoodStockData();
+			LoadSkinData();
 			LoadTrialBadgeData();
 			LoadLocalMusicDLFileList();
 			break;
@@ -155,6 +157,31 @@ public partial class GameMain
 				TileData t = new TileData();
 				t.deserialize(r);
 				mTileData.Add(t);
+			}
+		});
+	}
+
+	// The race's woodstocks that a player picks (MPWoodStockIndex): Data/MPWoodStockData.
+	public void LoadMPWoodStockData()
+	{
+		ReadRecords("Data/MPWoodStockData", mMPWoodStockData, (w, r) => w.deserialize(r));
+	}
+
+	// Board skins (mSkinIndex: the player's SelectedSkin or an event's SkinId): Data/SkinData.
+	public void LoadSkinData()
+	{
+		ReadRecords("Data/SkinData", mSkinData, (k, r) => k.deserialize(r));
+	}
+
+	// A table of a short count, then the records.
+	private static void ReadRecords<T>(string name, List<T> into, Action<T, JALTAROBinaryReader> read) where T : new()
+	{
+		ReadTable(name, r => {
+			for (int n = r.ReadShort(), i = 0; i < n; i++)
+			{
+				T record = new T();
+				read(record, r);
+				into.Add(record);
 			}
 		});
 	}

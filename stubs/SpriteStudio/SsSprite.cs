@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
 public class SsSprite : MonoBehaviour
 {
 	public delegate void AnimationCallback(SsSprite sprite);
@@ -13,7 +14,17 @@ public class SsSprite : MonoBehaviour
 	public bool PlayAtStart = true, DestroyAtEnd, UpdateCollider = true, DoUpdateBoundingBox2, hFlip, _colorChanged;
 	public HashSet<string> HitIgnoreParts;
 
-	public SsAnimation Animation { get { return mP.mAnim; } set { mP.Set(value, transform); } }
+	// Its renderer takes the animation's material: a blank one, as nothing is drawn.
+	public SsAnimation Animation
+	{
+		get { return mP.mAnim; }
+		set
+		{
+			mP.Set(value, transform);
+			MeshRenderer r = GetComponent<MeshRenderer>();
+			if (value != null && r != null && r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null);
+		}
+	}
 	public SsAnimation _animation { get { return mP.mAnim; } }
 	public SsPartRes[] PartResList { get { return mP.Res; } }
 	public int PlayCount { get { return mP.mPlayCount; } set { mP.mPlayCount = value; } }
