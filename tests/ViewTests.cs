@@ -11,7 +11,7 @@ public class ViewTests : IDisposable
 
 	public void Dispose() { mStart.Dispose(); }
 
-	static void Until(Func<bool> done, string what)
+	internal static void Until(Func<bool> done, string what)
 	{
 		for (int frame = 0; frame < 3000 && !done(); frame++) {
 			EnginePlayer.RunFrame();
@@ -29,7 +29,7 @@ public class ViewTests : IDisposable
 	}
 
 	// Taps the button (once it answers) until the result shows.
-	static void TapUntil(string name, Func<bool> done, string what)
+	internal static void TapUntil(string name, Func<bool> done, string what)
 	{
 		Until(() => {
 			GameObject button = done() ? null : GameObject.Find(name);

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Season and trial events opened from the map's event buttons, with the server stand-in's event data, as a player past map 1 plays them.
+public class EventTests : IDisposable
+{
+	// the boot test's own start and clean-up: server stand-in, data folder, the game's statics
+	readonly BootTests mStart = new BootTests();
+	readonly string mServerData = Directory.CreateTempSubdirectory().FullName;
+
+	public void Dispose()
+	{
+		mStart.Dispose();
+		Directory.Delete(mServerData, true);
+	}
+
+	static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+	// The server stand-in's data with game info running season event `season` (ev_N.json); a player who cleared map 1, on the map with its event buttons.
+	void MapWithEvents(int season)
+	{
+		string data = GameServer.Program.DefaultData();
+		foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories)) {
+			string to = Path.Combine(mServerData, Path.GetRelativePath(data, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		string info = Path.Combine(mServerData, "gameinfo.json");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("\"seasonEvent\": { \"ID\": 1", "\"seasonEvent\": { \"ID\": " + season));
+		((GameServer.Host)typeof(BootTests).GetField("mHost", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mStart)).Api.DataDir = mServerData;
+
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		ViewTests.Until(() => GameMain.IsBootLoaded && Shown("StartButton"), "no title");
+		Player player = GameMain.Instance.mPlayer;
+		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) player.TutorialComplete(done);
+		for (int stage = 1; stage <= 15; stage++) player.AddStageData(new PlayerStageData { StageNo = stage, HightScore = 1000, GotStars = 3 });
+		player.PlayableMaxLevel = player.OpenNoticeLevel = 16;
+		ViewTests.Until(() => {
+			GameObject start = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
+			if (start != null) UICamera.Click(start);
+			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished() && GameMain.IsGetGameInfoDone;
+		}, "no map");
+		// the map first offers the transfer code and the sale's booster: closed as the player closes them
+		GameStateMap map = (GameStateMap)main.mGameState;
+		ViewTests.Until(() => {
+			bool offered = false;
+			foreach (string close in new[] { "View_OfferTransferCode/ButtonPositive", "View_DispTransferCode/CloseButton", "BuyBoosterDialog/ButtonCancel" })
+				if (Shown(close)) { UICamera.Click(GameObject.Find(close)); offered = true; }
+			return !offered && map.IsEnableButton() && Shown("Event") && Shown("TrialEvent");
+		}, "no event buttons");
+	}
+
+	[Fact]
+	public void MissionMansionOpensARoomAndItsStage()
+	{
+		MapWithEvents(5);
+		ViewTests.TapUntil("Event", () => Shown("Dialog_MissionMansionTutorial(Clone)"), "the mansion does not open");
+		// its room tutorial ends pointing at room 1 (its block on the mansion's map), whose room shows its stage buttons
+		ViewTests.TapUntil("Next", () => Shown("View_MissionMansionMap(Clone)/TutorialArrow"), "the room tutorial does not point at room 1");
+		ViewTests.TapUntil("MissionMansionBlock0_0", () => Shown("View_MissionMansionRoom(Clone)/Buttons/Stage1"), "room 1 does not open");
+		ViewTests.Until(() => UnityEngine.Object.FindObjectsOfType<View_MissionMansionMissionListItem>().Length == 2, "room 1's two missions are not listed");
+		// the mission tutorial points at stage 1, whose tap opens the level info of the mansion's stage 1
+		ViewTests.TapUntil("Next", () => Shown("Buttons/TutorialArrow"), "the mission tutorial does not point at stage 1");
+		ViewTests.TapUntil("Stage1", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
+		Assert.Equal(1, GameMain.Instance.mPlayer.Event6SaveData.LastPlayRoomID);
+		// Play starts the stage in the puzzle
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+	}
+
+	[Fact]
+	public void MountainOpensAGradeAndItsStage()
+	{
+		MapWithEvents(1);
+		ViewTests.TapUntil("TrialEvent", () => Shown("TrialEventDialog/Grade"), "the mountain does not open");
+		// its first message is skipped; the normal grade opens the mountain's map with stage 1's level info
+		ViewTests.Until(() => Shown("TrialEventMessageDialog/ButtonSkip"), "no first message");
+		ViewTests.TapUntil("TrialEventMessageDialog/ButtonSkip", () => !Shown("TrialEventMessageDialog"), "the message stays");
+		ViewTests.TapUntil("NormalButton", () => Shown("Map/ScrollObject/StageInfoDialog"), "the normal grade does not open its map");
+		ViewTests.TapUntil("Map/ScrollObject/PlayButton", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+	}
+}
