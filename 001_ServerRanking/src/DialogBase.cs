@@ -19,7 +19,8 @@ public class DialogBase : MonoBehaviour
 		XXLARGE,
 		XLARGE_SCREENFIT_W,
 		CUSTUM,
-		SMALL_H = SMALL, MEDIUM_H = MEDIUM,
+		// the transfer code view's tall frames: its close button sits 700 and 925 below the root
+		SMALL_H = XLARGE, MEDIUM_H = XXLARGE,
 	}
 
 	public enum DIALOG_STYLE
