@@ -10,6 +10,8 @@ public static class Program
 		new[] { "UI Root (2D)", "UIRoot" },
 		new[] { "UI Root (2D)/Camera", "Camera", "UICamera", "ScClippingCamera" },
 		new[] { "UI Root (2D)/StateUIRoot", "UIPanel" },
+		// the multiplayer puzzle's parent; screens destroy their anchors on leaving only while it exists (on quit it is gone)
+		new[] { "UI Root (2D)/Camera/Anchor", "UIAnchor", "UIPanel" },
 		new[] { "OffscreenCamera", "Camera", "OffscreenCamera" },
 		new[] { "MapRoot", "UIRoot" },
 		new[] { "SoundManager", "SoundManager" },
