@@ -291,6 +291,10 @@ public class ServerTests : IDisposable
 		StageRankingData mine = Assert.Single(ranks.results);
 		Assert.Equal(uuid, mine.uuid);
 		Assert.Equal(1234, mine.clrscore);
+		// the clear's metadata comes back as it was sent
+		byte[] meta = null;
+		Send("GetStageMetaDataEvent", new Action<int, Stream>((x, st) => { MemoryStream ms = new MemoryStream(); st.CopyTo(ms); meta = ms.ToArray(); mResult = x; }), () => Server.GetStageMetaData(5, "", uuid));
+		Assert.Equal(new Clear().GetMetaData(), meta);
 	}
 
 	byte[] EventData(CDNDataDownloader.DataType type, int id)
