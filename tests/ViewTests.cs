@@ -132,4 +132,27 @@ public class ViewTests : IDisposable
 		Until(() => card.mTitle.text.Length > 0, "the card has no title");
 		Assert.Equal(GameMain.Instance.GetMessageCardData(1).Title, card.mTitle.text);
 	}
+
+	[Fact]
+	public void WallpaperIsDownloadedFromTheServerAndShown()
+	{
+		Map(false);
+		// a wallpaper the player has won
+		GameMain.Instance.mPlayer.UnlockWallpaper(1);
+		Wallpaper paper = GameMain.Instance.WallpaperDatas[0];
+		Tap("Menu");
+		Tap("MainMenu_Icon_WallPaper");
+		Until(() => GameObject.Find("Thumbnail_0/Name") != null, "no wallpaper shelf");
+		Assert.Equal(paper.DispName, GameObject.Find("Thumbnail_0/Name").GetComponent<UILabel>().text);
+		Assert.Equal("------", GameObject.Find("Thumbnail_1/Name").GetComponent<UILabel>().text);
+		// once the shelf has opened, one tap (a second would start the download again)
+		Until(() => GameObject.Find("Anchor/Close").GetComponent<Collider>().enabled, "the shelf never answers");
+		Tap("Thumbnail_0");
+		Until(() => GameObject.Find("Dialog_WallpaperDetail(Clone)/Image") != null, "the wallpaper is not shown");
+		// the image came down from the server stand-in into local storage, and the detail shows it
+		Assert.True(paper.IsExistInLocalStorage);
+		UITexture shown = GameObject.Find("Dialog_WallpaperDetail(Clone)/Image").GetComponent<UITexture>();
+		Until(() => shown.mainTexture != null, "no picture");
+		Assert.Equal(paper.GetTextureFromLocalStorage().width, shown.mainTexture.width);
+	}
 }
