@@ -894,7 +894,7 @@ public class SeasonEvent3Dialog : DialogBase {
         }
 
         //ゲームを保存(プレイ回数カウントなど。)
-        mGame.Save();
+        SingletonMonoBehaviour<GameMain>.Instance.Save();
     }
 
     public override void BuildDialog()
