@@ -500,6 +500,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	}
 	void OnApplicationPause(bool pauseStatus)
 	{
+		HandleOfferWallPause(pauseStatus);
 		// This flag is reset on every resume, even before boot has finished.
 		if(pauseStatus == false)
 		{

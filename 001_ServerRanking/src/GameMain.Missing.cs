@@ -87,6 +87,7 @@ public partial class GameMain
 			break;
 		case 4:
 			InitMarketing();
+			InitOfferWalls();
 			InitPurchase();
 			mAdManger = GameObject.Find("AdManager") != null ? AdManager.Instance : null;
 			break;
@@ -268,11 +269,66 @@ public partial class GameMain
 		}
 	}
 
-	// Offer walls: none on this machine, so none is enabled, opened or rewarded.
+	// Offer walls: Noah's (its handler object), Adways' (BIJOWAPPD) and CAReward's (BIJOWCAR), made with
+	// marketing at boot; each SDK says whether it offers anything.
 	public bool FreeRewardingSucceed { get; set; }
-	public bool IsOfferEnabled(OfferWallKind kind) { return false; }
-	public bool OpenOffer(OfferWallKind kind) { return false; }
-	public bool IsOfferShowing(OfferWallKind kind) { return false; }
-	public bool WaitBackFromRewarding(OfferWallKind kind) { return false; }
-	public bool CheckAndShowRewardNotice(OfferWallKind kind) { return false; }
+	private BIJOWAPPD mOfferAdways;
+	private BIJOWCAR mOfferCAReward;
+
+	private void InitOfferWalls()
+	{
+		JALTARONoahHandler noah = JALTARONoahHandler.Instance;
+		mOfferAdways = new BIJOWAPPD();
+		mOfferAdways.Init();
+		mOfferCAReward = new BIJOWCAR();
+		mOfferCAReward.Init();
+	}
+
+	private BRABETIAOfferWall GetOfferWall(OfferWallKind kind)
+	{
+		return kind == OfferWallKind.ADWAYS ? (BRABETIAOfferWall)mOfferAdways : kind == OfferWallKind.CAREWARD ? mOfferCAReward : null;
+	}
+
+	public bool IsOfferEnabled(OfferWallKind kind)
+	{
+		switch (kind)
+		{
+		case OfferWallKind.ANY:
+			return IsOfferEnabled(OfferWallKind.NOAH) || IsOfferEnabled(OfferWallKind.ADWAYS) || IsOfferEnabled(OfferWallKind.CAREWARD);
+		case OfferWallKind.NOAH:
+			return JALTARONoahHandler.Instance.OfferEnabled;
+		default:
+			return GetOfferWall(kind) != null;
+		}
+	}
+
+	public bool OpenOffer(OfferWallKind kind)
+	{
+		BRABETIAOfferWall wall = GetOfferWall(kind);
+		return kind == OfferWallKind.NOAH ? JALTARONoahHandler.Instance.OpenOffer() : wall != null && wall.OpenOffer();
+	}
+
+	public bool IsOfferShowing(OfferWallKind kind)
+	{
+		BRABETIAOfferWall wall = GetOfferWall(kind);
+		return kind == OfferWallKind.NOAH ? JALTARONoahHandler.Instance.IsOffering : wall != null && wall.IsOfferWallOpend;
+	}
+
+	// Only Noah hands its rewards back after the wall closes.
+	public bool WaitBackFromRewarding(OfferWallKind kind)
+	{
+		return kind == OfferWallKind.NOAH && JALTARONoahHandler.Instance.IsRewarding;
+	}
+
+	public bool CheckAndShowRewardNotice(OfferWallKind kind)
+	{
+		return (kind == OfferWallKind.NOAH || kind == OfferWallKind.ANY) && JALTARONoahHandler.Instance.ShowRewardNotice();
+	}
+
+	// A wall that was open is closed when the app comes back from it.
+	private void HandleOfferWallPause(bool pauseStatus)
+	{
+		if (mOfferAdways != null) mOfferAdways.HandleApplicationPause(pauseStatus);
+		if (mOfferCAReward != null) mOfferCAReward.HandleApplicationPause(pauseStatus);
+	}
 }
