@@ -238,10 +238,17 @@ public partial class GameMain
 		}
 	}
 
-	// No runtime permissions off the device: each check reports granted.
-	private IEnumerator CheckPermission_READ_PHONE_STATE(Action<bool, bool> result) { result(true, false); yield break; }
-	private IEnumerator CheckPermission_GET_ACCOUNTS(Action<bool, bool> result) { result(true, false); yield break; }
-	private IEnumerator CheckPermission_WRITE_EXTERNAL_STORAGE(Action<bool, bool> result) { result(true, false); yield break; }
+	// The device's answer for a runtime permission (PermissionResultJSON), and whether it would explain a request.
+	private IEnumerator CheckPermission(string permission, Action<bool, bool> result)
+	{
+		PermissionResultJSON answer = new PermissionResultJSON();
+		new MiniJSONSerializer(null).Populate(ref answer, JALTAROUnity.checkPermission(permission));
+		result(answer.result, JALTAROUnity.shouldShowRequestPermissionRationale(permission));
+		yield break;
+	}
+	private IEnumerator CheckPermission_READ_PHONE_STATE(Action<bool, bool> result) { return CheckPermission("android.permission.READ_PHONE_STATE", result); }
+	private IEnumerator CheckPermission_GET_ACCOUNTS(Action<bool, bool> result) { return CheckPermission("android.permission.GET_ACCOUNTS", result); }
+	private IEnumerator CheckPermission_WRITE_EXTERNAL_STORAGE(Action<bool, bool> result) { return CheckPermission("android.permission.WRITE_EXTERNAL_STORAGE", result); }
 
 	// Campaign entries of today's game info, while open.
 	public DailyCampaignEntry GetDailyCampaignFreeRB()

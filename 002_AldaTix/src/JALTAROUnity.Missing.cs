@@ -21,6 +21,10 @@ public static partial class JALTAROUnity {
 		// no photo album on this machine: the permission is refused
 		if (_gameObject != null) _gameObject.SendMessage(_callback, "false", SendMessageOptions.DontRequireReceiver);
 	}
+	// The runtime permissions this device's user granted the app (those it asks for at boot), answered as the device's JSON.
+	static readonly string[] sGrantedPermissions = { "android.permission.READ_PHONE_STATE", "android.permission.GET_ACCOUNTS", "android.permission.WRITE_EXTERNAL_STORAGE" };
+	public static string	checkPermission(string _permission) { return "{\"result\":" + (Array.IndexOf(sGrantedPermissions, _permission) >= 0 ? "true" : "false") + "}"; }
+	public static bool	shouldShowRequestPermissionRationale(string _permission) { return false; }
 	public static bool	writeToPhotoAlbumAsync(string _path, GameObject _gameObject, string _callback) { return false; }
 	public static double	getFreeDiskSpace(string _path) {
 		try { return new DriveInfo(Path.GetFullPath(_path)).AvailableFreeSpace; } catch (Exception) { return 0; }
