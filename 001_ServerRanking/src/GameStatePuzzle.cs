@@ -40,6 +40,8 @@ public class GameStatePuzzle : GameState
 	private LoseDialog mLoseDialog;
 	private FinishDialog mFinishDialog;
 	private PuzzuleAdMovie mPuzzuleAdMovie = new PuzzuleAdMovie();
+	// The played mansion room's missions as they stood before this play.
+	private List<Event6SaveData.MissionSaveData> mEv6BeforeMissions;
 
 	public override IEnumerator LoadGameState()
 	{
@@ -86,10 +88,14 @@ public class GameStatePuzzle : GameState
 			// WinDialog looks the manager up by this name.
 			mPuzzleManager = Util.CreateGameObject("PuzzleManager", gameObject).AddComponent<PuzzleManager>();
 			mPuzzleManager.InitUseBooster(mGame.mUseBooster0, mGame.mUseBooster1, mGame.mUseBooster2,
-				mGame.mDailyPreBoosterExpirationDate, mGame.mFreeBooster0, mGame.mFreeBooster1, mGame.mFreeBooster2, false);
+				mGame.mDailyPreBoosterExpirationDate, mGame.mFreeBooster0, mGame.mFreeBooster1, mGame.mFreeBooster2, IsEv6LuckyBoost());
 			mPuzzleManager.InitStage(mGame.mCurrentStageInfo, false);
 
 			mGame.mPlayerMetaData.Init(mGame.mCurrentStage.StageNumber, mGame.mPlayer);
+			if (mGame.mMissionMansionEventMode && mGame.mPlayer.Event6SaveData != null)
+			{
+				mEv6BeforeMissions = mGame.mPlayer.Event6SaveData.CloneRoomMissionSaveDatas(mGame.mPlayer.Event6SaveData.LastPlayRoomID);
+			}
 			mPuzzuleAdMovie.SetLastGameInheritingInfo();
 
 			mHudManager = Util.CreateGameObject("HudManager", gameObject).AddComponent<HudManager>();
@@ -102,6 +108,7 @@ public class GameStatePuzzle : GameState
 			mPuzzleManager.SetBeforeBoosterFinishedCallback(OnBeforeBoosterFinished);
 			mPuzzleManager.SetBooster6EffectEndCallback(OnBooster6EffectEnd);
 			mPuzzleManager.SetTutorialArrowCallback(OnTutorialArrow);
+			mPuzzleManager.SetUseBoosterFinishedCallback(OnUseBoosterFinished);
 		}
 		yield return 0;
 		LoadGameStateFinished();
@@ -163,6 +170,63 @@ public class GameStatePuzzle : GameState
 	{
 		GameObject target = mHudManager.GetTutorialArrowTarget(index);
 		mGame.mTutorial.SetTutorialArrow(target.transform.parent.gameObject, target, vFlip);
+	}
+
+	// The HUD's booster tutorials, each waiting for its booster's button.
+	private static readonly Dictionary<Def.BOOSTER_KIND, Def.TUTORIAL_INDEX> BOOSTER_TUTORIALS = new Dictionary<Def.BOOSTER_KIND, Def.TUTORIAL_INDEX> {
+		{ Def.BOOSTER_KIND.SELECT_ONE, Def.TUTORIAL_INDEX.BOOSTER_3_3 },
+		{ Def.BOOSTER_KIND.SELECT_LINE, Def.TUTORIAL_INDEX.BOOSTER_5_3 },
+		{ Def.BOOSTER_KIND.ADD_MOVES, Def.TUTORIAL_INDEX.BOOSTER_6_3 },
+		{ Def.BOOSTER_KIND.FORCE_SWAP, Def.TUTORIAL_INDEX.BOOSTER_7_6 },
+	};
+	private BuyBoosterDialog mBuyBoosterDialog;
+
+	// A booster's button on the HUD, as the multiplayer state answers it: a tutorial waiting for it
+	// goes on; the booster is used from stock, or offered for sale when there is none.
+	public void OnBoosterPushed(Def.BOOSTER_KIND kind)
+	{
+		Def.TUTORIAL_INDEX waiting;
+		if (BOOSTER_TUTORIALS.TryGetValue(kind, out waiting) && mGame.mTutorial.mCurrentTutorial == waiting)
+		{
+			mPuzzleManager.OnTutorialFinished(waiting, TutorialMessageDialog.SELECT_ITEM.TAP);
+		}
+		else if (!mPuzzleManager.IsItemUsable())
+		{
+			return;
+		}
+		if (mPuzzleManager.Shuffling)
+		{
+			return;
+		}
+		if (mGame.mPlayer.GetBoosterNum(kind) > 0)
+		{
+			mPuzzleManager.UseBooster(kind);
+		}
+		else if (mBuyBoosterDialog == null)
+		{
+			mBuyBoosterDialog = Util.CreateGameObject("BuyBoosterDialog", mRoot).AddComponent<BuyBoosterDialog>();
+			mBuyBoosterDialog.Place = BuyBoosterDialog.PLACE.PUZZLE;
+			mBuyBoosterDialog.SetBaseDepth(70);
+			mBuyBoosterDialog.Init(kind, false);
+			mBuyBoosterDialog.SetClosedCallback(OnBuyBoosterClosed);
+			mPuzzleManager.SetPause(true);
+		}
+	}
+
+	public void OnBuyBoosterClosed(BuyBoosterDialog.SELECT_ITEM item, Def.BOOSTER_KIND kind)
+	{
+		mBuyBoosterDialog = null;
+		mPuzzleManager.SetPause(false);
+		if (item == BuyBoosterDialog.SELECT_ITEM.YES)
+		{
+			mPuzzleManager.UseBooster(kind);
+		}
+	}
+
+	// A booster used in play leaves the player's stock.
+	public void OnUseBoosterFinished(Def.BOOSTER_KIND kind, int amount, Def.USE_BOOSTER_USE_TYPE useType)
+	{
+		mGame.mPlayer.SubBoosterNum(kind, amount);
 	}
 
 	public void OnBeforeBoosterFinished()
@@ -375,9 +439,10 @@ public class GameStatePuzzle : GameState
 		mState.Change(STATE.END);
 	}
 
+	// The mission mansion's lucky booster, taken for this play at the level info.
 	public bool IsEv6LuckyBoost()
 	{
-		return false;
+		return mGame.mEv6LuckyBoosterEnable;
 	}
 
 	public void EnableWinEffect(bool enable)
@@ -385,7 +450,46 @@ public class GameStatePuzzle : GameState
 		mWinEffectEnable = enable;
 	}
 
+	// The mission mansion's won report: the played room's open missions (up to three, as the result
+	// dialog lists them), their progress before this play and now, the boosts bought for each, and
+	// how many missions are left in the room and cleared in all.
 	public void CramMissionMansionRequestWon(List<bool> buyLuckyOffers, bool isTutorial)
 	{
+		Event6SaveData save = mGame.mPlayer.Event6SaveData;
+		if (save == null || mGame.mEventInfo == null)
+		{
+			return;
+		}
+		int room = save.LastPlayRoomID;
+		int[] id = new int[3], pre = new int[3], now = new int[3], bought = new int[3], kind = new int[3], max = new int[3], played = new int[3];
+		int shown = 0, remain = 0, buyNum = 0;
+		List<Event6SaveData.MissionSaveData> missions = save.GetMissionSaveDatasFromRoomID(room) ?? new List<Event6SaveData.MissionSaveData>();
+		foreach (Event6SaveData.MissionSaveData msd in missions)
+		{
+			Event6SaveData.UnlockStatus status = save.GetMissionUnlockStatus(room, msd.mMissionIndex);
+			if (!msd.IsClear)
+			{
+				remain++;
+			}
+			if (shown >= 3 || msd.IsClosed || status == Event6SaveData.UnlockStatus.LOCK || status == Event6SaveData.UnlockStatus.NEED_OPEN_EFFECT)
+			{
+				continue;
+			}
+			Event6SaveData.MissionSaveData before = mEv6BeforeMissions != null ? mEv6BeforeMissions.Find(b => b.mMissionIndex == msd.mMissionIndex) : null;
+			id[shown] = msd.mMissionMansionMissionInfo.id;
+			kind[shown] = msd.mMissionMansionMissionInfo.kind;
+			max[shown] = msd.mMissionMansionMissionInfo.GetClearValue(msd);
+			pre[shown] = before != null ? before.mValue0 : msd.mValue0;
+			now[shown] = msd.mValue0;
+			played[shown] = now[shown] - pre[shown];
+			bought[shown] = shown < buyLuckyOffers.Count && buyLuckyOffers[shown] ? 1 : 0;
+			buyNum += bought[shown];
+			shown++;
+		}
+		int cleared = save.GetAllMissionClearCount(mGame.mEventInfo.GetSeasonEvent6DialogInfo());
+		ServerCram.MissionMansionRequest(save.ID, mGame.mCurrentStage.StageNumber, mGame.mPlayerMetaData.PlayCount, room, 1,
+			isTutorial ? 1 : 0, mPuzzleManager.mMoves, buyNum, buyLuckyOffers.Count,
+			id[0], id[1], id[2], pre[0], pre[1], pre[2], now[0], now[1], now[2], bought[0], bought[1], bought[2],
+			kind[0], kind[1], kind[2], max[0], max[1], max[2], played[0], played[1], played[2], remain, cleared);
 	}
 }

@@ -1,5 +1,7 @@
-// The puzzle HUD: holds the positions effects fly to and the buttons the tutorials point at. Nothing is drawn.
+// The puzzle HUD: holds the positions effects fly to, the in-play booster buttons and the parts the tutorials point at. Art is blank.
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class HudManager : MonoBehaviour
@@ -16,6 +18,20 @@ public class HudManager : MonoBehaviour
 		mGameState = state;
 		mRoot = Util.CreateGameObject("HudRoot", gameObject);
 		mMissionButton = Util.CreateGameObject("MissionButton", mRoot);
+		// a button for each booster the stage allows during play, in a row at the bottom
+		List<Def.BOOSTER_KIND> slots = SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.InPazzleBoosterSlots;
+		JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.PUZZLEHUD);
+		for (int i = 0; i < slots.Count; i++)
+		{
+			UIImageButton button = Util.CreateJellyImageButton("Booster" + slots[i], mRoot, atlas);
+			Util.SetImageButtonInfo(button, "1", "1", "1", 10, new Vector3(-250f + 100f * i, -520f, 0f), Vector3.one);
+			Util.AddImageButtonMessage(button, gameObject, "OnBoosterPushed", UIButtonMessage.Trigger.OnClick);
+		}
+	}
+
+	public void OnBoosterPushed(GameObject go)
+	{
+		mGameState.OnBoosterPushed((Def.BOOSTER_KIND)Enum.Parse(typeof(Def.BOOSTER_KIND), go.name.Substring("Booster".Length)));
 	}
 
 	public void CompanionAction(Companion.COMPANION_ACTION action, object param)
@@ -28,10 +44,36 @@ public class HudManager : MonoBehaviour
 		return mMissionButton;
 	}
 
-	// The element a tutorial step points at; nothing is drawn, so the HUD root stands for each.
+	// The part of the HUD a tutorial step points at: the moves (or time) left, the score, a booster's
+	// button, or else the stage's goal. Nothing is drawn: each part is a named object in the HUD.
 	public GameObject GetTutorialArrowTarget(Def.TUTORIAL_INDEX index)
 	{
-		return mRoot;
+		switch (index)
+		{
+		case Def.TUTORIAL_INDEX.LEVEL1_3:
+		case Def.TUTORIAL_INDEX.TIME_0:
+			return GetPart("Limit");
+		case Def.TUTORIAL_INDEX.LEVEL1_4:
+		case Def.TUTORIAL_INDEX.LEVEL5_4:
+			return GetPart("Score");
+		case Def.TUTORIAL_INDEX.BOOSTER_3_3:
+			return GetPart("Booster" + Def.BOOSTER_KIND.SELECT_ONE);
+		case Def.TUTORIAL_INDEX.BOOSTER_5_3:
+			return GetPart("Booster" + Def.BOOSTER_KIND.SELECT_LINE);
+		case Def.TUTORIAL_INDEX.BOOSTER_6_3:
+			return GetPart("Booster" + Def.BOOSTER_KIND.ADD_MOVES);
+		case Def.TUTORIAL_INDEX.BOOSTER_7_0:
+		case Def.TUTORIAL_INDEX.BOOSTER_7_6:
+			return GetPart("Booster" + Def.BOOSTER_KIND.FORCE_SWAP);
+		default:
+			return GetPart("Target");
+		}
+	}
+
+	private GameObject GetPart(string name)
+	{
+		Transform part = mRoot.transform.Find(name);
+		return part != null ? part.gameObject : Util.CreateGameObject(name, mRoot);
 	}
 }
 

@@ -102,6 +102,12 @@ public class TutorialManager
 		{
 			mReviewTutorial = Def.TUTORIAL_INDEX.NONE;
 		}
+		// The last stage tutorial (level 6) ends the beginner's stages: the epilogue, after which
+		// the map's mail opens (Cockpit).
+		if (index == Def.TUTORIAL_INDEX.LEVEL6_3)
+		{
+			TutorialComplete(Def.TUTORIAL_INDEX.EPILOGUE);
+		}
 		if (mCurrentTutorial == index)
 		{
 			mCurrentTutorial = Def.TUTORIAL_INDEX.NONE;
