@@ -5,10 +5,12 @@ using System;
 
 [RequireComponent(typeof(SelvanoLib.Unity.UIController))]
 public class SeasonEvent6Dialog : DialogBase {
-	// No timeline message window on this build, so a room talk never waits on one.
-	public bool IsActiveMessageWindow { get { return true; } }
-	public bool IsEndTimeLineWindowMessage { get { return true; } }
-	public void SetTimeLineParseFlag(bool _enable) {}
+	// The dialog's message window is up once the dialog has settled; its timeline message is the
+	// map's help line, ended once it is hidden (as in a room) or while the timeline is held for a talk.
+	private bool mTimeLineParse = true;
+	public bool IsActiveMessageWindow { get { return gameObject.activeInHierarchy && !base.GetBusy(); } }
+	public bool IsEndTimeLineWindowMessage { get { return !mTimeLineParse || mHelpMessage == null || !mHelpMessage.gameObject.activeInHierarchy; } }
+	public void SetTimeLineParseFlag(bool _enable) { mTimeLineParse = _enable; }
 
 	SeasonEvent6Dialog.MODE mMode = SeasonEvent6Dialog.MODE.MAP;
 

@@ -725,9 +725,25 @@ public partial class TrialEventMap : MonoBehaviour
 			mRootChangeParts["change_"+stage.ToString("D3")] = StageColor[(int)state];
 		}
 	}
-	// The route animation gives no stage icon positions on this build, so no target is reported.
+	// A stage's icon is its part of the route animation ("change_NNN", the part SetStageColor
+	// recolours), placed where the route draws it at the current frame.
 	private bool GetTargetStageIconPosition(int stage, ref Vector3 pos)
 	{
+		SsAnimation route = mRoad != null ? mRoad._sprite.Animation : null;
+		if (route == null)
+		{
+			return false;
+		}
+		string name = "change_" + stage.ToString("D3");
+		int frame = (int)mRoad._sprite.AnimFrame;
+		foreach (SsPartRes part in route.PartList)
+		{
+			if (!part.IsRoot && part.Name == name)
+			{
+				pos = mRoad.transform.localPosition + new Vector3(part.PosX(frame), -part.PosY(frame), 0f);
+				return true;
+			}
+		}
 		return false;
 	}
 	private void UpdateStageColor()
