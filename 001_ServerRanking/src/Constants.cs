@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using UnityEngine;
 
 // Fixed game settings. URLs the build does not know are empty (callers then add no link).
 public static class Constants
@@ -17,12 +19,13 @@ public static class Constants
 	// Password of the zipped player file; a placeholder, not the shipped one.
 	public const string PLAYER_FILE_HASH = "placeholder-player-file-password";
 
-	public const string POST_URL = "";
-	public const string TWITTER_CARD_URL = "";
-	public const string INVITE_URL = "";
-	public const string INVITE_CODE = "";
-	public const string INSTAGRAM_HASH_TAG = "";
-	public const string MP_HINT_URL = "";
+	// Links and tags of posts and invites, read by Load from Data/Constants (empty until then).
+	public static string POST_URL = "";
+	public static string TWITTER_CARD_URL = "";
+	public static string INVITE_URL = "";
+	public static string INVITE_CODE = "";
+	public static string INSTAGRAM_HASH_TAG = "";
+	public static string MP_HINT_URL = "";
 
 	// Levels: the first map is 15 stages; content runs to MAX_AVAILABLE_LEVEL (a multiple of 15).
 	public const int FIRST_LEVEL = 1;
@@ -74,9 +77,23 @@ public static class Constants
 	public const int MAX_NICKNAME_NUM = 12;
 	public const float MIREREL_LOGO_TIME = 2.0f;
 
-	// The values above are fixed here, so there is nothing to read.
+	// Data/Constants: one "NAME = value" line a setting, for the links and tags above.
 	public static void Load()
 	{
+		TextAsset text = Resources.Load("Data/Constants") as TextAsset;
+		if (text == null)
+		{
+			return;
+		}
+		foreach (string line in text.text.Split('\n'))
+		{
+			int eq = line.IndexOf('=');
+			FieldInfo field = eq > 0 ? typeof(Constants).GetField(line.Substring(0, eq).Trim(), BindingFlags.Public | BindingFlags.Static) : null;
+			if (field != null && !field.IsLiteral)
+			{
+				field.SetValue(null, line.Substring(eq + 1).Trim());
+			}
+		}
 	}
 
 	// Place sent with ServerCram.GetCCCookie (other callers pass 1 for the gem bonus, 3 for a gift).
