@@ -105,6 +105,28 @@ public class SocialTests : IDisposable
 		Until(() => FB.IsLoggedIn && GameMain.Instance.mOptions.Fbid == user[0], "no second login");
 	}
 
+	// Plays the stage whose level info is open from its Play button, the stage's target lowered to one match: swaps right until one matches and wins.
+	static int Win(GameStateMain main)
+	{
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		GameStatePuzzle puzzle = null;
+		Until(() => {
+			if (GameObject.Find("StageInfoDialog/ButtonPlay") != null) Click("StageInfoDialog/ButtonPlay");
+			if (GameObject.Find("TutMessageDialog/ButtonSkip") != null) Click("TutMessageDialog/ButtonSkip");
+			puzzle = main.mGameState as GameStatePuzzle;
+			return puzzle != null && puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable() && !GameMain.Instance.mTutorial.IsTutorialPlaying();
+		}, "no puzzle");
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		for (int y = 1; y <= 9 && !puzzle.mIsWin; y++)
+			for (int x = 1; x <= 8 && !puzzle.mIsWin; x++) {
+				pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
+				Until(() => pm.IsMovable() || puzzle.mIsWin, "no move");
+			}
+		Until(() => GameObject.Find("WinDialog/ButtonNext") != null, "no win screen");
+		Frames(300);
+		return pm.mScore;
+	}
+
 	[Fact]
 	public void SignedInPlayerSeesFriendsStageRankingWithItsOwnClearAndPostsFromTheWinScreen()
 	{
@@ -116,40 +138,16 @@ public class SocialTests : IDisposable
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
 		GameMain game = GameMain.Instance;
-		// the map's friend step (its network chain runs once the prologue has ended), as the map runs it
-		FriendManager friends = new FriendManager(game);
-		Assert.True(friends.Start());
-		Until(() => { friends.Update(); return friends.IsFinished(); }, "no friends");
-		Assert.Equal(new[] { "Anna 4", "Ben 3", "Chloe 2" }, game.mOptions.Friends.Values.Select(f => f.Name + " " + f.Level).OrderBy(s => s));
 
-		// stage 1's level info lists the friends' scores that the server holds
+		// a new player's first stage, from the prologue: no clear of its own yet and no friends known
 		GameObject stage = GameObject.Find("level_1");
 		Until(() => game.mTutorial.IsTutorialPlaying(), "no prologue tutorial");
 		stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
-		Until(() => Ranking().Length == 3, "no ranking");
-		Assert.Equal(new[] { "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
-
-		// played from its Play button (the prologue's tutorial set aside), a first swap that matches wins it
-		foreach (Def.TUTORIAL_INDEX t in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) game.mPlayer.TutorialComplete(t);
-		game.mTutorial.mCurrentTutorial = Def.TUTORIAL_INDEX.NONE;
-		game.mCurrentStage.BronzeScore = 50;
-		Until(() => {
-			if (GameObject.Find("StageInfoDialog/ButtonPlay") != null) Click("StageInfoDialog/ButtonPlay");
-			return main.mGameState is GameStatePuzzle && ((GameStatePuzzle)main.mGameState).mPuzzleManager != null && ((GameStatePuzzle)main.mGameState).mPuzzleManager.IsMovable();
-		}, "no puzzle");
-		GameStatePuzzle puzzle = (GameStatePuzzle)main.mGameState;
-		PuzzleManager pm = puzzle.mPuzzleManager;
-		for (int y = 1; y <= 9 && !puzzle.mIsWin; y++)
-			for (int x = 1; x <= 8 && !puzzle.mIsWin; x++) {
-				pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
-				Until(() => pm.IsMovable() || puzzle.mIsWin, "no move");
-			}
-		Until(() => GameObject.Find("WinDialog/ButtonSNS") != null, "no win screen");
-		int score = pm.mScore;
-		Assert.True(score > 3400);
+		Until(() => GameObject.Find("StageInfoDialog/ButtonPlay") != null, "no level info");
+		Assert.Empty(Ranking());
+		int first = Win(main);
 
 		// posts from the win screen reach the device, which has none of the apps
-		Frames(300);
 		Click("WinDialog/ButtonSNS");
 		Until(() => GameObject.Find("PostDialog/LINEButton") != null, "no post dialog");
 		Frames(60);
@@ -162,16 +160,30 @@ public class SocialTests : IDisposable
 			Frames(60);
 		}
 		Until(() => { Click("PostDialog/CloseButton"); return GameObject.Find("PostDialog") == null; }, "post dialog stays");
+		Until(() => { Click("WinDialog/ButtonNext"); return main.mGameState is GameStateMap; }, "no map after the win");
+
+		// the map's network chain runs: the signed-in user's friends (the server's players) at their levels on the map;
+		// stage 2's level info lists their scores on it
+		Until(() => UnityEngine.Object.FindObjectsOfType<MapSNSIcon>().Length == 3, "no friends on the map");
+		Assert.Equal(new[] { "Anna 4", "Ben 3", "Chloe 2" }, game.mOptions.Friends.Values.Select(f => f.Name + " " + f.Level).OrderBy(s => s));
+		Until(() => {
+			stage = GameObject.Find("level_2");
+			if (GameObject.Find("StageInfoDialog") == null) stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
+			return Ranking().Length == 2;
+		}, "no stage 2 ranking");
+		Assert.Equal(new[] { "Anna 4100", "Ben 2700" }, Ranking());
+		int second = Win(main);
+		Assert.True(second > 4100);
 
 		// leaving the win screen, the player has passed Anna on this stage
 		Until(() => { Click("WinDialog/ButtonNext"); return GameObject.Find("RankUpDialog/ButtonCancel") != null; }, "no rank up");
-		Assert.Equal(new[] { "Anna", "Score 3400", game.mOptions.FbName, "Score " + score }, GameObject.Find("RankUpDialog").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.Equal(new[] { "Anna", "Score 4100", game.mOptions.FbName, "Score " + second }, GameObject.Find("RankUpDialog").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Click("RankUpDialog/ButtonCancel");
 
-		// back on the map, whose network chain now runs: friends at their levels, and stage 1 ranks the own clear first
-		Until(() => main.mGameState is GameStateMap && UnityEngine.Object.FindObjectsOfType<MapSNSIcon>().Length == 3, "no friends on the map");
+		// stage 1's ranking now holds the own clear that the server keeps, above the friends'
+		Until(() => main.mGameState is GameStateMap && main.mGameState.isLoadFinished() && GameObject.Find("level_1") != null, "no map after the rank up");
 		stage = GameObject.Find("level_1");
-		Until(() => { stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage); return Ranking().Length == 4; }, "no ranking again");
-		Assert.Equal(new[] { game.mPlayer.NickName + " " + score, "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
+		Until(() => { stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage); return Ranking().Length == 4; }, "no stage 1 ranking");
+		Assert.Equal(new[] { game.mPlayer.NickName + " " + first, "Anna 3400", "Ben 1200", "Chloe 700" }, Ranking());
 	}
 }
