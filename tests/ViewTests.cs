@@ -155,4 +155,28 @@ public class ViewTests : IDisposable
 		Until(() => shown.mainTexture != null, "no picture");
 		Assert.Equal(paper.GetTextureFromLocalStorage().width, shown.mainTexture.width);
 	}
+
+	[Fact]
+	public void ComicPanelIsUnlockedWithTicketsAndRefusedWithout()
+	{
+		Map(false);
+		Player player = GameMain.Instance.mPlayer;
+		Tap("Menu");
+		Tap("MainMenu_Icon_ComicList");
+		// the first page comes down from the server stand-in: panel 1 open, the others covered, each with its cost
+		Until(() => GameObject.Find("ComicView_1(Clone)/mask2/cost") != null, "no comic page");
+		Assert.Equal("1", GameObject.Find("ComicView_1(Clone)/mask2/cost").GetComponent<UILabel>().text);
+		TapUntil("ComicView_1(Clone)/mask2", () => GameObject.Find("UnlockGroup/Unlock") != null, "the panel does not open");
+		TapUntil("UnlockGroup/Unlock", () => GameObject.Find("Dialog_ComicKomaUnlock(Clone)/OK") != null, "no unlock offer");
+		// without a ticket the unlock is refused
+		TapUntil("Dialog_ComicKomaUnlock(Clone)/OK", () => GameObject.Find("ConfirmDialog/Title") != null, "not refused");
+		Assert.Equal(Localization.Get("ComicList_LessTicket_Title"), GameObject.Find("ConfirmDialog/Title").GetComponent<UILabel>().text);
+		Assert.False(player.UnlockComic.IsUnlocked(1, 2));
+		TapUntil("ConfirmDialog/ButtonPositive", () => GameObject.Find("ConfirmDialog") == null, "the refusal stays");
+		// with three tickets it takes the panel's one
+		player.ComicTicket = 3;
+		TapUntil("Dialog_ComicKomaUnlock(Clone)/OK", () => player.UnlockComic.IsUnlocked(1, 2), "not unlocked");
+		Assert.Equal(2, player.ComicTicket);
+		Until(() => GameObject.Find("ComicView_1(Clone)/koma2") != null && GameObject.Find("ComicView_1(Clone)/mask2") == null, "the panel stays covered");
+	}
 }
