@@ -145,6 +145,9 @@ public static class Program
 			// the sprites that the game hit-tests itself, from the raw touch
 			foreach (SsSprite s in UnityEngine.Object.FindObjectsOfType<SsSprite>())
 				if (s.HitIgnoreParts != null && s.bounds.size != Vector3.zero) Console.WriteLine(Path(s.transform) + " [tap]" + At(s.gameObject));
+			// what a tutorial points at (its finger and arrows, drawn over their target)
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.gameObject.activeInHierarchy && (t.name.StartsWith("TutorialFinger") || t.name.StartsWith("TutorialArrow"))) Console.WriteLine(Path(t) + " [points]" + At(t.gameObject));
 			break;
 		case "cancel-login": // the user cancels the next sign-in
 			Facebook.Unity.FB.CancelNextLogin = true;
