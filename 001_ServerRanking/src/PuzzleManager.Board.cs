@@ -435,7 +435,7 @@ public partial class PuzzleManager : MonoBehaviour
 		}
 	}
 
-	// Crushes every candy of kind; NONE picks the colour most present on the board.
+	// Crushes every candy of kind that is not crushing already; NONE picks the colour most present on the board.
 	public void SpecialRainbow(int x, int y, Def.TILE_KIND kind)
 	{
 		if (kind == Def.TILE_KIND.NONE || kind == Def.TILE_KIND.SPECIAL)
@@ -453,6 +453,10 @@ public partial class PuzzleManager : MonoBehaviour
 		}
 		foreach (PuzzleTile c in GetColorTilesByKind(kind))
 		{
+			if (c.mState == PuzzleTile.TILE_STATE.CRUSHWAIT || c.mState == PuzzleTile.TILE_STATE.CRUSH || c.mState == PuzzleTile.TILE_STATE.CRUSHEND)
+			{
+				continue;
+			}
 			IntVector2 p = c.getTilePos();
 			float dist = Mathf.Sqrt((p.x - x) * (p.x - x) + (p.y - y) * (p.y - y));
 			if (BeginCrush(c, 0.1f * dist, Def.EFFECT_OVERRIDE.NORMAL, Def.TILE_KIND.NONE, Def.TILE_FORM.NORMAL, Def.TILE_EFFECT_CRUSH_SCORE, 1))
