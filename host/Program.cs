@@ -165,9 +165,18 @@ public static class Program
 		return true;
 	}
 
+	// NAME#K: the K-th of the active siblings that share that name (a dialog may hold two buttons of one name).
 	static GameObject Active(string name)
 	{
+		int hash = name.LastIndexOf('#'), k;
+		if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out k)) k = 1;
+		else name = name.Substring(0, hash);
 		GameObject go = GameObject.Find(name);
+		if (go != null && k > 1 && go.transform.parent != null) {
+			go = null;
+			foreach (Transform c in GameObject.Find(name).transform.parent)
+				if (c.name == System.IO.Path.GetFileName(name) && c.gameObject.activeInHierarchy && --k == 0) go = c.gameObject;
+		}
 		if (go == null) Console.WriteLine("no active object " + name);
 		return go;
 	}
