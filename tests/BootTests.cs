@@ -35,7 +35,8 @@ public class BootTests : IDisposable
 		Directory.Delete(mData, true);
 	}
 
-	static void Until(Func<bool> done, string what)
+	// Runs frames (in about real time, as the network answers between them) until done, at most a minute.
+	internal static void Until(Func<bool> done, string what)
 	{
 		Stopwatch sw = Stopwatch.StartNew();
 		while (!done() && sw.ElapsedMilliseconds < 60000) {

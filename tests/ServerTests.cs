@@ -54,15 +54,7 @@ public class ServerTests : IDisposable
 		Directory.Delete(mData, true);
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Stopwatch sw = Stopwatch.StartNew();
-		while (!done() && sw.ElapsedMilliseconds < 15000) {
-			EnginePlayer.RunFrame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done(), "no answer from the stand-in");
-	}
+	static void Until(Func<bool> done) { BootTests.Until(done, "no answer from the stand-in"); }
 
 	int mResult;
 

@@ -18,14 +18,7 @@ public class SocialTests : IDisposable
 		EnginePlayer.Reset();
 	}
 
-	static void Until(Func<bool> done, string what)
-	{
-		for (int i = 0; i < 6000 && !done(); i++) {
-			EnginePlayer.RunFrame();
-			Thread.Sleep(1);
-		}
-		Assert.True(done(), what);
-	}
+	static void Until(Func<bool> done, string what) { BootTests.Until(done, what); }
 
 	static void Frames(int n)
 	{

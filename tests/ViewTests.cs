@@ -11,14 +11,7 @@ public class ViewTests : IDisposable
 
 	public void Dispose() { mStart.Dispose(); }
 
-	internal static void Until(Func<bool> done, string what)
-	{
-		for (int frame = 0; frame < 3000 && !done(); frame++) {
-			EnginePlayer.RunFrame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done(), what);
-	}
+	internal static void Until(Func<bool> done, string what) { BootTests.Until(done, what); }
 
 	static void Tap(string name)
 	{
