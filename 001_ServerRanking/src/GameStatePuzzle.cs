@@ -126,6 +126,7 @@ public class GameStatePuzzle : GameState
 			Destroy(mPuzzleManager.gameObject);
 			mPuzzleManager = null;
 		}
+		Destroy(mRoot);
 		yield return 0;
 		UnloadGameStateFinished();
 	}
