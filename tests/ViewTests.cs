@@ -74,6 +74,8 @@ public class ViewTests : IDisposable
 		Assert.Null(GameObject.Find("MainMenu"));
 		// map 1, where the player is, is reached: its row shows its stars
 		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<View_MapSelectItem>(), v => v.Item.Kind == 1 && v.mStarNum != null && v.mStarNum.text == "0/45"), "map 1 not listed");
+		// a map beyond the player's reach is listed locked under its number
+		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<View_MapSelectItem>(), v => v.Item.Kind == 3 && v.mMapName.text == "Map 3"), "map 3 not listed");
 	}
 
 	[Fact]
