@@ -77,4 +77,40 @@ public class BootTests : IDisposable
 		Until(() => GameObject.Find("TutMessageDialog") != null, "the prologue does not end on the map");
 		TapUntil("level_1", () => GameObject.Find("StageInfoDialog/ButtonPlay") != null, "no level info");
 	}
+
+	[Fact]
+	public void TransferPasswordGivesThePlayerToAnotherDeviceAndAWrongOneIsRefused()
+	{
+		Program.LoadFirstScene();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		Player player = GameMain.Instance.mPlayer;
+		TransferPlayerData transfer = GameMain.Instance.TransferDataControl;
+		TransferPlayerData.ErrorCode? end = null;
+		Assert.True(transfer.SetTransfer(e => end = e));
+		Until(() => end != null && player.IsValidTransferCode, "no password issued");
+		string supportId = player.SupportID, password = player.TransferCode.Replace("-", "");
+		// another device: its own data folder and device id
+		EnginePlayer.DataFolder = Path.Combine(mData, "b");
+		typeof(Network).GetField("mUniqueDeviceIdentifierCache", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		end = null;
+		Assert.True(transfer.GetTransfer(supportId, "AAAABBBBCCCCDDDD", e => end = e));
+		Until(() => end != null, "no answer to a wrong password");
+		Assert.False(transfer.GetTransferResData.IsSuccess);
+		end = null;
+		Assert.True(transfer.GetTransfer(supportId, password, e => end = e));
+		Until(() => end != null, "no answer to the password");
+		Assert.Equal(TransferPlayerData.ErrorCode.NONE, end);
+		Assert.Equal(supportId, transfer.TransferData.SupportID);
+	}
+
+	[Fact]
+	public void PlaySessionIsReportedToTheAnalyticsServerOnPause()
+	{
+		Program.LoadFirstScene();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		Program.Command("pause");
+		// the session's report (start, end and length) reaches the server, as the daily one did at boot
+		Until(() => mHost.Api.Analytics.Exists(r => r.StartsWith("PST ") && r.Contains(" pst=")), "no play session report");
+		Assert.Contains(mHost.Api.Analytics, r => r.StartsWith("dau "));
+	}
 }

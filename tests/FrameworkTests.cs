@@ -33,6 +33,20 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void ClockSetBackPastTheMarginIsATimeCheatThatHoldsHeartsAnHourAtMost()
+	{
+		GameMain game = NewGame();
+		game.mPlayer = Player.CreateForNewPlayer();
+		// the last play half a minute ahead of the device's clock: within the margin
+		game.mPlayer.LastPlayTime = DateTime.Now.AddSeconds(30);
+		Assert.False(game.CheckTimeCheater());
+		// the clock set back two hours since the last play: the hearts wait an hour, the cap
+		game.mPlayer.LastPlayTime = DateTime.Now.AddHours(2);
+		Assert.True(game.CheckTimeCheater());
+		Assert.InRange((game.mPlayer.OldestLifeUseTime - DateTime.Now).TotalMinutes, 59.0, 60.0);
+	}
+
+	[Fact]
 	public void ServerTimeIsCountedPerLocalDayAndNeverSurvivesWritingOut()
 	{
 		GameMain game = NewGame();

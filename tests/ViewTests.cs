@@ -174,4 +174,16 @@ public class ViewTests : IDisposable
 		Assert.Equal(2, player.ComicTicket);
 		Until(() => GameObject.Find("ComicView_1(Clone)/koma2") != null && GameObject.Find("ComicView_1(Clone)/mask2") == null, "the panel stays covered");
 	}
+
+	[Fact]
+	public void NoticePageLinkLeadsWhereItsDeepLinkSays()
+	{
+		Map(true);
+		Tap("Menu");
+		Tap("MainMenu_Icon_Infomation");
+		// the info page's "Mailbox" link, sent once as the page's script sends it
+		bool sent = false;
+		Until(() => sent = sent || WebViewObject.Message("Webview_onJson{\"command\":6,\"campaign_id\":\"1\"}"), "no notice page");
+		Until(() => GameObject.Find("GiftDialog") != null, "the link does not open the mailbox");
+	}
 }
