@@ -40,8 +40,10 @@ public class GameStatePuzzle : GameState
 	private LoseDialog mLoseDialog;
 	private FinishDialog mFinishDialog;
 	private PuzzuleAdMovie mPuzzuleAdMovie = new PuzzuleAdMovie();
-	// The played mansion room's missions as they stood before this play.
+	// The played mansion room's missions (and their unlock states) as they stood before this play, and the play's mission watcher.
 	private List<Event6SaveData.MissionSaveData> mEv6BeforeMissions;
+	private List<Event6SaveData.UnlockStatus> mEv6BeforeUnlocks = new List<Event6SaveData.UnlockStatus>();
+	private MissionMansionPuzzleChecker mEv6Checker;
 
 	public override IEnumerator LoadGameState()
 	{
@@ -94,12 +96,24 @@ public class GameStatePuzzle : GameState
 			mGame.mPlayerMetaData.Init(mGame.mCurrentStage.StageNumber, mGame.mPlayer);
 			if (mGame.mMissionMansionEventMode && mGame.mPlayer.Event6SaveData != null)
 			{
-				mEv6BeforeMissions = mGame.mPlayer.Event6SaveData.CloneRoomMissionSaveDatas(mGame.mPlayer.Event6SaveData.LastPlayRoomID);
+				Event6SaveData ev6 = mGame.mPlayer.Event6SaveData;
+				mEv6BeforeMissions = ev6.CloneRoomMissionSaveDatas(ev6.LastPlayRoomID);
+				for (int i = 0; i < mEv6BeforeMissions.Count; i++)
+				{
+					mEv6BeforeUnlocks.Add(ev6.GetMissionUnlockStatus(ev6.LastPlayRoomID, i));
+				}
+				ev6.SetBeforeClearAllStageNum(mGame.mEventInfo.GetSeasonEvent6DialogInfo());
 			}
 			mPuzzuleAdMovie.SetLastGameInheritingInfo();
 
 			mHudManager = Util.CreateGameObject("HudManager", gameObject).AddComponent<HudManager>();
 			mHudManager.Init(mPuzzleManager, this);
+			if (mEv6BeforeMissions != null)
+			{
+				mEv6Checker = Util.CreateGameObject("MissionMansionPuzzleChecker", mRoot).AddComponent<MissionMansionPuzzleChecker>();
+				mEv6Checker.Init(mRoot, this, mHudManager, mGame.mPlayer.Event6SaveData, mGame.mPlayer.Event6SaveData.CloneRoomMissionSaveDatas(mGame.mPlayer.Event6SaveData.LastPlayRoomID));
+				mPuzzleManager.SetOepnMissionFunc(OpenEv6MissionList);
+			}
 
 			mPuzzleManager.SetWinCallback(OnWin);
 			mPuzzleManager.SetClearBonusFinishedCallback(OnClearBonusFinished);
@@ -108,6 +122,8 @@ public class GameStatePuzzle : GameState
 			mPuzzleManager.SetBeforeBoosterFinishedCallback(OnBeforeBoosterFinished);
 			mPuzzleManager.SetBooster6EffectEndCallback(OnBooster6EffectEnd);
 			mPuzzleManager.SetTutorialArrowCallback(OnTutorialArrow);
+			mPuzzleManager.SetTutorialArrowByPlaceCallback(OnTutorialArrowByPlace);
+			mPuzzleManager.SetCollectIngredientCallback(OnCollectIngredient);
 			mPuzzleManager.SetUseBoosterFinishedCallback(OnUseBoosterFinished);
 		}
 		yield return 0;
@@ -171,6 +187,27 @@ public class GameStatePuzzle : GameState
 	{
 		GameObject target = mHudManager.GetTutorialArrowTarget(index);
 		mGame.mTutorial.SetTutorialArrow(target.transform.parent.gameObject, target, vFlip);
+	}
+
+	// A collected item (an ingredient, a present, the rally's key) counts as exited, as the multiplayer puzzle counts it.
+	public void OnCollectIngredient(PuzzleTile candy)
+	{
+		mPuzzleManager.AddExitCount(candy.getKind(), 1);
+		mGame.PuzzleRecord_CollectPieces_Inc((int)candy.getKind());
+	}
+
+	// A tutorial step points at a place on the HUD (the mansion's mission button, the board...).
+	public void OnTutorialArrowByPlace(Def.TUTORIAL_ALLOW_PLACE place, bool vFlip = false)
+	{
+		GameObject target = place == Def.TUTORIAL_ALLOW_PLACE.MISSIONMANSION_MISSION ? mHudManager.GetMissionButton() : mHudManager.GetTutorialArrowTarget(Def.TUTORIAL_INDEX.NONE);
+		mGame.mTutorial.SetTutorialArrow(target.transform.parent.gameObject, target, vFlip);
+	}
+
+	// The mansion's room missions during play, as its in-puzzle tutorial opens them.
+	private void OpenEv6MissionList()
+	{
+		Event6SaveData ev6 = mGame.mPlayer.Event6SaveData;
+		Dialog_MissionMansionMissionListPuzzle.Create(mRoot.transform, 70, mGame.mEventInfo.GetSeasonEvent6DialogInfo(), ev6, ev6.LastPlayRoomID, this, mEv6Checker, () => { }).PlayTutorial(true);
 	}
 
 	// The HUD's booster tutorials, each waiting for its booster's button.
@@ -312,6 +349,7 @@ public class GameStatePuzzle : GameState
 	public void OnClearBonusFinished()
 	{
 		SendClearData();
+		RecordEventResult(true);
 		mWinDialog = Util.CreateGameObject("WinDialog", mRoot).AddComponent<WinDialog>();
 		mWinDialog.Init(false, false, false, null, SeasonEvent3Dialog.RouletteResultType.None, false);
 		mWinDialog.SetClosedCallback(OnWinDialogClosed);
@@ -322,6 +360,19 @@ public class GameStatePuzzle : GameState
 	{
 		mWinSelect = item;
 		mWinDialog = null;
+		// The mansion then shows what the play did for its room's missions: on to the map, or a retry.
+		if (mEv6Checker != null && item == WinDialog.SELECT_ITEM.MAP)
+		{
+			Event6SaveData ev6 = mGame.mPlayer.Event6SaveData;
+			Dialog_MissionMansionMissionResult.Create(mRoot.transform, 70, this, mGame.mEventInfo.GetSeasonEvent6DialogInfo(), ev6, ev6.LastPlayRoomID,
+				mEv6BeforeMissions, mEv6BeforeUnlocks, mEv6Checker, true, null, () => {
+					mGame.mReplay = true;
+					STAGE_DATA_REQUIRE = true;
+					mNextState = GameStateMain.GAME_STATE.PUZZLE;
+				}, () => mState.Change(STATE.END));
+			mState.Change(STATE.WAIT);
+			return;
+		}
 		// A replay or the next stage reloads the stage data in the new puzzle state.
 		if (item == WinDialog.SELECT_ITEM.REPLAY || item == WinDialog.SELECT_ITEM.NEXT)
 		{
@@ -385,6 +436,10 @@ public class GameStatePuzzle : GameState
 		DateTime expiration;
 		int free = mGame.mPlayer.GetDailyContinue(out expiration);
 		mLoseDialog = Util.CreateGameObject("LoseDialog", mRoot).AddComponent<LoseDialog>();
+		if (mEv6Checker != null)
+		{
+			mLoseDialog.SetEv6Info(mGame.mEventInfo.GetSeasonEvent6DialogInfo(), mGame.mPlayer.Event6SaveData, mGame.mPlayer.Event6SaveData.LastPlayRoomID, mEv6Checker);
+		}
 		mLoseDialog.Init(mPuzzleManager.mContinueCount, reason, amount, step.addTimerCount, false, 0, new DailyContinue(free, expiration));
 		mLoseDialog.SetClosedCallback(OnLoseDialogClosed);
 		mState.Change(STATE.LOSE_DIALOG);
@@ -422,7 +477,49 @@ public class GameStatePuzzle : GameState
 		{
 			mGame.mPlayer.FrontierStageLoseNum++;
 		}
+		RecordEventResult(false);
 		CollectMetaData(false);
+		mGame.Save();
+	}
+
+	// The season event's own record of the play, which its dialog reads back on the map: a win with
+	// the stage's stars and score (the rally's keys collected, the mansion's room missions gaining
+	// from the play's records), or a loss.
+	private void RecordEventResult(bool won)
+	{
+		if (!mGame.mEventMode)
+		{
+			return;
+		}
+		int stars = mPuzzleManager.CheckGotStars(0), score = mPuzzleManager.mScore;
+		Player player = mGame.mPlayer;
+		switch (mGame.mEventInfo.eventBaseInfo.EventType)
+		{
+		case SeasonEventType.BINGO:
+			if (won) player.EventSaveData.SetClearInfo(stars, score);
+			else player.EventSaveData.SetLoseInfo();
+			break;
+		case SeasonEventType.RALLY:
+			if (won) player.Event2SaveData.SetClearInfo(stars, score, mPuzzleManager.GetExitCount(Def.TILE_KIND.PRESENTBOX2));
+			else player.Event2SaveData.SetLoseInfo();
+			break;
+		case SeasonEventType.TREASURE:
+			if (won) player.Event3SaveData.SetClearInfo(stars, score);
+			break;
+		case SeasonEventType.DUNGEON:
+			if (won) player.Event5SaveData.SetClearInfo(mGame.mEventInfo.DungeonMap[player.Event5SaveData.LastPlayPage], stars, score);
+			else player.Event5SaveData.SetLoseInfo();
+			break;
+		case SeasonEventType.MISSIONMANSION:
+			if (won)
+			{
+				mGame.mPuzzleRecord_Win = 1;
+				mGame.mPuzzleRecord_Star = stars;
+				player.Event6SaveData.SetClearInfo(mGame.mEventInfo.GetSeasonEvent6DialogInfo(), player.Event6SaveData.LastPlayRoomID, player.Event6SaveData.LastPlayStageIndex, stars, score, IsEv6LuckyBoost());
+			}
+			else player.Event6SaveData.SetLoseInfo();
+			break;
+		}
 		mGame.Save();
 	}
 

@@ -1458,7 +1458,12 @@ public class PuzzleTile : MonoBehaviour
 		}
 		else if( mGatherCheckWaitTimer <= 0.0f )
 		{
-			if( mManager.IsThreeOrMoreGather( mTilePos ) )
+			// An item landed on an exit (an ingredient, a present, the rally's key) is collected.
+			if( mState == TILE_STATE.STAY && mManager.IsCollectable( this ) )
+			{
+				mManager.BeginCollect( this );
+			}
+			else if( mManager.IsThreeOrMoreGather( mTilePos ) )
 			{
 				mManager.AddCombo( false );
 				
