@@ -106,7 +106,7 @@ public class GameStatePuzzle : GameState
 			}
 			mPuzzuleAdMovie.SetLastGameInheritingInfo();
 
-			mHudManager = Util.CreateGameObject("HudManager", gameObject).AddComponent<HudManager>();
+			mHudManager = Util.CreateGameObject("HudManager", mRoot).AddComponent<HudManager>();
 			mHudManager.Init(mPuzzleManager, this);
 			if (mEv6BeforeMissions != null)
 			{
