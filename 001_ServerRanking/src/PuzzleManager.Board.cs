@@ -59,11 +59,16 @@ public partial class PuzzleManager : MonoBehaviour
 		{
 			return tile;
 		}
-		ClearTileCells(tile);
+		IntVector2 held = ClearTileCells(tile);
 		IntVector2 pos = tile.getTilePos();
 		if (toTemp && CheckArea(pos) && mCandyTemp[pos.y, pos.x] == null)
 		{
 			mCandyTemp[pos.y, pos.x] = tile;
+		}
+		else if (toTemp && CheckArea(held))
+		{
+			// a falling tile whose own cell is taken keeps the cell it falls to (and its updates)
+			mCandyTemp[held.y, held.x] = tile;
 		}
 		RefreshNum(pos.x, pos.y);
 		return tile;
@@ -98,9 +103,11 @@ public partial class PuzzleManager : MonoBehaviour
 		}
 	}
 
-	private void ClearTileCells(PuzzleTile tile)
+	// Returns the cell where the tile was held in the temporary grid, (-1, -1) if none.
+	private IntVector2 ClearTileCells(PuzzleTile tile)
 	{
 		IntVector2 p = tile.getTilePos();
+		IntVector2 held = new IntVector2(-1, -1);
 		if (CheckArea(p))
 		{
 			if (mCandy[p.y, p.x] == tile)
@@ -111,7 +118,7 @@ public partial class PuzzleManager : MonoBehaviour
 			if (mCandyTemp[p.y, p.x] == tile)
 			{
 				mCandyTemp[p.y, p.x] = null;
-				return;
+				return p;
 			}
 		}
 		for (int y = 0; y < mFieldSize.y; y++)
@@ -121,9 +128,11 @@ public partial class PuzzleManager : MonoBehaviour
 				if (mCandyTemp[y, x] == tile)
 				{
 					mCandyTemp[y, x] = null;
+					held = new IntVector2(x, y);
 				}
 			}
 		}
+		return held;
 	}
 
 	// The attribute goes to the first free layer; layer 0 is the one on top.
@@ -200,15 +209,21 @@ public partial class PuzzleManager : MonoBehaviour
 	// 揃い判定
 	//////////////////////////////////////////////////
 
+	// A tile crushing (one that landed from a fall while crushing is on the board again) matches nothing.
 	private bool IsMatchable(PuzzleTile t, Def.TILE_KIND kind)
 	{
-		return t != null && t.isCanMuch && !t.isAttributeTile && t.getKind() == kind;
+		return t != null && t.isCanMuch && !t.isAttributeTile && t.getKind() == kind && !IsCrushing(t);
+	}
+
+	private static bool IsCrushing(PuzzleTile t)
+	{
+		return t.mState == PuzzleTile.TILE_STATE.CRUSHWAIT || t.mState == PuzzleTile.TILE_STATE.CRUSH || t.mState == PuzzleTile.TILE_STATE.CRUSHEND;
 	}
 
 	private int CountRun(int x, int y, int dx, int dy)
 	{
 		PuzzleTile c = GetCandy(x, y);
-		if (c == null || !c.isCanMuch || c.isAttributeTile)
+		if (c == null || !c.isCanMuch || c.isAttributeTile || IsCrushing(c))
 		{
 			return 0;
 		}
