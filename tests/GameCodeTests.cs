@@ -31,6 +31,8 @@ public class GameCodeTests : IDisposable
 			// the map's road-block check reads each page's demo key; the demo plays its script
 			Assert.False(string.IsNullOrEmpty(page.storyCharDemo));
 			Assert.NotNull(Resources.Load("Data/Story/" + page.storyCharDemo + ".bin"));
+			// a page's stage buttons stand on one of the game's route animations (MapPage.Init reads it unchecked)
+			Assert.Contains(Res.AnimationDatas, a => a.animeName == page.roadAnime + "_ssa");
 		}
 		// the first page places stages 1 to 15; the next page starts where clearing it leads
 		MapPageData first = GameMain.GetPageMapData(0);
