@@ -31,8 +31,8 @@ public class ViewTests : IDisposable
 		}, what);
 	}
 
-	// A player past the tutorials (and past stage 1 if cleared: the map then fetches the game info), on the map with nothing else open.
-	static GameStateMap Map(bool cleared)
+	// A player past the tutorials (and past stage 1, or the first `stages`, if cleared: the map then fetches the game info), on the map with nothing else open.
+	static GameStateMap Map(bool cleared, int stages = 1)
 	{
 		Program.LoadFirstScene();
 		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
@@ -40,8 +40,9 @@ public class ViewTests : IDisposable
 		Player player = GameMain.Instance.mPlayer;
 		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) player.TutorialComplete(done);
 		if (cleared) {
-			player.AddStageData(new PlayerStageData { StageNo = 1, HightScore = 1000, GotStars = 3 });
-			player.PlayableMaxLevel = player.OpenNoticeLevel = 2;
+			for (int stage = 1; stage <= stages; stage++) player.AddStageData(new PlayerStageData { StageNo = stage, HightScore = 1000, GotStars = 3 });
+			// the last stage that the game has is as far as a player gets
+			player.PlayableMaxLevel = player.OpenNoticeLevel = Math.Min(stages + 1, player.MaxLevel);
 		}
 		Until(() => {
 			GameObject start = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
@@ -100,6 +101,60 @@ public class ViewTests : IDisposable
 		TapUntil("Reward", () => GameObject.Find("Row3/RewardNum3") != null, "no reward list");
 		// the rewards for 3, 8 and 13 stamps: the last row has three items
 		Until(() => GameObject.Find("Row3/RewardNum3") != null && GameObject.Find("Row3/RewardNum3").GetComponent<UILabel>().text.Length > 0, "no reward list");
+	}
+
+	[Fact]
+	public void ClearedPagePlaysItsDemoThenShowsItsGate()
+	{
+		// map 1 cleared: its page's demo plays, and the gate after its last stage opens (the calm wait declines it)
+		Map(true, 15);
+		Player player = GameMain.Instance.mPlayer;
+		Assert.True(player.IsStoryCompleted(GameMain.GetPageMapData(0).storyCharDemo));
+		Assert.Equal(15, player.RoadblockReachLevel);
+		Assert.Equal(15, player.PlayableMaxLevel);
+	}
+
+	[Fact]
+	public void LoginLotteryDrawsOnePrizeADay()
+	{
+		Map(true);
+		Player player = GameMain.Instance.mPlayer;
+		// hearts below the top, so that each prize of the table (gems, a booster, a heart) adds to what the player holds
+		player.SubLifeCountAtStageSkip(4, false);
+		Func<int> held = () => player.Dollar + player.LifeCount + player.GetBoosterNum((Def.BOOSTER_KIND)2);
+		int before = held();
+		Tap("Items/LoginLottery");
+		LoginLotteryReserveSaveData prize = null;
+		TapUntil("ButtonStart", () => {
+			if (player.LoginLotteryData.mReservedReward != null && player.LoginLotteryData.mReservedReward.Count > 0) prize = player.LoginLotteryData.mReservedReward[0];
+			return GameObject.Find("ScaleObject/Close") != null;
+		}, "no prize shown");
+		Assert.Equal(before + prize.Quantity, held());
+		// the day's draw is spent: the lottery says so, and the map's button no longer opens it
+		TapUntil("ScaleObject/Close", () => GameObject.Find("LoginLottery/ConfirmDialog") != null, "no next-day notice");
+		TapUntil("LoginLottery/ConfirmDialog/ButtonPositive", () => GameObject.Find("LoginLottery/LoginLotteryDialog") == null, "the lottery stays");
+		Tap("Items/LoginLottery");
+		for (int i = 0; i < 60; i++) EnginePlayer.RunFrame();
+		Assert.Null(GameObject.Find("LoginLottery/LoginLotteryDialog"));
+		Assert.Equal(before + prize.Quantity, held());
+	}
+
+	[Fact]
+	public void FittingRoomSelectsAPartnerThePlayerHas()
+	{
+		Map(false);
+		Player player = GameMain.Instance.mPlayer;
+		// a player who has got the medal store's partner 86 (88 not yet)
+		player.Companion.Unlock(86);
+		Tap("Menu");
+		Tap("MainMenu_Icon_Partner");
+		UILabel name = null;
+		Until(() => (name = GameObject.Find("MyPageDialog/Name")?.GetComponent<UILabel>()) != null && name.text == "c00", "the fitting room does not show the player's partner");
+		// the partners are listed in their order, the one not got yet masked (no button)
+		Assert.Null(GameObject.Find("Op/Pt_2").GetComponent<Collider>());
+		TapUntil("Op/Pt_1", () => name.text == "c86", "partner 86 is not shown");
+		TapUntil("MyPageDialog/SelectButton", () => player.CompanionID == 86, "partner 86 is not chosen");
+		TapUntil("MyPageDialog/ButtonCancel", () => GameObject.Find("MyPageDialog") == null, "the fitting room stays");
 	}
 
 	[Fact]
