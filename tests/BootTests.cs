@@ -54,6 +54,32 @@ public class BootTests : IDisposable
 	}
 
 	[Fact]
+	public void MaintenanceHoldsTheTitleWithTheServersMessage()
+	{
+		// the server stand-in's data with its maintenance switch on
+		string data = Directory.CreateTempSubdirectory().FullName;
+		foreach (string f in Directory.GetFiles(GameServer.Program.DefaultData(), "*", SearchOption.AllDirectories)) {
+			string to = Path.Combine(data, Path.GetRelativePath(GameServer.Program.DefaultData(), f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		File.WriteAllText(Path.Combine(data, "entry.json"), File.ReadAllText(Path.Combine(data, "entry.json")).Replace("\"mnt_mode\": 0, \"mnt_txt\": \"\"", "\"mnt_mode\": 1, \"mnt_txt\": \"Back at noon\""));
+		mHost.Api.DataDir = data;
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		Until(() => GameObject.Find("ConfirmDialog/Desc") != null, "no maintenance notice");
+		Assert.Equal("Back at noon", GameObject.Find("ConfirmDialog/Desc").GetComponent<UILabel>().text);
+		// the start button under the notice takes no tap (its OK quits the app)
+		for (int i = 0; i < 120; i++) {
+			if (i % 30 == 0) Program.Command("tap StartButton");
+			EnginePlayer.RunFrame();
+		}
+		Assert.Equal(GameStateMain.GAME_STATE.TITLE, main.mCurrentGameState);
+		Assert.NotNull(GameObject.Find("ConfirmDialog/Desc"));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
 	public void BootReachesTitleThenMap()
 	{
 		Program.LoadFirstScene();
