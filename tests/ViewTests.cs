@@ -112,6 +112,11 @@ public class ViewTests : IDisposable
 		Assert.True(player.IsStoryCompleted(GameMain.GetPageMapData(0).storyCharDemo));
 		Assert.Equal(15, player.RoadblockReachLevel);
 		Assert.Equal(15, player.PlayableMaxLevel);
+		// its collection, all there is on it collected, gives the page's reward on opening (once)
+		Tap("Menu");
+		Tap("MainMenu_Icon_Collection");
+		Until(() => GameObject.Find("ConfirmDialog/ButtonPositive") != null, "no collection reward");
+		Assert.Equal(2, player.GetCollectionRewardProgression(0));
 	}
 
 	[Fact]
