@@ -186,6 +186,9 @@ public class ViewTests : IDisposable
 		View_MessageCardItem card = UnityEngine.Object.FindObjectsOfType<View_MessageCardItem>()[0];
 		Until(() => card.mTitle.text.Length > 0, "the card has no title");
 		Assert.Equal(GameMain.Instance.GetMessageCardData(1).Title, card.mTitle.text);
+		// read again, the card plays its story over its own atlas
+		TapUntil("Group/Read", () => GameObject.Find("MessageCardStoryDemo") != null, "the card's story does not start");
+		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<MessageCardStoryDemoManager>(), d => d.transform.Find("Filter") != null), "the card's story does not show");
 	}
 
 	[Fact]
