@@ -233,7 +233,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			{
 				mState.Reset(STATE.WAIT);
 				mGame.mNeedLoadWaitCompanionMap = false;
-				eventDialogCrated = CreateTrialEventDialog();
+				eventDialogCrated = CreateTrialEventDialog(true);
 				if (eventDialogCrated && (mGame.mTrialMountainMode || mGame.mPlanetTourEventMode))
 				{
 					mGame.mNeedLoadWaitCompanionMap = true;
