@@ -487,6 +487,10 @@ public class GameStatePuzzle : GameState
 	// from the play's records), or a loss.
 	private void RecordEventResult(bool won)
 	{
+		if (mGame.mTrialEventMode)
+		{
+			RecordTrialEventResult(won);
+		}
 		if (!mGame.mEventMode)
 		{
 			return;
@@ -518,6 +522,43 @@ public class GameStatePuzzle : GameState
 				player.Event6SaveData.SetClearInfo(mGame.mEventInfo.GetSeasonEvent6DialogInfo(), player.Event6SaveData.LastPlayRoomID, player.Event6SaveData.LastPlayStageIndex, stars, score, IsEv6LuckyBoost());
 			}
 			else player.Event6SaveData.SetLoseInfo();
+			break;
+		}
+		mGame.Save();
+	}
+
+	// The trial event's record of the play, which its dialog reads back on the map. The mountain and the
+	// planet tour raise a challenge flag when a stage starts, and one still raised there is a loss: a win
+	// records the stage's stars and score and lowers it, a loss is counted. A won special stage has its
+	// box collected, which gives its partner.
+	private void RecordTrialEventResult(bool won)
+	{
+		int stars = mPuzzleManager.CheckGotStars(0), score = mPuzzleManager.mScore;
+		Player player = mGame.mPlayer;
+		switch (mGame.mTrialEventInfo.eventBaseInfo.TrialType)
+		{
+		case TrialEventType.MOUNTAIN:
+			if (won)
+			{
+				player.TrialEventSaveData.SetClearInfo(stars, score);
+				player.SetTrialMountainChallenge((int)mGame.mTEEventGrade, false);
+			}
+			else player.TrialEventSaveData.TotalLose++;
+			break;
+		case TrialEventType.SPECIALSTAGE:
+			if (won)
+			{
+				player.TrialEvent3SaveData.stageData.UpdateData(true, stars, score);
+				player.TrialEvent3SaveData.CollectBox = true;
+			}
+			break;
+		case TrialEventType.PLANETTOUR:
+			if (won)
+			{
+				player.TrialEvent4SaveData.SetClearInfo(stars, score);
+				player.SetPlanetTourChallenge(false);
+			}
+			else player.TrialEvent4SaveData.TotalLose++;
 			break;
 		}
 		mGame.Save();
