@@ -53,9 +53,10 @@ public class GameCodeTests : IDisposable
 		game.LoadEventThemeData();
 		game.LoadMessageCardData();
 		game.LoadComicData();
-		// the trial mountain's companions by index
+		// the trial mountain's companions by index, and the planet tour's guide
 		Assert.Equal("c86", game.mCompanionData[86].name);
 		Assert.Equal("c88", game.mCompanionData[88].name);
+		Assert.Equal("c319", game.mCompanionData[319].name);
 		// each season event kind has its theme 0
 		foreach (SeasonEventType type in new[] { SeasonEventType.BINGO, SeasonEventType.RALLY, SeasonEventType.TREASURE, SeasonEventType.DUNGEON, SeasonEventType.MISSIONMANSION })
 			Assert.NotNull(game.GetEventThemeData(new EventBaseInfo { EventType = type, ThemeId = 0 }));
