@@ -346,6 +346,8 @@ public class ServerTests : IDisposable
 		new Event4SaveData().ResetEventSaveData(race);
 		Assert.Equal(TrialEventType.SPECIALSTAGE, trial(3).eventBaseInfo.TrialType);
 		PlanetTourEventInfo planets = trial(4).GetPlanetTourDialogInfo(me).PlanetTourInfo;
-		Assert.Equal(planets.Rewards.Count, planets.LevelInfos.Count);
+		// a box for each reward the tour's dialog lists, and each map as many levels as its route
+		Assert.Equal(PlanetTourEventDialogInfo.RewatdMax, planets.Rewards.Count);
+		Assert.All(planets.LevelInfos, map => Assert.Equal(PlanetTourEventDialogInfo.PlayableLevelMax, map.Count));
 	}
 }
