@@ -72,7 +72,7 @@ public class EventTests : IDisposable
 	}
 
 	[Fact]
-	public void MountainOpensAGradeAndItsStage()
+	public void MountainOpensAGradeWhoseStageWinAndLossComeBack()
 	{
 		MapWithEvents(1);
 		ViewTests.TapUntil("TrialEvent", () => Shown("TrialEventDialog/Grade"), "the mountain does not open");
@@ -81,5 +81,21 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("TrialEventMessageDialog/ButtonSkip", () => !Shown("TrialEventMessageDialog"), "the message stays");
 		ViewTests.TapUntil("NormalButton", () => Shown("Map/ScrollObject/StageInfoDialog"), "the normal grade does not open its map");
 		ViewTests.TapUntil("Map/ScrollObject/PlayButton", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		// won (its target below one match): the mountain's map opens again, on stage 2
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		PuzzleManager pm = PuzzleTests.Play(puzzle);
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("Map/ScrollObject/PlayButton"), "the mountain's map does not open after the win");
+		TrialEventGradeSaveData normal = GameMain.Instance.mPlayer.TrialEventSaveData.GradeSaveData[0];
+		Assert.True(normal.StageData[0].Clear);
+		ViewTests.Until(() => normal.PlayableLevel == 1 && GameMain.Instance.mCurrentStage.StageNumber == 2, "stage 2 is not next");
+		// lost: the map takes the climb back to stage 1
+		ViewTests.TapUntil("Map/ScrollObject/PlayButton", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "stage 2 does not start");
+		PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		UnityEngine.Object.FindObjectOfType<GameStatePuzzle>().OnForceLose();
+		ViewTests.Until(() => Shown("Map/ScrollObject/TrialEventMessageDialog"), "the mountain's map does not tell the loss");
+		Assert.Equal(0, GameMain.Instance.mPlayer.TrialEventSaveData.GradeSaveData[0].PlayableLevel);
+		Assert.Equal(1, GameMain.Instance.mPlayer.TrialEventSaveData.TotalLose);
 	}
 }
