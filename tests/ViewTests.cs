@@ -107,11 +107,18 @@ public class ViewTests : IDisposable
 	public void ClearedPagePlaysItsDemoThenShowsItsGate()
 	{
 		// map 1 cleared: its page's demo plays, and the gate after its last stage opens (the calm wait declines it)
-		Map(true, 15);
+		GameStateMap map = Map(true, 15);
 		Player player = GameMain.Instance.mPlayer;
 		Assert.True(player.IsStoryCompleted(GameMain.GetPageMapData(0).storyCharDemo));
 		Assert.Equal(15, player.RoadblockReachLevel);
 		Assert.Equal(15, player.PlayableMaxLevel);
+		// the page's character at the gate shows its star rewards: the first (15 stars) is gems, taken once
+		map.OnCharacterTapped(GameMain.GetPageMapData(0));
+		TapUntil("ButtonReciveItem1", () => player.Dollar == 10, "the gate's reward gives no gems");
+		Assert.Null(GameObject.Find("ButtonReciveItem1"));
+		TapUntil("ConfirmDialog/ButtonPositive", () => GameObject.Find("ConfirmDialog") == null, "the reward's notice stays");
+		// closed, the gate itself follows
+		TapUntil("ButtonCancel", () => map.IsEnableButton(), "the map never comes back");
 		// its collection, all there is on it collected, gives the page's reward on opening (once)
 		Tap("Menu");
 		Tap("MainMenu_Icon_Collection");
