@@ -44,11 +44,11 @@ public class EventTests : IDisposable
 			if (start != null) UICamera.Click(start);
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished() && GameMain.IsGetGameInfoDone;
 		}, "no map");
-		// the map first offers the transfer code, the sale's booster and the gate's star rewards: closed as the player closes them
+		// the map first tells of the new maps, offers the transfer code and the sale's booster, shows the gate's star rewards: closed as the player closes them
 		GameStateMap map = (GameStateMap)main.mGameState;
 		ViewTests.Until(() => {
 			bool offered = false;
-			foreach (string close in new[] { "View_OfferTransferCode/ButtonPositive", "View_DispTransferCode/CloseButton", "BuyBoosterDialog/ButtonCancel", "RoadBlockRewardDialog/ButtonCancel" })
+			foreach (string close in new[] { "ConfirmDialog/ButtonPositive", "View_OfferTransferCode/ButtonPositive", "View_DispTransferCode/CloseButton", "BuyBoosterDialog/ButtonCancel", "RoadBlockRewardDialog/ButtonCancel" })
 				if (Shown(close)) { UICamera.Click(GameObject.Find(close)); offered = true; }
 			return !offered && map.IsEnableButton() && Shown("Event") && Shown("TrialEvent");
 		}, "no event buttons");

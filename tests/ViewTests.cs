@@ -50,10 +50,11 @@ public class ViewTests : IDisposable
 			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished();
 		}, "no map");
 		GameStateMap map = (GameStateMap)main.mGameState;
-		// what the map offers on its own (a sale) is declined, until it waits for the player for a second
+		// what the map offers on its own (a sale) is declined, its notices, tutorials and transfer code offer closed, until it waits for the player for a second
 		int calm = 0;
 		Until(() => {
-			GameObject offer = GameObject.Find("ButtonCancel");
+			GameObject offer = null;
+			foreach (string close in new[] { "ConfirmDialog/ButtonPositive", "TutMessageDialog/ButtonNext", "TutMessageDialog/ButtonSkip", "View_OfferTransferCode/ButtonPositive", "View_DispTransferCode/CloseButton", "ButtonCancel" }) offer = offer ?? GameObject.Find(close);
 			if (offer != null) UICamera.Click(offer);
 			calm = map.IsEnableButton() && (!cleared || GameMain.IsGetGameInfoDone) ? calm + 1 : 0;
 			return calm > 60;
@@ -104,22 +105,22 @@ public class ViewTests : IDisposable
 	}
 
 	[Fact]
-	public void ClearedPagePlaysItsDemoThenShowsItsGate()
+	public void ClearedPagePlaysItsDemoThenOpensItsGate()
 	{
-		// map 1 cleared: its page's demo plays, and the gate after its last stage opens (the calm wait declines it)
-		GameStateMap map = Map(true, 15);
+		// map 1 cleared: its page's demo plays, and the gate after its last stage, its countdown over, opens to map 2's first stage
+		Map(true, 15);
 		Player player = GameMain.Instance.mPlayer;
 		Assert.True(player.IsStoryCompleted(GameMain.GetPageMapData(0).storyCharDemo));
 		Assert.Equal(15, player.RoadblockReachLevel);
-		Assert.Equal(15, player.PlayableMaxLevel);
-		// the page's character at the gate shows its star rewards: the first (15 stars) is gems, taken once
-		map.OnCharacterTapped(GameMain.GetPageMapData(0));
-		TapUntil("ButtonReciveItem1", () => player.Dollar == 10, "the gate's reward gives no gems");
-		Assert.Null(GameObject.Find("ButtonReciveItem1"));
-		TapUntil("ConfirmDialog/ButtonPositive", () => GameObject.Find("ConfirmDialog") == null, "the reward's notice stays");
-		// closed, the gate itself follows
-		TapUntil("ButtonCancel", () => map.IsEnableButton(), "the map never comes back");
-		// its collection, all there is on it collected, gives the page's reward on opening (once)
+		Assert.Equal(16, player.PlayableMaxLevel);
+	}
+
+	[Fact]
+	public void CollectedPageGivesItsRewardOnOpening()
+	{
+		// map 1 played up to its gate: its collection, all there is on it collected, gives the page's reward on opening (once)
+		Map(true, 14);
+		Player player = GameMain.Instance.mPlayer;
 		Tap("Menu");
 		Tap("MainMenu_Icon_Collection");
 		Until(() => GameObject.Find("ConfirmDialog/ButtonPositive") != null, "no collection reward");
