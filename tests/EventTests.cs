@@ -19,8 +19,8 @@ public class EventTests : IDisposable
 
 	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
-	// The server stand-in's data with game info running season event `season` (ev_N.json); a player who cleared map 1, on the map with its event buttons.
-	void MapWithEvents(int season)
+	// The server stand-in's data with game info running season event `season` (ev_N.json) and trial event `trial`; a player who cleared map 1, on the map with its event buttons.
+	void MapWithEvents(int season, int trial = 1)
 	{
 		string data = GameServer.Program.DefaultData();
 		foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories)) {
@@ -29,7 +29,7 @@ public class EventTests : IDisposable
 			File.Copy(f, to);
 		}
 		string info = Path.Combine(mServerData, "gameinfo.json");
-		File.WriteAllText(info, File.ReadAllText(info).Replace("\"seasonEvent\": { \"ID\": 1", "\"seasonEvent\": { \"ID\": " + season));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("\"seasonEvent\": { \"ID\": 1", "\"seasonEvent\": { \"ID\": " + season).Replace("\"trialEvent\": [ { \"ID\": 1", "\"trialEvent\": [ { \"ID\": " + trial));
 		((GameServer.Host)typeof(BootTests).GetField("mHost", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mStart)).Api.DataDir = mServerData;
 
 		Program.LoadFirstScene();
@@ -97,5 +97,29 @@ public class EventTests : IDisposable
 		ViewTests.Until(() => Shown("Map/ScrollObject/TrialEventMessageDialog"), "the mountain's map does not tell the loss");
 		Assert.Equal(0, GameMain.Instance.mPlayer.TrialEventSaveData.GradeSaveData[0].PlayableLevel);
 		Assert.Equal(1, GameMain.Instance.mPlayer.TrialEventSaveData.TotalLose);
+	}
+
+	[Fact]
+	public void SpecialStageWonGivesItsPartnerWhoseDownloadALoadingLists()
+	{
+		MapWithEvents(1, 3);
+		Player player = GameMain.Instance.mPlayer;
+		// its demo plays, then its stage's level info; a loss brings it back with the box still closed
+		ViewTests.TapUntil("TrialEvent", () => Shown("StageInfoDialog/ButtonPlay"), "the special stage does not open its level info");
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		UnityEngine.Object.FindObjectOfType<GameStatePuzzle>().OnForceLose();
+		ViewTests.Until(() => Shown("StageInfoDialog/ButtonPlay"), "the loss does not come back to the special stage");
+		Assert.False(player.TrialEvent3SaveData.CollectBox);
+		// won: the box is collected and its partner (86) sent to the mailbox
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start again");
+		PuzzleManager pm = PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		pm.BeginMove(pm.GetCandy(4, 3), Def.DIR.RIGHT);
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("CelebrateDialog/ButtonCancel"), "the special stage does not give its reward");
+		Assert.True(player.TrialEvent3SaveData.GetPartner);
+		Assert.Contains(player.CheckPartnerInGift(), g => g.ItemID == 86);
+		// a loading lists the partner's download (by its animations' root folder)
+		Assert.Contains("Companion/c86", GameMain.CreateNeedDLFileByCompanion(GameMain.Instance.mCompanionData, player.Companion, player.CheckPartnerInGift(), new System.Collections.Generic.List<MusicDLInfo>()));
 	}
 }
