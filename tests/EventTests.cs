@@ -122,4 +122,41 @@ public class EventTests : IDisposable
 		// a loading lists the partner's download (by its animations' root folder)
 		Assert.Contains("Companion/c86", GameMain.CreateNeedDLFileByCompanion(GameMain.Instance.mCompanionData, player.Companion, player.CheckPartnerInGift(), new System.Collections.Generic.List<MusicDLInfo>()));
 	}
+
+	[Fact]
+	public void PlanetTourWinMovesOnItsRouteAndALossTakesItBack()
+	{
+		MapWithEvents(1, 4);
+		Player player = GameMain.Instance.mPlayer;
+		// its first messages and help page are closed; its first planet's level info comes
+		ViewTests.TapUntil("TrialEvent", () => Shown("TrialEventDialog/rewardUpObject"), "the planet tour does not open");
+		ViewTests.Until(() => {
+			foreach (string close in new[] { "TrialEventMessageDialog/ButtonCancel", "HelpPageDialog/ButtonCancel" })
+				if (Shown(close)) UICamera.Click(GameObject.Find(close));
+			return Shown("StageInfoDialog/ButtonPlay");
+		}, "the first planet's level info does not come");
+		// won: the tour's first stage is cleared and the route goes on to the second
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		// its key tutorial is read through
+		ViewTests.Until(() => {
+			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
+			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
+			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
+		}, "the key tutorial stays");
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("StageInfoDialog/ButtonPlay"), "the win does not come back to the tour");
+		Assert.True(player.TrialEvent4SaveData.StageData[0][0].Clear);
+		Assert.Equal(1, player.TrialEvent4SaveData.PlayableLevel);
+		// lost on the second: the tour tells it and takes the route back to its first planet
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "stage 2 does not start");
+		PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		UnityEngine.Object.FindObjectOfType<GameStatePuzzle>().OnForceLose();
+		ViewTests.Until(() => Shown("TrialEventMessageDialog/ButtonCancel"), "the tour does not tell the loss");
+		Assert.Equal(1, player.TrialEvent4SaveData.TotalLose);
+		ViewTests.TapUntil("TrialEventMessageDialog/ButtonCancel", () => Shown("StageInfoDialog/ButtonPlay"), "the tour does not go on after the loss");
+		Assert.Equal(0, player.TrialEvent4SaveData.PlayableLevel);
+	}
 }
