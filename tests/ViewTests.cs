@@ -31,12 +31,20 @@ public class ViewTests : IDisposable
 		}, what);
 	}
 
+	// A finger on the object's middle reaches it: nothing that takes touches lies over it there.
+	static bool Touched(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		return go != null && UICamera.Raycast(UICamera.mainCamera.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center)) == go;
+	}
+
 	// A player past the tutorials (and past stage 1, or the first `stages`, if cleared: the map then fetches the game info), on the map with nothing else open.
 	static GameStateMap Map(bool cleared, int stages = 1)
 	{
 		Program.LoadFirstScene();
 		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
-		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		// the title takes a touch once its startup wipe (and the collider that holds touches under it) is over
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null && GameObject.Find("LoadingGhostClider") == null, "no title");
 		Player player = GameMain.Instance.mPlayer;
 		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) player.TutorialComplete(done);
 		if (cleared) {
@@ -88,6 +96,7 @@ public class ViewTests : IDisposable
 		Tap("SpecialSale");
 		// the server stand-in's two sales (a booster and hearts), each with its price
 		Until(() => Array.FindAll(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "NewPriceDesc" && l.text.Length > 0).Length == 2, "the sales are not listed");
+		Until(() => Touched("View_SpecialStoreItem(Clone)"), "a touch on the sale reaches its row");
 		TapUntil("View_SpecialStoreItem(Clone)", () => GameObject.Find("BuyBoosterDialog") != null, "the sale is not offered");
 	}
 
@@ -99,6 +108,7 @@ public class ViewTests : IDisposable
 		map.OnStampBonusPushed(null);
 		Until(() => GameObject.Find("Card/Up/StampBordU") != null && GameObject.Find("Card/Up/StampBordU").transform.childCount == 7, "no stamp card");
 		Until(() => GameObject.Find("Card/Down/Reward").GetComponent<Collider>().enabled, "the card never answers");
+		Until(() => Touched("Card/Up/Close") && Touched("Card/Down/Reward") && Touched("Card/Down/Play"), "a touch on one of the card's buttons reaches another");
 		TapUntil("Reward", () => GameObject.Find("Row3/RewardNum3") != null, "no reward list");
 		// the rewards for 3, 8 and 13 stamps: the last row has three items
 		Until(() => GameObject.Find("Row3/RewardNum3") != null && GameObject.Find("Row3/RewardNum3").GetComponent<UILabel>().text.Length > 0, "no reward list");
@@ -190,11 +200,13 @@ public class ViewTests : IDisposable
 		// a player who has read the first card from support
 		GameMain.Instance.mPlayer.MessageCard.ReadMessage(1);
 		Tap("Mail");
+		Until(() => Touched("Footer_GiftDialog(Clone)/Go"), "a touch on the card footer reaches the gift list");
 		TapUntil("Footer_GiftDialog(Clone)/Go", () => UnityEngine.Object.FindObjectsOfType<View_MessageCardItem>().Length > 0, "no card list");
 		View_MessageCardItem card = UnityEngine.Object.FindObjectsOfType<View_MessageCardItem>()[0];
 		Until(() => card.mTitle.text.Length > 0, "the card has no title");
 		Assert.Equal(GameMain.Instance.GetMessageCardData(1).Title, card.mTitle.text);
 		// read again, the card plays its story over its own atlas
+		Until(() => Touched("Group/Read"), "a touch on Read reaches the card's row");
 		TapUntil("Group/Read", () => GameObject.Find("MessageCardStoryDemo") != null, "the card's story does not start");
 		Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<MessageCardStoryDemoManager>(), d => d.transform.Find("Filter") != null), "the card's story does not show");
 	}
@@ -213,6 +225,7 @@ public class ViewTests : IDisposable
 		Assert.Equal("------", GameObject.Find("Thumbnail_1/Name").GetComponent<UILabel>().text);
 		// once the shelf has opened, one tap (a second would start the download again)
 		Until(() => GameObject.Find("Anchor/Close").GetComponent<Collider>().enabled, "the shelf never answers");
+		Assert.True(Touched("Anchor/Close"), "a touch on Close reaches a thumbnail");
 		Tap("Thumbnail_0");
 		Until(() => GameObject.Find("Dialog_WallpaperDetail(Clone)/Image") != null, "the wallpaper is not shown");
 		// the image came down from the server stand-in into local storage, and the detail shows it
@@ -220,6 +233,7 @@ public class ViewTests : IDisposable
 		UITexture shown = GameObject.Find("Dialog_WallpaperDetail(Clone)/Image").GetComponent<UITexture>();
 		Until(() => shown.mainTexture != null, "no picture");
 		Assert.Equal(paper.GetTextureFromLocalStorage().width, shown.mainTexture.width);
+		Until(() => Touched("Dialog_WallpaperDetail(Clone)/Cancel") && Touched("Dialog_WallpaperDetail(Clone)/Save"), "a touch on Cancel or Save reaches the other");
 	}
 
 	[Fact]
