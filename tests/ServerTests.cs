@@ -343,6 +343,8 @@ public class ServerTests : IDisposable
 		new TrialEventSaveData().ResetEventSaveData(mountainEv.GetTrialEventDialogInfo(me));
 		SeasonEvent4DialogInfo race = trial(2).GetTrialEvent2DialogInfo(me);
 		Assert.Equal(3, race.MapInfoList[0].LevelInfoList.Count);
+		// a room carries its stage's number, by which the other game's room list finds the stage (NoticeStageNo)
+		Assert.All(race.MapInfoList[0].LevelInfoList, l => Assert.Equal(l.StageNo, l.NoticeStageNo));
 		new Event4SaveData().ResetEventSaveData(race);
 		Assert.Equal(TrialEventType.SPECIALSTAGE, trial(3).eventBaseInfo.TrialType);
 		PlanetTourEventInfo planets = trial(4).GetPlanetTourDialogInfo(me).PlanetTourInfo;
