@@ -223,6 +223,24 @@ public class PuzzleTests : IDisposable
 	}
 
 	[Fact]
+	public void AddMovesTutorialAfterTwoLossesEndsWithTheBoosterAndGivesTheBoardBack()
+	{
+		GameStatePuzzle state = StartStage(7, false);
+		GameMain game = GameMain.Instance;
+		TutorialManager tut = game.mTutorial;
+		game.mPlayerMetaData.Init(7, game.mPlayer);
+		for (int i = 0; i < 2; i++) game.mPlayerMetaData.Update(7, 18, 0, 0, new Dictionary<Def.BOOSTER_KIND, int>(), new Dictionary<Def.TILE_KIND, int>(), game.mPlayer, false, -1);
+		// its messages' Next until the arrow points at the booster, which the tutorial gives
+		RunUntil(() => { TutorialMessageDialog m = UnityEngine.Object.FindObjectOfType<TutorialMessageDialog>(); if (m != null) m.OnNextPushed(); return tut.mCurrentTutorial == Def.TUTORIAL_INDEX.BOOSTER_6_3; });
+		PuzzleManager pm = state.mPuzzleManager;
+		int moves = pm.mMoves;
+		state.OnBoosterPushed(Def.BOOSTER_KIND.ADD_MOVES);
+		RunUntil(pm.IsMovable);
+		Assert.Equal(moves + Def.CONTINUE_EXTEND_MOVE, pm.mMoves);
+		Assert.True(game.mPlayer.IsTutorialCompleted(Def.TUTORIAL_INDEX.BOOSTER_6_4));
+	}
+
+	[Fact]
 	public void StageTutorialStartsOnceTakesOnlyItsSwapAndIsKeptDone()
 	{
 		GameStatePuzzle state = StartStage(1, false);

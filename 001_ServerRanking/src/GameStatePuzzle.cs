@@ -272,9 +272,14 @@ public class GameStatePuzzle : GameState
 		mPuzzleManager.BeginPlay();
 	}
 
+	// The moves are added; the add-moves tutorial's last step waited for them, and its end gives the board back.
 	public void OnBooster6EffectEnd()
 	{
 		mPuzzleManager.UseBooster6();
+		if (mGame.mTutorial.mCurrentTutorial == Def.TUTORIAL_INDEX.BOOSTER_6_4)
+		{
+			mPuzzleManager.OnTutorialFinished(Def.TUTORIAL_INDEX.BOOSTER_6_4, TutorialMessageDialog.SELECT_ITEM.TAP);
+		}
 	}
 
 	// The clear text is up: the stage counts as cleared.
