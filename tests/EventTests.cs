@@ -72,6 +72,25 @@ public class EventTests : IDisposable
 	}
 
 	[Fact]
+	public void TreasureStageWonOpensTheBoxItsKeyOpens()
+	{
+		MapWithEvents(3);
+		ViewTests.TapUntil("Event", () => Shown("SeasonEvent3Dialog/FrontPanel/Board/Tap"), "the treasure map does not open");
+		// its first boards and how-to are closed; stage 1 starts from its level info
+		ViewTests.TapUntil("FrontPanel/Board/Tap", () => Shown("HowToDialog/ButtonCancel"), "the first boards stay");
+		ViewTests.TapUntil("HowToDialog/ButtonCancel", () => !Shown("HowToDialog"), "the how-to stays");
+		ViewTests.TapUntil("Route/stage_1", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		// won with three stars: key 1, which opens map 1's box, whose medal the map then gives
+		PuzzleManager pm = PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("SeasonEvent3Dialog/FrontPanel/SeasonEventMedalGainDialog"), "the box does not open");
+		Assert.Equal("Medal_Gain_TresureOpen", GameObject.Find("SeasonEventMedalGainDialog/Desc").GetComponent<UILabel>().text);
+		Assert.Equal(3, GameMain.Instance.mPlayer.Event3SaveData.GetTotalStar());
+	}
+
+	[Fact]
 	public void MountainOpensAGradeWhoseStageWinAndLossComeBack()
 	{
 		MapWithEvents(1);
