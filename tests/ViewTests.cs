@@ -101,6 +101,32 @@ public class ViewTests : IDisposable
 	}
 
 	[Fact]
+	public void SpotlightSaleIsBoughtWithGemsElseOffersTheGemStore()
+	{
+		Map(true);
+		Player player = GameMain.Instance.mPlayer;
+		SpotlightSale sale = new SpotlightSale { ID = 1, Kind = (int)SpotlightSale.KIND.INFINITE_LIFE, Value = 60, RemainNum = 1, CampaignPrice = 5 };
+		player.SpotlightSaleSaveDatas = new System.Collections.Generic.Dictionary<int, SpotlightSaleSaveData> { { 1, new SpotlightSaleSaveData() } };
+		SpotlightSaleDialog.SELECT_ITEM? closed = null;
+		SpotlightSaleDialog dialog = Util.CreateGameObject("SpotlightSaleDialog", GameObject.Find("GameStateMapRoot")).AddComponent<SpotlightSaleDialog>();
+		dialog.Init(sale);
+		dialog.SetClosedCallback((i, s) => closed = i);
+		// short of gems: the usual confirm, whose yes opens the gem store, and nothing is taken
+		Assert.True(player.Dollar < 5);
+		TapUntil("SpotlightSaleDialog/BuyButton", () => GameObject.Find("ConfirmDialog/ButtonPositive") != null, "no gem confirm");
+		TapUntil("ConfirmDialog/ButtonPositive", () => GameObject.Find("PurchasDialog") != null, "no gem store");
+		Assert.False(player.InfiniteLife);
+		// with gems: the price is taken, the hearts given, the purchase counted where the store reads it
+		player.AddDollar(10, false);
+		int gems = player.Dollar;
+		TapUntil("SpotlightSaleDialog/BuyButton", () => closed != null, "the sale never closes");
+		Assert.Equal(SpotlightSaleDialog.SELECT_ITEM.BUY, closed);
+		Assert.Equal(gems - 5, player.Dollar);
+		Assert.True(player.InfiniteLife);
+		Assert.True(player.GetSpotLightSaveData(1).IsOverBuyNum(sale));
+	}
+
+	[Fact]
 	public void StampBonusShowsItsCardAndRewards()
 	{
 		GameStateMap map = Map(true);
