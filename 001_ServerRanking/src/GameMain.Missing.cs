@@ -125,41 +125,20 @@ public partial class GameMain
 	// Data/CompanionData, a short count then CompanionData records.
 	public void LoadCompanionData()
 	{
-		ReadTable("Data/CompanionData", r => {
-			for (int n = r.ReadShort(), i = 0; i < n; i++)
-			{
-				CompanionData c = new CompanionData();
-				c.deserialize(r);
-				mCompanionData.Add(c);
-			}
-		});
+		ReadRecords("Data/CompanionData", mCompanionData, (c, r) => c.deserialize(r));
 	}
 
 	// Accessory table (also downloaded data on the device): Data/AccessoryData, a short count then MapAccessoryData records; entry 0 stands for "none".
 	public void LoadAccessoryData()
 	{
-		ReadTable("Data/AccessoryData", r => {
-			for (int n = r.ReadShort(), i = 0; i < n; i++)
-			{
-				MapAccessoryData a = new MapAccessoryData();
-				a.deserialize((JALTAROResourceBinaryReader)r);
-				mAccessoryData.Add(a);
-			}
-		});
+		ReadRecords("Data/AccessoryData", mAccessoryData, (a, r) => a.deserialize((JALTAROResourceBinaryReader)r));
 	}
 
 	// Tile table: Data/TileData, a short count then TileData records, one a TILE_KIND in its order.
 	public void LoadTileData()
 	{
 		mTileData.Clear();
-		ReadTable("Data/TileData", r => {
-			for (int n = r.ReadShort(), i = 0; i < n; i++)
-			{
-				TileData t = new TileData();
-				t.deserialize(r);
-				mTileData.Add(t);
-			}
-		});
+		ReadRecords("Data/TileData", mTileData, (t, r) => t.deserialize(r));
 	}
 
 	// The race's woodstocks that a player picks (MPWoodStockIndex): Data/MPWoodStockData.
