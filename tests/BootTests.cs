@@ -46,6 +46,19 @@ public class BootTests : IDisposable
 		Assert.True(done(), what);
 	}
 
+	// Serves a copy of the server stand-in's data (in the data folder) with `file` edited.
+	internal void Serve(string file, Func<string, string> edit)
+	{
+		string from = GameServer.Program.DefaultData(), data = Path.Combine(mData, "server");
+		foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
+			string to = Path.Combine(data, Path.GetRelativePath(from, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		File.WriteAllText(Path.Combine(data, file), edit(File.ReadAllText(Path.Combine(data, file))));
+		mHost.Api.DataDir = data;
+	}
+
 	// A button answers once its screen has settled: tap it, give it a second, and tap again until done.
 	static void TapUntil(string name, Func<bool> done, string what)
 	{
@@ -57,14 +70,7 @@ public class BootTests : IDisposable
 	public void MaintenanceHoldsTheTitleWithTheServersMessage()
 	{
 		// the server stand-in's data with its maintenance switch on
-		string data = Directory.CreateTempSubdirectory().FullName;
-		foreach (string f in Directory.GetFiles(GameServer.Program.DefaultData(), "*", SearchOption.AllDirectories)) {
-			string to = Path.Combine(data, Path.GetRelativePath(GameServer.Program.DefaultData(), f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		File.WriteAllText(Path.Combine(data, "entry.json"), File.ReadAllText(Path.Combine(data, "entry.json")).Replace("\"mnt_mode\": 0, \"mnt_txt\": \"\"", "\"mnt_mode\": 1, \"mnt_txt\": \"Back at noon\""));
-		mHost.Api.DataDir = data;
+		Serve("entry.json", s => s.Replace("\"mnt_mode\": 0, \"mnt_txt\": \"\"", "\"mnt_mode\": 1, \"mnt_txt\": \"Back at noon\""));
 		Program.LoadFirstScene();
 		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
 		Until(() => GameObject.Find("ConfirmDialog/Desc") != null, "no maintenance notice");
@@ -76,7 +82,6 @@ public class BootTests : IDisposable
 		}
 		Assert.Equal(GameStateMain.GAME_STATE.TITLE, main.mCurrentGameState);
 		Assert.NotNull(GameObject.Find("ConfirmDialog/Desc"));
-		Directory.Delete(data, true);
 	}
 
 	[Fact]

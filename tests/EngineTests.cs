@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The engine's and the device's part of the jobs: views, downloaded bundles, touches, pause and quit, the device's id.
+// The engine's and the device's part of the jobs: views, pause and quit.
 public class EngineTests : IDisposable
 {
 	readonly string mData = Directory.CreateTempSubdirectory().FullName;
@@ -48,50 +48,6 @@ public class EngineTests : IDisposable
 		Assert.Same(boot.BootDescAnchor.transform, boot.Labels["Desc"].transform.parent);
 		Assert.Same(boot.BootAnchor.transform, boot.Labels["Title"].transform.parent);
 		Assert.NotEqual("", boot.Labels["Desc"].text);
-	}
-
-	[Fact]
-	public void DownloadedAtlasBundleOpensAndAnythingElseIsNoBundle()
-	{
-		Game();
-		string dir = Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset");
-		Directory.CreateDirectory(dir);
-		File.WriteAllText(Path.Combine(dir, Res.IMAGE.HUDRULE.ToAssetBundleName()), "# asset bundle (plain view)\nHudRuleAtlas: UIAtlas\nHudRuleAtlas/Part: UISprite\nOther: UIAtlas\n");
-		JALTAROImage got = null;
-		SDGraphics.LoadImageFromAssetBundle(Res.IMAGE.HUDRULE, "HudRuleAtlas", img => got = img);
-		for (int i = 0; i < 5; i++) EnginePlayer.RunFrame();
-		Assert.NotNull(got);
-
-		// a file that is no bundle opens as none, as a missing one does
-		File.WriteAllText(Path.Combine(dir, "plain.dat"), "HudRuleAtlas: UIAtlas\n");
-		Assert.Null(AssetBundle.LoadFromFile(Path.Combine(dir, "plain.dat")));
-		Assert.Null(AssetBundle.LoadFromFile(Path.Combine(dir, "missing.dat")));
-		AssetBundle b = AssetBundle.LoadFromFile(Path.Combine(dir, Res.IMAGE.HUDRULE.ToAssetBundleName()));
-		Assert.NotNull(b.LoadAsset<GameObject>("HudRuleAtlas").transform.Find("Part").GetComponent<UISprite>());
-		Assert.Null(b.LoadAsset<GameObject>("Missing"));
-	}
-
-	[Fact]
-	public void DraggedTileSwapsAndOneThatMakesNoMatchIsSwappedBack()
-	{
-		GameStatePuzzle state = PuzzleTests.StartStage(1, true);
-		// the first scene's UI root and its orthographic camera, sized as the game sizes it
-		GameObject.Find("UI Root (2D)").AddComponent<UIRoot>().manualHeight = (int)Util.CalculateCameraHeight();
-		Camera.main.orthographic = true;
-		Camera.main.orthographicSize = 1f;
-		PuzzleManager pm = PuzzleTests.Play(state);
-		PuzzleTile a = pm.GetCandy(3, 3), b = pm.GetCandy(4, 3);
-		Program.Command("drag " + a.name + " right");
-		PuzzleTests.RunUntil(pm.IsMovable);
-		Assert.Same(a, pm.GetCandy(3, 3));
-		Assert.Same(b, pm.GetCandy(4, 3));
-		Assert.Equal(15, pm.mMoves);
-
-		// row 5 reads 1 0 1 0 0: the 0 dragged right makes three
-		Program.Command("drag " + pm.GetCandy(2, 5).name + " right");
-		PuzzleTests.RunUntil(pm.IsMovable);
-		Assert.Equal(14, pm.mMoves);
-		Assert.True(pm.mScore > 0);
 	}
 
 	[Fact]

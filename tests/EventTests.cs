@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,49 +7,17 @@ public class EventTests : IDisposable
 {
 	// the boot test's own start and clean-up: server stand-in, data folder, the game's statics
 	readonly BootTests mStart = new BootTests();
-	readonly string mServerData = Directory.CreateTempSubdirectory().FullName;
 
-	public void Dispose()
-	{
-		mStart.Dispose();
-		Directory.Delete(mServerData, true);
-	}
+	public void Dispose() { mStart.Dispose(); }
 
 	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
-	// The server stand-in's data with game info running season event `season` (ev_N.json) and trial event `trial`; a player who cleared map 1, on the map with its event buttons.
+	// The server stand-in's game info running season event `season` (ev_N.json) and trial event `trial`; a player who cleared map 1, on the map with its event buttons.
 	void MapWithEvents(int season, int trial = 1)
 	{
-		string data = GameServer.Program.DefaultData();
-		foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories)) {
-			string to = Path.Combine(mServerData, Path.GetRelativePath(data, f));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		string info = Path.Combine(mServerData, "gameinfo.json");
-		File.WriteAllText(info, File.ReadAllText(info).Replace("\"seasonEvent\": { \"ID\": 1", "\"seasonEvent\": { \"ID\": " + season).Replace("\"trialEvent\": [ { \"ID\": 1", "\"trialEvent\": [ { \"ID\": " + trial));
-		((GameServer.Host)typeof(BootTests).GetField("mHost", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mStart)).Api.DataDir = mServerData;
-
-		Program.LoadFirstScene();
-		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
-		ViewTests.Until(() => GameMain.IsBootLoaded && Shown("StartButton"), "no title");
-		Player player = GameMain.Instance.mPlayer;
-		foreach (Def.TUTORIAL_INDEX done in Enum.GetValues(typeof(Def.TUTORIAL_INDEX))) player.TutorialComplete(done);
-		for (int stage = 1; stage <= 15; stage++) player.AddStageData(new PlayerStageData { StageNo = stage, HightScore = 1000, GotStars = 3 });
-		player.PlayableMaxLevel = player.OpenNoticeLevel = 16;
-		ViewTests.Until(() => {
-			GameObject start = GameObject.Find("StartButton") ?? GameObject.Find("Dialog_MusicDL/Filter");
-			if (start != null) UICamera.Click(start);
-			return main.mGameState is GameStateMap && main.mGameState.isLoadFinished() && GameMain.IsGetGameInfoDone;
-		}, "no map");
-		// the map first tells of the new maps, offers the transfer code and the sale's booster, shows the gate's star rewards: closed as the player closes them
-		GameStateMap map = (GameStateMap)main.mGameState;
-		ViewTests.Until(() => {
-			bool offered = false;
-			foreach (string close in new[] { "ConfirmDialog/ButtonPositive", "View_OfferTransferCode/ButtonPositive", "View_DispTransferCode/CloseButton", "BuyBoosterDialog/ButtonCancel", "RoadBlockRewardDialog/ButtonCancel" })
-				if (Shown(close)) { UICamera.Click(GameObject.Find(close)); offered = true; }
-			return !offered && map.IsEnableButton() && Shown("Event") && Shown("TrialEvent");
-		}, "no event buttons");
+		mStart.Serve("gameinfo.json", s => s.Replace("\"seasonEvent\": { \"ID\": 1", "\"seasonEvent\": { \"ID\": " + season).Replace("\"trialEvent\": [ { \"ID\": 1", "\"trialEvent\": [ { \"ID\": " + trial));
+		ViewTests.Map(true, 15);
+		ViewTests.Until(() => Shown("Event") && Shown("TrialEvent"), "no event buttons");
 	}
 
 	[Fact]

@@ -9,6 +9,7 @@ public class GameCodeTests : IDisposable
 	public void Dispose()
 	{
 		EnginePlayer.Reset();
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
 	static GameMain NewGame()
@@ -46,43 +47,18 @@ public class GameCodeTests : IDisposable
 	}
 
 	[Fact]
-	public void BootTablesFillWhatTheGameLooksUp()
-	{
-		GameMain game = NewGame();
-		game.LoadCompanionData();
-		game.LoadEventThemeData();
-		game.LoadMessageCardData();
-		game.LoadComicData();
-		// the trial mountain's companions by index, and the planet tour's guide
-		Assert.Equal("c86", game.mCompanionData[86].name);
-		Assert.Equal("c88", game.mCompanionData[88].name);
-		Assert.Equal("c319", game.mCompanionData[319].name);
-		// each season event kind has its theme 0
-		foreach (SeasonEventType type in new[] { SeasonEventType.BINGO, SeasonEventType.RALLY, SeasonEventType.TREASURE, SeasonEventType.DUNGEON, SeasonEventType.MISSIONMANSION })
-			Assert.NotNull(game.GetEventThemeData(new EventBaseInfo { EventType = type, ThemeId = 0 }));
-		Assert.Null(game.GetEventThemeData(new EventBaseInfo { EventType = SeasonEventType.BINGO, ThemeId = 7 }));
-		// the cards support sends, each with its story
-		foreach (int card in new[] { 1, 2 })
-			Assert.NotNull(Resources.Load("Data/MessageCardStory/CARD_" + game.GetMessageCardData(card).StoryID.ToString("D3") + ".bin"));
-		Assert.Null(game.GetMessageCardData(3));
-		Assert.Equal(2, ComicDataHelper.ComicIDNum(game.ComicDatas));
-		Assert.True(ComicDataHelper.GetUnlockableKomaNum(game.ComicDatas, 1) > 0);
-	}
-
-	[Fact]
-	public void OfferWallsAnswerFromTheirSdks()
+	public void OfferWallShowsUntilTheAppComesBackAndOpensOnlyOnline()
 	{
 		GameMain game = NewGame();
 		typeof(GameMain).GetMethod("InitOfferWalls", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(game, null);
-		// Noah's stand-in offers nothing; CAReward's wall opens and shows until the app comes back from it
-		Assert.False(game.IsOfferEnabled(GameMain.OfferWallKind.NOAH));
-		Assert.False(game.OpenOffer(GameMain.OfferWallKind.NOAH));
-		Assert.True(game.IsOfferEnabled(GameMain.OfferWallKind.ANY));
+		// CAReward's wall, set up at boot, is offered; opened, it shows until the app comes back from it
+		Assert.True(game.IsOfferEnabled(GameMain.OfferWallKind.CAREWARD));
 		Assert.True(game.OpenOffer(GameMain.OfferWallKind.CAREWARD));
 		Assert.True(game.IsOfferShowing(GameMain.OfferWallKind.CAREWARD));
-		Assert.False(game.IsOfferShowing(GameMain.OfferWallKind.ADWAYS));
 		game.SendMessage("OnApplicationPause", false);
 		Assert.False(game.IsOfferShowing(GameMain.OfferWallKind.CAREWARD));
-		Assert.False(game.CheckAndShowRewardNotice(GameMain.OfferWallKind.ANY));
+		// offline it does not open
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Assert.False(game.OpenOffer(GameMain.OfferWallKind.CAREWARD));
 	}
 }

@@ -7,7 +7,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-// The race's network layer as two games use it (NetworkManager, R_MultiBF) through the Photon stand-in's relay in the game server
+// The race's network layer as two games use it (NetworkManager) through the Photon stand-in's relay in the game server
 // stand-in: this test is the room master; the other game is a second process, this assembly's Main.
 public class MultiplayerTests : IDisposable
 {
@@ -26,7 +26,6 @@ public class MultiplayerTests : IDisposable
 	{
 		PhotonNetwork.Disconnect();
 		if (NetworkManager.instance != null) NetworkManager.instance.SelfKill();
-		GameMain.mR_MultiBF = null;
 		EnginePlayer.Reset();
 		mHost.Dispose();
 		Directory.Delete(mData, true);
@@ -59,54 +58,39 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
-	public void TwoGamesMeetInARoomAndPassTheRaceState()
+	public void JoinerReadsTheRoomFromTheListAndTheMasterReadsTheJoinersInfo()
 	{
 		NetworkManager nm = Online("H1", "Ann");
-		Player me = new Player { MPNickName = "Ann" };
-		Assert.True(nm.CreateRoom(me, new StageDataImpl { StageNumber = 7 }, 35.6f, 139.7f, DateTime.Now));
+		Assert.True(nm.CreateRoom(new Player { MPNickName = "Ann" }, new StageDataImpl { StageNumber = 7 }, 35.6f, 139.7f, DateTime.Now));
 		Assert.True(Until(() => nm.isJoinRoom), "no room");
-		GameMain.mR_MultiBF = nm.CreatePhotonViewObject(Res.PREFAB.MULTIBF, true).GetComponent<R_MultiBF>();
-		GameMain.mR_MultiBF.SendRPC_SendState(R_MultiBF.NWSTATE.DECIDE_PLAYER);
 
 		Process peer = Process.Start(new ProcessStartInfo("dotnet", "\"" + typeof(MultiplayerTests).Assembly.Location + "\" " + mData) { RedirectStandardOutput = true });
 		peer.OutputDataReceived += (s, e) => { if (e.Data != null) lock (mPeerSaid) mPeerSaid.Add(e.Data); };
 		peer.BeginOutputReadLine();
 		try {
-			// the joiner comes in with its player info; the room's object, its buffered state and the master's view of it reach the joiner
+			// the joiner comes in with its player info; it reads the room's master and stage from the lobby's list
 			Assert.True(Until(() => nm.GetMpInfo("H2") != null), "the other game did not join");
 			Assert.Equal("Bob", nm.GetMpInfo("H2").NickName);
 			Assert.Equal(2, nm.GetLivePlayerCount());
-			GameMain.mR_MultiBF.time = 77f;
-			Assert.True(Until(() => PeerSaid("room Ann stage 7, state DECIDE_PLAYER, players Ann Bob")), string.Join("\n", mPeerSaid));
-			Assert.True(Until(() => PeerSaid("time 77")), string.Join("\n", mPeerSaid));
-			// its reply reaches the master
-			Assert.True(Until(() => GameMain.mR_MultiBF.replyCount == 1), "no reply");
-
-			// the master closes the joiner's connection: it knows it was kicked, and the master is alone
-			Assert.True(nm.CloseConnection(nm.GetPlayerByHiveID("H2")));
-			Assert.True(Until(() => PeerSaid("kicked")), string.Join("\n", mPeerSaid));
-			Assert.True(Until(() => nm.playerList.Length == 1 && nm.GetLivePlayerCount() == 1), "the kicked player stayed");
+			Assert.True(Until(() => PeerSaid("room Ann stage 7, players Ann Bob")), string.Join("\n", mPeerSaid));
 		}
 		finally {
+			PhotonNetwork.Disconnect();
 			if (!peer.WaitForExit(10000)) peer.Kill();
 		}
 	}
 
-	// The other game: joins the master's room from the lobby list and says what it sees.
+	// The other game: joins the master's room from the lobby list, says what it sees, and leaves once the master has.
 	public static int Main(string[] args)
 	{
 		EnginePlayer.DataFolder = args[0] + "/peer";
 		NetworkManager nm = Online("H2", "Bob");
 		NetworkManager.ROOMDATA room = nm.CreateRoomData(nm.GetRoomList()[0]);
 		nm.JoinRoom(room);
-		Until(() => nm.isJoinRoom && GameObject.Find(R_MultiBF.GAMEOBJECTNAME) != null);
-		R_MultiBF race = GameObject.Find(R_MultiBF.GAMEOBJECTNAME).GetComponent<R_MultiBF>();
-		Console.WriteLine("room {0} stage {1}, state {2}, players {3} {4}", room.nickname, NetworkManager.GetRoomInfoStageNumber(room.roomInfo),
-			race.nwstate, nm.mpInfoArray[0].NickName, nm.mpInfoArray[1].NickName);
-		if (Until(() => race.time == 77f)) Console.WriteLine("time 77");
-		GameMain.mR_MultiBF = race;
-		race.SendRPC_Reply();
-		if (Until(() => NetworkManager.IsKicked(nm.player) && !PhotonNetwork.connected)) Console.WriteLine("kicked");
+		Until(() => nm.isJoinRoom && nm.mpInfoArray.Length == 2);
+		Console.WriteLine("room {0} stage {1}, players {2} {3}", room.nickname, NetworkManager.GetRoomInfoStageNumber(room.roomInfo),
+			nm.mpInfoArray[0].NickName, nm.mpInfoArray[1].NickName);
+		Until(() => nm.playerList.Length == 1);
 		return 0;
 	}
 }

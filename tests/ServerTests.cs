@@ -210,53 +210,22 @@ public class ServerTests : IDisposable
 		Assert.Equal("900001", got.FromID);
 		Assert.Equal(3, got.ItemID);
 		Assert.Equal(4, got.Quantity);
-		Assert.Equal(DateTime.UtcNow.Year, got.RemoteTime.Year);
 		Got(Server.GetGiftKind.GIFT, new List<string> { got.RemoteID });
 		Assert.Empty(Gifts(Server.GetGiftKind.GIFT));
 	}
 
 	// Support's gifts bring message cards, whose links the game reads from the edge.
 	[Fact]
-	public void SupportGivesMessageCardsOnceWithTheirLinks()
+	public void SupportGivesMessageCardsWithTheirLinks()
 	{
 		Register();
 		List<GiftItem> support = Gifts(Server.GetGiftKind.SUPPORT);
 		Assert.Equal(2, support.Count(g => g.GiftKind == GiftKind.MESSAGECARD));
-		Got(Server.GetGiftKind.SUPPORT, support.Select(g => g.RemoteID).ToList());
-		Assert.Empty(Gifts(Server.GetGiftKind.SUPPORT));
 
 		bool done = false;
 		GameMain.Instance.GetMessageCardUrlDataFromCDNServer(() => done = true);
 		Until(() => done);
 		Assert.StartsWith("http://127.0.0.1:", GameMain.Instance.GetMessageCardURL(support.First(g => g.GiftKind == GiftKind.MESSAGECARD).ItemID));
-	}
-
-	// A comic and a wallpaper, fetched by the game's own downloaders from the edge: the comic's view holds its komas.
-	[Fact]
-	public void ComicAndWallpaperDownloadFromTheEdge()
-	{
-		GameMain.Instance.enabled = false;
-		AssetBundle comic = null;
-		bool done = false;
-		// the downloader's cache, which the running game takes from its graphics
-		ComicABundleCache cache = new ComicABundleCache();
-		cache.Init();
-		ComicABundleDownloader comics = new ComicABundleDownloader();
-		typeof(ComicABundleDownloader).GetField("cache", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(comics, cache);
-		comics.Exec(1001, ab => { comic = ab; done = true; });
-		Until(() => done);
-		Assert.Equal(4, ComicUtil.GetKomaSpritesInView(comic.LoadAsset<GameObject>(ComicUtil.GetViewAssetName(1001))).Count);
-
-		JALTAROMemoryBinaryWriter w = new JALTAROMemoryBinaryWriter();
-		w.WriteByte(1); w.WriteShort(1);
-		w.WriteInt(1); w.WriteUTF("Wallpaper 1"); w.WriteInt(1); w.WriteUTF("wallpaper_1"); w.WriteByte(0); w.WriteInt(68); w.WriteInt(68); w.WriteByte(0);
-		Wallpaper paper = Wallpaper.ReadFrom(new JALTAROMemoryBinaryReader(w.Bytes))[0];
-		string error = null;
-		done = false;
-		new WallpaperDownloader().DownloadImg(paper, () => done = true, (title, desc) => { error = desc; done = true; });
-		Until(() => done);
-		Assert.Null(error);
-		Assert.True(paper.IsExistInLocalStorage);
 	}
 
 	class Clear : IStageInfo

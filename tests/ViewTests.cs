@@ -39,7 +39,7 @@ public class ViewTests : IDisposable
 	}
 
 	// A player past the tutorials (and past stage 1, or the first `stages`, if cleared: the map then fetches the game info), on the map with nothing else open.
-	static GameStateMap Map(bool cleared, int stages = 1)
+	internal static GameStateMap Map(bool cleared, int stages = 1)
 	{
 		Program.LoadFirstScene();
 		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
@@ -144,11 +144,13 @@ public class ViewTests : IDisposable
 	public void ClearedPagePlaysItsDemoThenOpensItsGate()
 	{
 		// map 1 cleared: its page's demo plays, and the gate after its last stage, its countdown over, opens to map 2's first stage
-		Map(true, 15);
+		GameStateMap map = Map(true, 15);
 		Player player = GameMain.Instance.mPlayer;
 		Assert.True(player.IsStoryCompleted(GameMain.GetPageMapData(0).storyCharDemo));
 		Assert.Equal(15, player.RoadblockReachLevel);
-		Assert.Equal(16, player.PlayableMaxLevel);
+		// the player may play map 2's first stage, and the map has moved on to its page
+		Assert.Equal(GameMain.GetPageMapData(1).startLevel, player.PlayableMaxLevel);
+		Assert.Equal(1, map.GetCurrentMapPageData().pageIndex);
 	}
 
 	[Fact]

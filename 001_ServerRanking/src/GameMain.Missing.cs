@@ -255,19 +255,20 @@ public partial class GameMain
 		}
 	}
 
-	// Offer walls: Noah's (its handler object), Adways' (BIJOWAPPD) and CAReward's (BIJOWCAR), made with
-	// marketing at boot; each SDK says whether it offers anything.
+	// Offer walls: Noah's (its handler object; its SDK says whether it offers anything), Adways' (BIJOWAPPD)
+	// and CAReward's (BIJOWCAR), made with marketing at boot; each of these offers when its set-up (Init) succeeded.
 	public bool FreeRewardingSucceed { get; set; }
 	private BIJOWAPPD mOfferAdways;
 	private BIJOWCAR mOfferCAReward;
+	private bool mOfferAdwaysReady;
+	private bool mOfferCARewardReady;
 
 	private void InitOfferWalls()
 	{
-		JALTARONoahHandler noah = JALTARONoahHandler.Instance;
 		mOfferAdways = new BIJOWAPPD();
-		mOfferAdways.Init();
+		mOfferAdwaysReady = mOfferAdways.Init();
 		mOfferCAReward = new BIJOWCAR();
-		mOfferCAReward.Init();
+		mOfferCARewardReady = mOfferCAReward.Init();
 	}
 
 	private BRABETIAOfferWall GetOfferWall(OfferWallKind kind)
@@ -283,8 +284,10 @@ public partial class GameMain
 			return IsOfferEnabled(OfferWallKind.NOAH) || IsOfferEnabled(OfferWallKind.ADWAYS) || IsOfferEnabled(OfferWallKind.CAREWARD);
 		case OfferWallKind.NOAH:
 			return JALTARONoahHandler.Instance.OfferEnabled;
+		case OfferWallKind.ADWAYS:
+			return mOfferAdwaysReady;
 		default:
-			return GetOfferWall(kind) != null;
+			return mOfferCARewardReady;
 		}
 	}
 
