@@ -28,7 +28,7 @@ public class ServerTests : IDisposable
 		public IOptions Options { get { return null; } }
 		public IPlayer Player { get { return this; } }
 		public NetworkProfile NetworkProfile { get; } = new NetworkProfile();
-		public UserProfile UserProfile { get { return null; } }
+		public UserProfile UserProfile { get; } = new UserProfile();
 	}
 
 	readonly GameServer.Host mHost;
@@ -160,6 +160,48 @@ public class ServerTests : IDisposable
 		Assert.Equal(uuid, Register());
 	}
 
+	// A device whose account moved to another device: getEntry gives it a new uuid, the hive server its own hive id,
+	// which the game's Player takes as its data having moved away (as GameMain's handlers call it).
+	[Fact]
+	public void DeviceWhoseAccountMovedAwayLearnsItFromItsHiveId()
+	{
+		Player me = new Player();
+		Action entry = () => me.CheckRegistGUIDToServer(true, true, Register(), mMe.NetworkProfile.SupportID);
+		Action<Func<string, int, bool>> hive = r => {
+			Assert.Equal(Server.SUCCESS, Done("RegisterToJiveEvent", () => r("", 0)));
+			me.UpdataForRegistHiveServer(mMe.UserProfile.name, mMe.UserProfile.uid);
+		};
+		entry();
+		hive(Server.RegisterToJive);
+		// what the transfer's gotTransfer does with the account
+		mHost.Api.S.Players.Single(x => x.Uuid == me.UUID).Ud = "the other device";
+		entry();
+		Assert.Equal(Player.TransferSourceState.MaybeTransfered, me.NowTransferSourceState);
+		hive(Server.RegisterToJive);
+		Assert.Equal(Player.TransferSourceState.WillAlreadyTransferedProc, me.NowTransferSourceState);
+		hive(Server.RegisterToJiveForTransfered);
+		Assert.Equal(Player.TransferSourceState.AlreadyTransfered, me.NowTransferSourceState);
+	}
+
+	// The server's clock (entry.json's time, seconds from now) two days ahead of the device's: GameMain's handler takes it, its check finds a cheat.
+	[Fact]
+	public void ServerClockTwoDaysAheadIsATimeCheat()
+	{
+		mHost.Api.DataDir = Directory.CreateDirectory(Path.Combine(mData, "server")).FullName;
+		File.WriteAllText(Path.Combine(mHost.Api.DataDir, "entry.json"), File.ReadAllText(Path.Combine(GameServer.Program.DefaultData(), "entry.json")).Replace("{", "{ \"time\": 172800,"));
+		GameMain game = GameMain.Instance;
+		game.mNetworkProfile = mMe.NetworkProfile;
+		game.mPlayer = new Player();
+		game.mPlayer.ReservedNetworkID();
+		Register();
+		typeof(GameMain).GetMethod("Server_OnGetEnrty", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, new object[] { Server.SUCCESS });
+		try {
+			Assert.True(game.CheckTimeCheater());
+		} finally {
+			typeof(GameMain).GetProperty("ServerTime").SetValue(null, null);
+		}
+	}
+
 	[Fact]
 	public void GameInfoGivesTheRunningEvents()
 	{
@@ -226,6 +268,32 @@ public class ServerTests : IDisposable
 		GameMain.Instance.GetMessageCardUrlDataFromCDNServer(() => done = true);
 		Until(() => done);
 		Assert.StartsWith("http://127.0.0.1:", GameMain.Instance.GetMessageCardURL(support.First(g => g.GiftKind == GiftKind.MESSAGECARD).ItemID));
+	}
+
+	// Campaign gifts and offer walls' rewards reach the game from their own servers, and its receipt (a reward's ids as sid0...) is taken.
+	[Fact]
+	public void CampaignAndRewardGiftsAreReceived()
+	{
+		Register();
+		foreach (Server.GetGiftKind kind in new[] { Server.GetGiftKind.CAMPAIGN, Server.GetGiftKind.REWARD })
+			Got(kind, new List<string> { Assert.Single(Gifts(kind)).RemoteID });
+	}
+
+	// The first partner (the partner tutorial's gift), once owned, is downloaded by its folder's name from the server's list.
+	[Fact]
+	public void OwnedFirstPartnerIsInTheDownloads()
+	{
+		GameMain game = GameMain.Instance;
+		game.enabled = false;
+		game.LoadCompanionData();
+		PlayerCompanion owned = new PlayerCompanion();
+		owned.Unlock(1);
+		HashSet<string> need = GameMain.CreateNeedDLFileByCompanion(game.mCompanionData, owned, new List<GiftItem>(), new List<MusicDLInfo>());
+		byte[] raw = null;
+		Network.Instance.StartCoroutine(new CDNDataDownloader().DownloadAssetData(CDNDataDownloader.DataType.DLFile, b => raw = b ?? new byte[0]));
+		Until(() => raw != null);
+		MusicDownloadInfo list = MusicDownloadInfo.ParseMusicDLJSON(ZipUtil.DecompressGZip(raw, System.Text.Encoding.UTF8));
+		Assert.Contains(list.NeedDLInfo(need), f => f.Name == "Companion/c01.zip");
 	}
 
 	class Clear : IStageInfo

@@ -201,9 +201,9 @@ public class ViewTests : IDisposable
 		Tap("MainMenu_Icon_Partner");
 		UILabel name = null;
 		Until(() => (name = GameObject.Find("MyPageDialog/Name")?.GetComponent<UILabel>()) != null && name.text == "c00", "the fitting room does not show the player's partner");
-		// the partners are listed in their order, the one not got yet masked (no button)
-		Assert.Null(GameObject.Find("Op/Pt_2").GetComponent<Collider>());
-		TapUntil("Op/Pt_1", () => name.text == "c86", "partner 86 is not shown");
+		// the partners are listed in their order (0, the first partner 1, 86, 88), those not got yet masked (no button)
+		Assert.Null(GameObject.Find("Op/Pt_1").GetComponent<Collider>());
+		TapUntil("Op/Pt_2", () => name.text == "c86", "partner 86 is not shown");
 		TapUntil("MyPageDialog/SelectButton", () => player.CompanionID == 86, "partner 86 is not chosen");
 		TapUntil("MyPageDialog/ButtonCancel", () => GameObject.Find("MyPageDialog") == null, "the fitting room stays");
 	}

@@ -1011,6 +1011,19 @@ public partial class GameStateMap : GameState, IMapAvater
         mState.Change(wait);
     }
 
+    // Offer walls' rewards: fetched while LastRewardBonusTime is left at the epoch (a new player, or an offer wall's reward).
+    void Network_OnGiftReward()
+    {
+        STATE next = STATE.NETWORK_01_99;
+        mGiftNextState = next;
+        if (mGame.mPlayer.LastRewardBonusTime != DateTimeUtil.UnitTimeEpoch || !Server.GetGift(Server.GetGiftKind.REWARD, Constants.GIFT_SUPPORT_AMOUNT))
+        {
+            mState.Change(next);
+            return;
+        }
+        mState.Change(STATE.WAIT);
+    }
+
     // 通信:プレゼント受信
     void Server_OnGetGifts(int result, Server.GetGiftKind _kind, Stream resStream)
     {

@@ -81,7 +81,7 @@ public partial class GameStateMap : GameState ,IMapAvater
 			Network_OnGiftCampaign();
 			break;
 		case STATE.NETWORK_01_04:
-			mState.Change(STATE.NETWORK_01_99);
+			Network_OnGiftReward();
 			break;
 		//-------------------------------------------
 		case STATE.NETWORK_01_80: // 受け取ったギフト反映

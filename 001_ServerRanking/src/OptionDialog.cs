@@ -1146,6 +1146,10 @@ public class OptionDialog : DialogBase {
 		if ( GameMain.USE_INVITE && GameMain.IsSNSInviteEnabled()) {
 			OptionItemList.MakeAddItem( list, (int)OPTION_KIND.INVITE, "11");
 		}
+		// present code: the campaign's page, whose gifts the map asks for next
+		if ( GameMain.USE_PRESENT_CODE) {
+			OptionItemList.MakeAddItem( list, (int)OPTION_KIND.PRESENT_CODE, "12");
+		}
 		OptionItemList.MakeAddItem( list, (int)OPTION_KIND.SD, "13");
 		// Clearing downloaded files is not offered when opened from the main menu.
 		if (fromMainMenu == false) {

@@ -20,7 +20,7 @@ namespace GameServer
 		public byte[] Save, Meta;
 		public Dictionary<string, long> Totals = new Dictionary<string, long>();
 		public HashSet<int> GotRewards = new HashSet<int>();
-		public HashSet<string> GotSupport = new HashSet<string>();
+		public HashSet<string> GotSupport = new HashSet<string>(), GotCampaign = new HashSet<string>(), GotReward = new HashSet<string>();
 	}
 
 	public class Gift
@@ -41,6 +41,8 @@ namespace GameServer
 		public Dictionary<string, int> StageScores = new Dictionary<string, int>();
 		public Dictionary<string, byte[]> StageMeta = new Dictionary<string, byte[]>();
 		public List<string> Journals = new List<string>();
+		// The hive id each device (ud) was given first: the hive server's, whichever uuid the device holds.
+		public Dictionary<string, string> Hives = new Dictionary<string, string>();
 		public int NextUuid = 100001, NextHive = 2000001, NextGift = 1;
 	}
 
@@ -113,17 +115,16 @@ namespace GameServer
 			Handlers["app/giveGiftAll.php"] = GiveGift;
 			Handlers["app/getGifts.php"] = GetGifts;
 			Handlers["app/gotGifts.php"] = GotGifts;
-			Handlers["app/getSupport.php"] = GetSupport;
-			// Campaign and reward gifts: the servers here hand out none.
-			Handlers["campaign/getCampaignValue.php"] = c => Json(c, "[]");
-			Handlers["reward/getRewardValue.php"] = c => Json(c, "[]");
-			Handlers["app/gotSupport.php"] = c => { for (int i = 0; i < c.Int("t"); i++) c.Me?.GotSupport.Add(c["i" + i]); return "1"; };
-			Handlers["campaign/gotCampaignValue.php"] = c => "1";
-			Handlers["reward/gotRewardValue.php"] = c => "1";
+			Handlers["app/getSupport.php"] = c => Given(c, "support.json", c.Me?.GotSupport);
+			Handlers["campaign/getCampaignValue.php"] = c => Given(c, "campaign.json", c.Me?.GotCampaign);
+			Handlers["reward/getRewardValue.php"] = c => Given(c, "reward.json", c.Me?.GotReward);
+			Handlers["app/gotSupport.php"] = c => Got(c, "i", c.Me?.GotSupport);
+			Handlers["campaign/gotCampaignValue.php"] = c => Got(c, "i", c.Me?.GotCampaign);
+			Handlers["reward/gotRewardValue.php"] = c => Got(c, "sid", c.Me?.GotReward);
 			// Purchases: the receipt is never valid here, so nothing is bought through the stand-in.
 			Handlers["bijin/malta_iap.php"] = c => "0";
-			Handlers["app/setJournal.php"] = c => { S.Journals.Add(c["uuid"] + " " + c["rcpt"]); return "1"; };
-			Handlers["app/deleteJournal.php"] = c => "1";
+			Handlers["app/setJournal.php"] = c => { S.Journals.Add(c["uuid"] + " " + c["iapid"]); return "1"; };
+			Handlers["app/deleteJournal.php"] = c => { S.Journals.RemoveAll(j => j.StartsWith(c["uuid"] + " ")); return "1"; };
 			Handlers["app/getFriendListFB.php"] = FriendList;
 			Handlers["app/getFriendListGC.php"] = c => Json(c, "[]");
 			Handlers["app/getFriendListGP.php"] = c => Json(c, "[]");
@@ -262,9 +263,9 @@ namespace GameServer
 				while (Find("" + S.NextUuid) != null) S.NextUuid++;
 				me = NewPlayer("" + S.NextUuid++, c["ud"]);
 			}
-			// The service's switches (maintenance, versions, quiz, invites, ads) come from entry.json.
-			JsonObject o = JsonNode.Parse(DataText("entry.json")).AsObject();
-			o["time"] = Now;
+			// The service's switches (maintenance, versions, quiz, invites, ads, the server's time) come from entry.json.
+			JsonObject o = JsonNode.Parse(Timed(DataText("entry.json"))).AsObject();
+			if (o["time"] == null) o["time"] = Now;
 			o["uuid"] = me.Uuid;
 			o["is_guid"] = 1;
 			o["supportid"] = me.SupportId;
@@ -274,6 +275,10 @@ namespace GameServer
 		object Register(Call c)
 		{
 			if (c.Me == null) return "0";
+			// The hive id belongs to the device: one whose data moved away gets its own back under its new uuid.
+			string hive;
+			if (S.Hives.TryGetValue(c.Me.Ud, out hive)) c.Me.HiveId = hive;
+			else S.Hives[c.Me.Ud] = c.Me.HiveId;
 			return new Dictionary<string, object> { { "uid", c.Me.HiveId }, { "name", c.Me.Name }, { "private", 0 }, { "cheater", 0 } };
 		}
 
@@ -340,19 +345,26 @@ namespace GameServer
 				{ "subcategory", g.SubCategory }, { "itemid", g.ItemId }, { "quantity", g.Quantity }, { "ctime", g.Time } }).ToList();
 		}
 
-		// Support's gifts (data/support.json, message cards among them), each given to a player once, dated when sent.
-		object GetSupport(Call c)
+		// The gifts of a data file (support's, message cards among them; campaign's; offer walls' rewards), each given to a player once, dated when sent.
+		object Given(Call c, string file, HashSet<string> got)
 		{
-			JsonArray all = JsonNode.Parse(DataText("support.json")).AsArray();
+			JsonArray all = JsonNode.Parse(DataText(file)).AsArray();
 			JsonArray res = new JsonArray();
 			foreach (JsonNode g in all)
 			{
-				if (c.Me != null && c.Me.GotSupport.Contains((string)g["id"])) continue;
+				if (got != null && got.Contains((string)g["id"])) continue;
 				JsonNode n = g.DeepClone();
 				n["ctime"] = Now;
 				res.Add(n);
 			}
 			return Json(c, res.ToJsonString());
+		}
+
+		// The ids (key0, key1...) of a data file's gifts that the player took.
+		static object Got(Call c, string key, HashSet<string> got)
+		{
+			for (int i = 0; i < c.Int("t"); i++) got?.Add(c[key + i]);
+			return "1";
 		}
 
 		object GotGifts(Call c)
@@ -471,7 +483,7 @@ namespace GameServer
 			{
 				foreach (var kv in o.ToList())
 				{
-					if (kv.Value is JsonValue v && v.TryGetValue(out long t) && Regex.IsMatch(kv.Key, "^(etime|st|et|starttime|endtime|StartTimeEpoch|EndTimeEpoch)$") && Math.Abs(t) < 100000000)
+					if (kv.Value is JsonValue v && v.TryGetValue(out long t) && Regex.IsMatch(kv.Key, "^(etime|st|et|starttime|endtime|StartTimeEpoch|EndTimeEpoch|time)$") && Math.Abs(t) < 100000000)
 					{
 						o[kv.Key] = Now + t;
 					}
