@@ -165,17 +165,17 @@ public static class Program
 		return true;
 	}
 
-	// NAME#K: the K-th of the active siblings that share that name (a dialog may hold two buttons of one name).
+	// NAME#K: the K-th of the active objects that the name or path names (a dialog may hold two buttons of one name).
 	static GameObject Active(string name)
 	{
 		int hash = name.LastIndexOf('#'), k;
 		if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out k)) k = 1;
 		else name = name.Substring(0, hash);
 		GameObject go = GameObject.Find(name);
-		if (go != null && k > 1 && go.transform.parent != null) {
+		if (go != null && k > 1) {
 			go = null;
-			foreach (Transform c in GameObject.Find(name).transform.parent)
-				if (c.name == System.IO.Path.GetFileName(name) && c.gameObject.activeInHierarchy && --k == 0) go = c.gameObject;
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (go == null && ("/" + Path(t)).EndsWith("/" + name) && --k == 0) go = t.gameObject;
 		}
 		if (go == null) Console.WriteLine("no active object " + name);
 		return go;
@@ -218,7 +218,8 @@ public static class Program
 			return;
 		}
 		GameObject top = UICamera.Raycast(p);
-		if (go.GetComponent<Collider>() != null && top != go) Console.WriteLine(go.name + " is under " + (top == null ? "nothing" : Path(top.transform)));
+		if (go.GetComponent<Collider>() != null && top != go)
+			Console.WriteLine(go.name + (UICamera.Clipped(go.transform, cam.ScreenToWorldPoint(p)) ? " is outside its list's view" : " is under " + (top == null ? "nothing" : Path(top.transform))));
 		Input.SetTouch(true, p);
 		Run(6);
 		float len = Mathf.Max(Mathf.Abs(size.x * dir.x + size.y * dir.y), Screen.width / 4f);

@@ -68,8 +68,7 @@ namespace Facebook.Unity
 			Result r;
 			if (CancelNextLogin) {
 				CancelNextLogin = false;
-				r = Result.Of(new Dictionary<string, object> { { "cancelled", true } });
-				r.Cancelled = true;
+				r = new Result { Cancelled = true, RawResult = "" };
 			} else {
 				LocalUser s = Session;
 				if (s.Id == null) {
@@ -78,8 +77,7 @@ namespace Facebook.Unity
 				}
 				if (s.Token == "") s.Token = Guid.NewGuid().ToString("N");
 				s.Save();
-				r = Result.Of(new Dictionary<string, object> { { "access_token", s.Token }, { "user_id", s.Id }, { "permissions", string.Join(",", permissions ?? new string[0]) } });
-				r.AccessToken = AccessToken.CurrentAccessToken;
+				r = new Result { RawResult = "", AccessToken = AccessToken.CurrentAccessToken };
 			}
 			if (callback != null) PluginNextFrame.Post(() => callback(r));
 		}
@@ -102,19 +100,19 @@ namespace Facebook.Unity
 		{
 			string token;
 			if (!IsLoggedIn || (form.TryGetValue("access_token", out token) && token != "" && token != Session.Token)) {
-				return new Result { Error = "An active access token must be used to query information about the user.", RawResult = "" };
+				return new Result { Error = "not signed in with this token", RawResult = "" };
 			}
 			string[] path = query.Split('?')[0].Trim('/').Split('/');
 			Dictionary<string, object> me = new Dictionary<string, object> { { "id", Session.Id }, { "name", Session.Name } };
 			List<Dictionary<string, object>> friends = Players();
 			Dictionary<string, object> user = path[0] == "me" || path[0] == Session.Id ? me : friends.FirstOrDefault(f => (string)f["id"] == path[0]);
 			if (user == null || path.Length > 2) {
-				return new Result { Error = "Unsupported get request. Object with ID '" + path[0] + "' does not exist.", RawResult = "" };
+				return new Result { Error = "no user " + query, RawResult = "" };
 			}
 			string edge = path.Length > 1 ? path[1] : "";
 			if (edge == "permissions" && method == HttpMethod.DELETE && user == me) {
 				LogOut();
-				return Result.Of(new Dictionary<string, object> { { "success", true } });
+				return Result.Of(new Dictionary<string, object>());
 			}
 			if (edge == "picture") {
 				int w, h;
@@ -128,13 +126,13 @@ namespace Facebook.Unity
 				int limit;
 				form.TryGetValue("limit", out token);
 				List<object> data = friends.Take(int.TryParse(token, out limit) && limit > 0 ? limit : friends.Count).Cast<object>().ToList();
-				return Result.Of(new Dictionary<string, object> { { "data", data }, { "summary", new Dictionary<string, object> { { "total_count", friends.Count } } } });
+				return Result.Of(new Dictionary<string, object> { { "data", data } });
 			}
 			if (edge == "" && method == HttpMethod.GET) {
 				string[] fields = form.TryGetValue("fields", out token) ? token.Split(',') : new[] { "id", "name" };
 				return Result.Of(user.Where(kv => kv.Key == "id" || fields.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value));
 			}
-			return new Result { Error = "Unsupported " + method + " request.", RawResult = "" };
+			return new Result { Error = "nothing answers " + method + " " + query, RawResult = "" };
 		}
 
 		// Each player of the data file as the graph gives a user: id, name, gender.

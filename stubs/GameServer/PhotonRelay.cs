@@ -91,7 +91,7 @@ namespace GameServer
 			if (m[0] == PhotonWire.Create && room == null) {
 				string name = r.ReadString();
 				if (mRooms.Exists(x => x.Version == p.Version && x.Name == name)) {
-					p.Send(Failed(true, 32766, "A game with the specified id already exist."));
+					p.Send(Failed(true, Refused, "a room of that name is open"));
 					return;
 				}
 				room = new Room { Name = name, Version = p.Version, MaxPlayers = r.ReadByte(), LobbyKeys = PhotonWire.ReadStrings(r), Props = PhotonWire.ReadProps(r) };
@@ -102,8 +102,8 @@ namespace GameServer
 			if (m[0] == PhotonWire.Join && room == null) {
 				string name = r.ReadString();
 				room = mRooms.Find(x => x.Version == p.Version && x.Name == name);
-				int code = room == null ? 32758 : !room.Open ? 32764 : room.MaxPlayers > 0 && room.Players.Count >= room.MaxPlayers ? 32765 : 0;
-				if (code != 0) p.Send(Failed(false, code, code == 32758 ? "Game does not exist" : code == 32764 ? "Game closed" : "Game full"));
+				int code = room == null ? NoRoom : !room.Open ? Refused : room.MaxPlayers > 0 && room.Players.Count >= room.MaxPlayers ? RoomFull : 0;
+				if (code != 0) p.Send(Failed(false, code, code == NoRoom ? "no such room" : code == RoomFull ? "the room is full" : "the room is closed"));
 				else Enter(p, room, r, false);
 				return;
 			}
@@ -209,6 +209,9 @@ namespace GameServer
 		{
 			foreach (Peer x in room.Players) if (x != except) x.Send(m);
 		}
+
+		// a refused join or create: the game tells apart only no such room and a full room, by these codes
+		const int NoRoom = 32758, RoomFull = 32765, Refused = 1;
 
 		static byte[] Failed(bool create, int code, string text)
 		{

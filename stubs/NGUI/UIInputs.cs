@@ -33,7 +33,7 @@ public class UICamera : MonoBehaviour
 
 	// The first UI camera turns the finger (Input) into events on the collider under it: OnPress(true) and
 	// OnSelect on touching, OnDragStart and OnDrag(delta) once it moves, OnPress(false) and OnDragEnd or
-	// OnClick (released on the same object, hardly moved) on lifting.
+	// OnClick (the finger hardly moved, whatever the pressed object did meanwhile: a jelly button squashes) on lifting.
 	const float DragThreshold = 4f, ClickThreshold = 10f;
 	static GameObject sPressed;
 	static Vector3 sPressPos, sLastPos;
@@ -63,7 +63,7 @@ public class UICamera : MonoBehaviour
 		if (Input.GetMouseButtonUp(0)) {
 			Notify(sPressed, "OnPress", false);
 			if (sDragging) Notify(sPressed, "OnDragEnd", null);
-			if ((pos - sPressPos).magnitude <= ClickThreshold && sPressed != null && Raycast(pos) == sPressed) Notify(sPressed, "OnClick", null);
+			if ((pos - sPressPos).magnitude <= ClickThreshold && sPressed != null) Notify(sPressed, "OnClick", null);
 			sPressed = null;
 		}
 		currentTouchID = -100;
@@ -74,7 +74,7 @@ public class UICamera : MonoBehaviour
 		if (go != null && go.activeInHierarchy) go.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// The collider under a screen point that NGUI would hit: the highest depth (its panel's, then its widget's,
+	// The collider under a screen point that NGUI would hit (where its panels do not clip it away): the highest depth (its panel's, then its widget's,
 	// or for a collider without a widget the lowest of the widgets below it), then the nearest.
 	public static GameObject Raycast(Vector3 screenPos)
 	{
@@ -87,7 +87,7 @@ public class UICamera : MonoBehaviour
 		foreach (Collider c in FindObjectsOfType<Collider>()) {
 			Bounds b = c.bounds;
 			UIWidget w = c.GetComponent<UIWidget>();
-			if (!c.enabled || p.x < b.min.x || p.x > b.max.x || p.y < b.min.y || p.y > b.max.y || (w != null && !w.isVisible)) continue;
+			if (!c.enabled || p.x < b.min.x || p.x > b.max.x || p.y < b.min.y || p.y > b.max.y || (w != null && !w.isVisible) || Clipped(c.transform, p)) continue;
 			int depth = int.MaxValue;
 			if (w != null) depth = w.depth;
 			else foreach (UIWidget x in c.GetComponentsInChildren<UIWidget>()) depth = Math.Min(depth, x.depth);
@@ -97,6 +97,19 @@ public class UICamera : MonoBehaviour
 			if (best == null || depth > bestDepth || depth == bestDepth && z <= bestZ) { best = c.gameObject; bestDepth = depth; bestZ = z; }
 		}
 		return best;
+	}
+
+	// Whether a panel above t clips the world point p away (a list's row scrolled out of its view).
+	public static bool Clipped(Transform t, Vector3 p)
+	{
+		for (; t != null; t = t.parent) {
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if (panel == null || panel.clipping == UIDrawCall.Clipping.None) continue;
+			Vector3 q = t.InverseTransformPoint(p);
+			Vector4 r = panel.finalClipRegion;
+			if (Mathf.Abs(q.x - r.x) > r.z * 0.5f || Mathf.Abs(q.y - r.y) > r.w * 0.5f) return true;
+		}
+		return false;
 	}
 
 	public void SetHoverEnable(bool enable) { mHoverEnable = enable; }

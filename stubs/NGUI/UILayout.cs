@@ -47,6 +47,17 @@ public class UIScrollView : MonoBehaviour
 		UpdateScrollbars(false);
 	}
 
+	// A finger that moves by delta (screen pixels) on the content moves it along, kept within the panel's clip.
+	public void Drag(Vector2 delta)
+	{
+		Camera cam = UICamera.mainCamera;
+		if (cam == null || transform.parent == null) return;
+		Transform t = transform.parent;
+		Vector3 d = t.InverseTransformPoint(cam.ScreenToWorldPoint(delta)) - t.InverseTransformPoint(cam.ScreenToWorldPoint(Vector3.zero));
+		MoveRelative(new Vector3(canH ? d.x : 0f, canV ? d.y : 0f, 0f));
+		RestrictWithinBounds(true);
+	}
+
 	// Drag amounts run 0..1: 0 shows the left/top edge of the content, 1 the right/bottom edge.
 	void SetDragAmount(float x, float y)
 	{
@@ -115,6 +126,13 @@ public class UIScrollView : MonoBehaviour
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+
+	// a drag that starts on this object scrolls its scroll view
+	void OnDrag(Vector2 delta)
+	{
+		UIScrollView sv = scrollView != null ? scrollView : NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (sv != null && enabled) sv.Drag(delta);
+	}
 }
 
 public class UICenterOnChild : MonoBehaviour

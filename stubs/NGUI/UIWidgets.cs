@@ -265,6 +265,9 @@ public class UIAnchor : MonoBehaviour
 	public Vector2 relativeOffset = Vector2.zero;
 	public Vector2 pixelOffset = Vector2.zero;
 
+	// placed as soon as it starts, before anything that runs in its first frame reads its place
+	void Start() { Update(); }
+
 	void Update()
 	{
 		Camera cam = uiCamera != null ? uiCamera : UICamera.mainCamera;

@@ -1,5 +1,6 @@
-// Stand-in for the native social and photo plug-ins (InstagramPlugin/InstagramIF, GooglePlusPlugin, PhotoAlbumPlugin): a device without these apps or without the permission.
+// Stand-in for the native social and photo plug-ins (InstagramPlugin/InstagramIF, GooglePlusPlugin, PhotoAlbumPlugin): a device without these apps, whose photo album (album/ in the data folder) the app may write to.
 using System;
+using System.IO;
 using UnityEngine;
 
 public class InstagramIF
@@ -69,11 +70,15 @@ public class PhotoAlbumPlugin : IDisposable
 	public enum AccessStatus { NONE, NG_ACCESS_ALLOW, NG_NO_ACCESS }
 
 	public static PhotoAlbumPlugin Create() { return new PhotoAlbumPlugin(); }
-	// No permission to the photo album on this device.
-	public AccessStatus GetAccessStatus() { return AccessStatus.NG_NO_ACCESS; }
+	// The app may write to the device's album: the album folder of the data folder.
+	public AccessStatus GetAccessStatus() { return AccessStatus.NONE; }
 	public void WriteImageToPhotoAlbum(string path, Action<AccessStatus> callback)
 	{
-		if (callback != null) PluginNextFrame.Post(() => callback(AccessStatus.NG_NO_ACCESS));
+		string album = Path.Combine(EnginePlayer.DataFolder, "album");
+		Directory.CreateDirectory(album);
+		File.Copy(path, Path.Combine(album, Path.GetFileName(path)), true);
+		Debug.Log("device: " + Path.GetFileName(path) + " saved to the album");
+		if (callback != null) PluginNextFrame.Post(() => callback(AccessStatus.NONE));
 	}
 	public void Dispose() {}
 }

@@ -98,6 +98,10 @@ namespace UnityEngine
 		public static string dataPath { get { return Dir("data"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
+		// the player settings: the app's name, its bundle id and its version (the one the game sends as appver)
+		public static string productName { get { return "asdjp"; } }
+		public static string identifier { get { return "com.example.asdjp"; } }
+		public static string version { get { return "1560"; } }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (one finger and the keys, as the host sets them), immediate-mode GUI (draws nothing), GL, location, Android JNI (calls return defaults).
+// Stand-in for the Unity engine (UnityEngine): Input (one finger and the keys, as the host sets them), immediate-mode GUI (draws nothing), GL, location, Android JNI (calls return defaults; the API level is the device's).
 
 namespace UnityEngine
 {
@@ -122,10 +122,16 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className) : base(className) { }
 	}
+	// The one static field the game reads, Build.VERSION.SDK_INT: the device's API level, as SystemInfo names it.
 	public static class AndroidJNI
 	{
-		public static IntPtr FindClass(string name) { return IntPtr.Zero; }
-		public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return IntPtr.Zero; }
-		public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID) { return 0; }
+		static readonly IntPtr sVersion = (IntPtr)1, sSdkInt = (IntPtr)2;
+		public static IntPtr FindClass(string name) { return name.Replace('/', '.') == "android.os.Build$VERSION" ? sVersion : IntPtr.Zero; }
+		public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return clazz == sVersion && name == "SDK_INT" ? sSdkInt : IntPtr.Zero; }
+		public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID)
+		{
+			string os = SystemInfo.operatingSystem;
+			return fieldID == sSdkInt ? int.Parse(os.Substring(os.LastIndexOf('-') + 1)) : 0;
+		}
 	}
 }

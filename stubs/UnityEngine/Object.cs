@@ -241,8 +241,7 @@ namespace UnityEngine
 			foreach (GameObject go in EnginePlayer.sObjects.ToArray()) {
 				if (go.mDestroyed || go.name != parts[0] || !go.activeInHierarchy) continue;
 				if (rooted && go.mTransform.mParent != null) continue;
-				Transform t = go.mTransform;
-				for (int i = 1; i < parts.Length && t != null; i++) t = t.FindChildActive(parts[i]);
+				Transform t = go.mTransform.FindActive(parts, 1);
 				if (t != null) return t.mGameObject;
 			}
 			return null;

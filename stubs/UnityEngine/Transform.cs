@@ -91,9 +91,14 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		internal Transform FindChildActive(string part)
+		// The path's parts from i on, through any of the active children that share a part's name.
+		internal Transform FindActive(string[] parts, int i)
 		{
-			foreach (Transform c in mChildren) if (!c.mDestroyed && c.name == part && c.mGameObject.mActiveSelf) return c;
+			if (i == parts.Length) return this;
+			foreach (Transform c in mChildren) {
+				Transform t = !c.mDestroyed && c.name == parts[i] && c.mGameObject.mActiveSelf ? c.FindActive(parts, i + 1) : null;
+				if (t != null) return t;
+			}
 			return null;
 		}
 

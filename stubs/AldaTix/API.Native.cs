@@ -1,11 +1,12 @@
+// Stand-in for the device bridge's native side (AldaTix.API, which JALTAROUnity forwards to): the app's name and version
+// from the engine's player settings, the data paths and device model; notifications and posts to other apps are printed, nothing else runs.
 using UnityEngine;
 
-// Native calls that JALTAROUnity forwards to: on the host nothing native exists, so each answers "not available".
 namespace AldaTix {
 	internal static partial class API {
-		public static string	JALTAROUnity_getApplicationName() { return string.Empty; }
-		public static string	JALTAROUnity_getBundleName() { return string.Empty; }
-		public static string	JALTAROUnity_getBundleVersion() { return string.Empty; }
+		public static string	JALTAROUnity_getApplicationName() { return Application.productName; }
+		public static string	JALTAROUnity_getBundleName() { return Application.identifier; }
+		public static string	JALTAROUnity_getBundleVersion() { return Application.version; }
 		public static string	JALTAROUnity_getDataPath() { return Application.persistentDataPath; }
 		public static string	JALTAROUnity_getTempPath() { return Application.temporaryCachePath; }
 		public static string	JALTAROUnity_getIMEI() { return string.Empty; }
