@@ -17,6 +17,11 @@ public class PuzzleTests : IDisposable
 		EnginePlayer.Reset();
 		EnginePlayer.DataFolder = Path.Combine(Path.GetTempPath(), "puzzle-" + Guid.NewGuid().ToString("N"));
 		Network.NetworkConstants = NetworkConstants_Android.Load();
+		// the start and rule dialogs' atlases, downloaded on the way to the map
+		string dl = Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset");
+		Directory.CreateDirectory(dl);
+		foreach (string f in new[] { "hudrule.dat", "hudtutorial.dat" })
+			File.Copy(Path.Combine(GameServer.Program.DefaultData(), "asdjp/v1560/DL/Asset", f), Path.Combine(dl, f));
 		GameObject ui = new GameObject("UI Root (2D)");
 		GameObject cam = new GameObject("Camera");
 		cam.transform.parent = ui.transform;
@@ -109,6 +114,10 @@ public class PuzzleTests : IDisposable
 		RunUntil(pm.IsMovable);
 		Assert.Equal(14, pm.mMoves);
 		Assert.True(pm.mScore > 0);
+		// the HUD's numbers follow: moves left, score, the target score
+		Assert.Equal("14", GameObject.Find("HudRoot/Limit").GetComponent<UILabel>().text);
+		Assert.Equal(pm.mScore.ToString(), GameObject.Find("HudRoot/Score").GetComponent<UILabel>().text);
+		Assert.Equal("500", GameObject.Find("HudRoot/Target").GetComponent<UILabel>().text);
 		for (int y = 1; y <= 9; y++)
 			for (int x = 1; x <= 9; x++) {
 				Assert.NotNull(pm.GetCandy(x, y));
@@ -144,17 +153,25 @@ public class PuzzleTests : IDisposable
 		PlayerStageData psd;
 		Assert.False(GameMain.Instance.mPlayer.GetStageData(1, out psd));
 
-		// the stage the map loaded, its target below one match
+		// the stage the map loaded, its target below one match; its first move spends a heart, kept for a quit
 		state = StartStage(1, true);
 		GameMain.Instance.mCurrentStage = StageData.Load(1);
 		GameMain.Instance.mCurrentStage.BronzeScore = 50;
 		PuzzleManager won = Play(state);
+		Player player = GameMain.Instance.mPlayer;
+		int hearts = player.LifeCount;
 		won.BeginMove(won.GetCandy(2, 5), Def.DIR.RIGHT);
 		RunUntil(() => state.mIsWin);
 		Assert.Equal(14, won.mMoves);
 		Assert.False(state.mIsLose);
 		Assert.True(won.IsGameFinished());
-		Assert.True(GameMain.Instance.mPlayer.GetStageData(1, out psd));
+		Assert.Equal(hearts - 1, player.LifeCount);
+		Assert.Equal(1, PlayerPrefs.GetInt(Player.PPKEY_LIFE, 0));
+		// the clear is saved once the heart is given back
+		RunUntil(() => state.mState.GetStatus() == GameStatePuzzle.STATE.WIN_DIALOG);
+		Player saved = GameMain.LoadPlayerData(Application.persistentDataPath, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, GameMain.Instance.ComicDatas);
+		Assert.Equal(hearts, saved.LifeCount);
+		Assert.True(saved.GetStageData(1, out psd));
 		Assert.Equal(won.mScore, psd.HightScore);
 
 		// a jelly stage past its target is not won while jelly is left; a match over jelly clears it
@@ -163,10 +180,12 @@ public class PuzzleTests : IDisposable
 		GameMain.Instance.mCurrentStage.BronzeScore = 50;
 		PuzzleManager jelly = Play(state);
 		Assert.Equal(9, jelly.GetPaperTiles().Length);
-		jelly.BeginMove(jelly.GetCandy(3, 5), Def.DIR.RIGHT);
+		Assert.Equal("9", GameObject.Find("HudRoot/Target").GetComponent<UILabel>().text);
+		jelly.BeginMove(jelly.GetCandy(4, 7), Def.DIR.RIGHT);
 		RunUntil(jelly.IsMovable);
 		for (int i = 0; i < 30; i++) EnginePlayer.RunFrame();
 		Assert.Equal(7, jelly.GetPaperTiles().Length);
+		Assert.Equal("7", GameObject.Find("HudRoot/Target").GetComponent<UILabel>().text);
 		Assert.True(jelly.mScore >= 50);
 		Assert.False(state.mIsWin);
 		Assert.True(jelly.IsMovable());
@@ -277,5 +296,115 @@ public class PuzzleTests : IDisposable
 		GameMain.Instance.mPlayer = player;
 		Play(state);
 		Assert.False(GameMain.Instance.mTutorial.IsTutorialPlaying());
+	}
+	// The pause button's menu, then its exit: the pause dialog.
+	static LevelStartDialog PauseDialog(GameStatePuzzle state)
+	{
+		QuickOption menu = UnityEngine.Object.FindObjectOfType<QuickOption>();
+		RunUntil(() => { menu.OnPausePushed(); return state.mPuzzleManager.GetPause(); });
+		LevelStartDialog pause = null;
+		RunUntil(() => { menu.OnExitPushed(); return (pause = UnityEngine.Object.FindObjectOfType<LevelStartDialog>()) != null; });
+		return pause;
+	}
+
+	static void Confirm(Action push)
+	{
+		ConfirmDialog confirm = null;
+		RunUntil(() => { push(); return (confirm = UnityEngine.Object.FindObjectOfType<ConfirmDialog>()) != null; });
+		RunUntil(() => { confirm.OnPositivePushed(null); return UnityEngine.Object.FindObjectOfType<ConfirmDialog>() == null; });
+	}
+
+	[Fact]
+	public void StageStartsWithItsGoalAndIsLeftOrRetriedFromThePauseDialog()
+	{
+		// the goal first: the board waits for the start dialog to close
+		GameStatePuzzle state = StartStage(3, true);
+		RunUntil(() => UnityEngine.Object.FindObjectOfType<LevelStartDialog>() != null);
+		Assert.False(state.mPuzzleManager.IsMovable());
+		PuzzleManager pm = Play(state);
+		Player player = GameMain.Instance.mPlayer;
+		int hearts = player.LifeCount;
+
+		// the rules of this discard-papers stage (the rule table the game loads at boot), then back to play
+		GameMain.Instance.LoadRuleData();
+		LevelStartDialog pause = PauseDialog(state);
+		LevelRuleDialog rules = null;
+		RunUntil(() => { pause.OnRulePushed(); return (rules = UnityEngine.Object.FindObjectOfType<LevelRuleDialog>()) != null; });
+		RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text == "Clear every paper on the board and reach the target score."));
+		RunUntil(() => { rules.OnCancelPushed(null); return UnityEngine.Object.FindObjectOfType<LevelRuleDialog>() == null; });
+		RunUntil(() => { pause.OnReturnPushed(null); return !pm.GetPause(); });
+
+		// before the first move giving up only leaves
+		pause = PauseDialog(state);
+		Confirm(() => pause.OnGiveupPushed(null));
+		RunUntil(() => state.mState.GetStatus() == GameStatePuzzle.STATE.UNLOAD_WAIT);
+		Assert.False(state.mIsLose);
+		Assert.Equal(hearts, player.LifeCount);
+
+		// after a move giving up loses the stage (the heart stays spent, saved); a retry loses it too and plays it again
+		foreach (bool retry in new[] { false, true })
+		{
+			state = StartStage(1, true);
+			GameMain.Instance.mPlayer = player;
+			pm = Play(state);
+			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+			RunUntil(pm.IsMovable);
+			pause = PauseDialog(state);
+			if (retry) Confirm(() => pause.OnRetryPushed(GameObject.Find("PauseDialog/ButtonRetry")));
+			else Confirm(() => pause.OnGiveupPushed(null));
+			RunUntil(() => state.mState.GetStatus() == GameStatePuzzle.STATE.UNLOAD_WAIT);
+			Assert.True(state.mIsLose);
+			Assert.Equal(retry, GameMain.Instance.mReplay && GameStatePuzzle.STAGE_DATA_REQUIRE);
+			Assert.Equal(hearts - (retry ? 2 : 1), GameMain.LoadPlayerData(Application.persistentDataPath, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, GameMain.Instance.ComicDatas).LifeCount);
+		}
+		GameStatePuzzle.STAGE_DATA_REQUIRE = false;
+	}
+
+	// Stages 2 and 3's tutorials: every step's swap is taken; a stripe (two in stage 2) or a bomb made by one step is fired by the next.
+	[Fact]
+	public void StageTutorialSwapsMakeTheirSpecialsAndFireThem()
+	{
+		foreach (int stage in new[] { 2, 3 })
+		{
+			GameStatePuzzle state = StartStage(stage, false);
+			TutorialManager tut = GameMain.Instance.mTutorial;
+			int[] specials = stage == 2 ? new[] { 1, 0, 1, 0 } : new[] { 1, 0 };
+			int swaps = 0;
+			for (Def.TUTORIAL_INDEX step = Def.TUTORIAL_INDEX.NONE; ; )
+			{
+				// the messages' Next until the next step's finger
+				for (int i = 0; i < 600 && (tut.mWantMoveTile == null || tut.mCurrentTutorial == step); i++)
+				{
+					TutorialMessageDialog m = UnityEngine.Object.FindObjectOfType<TutorialMessageDialog>();
+					if (m != null && tut.mWantMoveTile == null) m.OnNextPushed();
+					EnginePlayer.RunFrame();
+				}
+				if (tut.mWantMoveTile == null || tut.mCurrentTutorial == step) break;
+				PuzzleManager pm = state.mPuzzleManager;
+				step = tut.mCurrentTutorial;
+				for (int i = 0; i < 60; i++) EnginePlayer.RunFrame();
+				pm.BeginMove(tut.mWantMoveTile, tut.mWantMoveDir);
+				for (int i = 0; i < 400; i++) EnginePlayer.RunFrame();
+				Assert.Equal(++swaps, pm.PlayMoves);
+				// a new player's heart too is kept spent for a quit
+				Assert.Equal(1, PlayerPrefs.GetInt(Player.PPKEY_LIFE, 0));
+				int n = 0;
+				for (int y = 1; y <= 9; y++)
+					for (int x = 1; x <= 9; x++)
+						if (pm.GetCandy(x, y) != null && (stage == 2 ? pm.GetCandy(x, y).isWave : pm.GetCandy(x, y).Form == Def.TILE_FORM.BOMB)) n++;
+				Assert.Equal(specials[swaps - 1], n);
+			}
+			Assert.Equal(specials.Length, swaps);
+		}
+	}
+
+	// The rally's key (stage 201) falls onto the exit under it once the candies below are matched, and is collected there.
+	[Fact]
+	public void RallyKeyFallingOntoTheExitIsCollected()
+	{
+		PuzzleManager pm = Play(StartStage(201, true));
+		Assert.Equal(Def.TILE_KIND.PRESENTBOX2, pm.GetCandy(5, 2).getKind());
+		pm.BeginMove(pm.GetCandy(7, 2), Def.DIR.DOWN);
+		RunUntil(() => pm.GetExitCount(Def.TILE_KIND.PRESENTBOX2) == 1);
 	}
 }

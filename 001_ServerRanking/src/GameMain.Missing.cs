@@ -74,6 +74,7 @@ public partial class GameMain
 			LoadMPWoodStockData();
 			LoadSkinData();
 			LoadTrialBadgeData();
+			LoadRuleData();
 			LoadLocalMusicDLFileList();
 			break;
 		case 2:
@@ -201,6 +202,18 @@ public partial class GameMain
 	public void LoadWallpaperData()
 	{
 		ReadTable("Data/Wallpaper", r => mWallpaperDatas = Wallpaper.ReadFrom(r));
+	}
+
+	// The rules the pause dialog and the level info show (Data/RuleData): win conditions and gimmicks by their names.
+	public void LoadRuleData()
+	{
+		ReadTable("Data/RuleData", r => {
+			foreach (RuleData rule in RuleData.ReadFrom(r))
+			{
+				if (!mRuleDatas.ContainsKey((Def.RULE_TYPE)rule.Kind)) mRuleDatas[(Def.RULE_TYPE)rule.Kind] = new List<RuleData>();
+				mRuleDatas[(Def.RULE_TYPE)rule.Kind].Add(rule);
+			}
+		});
 	}
 
 	// Tips for the loading screen: Data/Tips (kind 1 gimmick, 2 win condition, 5 boot, others general) and Data/TipsCharacter.

@@ -1274,6 +1274,8 @@ public class GameStateMultiPuzzle : GameState
 		go = Util.CreateGameObject("MPHudManager", gameObject);
 		mMPHudManager = go.AddComponent<MPHudManager>();
 		mMPHudManager.Init(mMPPuzzleManager, this);
+		// The pause button's menu: its exit gives up the race (play does not stop for it).
+		Util.CreateGameObject("QuickOption", mAnchorBottomRight.gameObject).AddComponent<QuickOption>().SetCallback(() => true, () => true, force => OnGiveUpPushed(), mGame.Sound.ToggleBGM, mGame.Sound.ToggleSE);
 		yield return 0;
 		yield return 0;
 		//-------------------------------------------

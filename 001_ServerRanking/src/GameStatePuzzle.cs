@@ -39,6 +39,8 @@ public class GameStatePuzzle : GameState
 	private WinDialog mWinDialog;
 	private LoseDialog mLoseDialog;
 	private FinishDialog mFinishDialog;
+	private LevelStartDialog mLevelStartDialog;
+	private QuickOption mQuickOption;
 	private PuzzuleAdMovie mPuzzuleAdMovie = new PuzzuleAdMovie();
 	// The played mansion room's missions (and their unlock states) as they stood before this play, and the play's mission watcher.
 	private List<Event6SaveData.MissionSaveData> mEv6BeforeMissions;
@@ -108,6 +110,9 @@ public class GameStatePuzzle : GameState
 
 			mHudManager = Util.CreateGameObject("HudManager", mRoot).AddComponent<HudManager>();
 			mHudManager.Init(mPuzzleManager, this);
+			// The pause button at the bottom right: its menu's exit opens the pause dialog.
+			mQuickOption = Util.CreateGameObject("QuickOption", GameObject.Find("PuzzleAnchorBottomRight")).AddComponent<QuickOption>();
+			mQuickOption.SetCallback(OnPauseOpen, OnPauseClose, OnPauseExit, mGame.Sound.ToggleBGM, mGame.Sound.ToggleSE);
 			if (mEv6BeforeMissions != null)
 			{
 				mEv6Checker = Util.CreateGameObject("MissionMansionPuzzleChecker", mRoot).AddComponent<MissionMansionPuzzleChecker>();
@@ -158,8 +163,15 @@ public class GameStatePuzzle : GameState
 			}
 			break;
 		case STATE.START:
-			mPuzzleManager.SetPlayStart();
-			mState.Change(STATE.PLAY);
+			// The stage's goal first, as the race shows its own start dialog; play starts once it closes.
+			mLevelStartDialog = Util.CreateGameObject("LevelStartDialog", mRoot).AddComponent<LevelStartDialog>();
+			mLevelStartDialog.Init(LevelStartDialog.MODE.LEVEL_START);
+			mLevelStartDialog.SetClosedCallback(item => {
+				mLevelStartDialog = null;
+				mPuzzleManager.SetPlayStart();
+				mState.Change(STATE.PLAY);
+			});
+			mState.Change(STATE.WAIT);
 			break;
 		case STATE.STAGE_ERROR:
 			mState.Change(STATE.END);
@@ -180,6 +192,72 @@ public class GameStatePuzzle : GameState
 			break;
 		}
 		mState.Update();
+	}
+
+	// The pause button opens its menu and stops play, only while the board waits for a move.
+	private bool OnPauseOpen()
+	{
+		if (mState.GetStatus() != STATE.PLAY || !mPuzzleManager.IsItemUsable())
+		{
+			return false;
+		}
+		mPuzzleManager.SetPause(true);
+		return true;
+	}
+
+	private bool OnPauseClose()
+	{
+		if (mLevelStartDialog != null)
+		{
+			return false;
+		}
+		mPuzzleManager.SetPause(false);
+		return true;
+	}
+
+	// The menu's exit: the pause dialog (retry, give up, rules, sound); before the first move no heart is spent.
+	// Its give-up warns of what a loss costs: the mountain's and the planet tour's run, the treasure's roulette bonus.
+	private void OnPauseExit(bool force)
+	{
+		if (mLevelStartDialog != null)
+		{
+			return;
+		}
+		mLevelStartDialog = Util.CreateGameObject("PauseDialog", mRoot).AddComponent<LevelStartDialog>();
+		mLevelStartDialog.Init(mPuzzleManager.mFirstMove ? LevelStartDialog.MODE.MOVE_PAUSE : LevelStartDialog.MODE.NOMOVE_PAUSE, 0f,
+			mGame.mTrialMountainMode || mGame.mPlanetTourEventMode, mGame.mTresureEventMode && mGame.mPlayer.Event3SaveData.IsValidRouletteBonus());
+		mLevelStartDialog.SetClosedCallback(OnPauseDialogClosed);
+	}
+
+	// Giving up loses the stage as running out of moves does (the heart stays spent), or only leaves
+	// before the first move; a retry loses it and plays it again with another heart; return plays on.
+	public void OnPauseDialogClosed(LevelStartDialog.SELECT_ITEM item)
+	{
+		mLevelStartDialog = null;
+		if (item == LevelStartDialog.SELECT_ITEM.GIVEUP && mPuzzleManager.mFirstMove)
+		{
+			OnForceLose();
+		}
+		else if (item == LevelStartDialog.SELECT_ITEM.GIVEUP)
+		{
+			mState.Change(STATE.END);
+		}
+		else if (item == LevelStartDialog.SELECT_ITEM.RETRY)
+		{
+			mIsLose = true;
+			RecordLose();
+			if (mGame.mPlayer.PushPlayStageButton())
+			{
+				mGame.mReplay = true;
+				STAGE_DATA_REQUIRE = true;
+				mNextState = GameStateMain.GAME_STATE.PUZZLE;
+			}
+			mState.Change(STATE.END);
+		}
+		else
+		{
+			mQuickOption.OnPausePushed();
+		}
 	}
 
 	// A tutorial step points at a HUD element.
@@ -282,11 +360,10 @@ public class GameStatePuzzle : GameState
 		}
 	}
 
-	// The clear text is up: the stage counts as cleared.
+	// The clear text is up; the clear is recorded once its bonus is counted (OnClearBonusFinished).
 	public void OnWin()
 	{
 		mIsWin = true;
-		RecordClear();
 		mState.Change(STATE.WIN_WAIT);
 	}
 
@@ -351,8 +428,10 @@ public class GameStatePuzzle : GameState
 		mGame.Save();
 	}
 
+	// The heart is given back by now, so the clear is saved with it.
 	public void OnClearBonusFinished()
 	{
+		RecordClear();
 		SendClearData();
 		RecordEventResult(true);
 		mWinDialog = Util.CreateGameObject("WinDialog", mRoot).AddComponent<WinDialog>();

@@ -1,4 +1,4 @@
-// The puzzle HUD: holds the positions effects fly to, the in-play booster buttons and the parts the tutorials point at. Art is blank.
+// The puzzle HUD: the moves (or time) left, the score and the goal's count, the in-play booster buttons and the parts the tutorials point at. Art is blank.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,6 +10,9 @@ public class HudManager : MonoBehaviour
 	protected GameStatePuzzle mGameState;
 	protected GameObject mRoot;
 	protected GameObject mMissionButton;
+	protected UILabel mLimit;
+	protected UILabel mScore;
+	protected UILabel mTarget;
 	public Companion.COMPANION_ACTION mCompanionAction;
 
 	public void Init(PuzzleManager pm, GameStatePuzzle state)
@@ -27,6 +30,32 @@ public class HudManager : MonoBehaviour
 			Util.SetImageButtonInfo(button, "1", "1", "1", 10, new Vector3(-250f + 100f * i, -520f, 0f), Vector3.one);
 			Util.AddImageButtonMessage(button, gameObject, "OnBoosterPushed", UIButtonMessage.Trigger.OnClick);
 		}
+		// the numbers, in a row above the board
+		UIFont font = SDGraphics.LoadFont();
+		mLimit = CreateNumber("Limit", font, -200f);
+		mScore = CreateNumber("Score", font, 0f);
+		mTarget = CreateNumber("Target", font, 200f);
+		Update();
+	}
+
+	private UILabel CreateNumber(string name, UIFont font, float x)
+	{
+		UILabel label = Util.CreateLabel(name, mRoot, font);
+		Util.SetLabelInfo(label, string.Empty, 10, new Vector3(x, 440f, 0f), 36);
+		return label;
+	}
+
+	// Kept up to date as play goes on: the moves or whole seconds left, the score, and the papers
+	// left on a discard-papers stage, else the target score.
+	public void Update()
+	{
+		if (mLimit == null)
+		{
+			return;
+		}
+		mLimit.text = (mPuzzleManager.mLoseCondition == Def.STAGE_LOSE_CONDITION.TIME ? Mathf.CeilToInt(mPuzzleManager.mTime) : mPuzzleManager.mMoves).ToString();
+		mScore.text = mPuzzleManager.mScore.ToString();
+		mTarget.text = (mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? mPuzzleManager.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
 	}
 
 	public void OnBoosterPushed(GameObject go)

@@ -833,9 +833,16 @@ public partial class PuzzleManager : MonoBehaviour
 		SetTimerEnable(true);
 	}
 
+	// The heart is kept spent through a quit before the next save, as the race keeps it (Player.PlayerPrefsDataExecute);
+	// not only once the epilogue is done, as there: the stages before it spend hearts too.
 	public virtual void PlayStartHeartBreak()
 	{
 		mGame.mPlayer.SubLifeCountAtPuzzleStart(mGame.mPlayer.LastInfiniteLife);
+		if (!mGame.mPlayer.LastInfiniteLife)
+		{
+			PlayerPrefs.SetInt(Player.PPKEY_LIFE, 1);
+			PlayerPrefs.SetString(Player.PPKEY_LIFEUSETIME, mGame.mPlayer.OldestLifeUseTime.ToString());
+		}
 	}
 
 	protected virtual void SwapComplete()

@@ -1458,12 +1458,7 @@ public class PuzzleTile : MonoBehaviour
 		}
 		else if( mGatherCheckWaitTimer <= 0.0f )
 		{
-			// An item landed on an exit (an ingredient, a present, the rally's key) is collected.
-			if( mState == TILE_STATE.STAY && mManager.IsCollectable( this ) )
-			{
-				mManager.BeginCollect( this );
-			}
-			else if( mManager.IsThreeOrMoreGather( mTilePos ) )
+			if( mManager.IsThreeOrMoreGather( mTilePos ) )
 			{
 				mManager.AddCombo( false );
 				
