@@ -102,7 +102,10 @@ public class BootTests : IDisposable
 		// the first map page, read from Data/MapPage
 		Assert.Equal(0, ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
 
-		// the prologue's story demo ends on the map with its closing message, which points at stage 1; its button, placed
+		// the prologue's story demo shows its line, over the background that brings its screenshot button
+		UILabel line = null;
+		Until(() => (line = GameObject.Find("StoryAnchorBottom/Balloon/BalloonText")?.GetComponent<UILabel>()) != null && line.text.Length > 0 && GameObject.Find("ScreenShotButton") != null, "the prologue shows no line");
+		// it ends on the map with its closing message, which points at stage 1; its button, placed
 		// from the route animation's level_1 part and hit-tested by the map from the raw touch, answers once the map has
 		// settled; the level info dialog opens, its rules from the downloaded bundle's atlas
 		Until(() => GameObject.Find("TutMessageDialog") != null, "the prologue does not end on the map");

@@ -21,7 +21,7 @@ public class EventTests : IDisposable
 	}
 
 	[Fact]
-	public void MissionMansionOpensARoomAndItsStage()
+	public void MissionMansionOpensARoomAndItsStageWhoseWinCountsOnce()
 	{
 		MapWithEvents(5);
 		ViewTests.TapUntil("Event", () => Shown("Dialog_MissionMansionTutorial(Clone)"), "the mansion does not open");
@@ -29,12 +29,94 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("Next", () => Shown("View_MissionMansionMap(Clone)/TutorialArrow"), "the room tutorial does not point at room 1");
 		ViewTests.TapUntil("MissionMansionBlock0_0", () => Shown("View_MissionMansionRoom(Clone)/Buttons/Stage1"), "room 1 does not open");
 		ViewTests.Until(() => UnityEngine.Object.FindObjectsOfType<View_MissionMansionMissionListItem>().Length == 2, "room 1's two missions are not listed");
+		// the list stays where it is when it lays its rows out again
+		Dialog_MissionMansionMissionListMini list = UnityEngine.Object.FindObjectOfType<Dialog_MissionMansionMissionListMini>();
+		float top = list.transform.Find("ScrollView").localPosition.y;
+		list.Reposition();
+		Assert.Equal(top, list.transform.Find("ScrollView").localPosition.y);
 		// the mission tutorial points at stage 1, whose tap opens the level info of the mansion's stage 1
 		ViewTests.TapUntil("Next", () => Shown("Buttons/TutorialArrow"), "the mission tutorial does not point at stage 1");
 		ViewTests.TapUntil("Stage1", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
 		Assert.Equal(1, GameMain.Instance.mPlayer.Event6SaveData.LastPlayRoomID);
 		// Play starts the stage in the puzzle
 		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		// its mission list's tutorial is read through
+		ViewTests.Until(() => {
+			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
+			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
+			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
+		}, "the mission list's tutorial stays");
+		// won (its score reaching request 1's): the room's clear-all request counts the win once (1 of its 2 stages); the result shows its one row of buttons
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("ButtonDouble/OK"), "the mansion's result does not show");
+		Assert.Equal(1, GameMain.Instance.mPlayer.Event6SaveData.GetMissionSaveData(1, 1).mValue0);
+		Assert.False(Shown("ButtonSingle/OK"));
+		// back in the mansion: request 1's reward and room 2's key, whose room opens on the mansion's map with the route
+		// tutorial (its arrows on the rooms that room 1's keys open); then the mansion's close gives the map back its event buttons
+		ViewTests.TapUntil("ButtonDouble/OK", () => Shown("SeasonEvent6Dialog(Clone)"), "the result does not go back to the mansion");
+		ViewTests.Until(() => {
+			foreach (string tap in new[] { "ButtonNextClose/Next", "ButtonNextClose/Close", "SeasonEventCelebrateDialog/ButtonNext", "MedalGainDialog/ButtonNext",
+				"Dialog_MissionMansionGetKey(Clone)/Cancel", "Dialog_MissionMansionRequestClear(Clone)/OK", "Dialog_MissionMansionUnlockRoom(Clone)/Cancel", "Screen/CancelButton", "Screen/MapButton" })
+				if (Shown(tap)) { UICamera.Click(GameObject.Find(tap)); break; }
+			return !Shown("SeasonEvent6Dialog(Clone)");
+		}, "the mansion does not close");
+		Assert.True(GameMain.Instance.mPlayer.Event6SaveData.IsTutorialCompleted(Event6SaveData.TUTORIAL.TUTO_ROOT_OPEN));
+		GameStateMap map = (GameStateMap)GameObject.Find("GameStateMain").GetComponent<GameStateMain>().mGameState;
+		ViewTests.Until(() => map.IsEnableButton() && Shown("Event") && Shown("TrialEvent"), "the map does not get its event buttons back");
+	}
+
+	[Fact]
+	public void BingoCancelOnACellsLevelInfoBringsTheCardBack()
+	{
+		MapWithEvents(1);
+		ViewTests.TapUntil("Event", () => Shown("FrontPanel/Board/Tap"), "the bingo card does not open");
+		ViewTests.TapUntil("FrontPanel/Board/Tap", () => !Shown("FrontPanel/Board"), "the first board stays");
+		ViewTests.TapUntil("CellButton_4", () => Shown("StageInfoDialog/ButtonCancel"), "cell 4 does not open");
+		ViewTests.TapUntil("StageInfoDialog/ButtonCancel", () => !Shown("StageInfoDialog"), "the level info stays");
+		// the card takes taps again: cell 4 opens once more
+		ViewTests.TapUntil("CellButton_4", () => Shown("StageInfoDialog/ButtonPlay"), "the card stays frozen");
+	}
+
+	[Fact]
+	public void DungeonCancelOnAStagesLevelInfoBringsTheMapBack()
+	{
+		MapWithEvents(4);
+		ViewTests.TapUntil("Event", () => Shown("View_DungeonTutorial/Board/Tap"), "the dungeon does not open");
+		ViewTests.TapUntil("View_DungeonTutorial/Board/Tap", () => Shown("FrontPanel/TutorialFinger"), "the first boards stay");
+		// its first route, which the tutorial's finger points at, opens stage 1
+		ViewTests.TapUntil("FrontPanel/root_0_0", () => Shown("StageInfoDialog/ButtonCancel"), "the first route does not open stage 1");
+		ViewTests.TapUntil("StageInfoDialog/ButtonCancel", () => !Shown("StageInfoDialog"), "the level info stays");
+		ViewTests.TapUntil("MapContainer/stage_0", () => Shown("StageInfoDialog/ButtonPlay"), "the dungeon stays frozen");
+	}
+
+	[Fact]
+	public void MailsMessageCardShowsItsStoryAndGoListsTheCardsTaken()
+	{
+		MapWithEvents(1);
+		ViewTests.TapUntil("Mail", () => Shown("GiftDialog/GiftItemList/ListParentObject/List/ItemList/Item0/ReceiveButton"), "the mailbox does not open");
+		// the support's first gift is a message card: its story shows its line
+		UILabel line = null;
+		ViewTests.TapUntil("Item0/ReceiveButton", () => (line = GameObject.Find("MessageCardStoryDemo/StoryAnchorBottom/Balloon/BalloonText")?.GetComponent<UILabel>()) != null && line.text.Length > 0, "the card's story shows no line");
+		ViewTests.Until(() => Shown("Footer_GiftDialog(Clone)/Go") && !Shown("MessageCardStoryDemo"), "the card's story does not end");
+		// Go lists the card taken, whose Read shows its story again
+		ViewTests.TapUntil("Footer_GiftDialog(Clone)/Go", () => Shown("MessageCardListDialog/MessageCardItemList/ListParentObject/List/ItemList/Item0/View_MessageCard(Clone)/Group/Read"), "Go does not list the card");
+		Assert.False(Shown("MessageCardListDialog/MessageCardItemList/ListParentObject/List/ItemList/Item1"));
+		ViewTests.TapUntil("View_MessageCard(Clone)/Group/Read", () => Shown("MessageCardListDialog/FrontPanel/MessageCardStoryDemo/StoryAnchorBottom/Balloon/BalloonText"), "the card's story does not open from the list");
+	}
+
+	[Fact]
+	public void MyPageShowsThePlayersNumbers()
+	{
+		MapWithEvents(1);
+		Player player = GameMain.Instance.mPlayer;
+		player.MaxScore = 12345;
+		ViewTests.TapUntil("Menu", () => Shown("MainMenu_Icon_MyData"), "the menu does not open");
+		ViewTests.TapUntil("MainMenu_Icon_MyData", () => Shown("PlayData/HighScore/Score"), "my page does not open");
+		Assert.Equal("12345", GameObject.Find("PlayData/HighScore/Score").GetComponent<UILabel>().text);
+		Assert.Matches(@"^\d+h \d+m \d+s$", GameObject.Find("PlayData/PlayTime/Score").GetComponent<UILabel>().text);
 	}
 
 	[Fact]

@@ -369,7 +369,7 @@ public class ServerTests : IDisposable
 		SeasonEventInfo mansionEv = season(5);
 		Assert.Equal(SeasonEventType.MISSIONMANSION, mansionEv.eventBaseInfo.EventType);
 		SeasonEvent6DialogInfo mansion = mansionEv.GetSeasonEvent6DialogInfo();
-		Assert.Equal(new List<int> { -1, 0 }, mansion.mMissionMansionRoomInfo[0].mKeys);
+		Assert.Equal(new List<int> { 0, 1 }, mansion.mMissionMansionRoomInfo[0].mKeys);
 		Assert.Single(mansion.mMissionMansionRoomInfo[1].mCompleteScenarios);
 		new Event6SaveData().ResetEventSaveData(mansion);
 

@@ -134,7 +134,7 @@ public class SocialTests : IDisposable
 
 		// a new player's first stage, from the prologue: no clear of its own yet and no friends known
 		GameObject stage = GameObject.Find("level_1");
-		Until(() => game.mTutorial.IsTutorialPlaying(), "no prologue tutorial");
+		Until(() => game.mTutorial.IsTutorialPlaying() && GameObject.Find("TutMessageDialog") != null, "no prologue tutorial");
 		stage.transform.parent.GetComponent<MapPage>().OnLevelButtonPushed(stage);
 		Until(() => GameObject.Find("StageInfoDialog/ButtonPlay") != null, "no level info");
 		Assert.Empty(Ranking());

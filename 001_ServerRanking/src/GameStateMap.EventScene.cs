@@ -88,6 +88,7 @@ public partial class GameStateMap : GameState, IMapAvater
 				mSeasonEvent6Dialog = view.GetComponent<SeasonEvent6Dialog>();
 				mSeasonEvent6Dialog.Init(_ev, info, save, _reentrance, SeasonEvent6Dialog.MODE.MAP);
 				mSeasonEvent6Dialog.SetCreateStageDialogCallback(OnEvent6StageButtonPushed);
+				mSeasonEvent6Dialog.DidCloseFinishedEvent += (DialogBase d) => OnSeasonEventDialogClosed();
 			}
 			break;
 		default:

@@ -601,9 +601,10 @@ public class GameStatePuzzle : GameState
 		case SeasonEventType.MISSIONMANSION:
 			if (won)
 			{
-				mGame.mPuzzleRecord_Win = 1;
 				mGame.mPuzzleRecord_Star = stars;
 				player.Event6SaveData.SetClearInfo(mGame.mEventInfo.GetSeasonEvent6DialogInfo(), player.Event6SaveData.LastPlayRoomID, player.Event6SaveData.LastPlayStageIndex, stars, score, IsEv6LuckyBoost());
+				// After SetClearInfo, which counts this stage among the room's cleared ones; the result reads it.
+				mGame.mPuzzleRecord_Win = 1;
 			}
 			else player.Event6SaveData.SetLoseInfo();
 			break;

@@ -923,7 +923,7 @@ public class SeasonEvent5Dialog : DialogBase
 			mStageDialogClosedCallback(selectItem);
 		}
 
-		if (selectItem == LevelInfoDialog.SELECT_ITEM.CANCEL)
+		if (selectItem == LevelInfoDialog.SELECT_ITEM.PLAY)
 		{
 			mState.Reset(STATE.WAIT, true);
 		}
@@ -936,7 +936,7 @@ public class SeasonEvent5Dialog : DialogBase
 		}
 		else
 		{
-			// The player chose to play. The life state is read again because it may have changed
+			// The player cancelled. The life state is read again because it may have changed
 			// while the stage dialog was open, and the restart button art depends on it.
 			mSave.SetPlayCanSelInfo();
 			mTmpInfiniteLife = mGame.mPlayer.InfiniteLife;

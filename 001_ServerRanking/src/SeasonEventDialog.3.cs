@@ -647,7 +647,7 @@ public partial class SeasonEventDialog : DialogBase
 			// The external callback runs before the state changes, for every kind of selection.
 			this.mStageDialogClosedCallback(selectItem);
 		}
-		if (selectItem == LevelInfoDialog.SELECT_ITEM.CANCEL)
+		if (selectItem == LevelInfoDialog.SELECT_ITEM.PLAY)
 		{
 			this.mState.Reset(SeasonEventDialog.STATE.WAIT, true);
 		}

@@ -127,7 +127,8 @@ namespace UnityEngine
 
 	// A plain view: one line an object, "path/of/object: Component, Component" (components with default values),
 	// or a field line "path/of/object: Component.field = VALUE" (VALUE "@path" another object of the view, "@" its root,
-	// "@a, @b" an array or list; an asset's Resources path; "x y [z]" a vector; else text converted to the field's type). "#" starts a comment. Its objects are assets,
+	// "@a, @b" an array or list; an asset's Resources path; "x y [z]" a vector; else text converted to the field's type;
+	// "GameObject.activeSelf = false" an object that starts inactive). "#" starts a comment. Its objects are assets,
 	// outside the scene. A prefab has one root, its first line; in an asset bundle each path without "/" starts an asset.
 	internal static class View
 	{
@@ -184,6 +185,7 @@ namespace UnityEngine
 		// "Component.array[i].field": a field of element i of an array of plain data rows, made as needed.
 		static void SetField(GameObject go, string spec, string value, Dictionary<string, GameObject> view)
 		{
+			if (spec == "GameObject.activeSelf") { go.mActiveSelf = bool.Parse(value); return; }
 			int dot = spec.LastIndexOf('.', spec.IndexOf('[') < 0 ? spec.Length - 1 : spec.IndexOf('['));
 			string type = spec.Substring(0, dot).Trim(), name = spec.Substring(dot + 1).Trim();
 			Component c = go.mComponents.Find(x => x.GetType().Name == type || x.GetType().FullName == type);
