@@ -12,6 +12,13 @@ public class EventTests : IDisposable
 
 	static bool Shown(string name) { return GameObject.Find(name) != null; }
 
+	// An event's first level info teaches its rules (an arrow on its rule button): skipped as a player skips it.
+	static void RuleTutorialSkipped()
+	{
+		ViewTests.Until(() => Shown("TutMessageDialog/ButtonSkip"), "no rule tutorial");
+		ViewTests.TapUntil("TutMessageDialog/ButtonSkip", () => !Shown("TutMessageDialog"), "the rule tutorial stays");
+	}
+
 	// The server stand-in's game info running season event `season` (ev_N.json) and trial event `trial`; a player who cleared map 1, on the map with its event buttons.
 	void MapWithEvents(int season, int trial = 1)
 	{
@@ -75,6 +82,7 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("Event", () => Shown("FrontPanel/Board/Tap"), "the bingo card does not open");
 		ViewTests.TapUntil("FrontPanel/Board/Tap", () => !Shown("FrontPanel/Board"), "the first board stays");
 		ViewTests.TapUntil("CellButton_4", () => Shown("StageInfoDialog/ButtonCancel"), "cell 4 does not open");
+		RuleTutorialSkipped();
 		ViewTests.TapUntil("StageInfoDialog/ButtonCancel", () => !Shown("StageInfoDialog"), "the level info stays");
 		// the card takes taps again: cell 4 opens once more
 		ViewTests.TapUntil("CellButton_4", () => Shown("StageInfoDialog/ButtonPlay"), "the card stays frozen");
@@ -88,6 +96,7 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("View_DungeonTutorial/Board/Tap", () => Shown("FrontPanel/TutorialFinger"), "the first boards stay");
 		// its first route, which the tutorial's finger points at, opens stage 1
 		ViewTests.TapUntil("FrontPanel/root_0_0", () => Shown("StageInfoDialog/ButtonCancel"), "the first route does not open stage 1");
+		RuleTutorialSkipped();
 		ViewTests.TapUntil("StageInfoDialog/ButtonCancel", () => !Shown("StageInfoDialog"), "the level info stays");
 		ViewTests.TapUntil("MapContainer/stage_0", () => Shown("StageInfoDialog/ButtonPlay"), "the dungeon stays frozen");
 	}
@@ -128,6 +137,7 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("FrontPanel/Board/Tap", () => Shown("HowToDialog/ButtonCancel"), "the first boards stay");
 		ViewTests.TapUntil("HowToDialog/ButtonCancel", () => !Shown("HowToDialog"), "the how-to stays");
 		ViewTests.TapUntil("Route/stage_1", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
+		RuleTutorialSkipped();
 		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
 		// won with three stars: key 1, which opens map 1's box, whose medal the map then gives
 		PuzzleManager pm = PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
@@ -147,6 +157,7 @@ public class EventTests : IDisposable
 		ViewTests.Until(() => Shown("TrialEventMessageDialog/ButtonSkip"), "no first message");
 		ViewTests.TapUntil("TrialEventMessageDialog/ButtonSkip", () => !Shown("TrialEventMessageDialog"), "the message stays");
 		ViewTests.TapUntil("NormalButton", () => Shown("Map/ScrollObject/StageInfoDialog"), "the normal grade does not open its map");
+		RuleTutorialSkipped();
 		ViewTests.TapUntil("Map/ScrollObject/PlayButton", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
 		// won (its target below one match): the mountain's map opens again, on stage 2
 		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
@@ -173,6 +184,7 @@ public class EventTests : IDisposable
 		Player player = GameMain.Instance.mPlayer;
 		// its demo plays, then its stage's level info; a loss brings it back with the box still closed
 		ViewTests.TapUntil("TrialEvent", () => Shown("StageInfoDialog/ButtonPlay"), "the special stage does not open its level info");
+		RuleTutorialSkipped();
 		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
 		PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
 		UnityEngine.Object.FindObjectOfType<GameStatePuzzle>().OnForceLose();

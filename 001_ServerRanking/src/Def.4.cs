@@ -114,7 +114,6 @@ public static partial class Def
 		MAKECANDY,					//!< メイクキャンディー
 		COLLECT_COOKIE,				//!< クッキー回収
 		COLLECT_BUTTERFLY,			//!< バタフライ回収
-		NOTHING = NONE, NORMAL = SCORE, PARTICLE_COUNTDOWN = SCORE,	// names other callers use
 	};
 
 	// チュートリアル許可場所タイプ

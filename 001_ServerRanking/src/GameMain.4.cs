@@ -734,7 +734,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
 		else
 		{
 			 // Only when there is no win condition does the lose condition's name stand in for it.
-			 if (Def.ToWin(mCurrentStage.StageType) == Def.STAGE_WIN_CONDITION.NOTHING)
+			 if (Def.ToWin(mCurrentStage.StageType) == Def.STAGE_WIN_CONDITION.NONE)
 			{
 				cnd = System.Enum.GetName(typeof(Def.STAGE_LOSE_CONDITION), Def.ToLose(mCurrentStage.StageType));
 				if (checkWinconditionList.Contains(cnd))

@@ -346,7 +346,7 @@ public class LevelInfoDialog : DialogBase {
 		// A win condition not listed here leaves both outputs empty.
 		str = "";
 		imgStr = "";
-		if (Def.ToWin( mGame.mCurrentStage.StageType ) == Def.STAGE_WIN_CONDITION.PARTICLE_COUNTDOWN) {
+		if (Def.ToWin( mGame.mCurrentStage.StageType ) == Def.STAGE_WIN_CONDITION.SCORE) {
 			str = Localization.Get ("LevelInfo_N_Desc0");
 			imgStr = "1";
 		} else if (Def.ToWin (mGame.mCurrentStage.StageType) == Def.STAGE_WIN_CONDITION.COLLECT) {

@@ -249,7 +249,7 @@ public class MPLevelInfoDialog : LevelInfoDialog
         // Each win condition picks a localized title, a description with the time limit and bronze
         // score, and a rule picture key. For any other condition, the title and description stay
         // empty and the picture key is empty.
-        if (Def.ToWin(mGame.mCurrentStage.StageType) == Def.STAGE_WIN_CONDITION.NORMAL)
+        if (Def.ToWin(mGame.mCurrentStage.StageType) == Def.STAGE_WIN_CONDITION.SCORE)
         {
             strTitle = Localization.Get("MultiLevelInfo Title Score");
             strDesc = Util.MakeLText("LevelInfo_DescMPB0", new object[] { strLimitTimeSec, mGame.mCurrentStage.BronzeScore });
