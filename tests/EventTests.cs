@@ -146,6 +146,38 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("SeasonEvent3Dialog/FrontPanel/SeasonEventMedalGainDialog"), "the box does not open");
 		Assert.Equal("Medal_Gain_TresureOpen", GameObject.Find("SeasonEventMedalGainDialog/Desc").GetComponent<UILabel>().text);
 		Assert.Equal(3, GameMain.Instance.mPlayer.Event3SaveData.GetTotalStar());
+		// stage 2, then map 2's stage 4 (map 2 lies right of map 1), won with three stars: nine stars give key 2, which opens map 1's stage 3
+		TreasureStageWon("Route/stage_2");
+		TreasureMapTapUntil("Arrow_R", () => Shown("Map_2/Route/stage_4"), "map 2 does not open");
+		TreasureStageWon("Route/stage_4");
+		TreasureMapTapUntil("Arrow_L", () => Shown("Map_1/Route/stage_3"), "map 1 does not come back");
+		TreasureMapTapUntil("Route/stage_3", () => Shown("StageInfoDialog/ButtonPlay"), "stage 3 does not open");
+	}
+
+	// On the treasure map: what a win gained is shown and closed, then NAME is tapped, until `done`.
+	static void TreasureMapTapUntil(string name, Func<bool> done, string what)
+	{
+		ViewTests.Until(() => {
+			foreach (string tap in new[] { "SeasonEventMedalGainDialog/ButtonNext", "SeasonEventCelebrateDialog/ButtonCancel", name })
+				if (!done() && Shown(tap)) { UICamera.Click(GameObject.Find(tap)); break; }
+			return done();
+		}, what);
+	}
+
+	// A treasure stage opened from its button and won with three stars (its targets lowered under one match), back to the treasure map.
+	static void TreasureStageWon(string stage)
+	{
+		TreasureMapTapUntil(stage, () => Shown("StageInfoDialog/ButtonPlay"), stage + " does not open");
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		PuzzleManager pm = PuzzleTests.Play(puzzle);
+		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
+		for (int y = 1; y <= 9 && !puzzle.mIsWin; y++)
+			for (int x = 1; x <= 8 && !puzzle.mIsWin; x++) {
+				pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
+				ViewTests.Until(() => pm.IsMovable() || puzzle.mIsWin, "no move");
+			}
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("SeasonEvent3Dialog"), "the treasure map does not come back");
 	}
 
 	[Fact]
