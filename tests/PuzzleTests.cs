@@ -126,6 +126,23 @@ public class PuzzleTests : IDisposable
 			}
 	}
 
+	// A board whose only swap is between two tiles waiting on spawn points (row 10), neither of which is lifted, is reshuffled.
+	[Fact]
+	public void BoardWhoseOnlySwapIsBetweenSpawnPointsIsReshuffled()
+	{
+		PuzzleManager pm = Play(StartStage(3, true));
+		for (int y = 1; y <= 10; y++)
+			for (int x = 1; x <= 9; x++) {
+				// (x + y) % 5 holds no swap; row 10 reads 4 4 _ 4: its fourth tile moved left makes three
+				PuzzleTile t = pm.GetCandy(x, y);
+				t.changeColorForInitialShuffle(Def.TILE_KIND.COLOR0 + (y == 10 && x != 3 && x < 5 ? 4 : (x + y) % 5));
+				pm.PlaceCandy(new IntVector2(x, y), t);
+			}
+		// a swap that matches nothing goes back, and the board is looked at again
+		pm.BeginMove(pm.GetCandy(1, 1), Def.DIR.RIGHT);
+		RunUntil(() => pm.Shuffling);
+	}
+
 	// Stage 1 with one move (the map's override), spent on a match worth less than the target.
 	static GameStatePuzzle LoseStageOne()
 	{

@@ -343,6 +343,11 @@ public partial class PuzzleManager : MonoBehaviour
 					if (!UpdateAppealListSub_Movable (tile)) {
 						continue;
 					}
+					// neither of two tiles waiting on spawn points is lifted (BeginFloat), so they are not swapped
+					PuzzleAttribute spawn1 = GetAttribute(x, y), spawn2 = GetAttribute(target);
+					if (spawn1 != null && spawn1.isSpawnPoint && spawn2 != null && spawn2.isSpawnPoint) {
+						continue;
+					}
 
                     if (puzzletile.getKind() == tile.getKind())
                     {
