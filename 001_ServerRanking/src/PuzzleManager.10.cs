@@ -324,6 +324,8 @@ public partial class PuzzleManager : MonoBehaviour
 				if (!UpdateAppealListSub_Movable (puzzletile)) {
 					continue;
 				}
+				PuzzleAttribute attr = GetAttribute(x, y);
+				bool onSpawnPoint = attr != null && attr.isSpawnPoint;
 
                 // [x,y]の上下左右に対しての見栄え判定
                 for (int r = 0; r < 8; r += 2)
@@ -344,8 +346,8 @@ public partial class PuzzleManager : MonoBehaviour
 						continue;
 					}
 					// neither of two tiles waiting on spawn points is lifted (BeginFloat), so they are not swapped
-					PuzzleAttribute spawn1 = GetAttribute(x, y), spawn2 = GetAttribute(target);
-					if (spawn1 != null && spawn1.isSpawnPoint && spawn2 != null && spawn2.isSpawnPoint) {
+					PuzzleAttribute targetAttr = GetAttribute(target);
+					if (onSpawnPoint && targetAttr != null && targetAttr.isSpawnPoint) {
 						continue;
 					}
 
