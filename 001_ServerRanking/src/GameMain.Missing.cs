@@ -268,8 +268,8 @@ public partial class GameMain
 		}
 	}
 
-	// Offer walls: Noah's (its handler object; its SDK says whether it offers anything), Adways' (BIJOWAPPD)
-	// and CAReward's (BIJOWCAR), made with marketing at boot; each of these offers when its set-up (Init) succeeded.
+	// Offer walls: Noah's (its handler object, made when first asked; its SDK says whether it offers anything), and
+	// Adways' (BIJOWAPPD) and CAReward's (BIJOWCAR), made with marketing at boot, each offering when its set-up (Init) succeeded.
 	public bool FreeRewardingSucceed { get; set; }
 	private BIJOWAPPD mOfferAdways;
 	private BIJOWCAR mOfferCAReward;
