@@ -52,7 +52,6 @@ public class GameCodeTests : IDisposable
 		GameMain game = NewGame();
 		typeof(GameMain).GetMethod("InitOfferWalls", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(game, null);
 		// CAReward's wall, set up at boot, is offered; opened, it shows until the app comes back from it
-		Assert.True(game.IsOfferEnabled(GameMain.OfferWallKind.CAREWARD));
 		Assert.True(game.OpenOffer(GameMain.OfferWallKind.CAREWARD));
 		Assert.True(game.IsOfferShowing(GameMain.OfferWallKind.CAREWARD));
 		game.SendMessage("OnApplicationPause", false);

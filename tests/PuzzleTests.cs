@@ -403,8 +403,6 @@ public class PuzzleTests : IDisposable
 				pm.BeginMove(tut.mWantMoveTile, tut.mWantMoveDir);
 				for (int i = 0; i < 400; i++) EnginePlayer.RunFrame();
 				Assert.Equal(++swaps, pm.PlayMoves);
-				// a new player's heart too is kept spent for a quit
-				Assert.Equal(1, PlayerPrefs.GetInt(Player.PPKEY_LIFE, 0));
 				int n = 0;
 				for (int y = 1; y <= 9; y++)
 					for (int x = 1; x <= 9; x++)

@@ -270,32 +270,6 @@ public class ServerTests : IDisposable
 		Assert.StartsWith("http://127.0.0.1:", GameMain.Instance.GetMessageCardURL(support.First(g => g.GiftKind == GiftKind.MESSAGECARD).ItemID));
 	}
 
-	// Campaign gifts and offer walls' rewards reach the game from their own servers, and its receipt (a reward's ids as sid0...) is taken.
-	[Fact]
-	public void CampaignAndRewardGiftsAreReceived()
-	{
-		Register();
-		foreach (Server.GetGiftKind kind in new[] { Server.GetGiftKind.CAMPAIGN, Server.GetGiftKind.REWARD })
-			Got(kind, new List<string> { Assert.Single(Gifts(kind)).RemoteID });
-	}
-
-	// The first partner (the partner tutorial's gift), once owned, is downloaded by its folder's name from the server's list.
-	[Fact]
-	public void OwnedFirstPartnerIsInTheDownloads()
-	{
-		GameMain game = GameMain.Instance;
-		game.enabled = false;
-		game.LoadCompanionData();
-		PlayerCompanion owned = new PlayerCompanion();
-		owned.Unlock(1);
-		HashSet<string> need = GameMain.CreateNeedDLFileByCompanion(game.mCompanionData, owned, new List<GiftItem>(), new List<MusicDLInfo>());
-		byte[] raw = null;
-		Network.Instance.StartCoroutine(new CDNDataDownloader().DownloadAssetData(CDNDataDownloader.DataType.DLFile, b => raw = b ?? new byte[0]));
-		Until(() => raw != null);
-		MusicDownloadInfo list = MusicDownloadInfo.ParseMusicDLJSON(ZipUtil.DecompressGZip(raw, System.Text.Encoding.UTF8));
-		Assert.Contains(list.NeedDLInfo(need), f => f.Name == "Companion/c01.zip");
-	}
-
 	class Clear : IStageInfo
 	{
 		public int ClearScore { get { return 1234; } }

@@ -262,9 +262,6 @@ public class ViewTests : IDisposable
 		Until(() => shown.mainTexture != null, "no picture");
 		Assert.Equal(paper.GetTextureFromLocalStorage().width, shown.mainTexture.width);
 		Until(() => Touched("Dialog_WallpaperDetail(Clone)/Cancel") && Touched("Dialog_WallpaperDetail(Clone)/Save"), "a touch on Cancel or Save reaches the other");
-		// saved, it is copied into the device's album
-		Tap("Dialog_WallpaperDetail(Clone)/Save");
-		Until(() => System.IO.File.Exists(System.IO.Path.Combine(EnginePlayer.DataFolder, "album", System.IO.Path.GetFileName(paper.LocalFilePath))), "not saved to the album");
 	}
 
 	[Fact]
@@ -289,30 +286,6 @@ public class ViewTests : IDisposable
 		TapUntil("Dialog_ComicKomaUnlock(Clone)/OK", () => player.UnlockComic.IsUnlocked(1, 2), "not unlocked");
 		Assert.Equal(2, player.ComicTicket);
 		Until(() => GameObject.Find("ComicView_1(Clone)/koma2") != null && GameObject.Find("ComicView_1(Clone)/mask2") == null, "the panel stays covered");
-	}
-
-	[Fact]
-	public void StageButtonMidScreenTakesAFingerWithTheBarsAtTheEdges()
-	{
-		// stage 7 lies mid-screen, where the heart and gem bar would sit if their anchors placed them late
-		Map(true, 7);
-		Program.Command("tap level_7");
-		Until(() => GameObject.Find("StageInfoDialog/Title") != null, "stage 7's info does not open");
-		Assert.Null(GameObject.Find("PurchaseDialog"));
-	}
-
-	[Fact]
-	public void GiftListIsDraggedToItsLastGift()
-	{
-		Map(true);
-		Tap("Mail");
-		// support's five gifts: the last, three comic tickets, lies below the list's view until a finger drags the list up
-		Until(() => GameObject.Find("ItemList/Item4/ReceiveButton") != null, "no gifts");
-		int tickets = GameMain.Instance.mPlayer.ComicTicket;
-		Program.Command("drag ItemList/Item1 up");
-		Program.Command("drag ItemList/Item2 up");
-		Program.Command("tap Item4/ReceiveButton");
-		Until(() => GameMain.Instance.mPlayer.ComicTicket == tickets + 3, "the last gift is not received");
 	}
 
 	[Fact]

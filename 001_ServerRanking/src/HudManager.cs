@@ -49,10 +49,6 @@ public class HudManager : MonoBehaviour
 	// left on a discard-papers stage, else the target score.
 	public void Update()
 	{
-		if (mLimit == null)
-		{
-			return;
-		}
 		mLimit.text = (mPuzzleManager.mLoseCondition == Def.STAGE_LOSE_CONDITION.TIME ? Mathf.CeilToInt(mPuzzleManager.mTime) : mPuzzleManager.mMoves).ToString();
 		mScore.text = mPuzzleManager.mScore.ToString();
 		mTarget.text = (mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? mPuzzleManager.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
