@@ -64,6 +64,15 @@ public class EventTests : IDisposable
 		// back in the mansion: request 1's reward and room 2's key, whose room opens on the mansion's map with the route
 		// tutorial (its arrows on the rooms that room 1's keys open); then the mansion's close gives the map back its event buttons
 		ViewTests.TapUntil("ButtonDouble/OK", () => Shown("SeasonEvent6Dialog(Clone)"), "the result does not go back to the mansion");
+		// in room 1 again, a finger on a mission row (past the dialogs that come) shows the stage hint
+		int frame = 0;
+		ViewTests.Until(() => {
+			foreach (string tap in new[] { "ButtonNextClose/Next", "ButtonNextClose/Close", "SeasonEventCelebrateDialog/ButtonNext", "MedalGainDialog/ButtonNext",
+				"Dialog_MissionMansionGetKey(Clone)/Cancel", "Dialog_MissionMansionRequestClear(Clone)/OK", "Dialog_MissionMansionUnlockRoom(Clone)/Cancel" })
+				if (Shown(tap)) { UICamera.Click(GameObject.Find(tap)); return false; }
+			if (frame++ % 60 == 0) Program.Command("tap View_MissionMansionMissionListItem(Clone)");
+			return Shown("Buttons/Stage1/Hintlabel") || Shown("Buttons/Stage2/Hintlabel");
+		}, "a finger on a mission row shows no stage hint");
 		ViewTests.Until(() => {
 			foreach (string tap in new[] { "ButtonNextClose/Next", "ButtonNextClose/Close", "SeasonEventCelebrateDialog/ButtonNext", "MedalGainDialog/ButtonNext",
 				"Dialog_MissionMansionGetKey(Clone)/Cancel", "Dialog_MissionMansionRequestClear(Clone)/OK", "Dialog_MissionMansionUnlockRoom(Clone)/Cancel", "Screen/CancelButton", "Screen/MapButton" })

@@ -85,4 +85,21 @@ public class ItemTests
 		Assert.True(p.UnlockComicInfo(1, 3, false));
 		Assert.True(p.UnlockComic.IsAllUnlocked(1));
 	}
+
+	[Fact]
+	public void MedalStorePartnerIsExchangedByAFingerOnItsRow()
+	{
+		using (new BootTests()) {
+			ViewTests.Map(true, 15);
+			Player player = GameMain.Instance.mPlayer;
+			player.AddMedal(50, Def.MEDAL_GET_KIND.SUPPORT);
+			// the store opens on its partners' tab: its first row (partner 88, 40 medals, the larger Order first) lies on the screen, where a finger on Exchange offers it
+			ViewTests.TapUntil("MedalStore", () => UnityEngine.Object.FindObjectsOfType<View_MedalStorePrizeItem>().Length > 0, "the medal store does not open");
+			int frame = 0;
+			ViewTests.Until(() => GameObject.Find("MedalExchangeDialog") != null || frame++ % 60 == 0 && !Program.Command("tap Item0/Exchange"), "the partner's Exchange takes no finger");
+			ViewTests.TapUntil("MedalExchangeDialog/ButtonPositive", () => GameObject.Find("MedalStoreCelebrateDialog") != null, "the partner is not exchanged");
+			Assert.Equal(10, player.Medal);
+			Assert.Contains(player.Gifts.Values, g => g.GiftKind == GiftKind.ACCESSORIES && g.ItemID == 88);
+		}
+	}
 }

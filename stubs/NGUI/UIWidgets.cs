@@ -183,6 +183,8 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
 
 	[SerializeField] Material mMaterial;
+	// the side of a blank placeholder's sprites: its view may give the size that its art's sprites have
+	[SerializeField] int mBlankSize = 2;
 	// an atlas whose art is missing has a blank material and texture
 	public Material spriteMaterial { get { return mMaterial ?? (mMaterial = new Material((Shader)null) { mainTexture = new Texture2D(2, 2) }); } set { mMaterial = value; } }
 	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
@@ -194,7 +196,7 @@ public class UIAtlas : MonoBehaviour
 		if (mBlank == null) mBlank = mSprites.Count == 0;
 		if (mBlank == true) {
 			// a blank placeholder atlas (its art is missing) holds a blank sprite for every name asked
-			UISpriteData b = new UISpriteData { name = name, width = 2, height = 2 };
+			UISpriteData b = new UISpriteData { name = name, width = mBlankSize, height = mBlankSize };
 			mSprites.Add(b);
 			return b;
 		}
