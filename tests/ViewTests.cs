@@ -159,6 +159,8 @@ public class ViewTests : IDisposable
 		// map 1 played up to its gate: its collection, all there is on it collected, gives the page's reward on opening (once)
 		Map(true, 14);
 		Player player = GameMain.Instance.mPlayer;
+		foreach (MapPageData.LEVEL_INFO box in GameMain.GetPageMapData(0).levelInfoList)
+			if (box.boxItemIndex != 0) player.UnlockAccessory(box.boxItemIndex);
 		Tap("Menu");
 		Tap("MainMenu_Icon_Collection");
 		Until(() => GameObject.Find("ConfirmDialog/ButtonPositive") != null, "no collection reward");
@@ -298,5 +300,46 @@ public class ViewTests : IDisposable
 		bool sent = false;
 		Until(() => sent = sent || WebViewObject.Message("Webview_onJson{\"command\":6,\"campaign_id\":\"1\"}"), "no notice page");
 		Until(() => GameObject.Find("GiftDialog") != null, "the link does not open the mailbox");
+	}
+
+	[Fact]
+	public void CollectionCountsUpAsItsBoxStagesAreWon()
+	{
+		// map 1 played up to stage 12, whose box is the first one won: its accessory is shown collected, 1 of the page's 4, no reward yet
+		GameStateMap map = Map(true, 11);
+		Player player = GameMain.Instance.mPlayer;
+		map.OnStageButtonPushed(12);
+		TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "stage 12 does not start");
+		PuzzleManager pm = PuzzleTests.Play(UnityEngine.Object.FindObjectOfType<GameStatePuzzle>());
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		// a three on the bottom row
+		foreach (int x in new[] { 1, 2, 4 }) {
+			PuzzleTile t = pm.GetCandy(x, 1);
+			t.changeColorForInitialShuffle(Def.TILE_KIND.COLOR1);
+			pm.PlaceCandy(new IntVector2(x, 1), t);
+		}
+		pm.BeginMove(pm.GetCandy(4, 1), Def.DIR.LEFT);
+		Until(() => GameObject.Find("WinDialog/GetIcon") != null, "the win shows no box");
+		Assert.True(player.IsAccessoryUnlock(3));
+		TapUntil("WinDialog/ButtonNext", () => GameObject.Find("CollectionDialog/CollectNum") != null, "the map does not show the collection");
+		Until(() => GameObject.Find("CollectionDialog/CollectNum").GetComponent<UILabel>().text == "1/4", "the collection does not count the box");
+		for (int i = 0; i < 300; i++) EnginePlayer.RunFrame();
+		Assert.Equal(0, player.GetCollectionRewardProgression(0));
+	}
+
+	[Fact]
+	public void FirstPartnerGivenAfterTheLoadingShowsItsAnimation()
+	{
+		// a player without partner 1 reaches the map; the tutorial then gives it, and its screen shows it moving
+		Map(false);
+		Player player = GameMain.Instance.mPlayer;
+		Assert.False(player.Companion.IsUnlock(1));
+		player.Companion.Unlock(1);
+		Tap("Menu");
+		Tap("MainMenu_Icon_Partner");
+		UILabel name = null;
+		Until(() => (name = GameObject.Find("MyPageDialog/Name")?.GetComponent<UILabel>()) != null && name.text == "c00", "the fitting room does not open");
+		TapUntil("Op/Pt_1", () => name.text == "c01", "partner 1 is not shown");
+		Until(() => GameObject.Find("MyPageDialog/Companion").GetComponent<UISsSpriteP>().Animation?.OriginalPath == "c01/c01_idle0", "partner 1's animation is not loaded");
 	}
 }

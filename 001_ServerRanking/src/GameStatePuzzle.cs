@@ -418,6 +418,14 @@ public class GameStatePuzzle : GameState
 				mGame.mPlayer.AddStageData(psd);
 			}
 			MapPageData page = GameMain.GetStageMapData(stage);
+			// the stage's box (on pages that list their levels), won with the stars it asks: its accessory, which the win and then the map's collection show
+			MapPageData.LEVEL_INFO box = page != null && stage - page.startLevel < page.levelInfoList.Count ? page.GetLevelInfo(stage) : null;
+			if (box != null && box.boxType == Def.BOX_TYPE.ACCESSORY && box.boxItemIndex != 0 && box.boxUnlockType == Def.UNLOCK_TYPE.STAR
+				&& stars >= box.boxUnlockParam && !mGame.mPlayer.IsAccessoryUnlock(box.boxItemIndex))
+			{
+				mGame.mPlayer.UnlockAccessory(box.boxItemIndex);
+				mGame.AddPresentBox(Def.BOX_TYPE.ACCESSORY, box.boxItemIndex);
+			}
 			if ((page == null || stage != page.roadBlockLevel) && mGame.mPlayer.MaxLevel >= stage + 1 && mGame.mPlayer.PlayableMaxLevel <= stage)
 			{
 				mGame.mPlayer.PlayableMaxLevel = stage + 1;
