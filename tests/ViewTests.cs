@@ -342,4 +342,21 @@ public class ViewTests : IDisposable
 		TapUntil("Op/Pt_1", () => name.text == "c01", "partner 1 is not shown");
 		Until(() => GameObject.Find("MyPageDialog/Companion").GetComponent<UISsSpriteP>().Animation?.OriginalPath == "c01/c01_idle0", "partner 1's animation is not loaded");
 	}
+
+	[Fact]
+	public void TitlesAndGiftNamesShowTheirNumbersInWords()
+	{
+		Map(true);
+		// the level info's title: its text, then the stage's number
+		Program.Command("tap level_1");
+		Until(() => GameObject.Find("StageInfoDialog/Title") != null, "stage 1's info does not open");
+		Assert.Equal("Level #1", GameObject.Find("StageInfoDialog/Title").GetComponent<UILabel>().text);
+		TapUntil("StageInfoDialog/ButtonCancel", () => GameObject.Find("StageInfoDialog") == null, "the info stays");
+		// support's gifts in Mail: each named, with its count; the wallpaper by its table's name
+		TapUntil("Mail", () => GameObject.Find("ItemList/Item4/GiftName") != null, "no gifts");
+		string[] names = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.name == "GiftName" ? l.text : null);
+		Assert.Contains("Heart x 3", names);
+		Assert.Contains("Wallpaper 1", names);
+		Assert.Contains("Comic Ticket x 3", names);
+	}
 }

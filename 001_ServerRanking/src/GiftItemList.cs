@@ -411,55 +411,55 @@ public class GiftItemList : ListBase<GiftListItem>
                         }
                         else if (item.gift.ItemKind == (int)Def.ITEM_CATEGORY.BOOSTER)
                         {
-                            if (item.gift.ItemID == (int)Def.BOOSTER_KIND.ADD_5_MOVES)
+                            if (item.gift.ItemID == (int)Def.BOOSTER_KIND.WAVE)
                             {
                                 giftName = Localization.Get("Booster0_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.SCORE_UP)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.BOMB)
                             {
                                 giftName = Localization.Get("Booster1_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.RAINBOW_PLUS)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.RAINBOW)
                             {
                                 giftName = Localization.Get("Booster2_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.TREASURE_JEWELS)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.SELECT_ONE)
                             {
                                 giftName = Localization.Get("Booster3_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.RANDOM_SEED)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.RANDOM_THREE)
                             {
                                 giftName = Localization.Get("Booster4_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.ITEM_EXTRA)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.SELECT_LINE)
                             {
                                 giftName = Localization.Get("Booster5_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.LIFE_UP)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.ADD_MOVES)
                             {
                                 giftName = Localization.Get("Booster6_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.BOMB_UP)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.FORCE_SWAP)
                             {
                                 giftName = Localization.Get("Booster7_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.CHECKER)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.MP_POINTUP2)
                             {
                                 giftName = Localization.Get("Booster8_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.LINE)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.MP_POINTUP3)
                             {
                                 giftName = Localization.Get("Booster9_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.SCORE_UP2)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.MP_POINTUP5)
                             {
                                 giftName = Localization.Get("Booster10_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.TAKE_OVER)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.COLOR_CRUSH)
                             {
                                 giftName = Localization.Get("Booster11_Name") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
-                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.ALL_3EX4)
+                            else if (item.gift.ItemID == (int)Def.BOOSTER_KIND.EV6_REQUESTUP)
                             {
                                 giftName = Localization.Get("Gift_RequestUpBooster") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                             }
@@ -525,6 +525,12 @@ public class GiftItemList : ListBase<GiftListItem>
                             // Indexes companion data directly by ItemID, so the ID must be a valid
                             // index into mCompanionData.
                             giftName = mGame.mCompanionData[item.gift.ItemID].name;
+                        }
+                        else if (item.gift.ItemKind == (int)Def.ITEM_CATEGORY.WALLPAPER)
+                        {
+                            // The wallpaper's name from its table, as the gift's dialogs name it.
+                            string wallpaperIcon;
+                            mGame.Gift.GetItemName(item.gift, out giftName, out wallpaperIcon);
                         }
                         else if (item.gift.ItemKind == (int)Def.AC_CATEGORY.GACHA_TICKET)
                         {
