@@ -93,4 +93,38 @@ public class MultiplayerTests : IDisposable
 		Until(() => nm.playerList.Length == 1);
 		return 0;
 	}
+
+	// The race's tutorial with the game's dummy players, from the map's TrialEvent button: its HUD shows the seconds left and the score.
+	[Fact]
+	public void RaceHudShowsTheTimeLeftAndTheScore()
+	{
+		// the boot test's own start and server in place of this class's
+		mHost.Dispose();
+		BootTests start = new BootTests();
+		try {
+			start.Serve("gameinfo.json", s => s.Replace("\"trialEvent\": [ { \"ID\": 1", "\"trialEvent\": [ { \"ID\": 2"));
+			ViewTests.Map(true, 15);
+			ViewTests.TapUntil("TrialEvent", () => GameObject.Find("TrialEven2tDialog") != null, "the race does not open");
+			// its tutorial, how-to, ranks, name and partner, until it points at All rooms, whose level info joins a room of dummy players
+			ViewTests.Until(() => {
+				foreach (string tap in new[] { "TutMessageDialog/ButtonNext", "HowToDialog/ButtonCancel", "MRankDialog/ButtonCancel", "MPNickNameDialog/Root/ButtonPositive", "MPWoodStockSelectDialog/ButtonDecide" })
+					if (GameObject.Find(tap) != null) { UICamera.Click(GameObject.Find(tap)); break; }
+				return GameObject.Find("TrialEven2tDialog/TutorialArrow") != null;
+			}, "the race's tutorial does not point at All rooms");
+			ViewTests.TapUntil("AllRoomButtun", () => GameObject.Find("StageInfoDialog/ButtonJoin") != null, "All rooms does not open the level info");
+			GameStateMultiPuzzle race = null;
+			ViewTests.TapUntil("StageInfoDialog/ButtonJoin", () => (race = UnityEngine.Object.FindObjectOfType<GameStateMultiPuzzle>()) != null && race.mMPPuzzleManager != null && race.mMPPuzzleManager.IsMovable(), "the race does not start");
+			MPPuzzleManager pm = race.mMPPuzzleManager;
+			UILabel limit = GameObject.Find("MPHudManager/Limit").GetComponent<UILabel>(), score = GameObject.Find("MPHudManager/Score").GetComponent<UILabel>();
+			Assert.Equal("0", score.text);
+			int first = int.Parse(limit.text);
+			Assert.True(first > 0);
+			ViewTests.Until(() => int.Parse(limit.text) < first, "the time left does not count down");
+			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+			ViewTests.Until(() => pm.mScore > 0 && score.text == pm.mScore.ToString(), "the score does not follow");
+		}
+		finally {
+			start.Dispose();
+		}
+	}
 }

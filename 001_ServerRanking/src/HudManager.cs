@@ -32,15 +32,15 @@ public class HudManager : MonoBehaviour
 		}
 		// the numbers, in a row above the board
 		UIFont font = SDGraphics.LoadFont();
-		mLimit = CreateNumber("Limit", font, -200f);
-		mScore = CreateNumber("Score", font, 0f);
-		mTarget = CreateNumber("Target", font, 200f);
+		mLimit = CreateNumber("Limit", mRoot, font, -200f);
+		mScore = CreateNumber("Score", mRoot, font, 0f);
+		mTarget = CreateNumber("Target", mRoot, font, 200f);
 		Update();
 	}
 
-	private UILabel CreateNumber(string name, UIFont font, float x)
+	public static UILabel CreateNumber(string name, GameObject parent, UIFont font, float x)
 	{
-		UILabel label = Util.CreateLabel(name, mRoot, font);
+		UILabel label = Util.CreateLabel(name, parent, font);
 		Util.SetLabelInfo(label, string.Empty, 10, new Vector3(x, 440f, 0f), 36);
 		return label;
 	}
@@ -107,6 +107,8 @@ public class MPHudManager : MonoBehaviour
 	protected MPPuzzleManager mPuzzleManager;
 	protected GameStateMultiPuzzle mGameState;
 	protected GameObject mTarget;
+	protected UILabel mLimit;
+	protected UILabel mScore;
 	public bool mAfterGame;
 
 	public UIImageButton Booster4Button { get; set; }
@@ -116,6 +118,17 @@ public class MPHudManager : MonoBehaviour
 		mPuzzleManager = pm;
 		mGameState = state;
 		mTarget = Util.CreateGameObject("HudTarget", gameObject);
+		// the race's whole seconds left and score, as the stage's HUD shows them
+		UIFont font = SDGraphics.LoadFont();
+		mLimit = HudManager.CreateNumber("Limit", gameObject, font, -200f);
+		mScore = HudManager.CreateNumber("Score", gameObject, font, 0f);
+		Update();
+	}
+
+	public void Update()
+	{
+		mLimit.text = Mathf.CeilToInt(mPuzzleManager.mTime).ToString();
+		mScore.text = mPuzzleManager.mScore.ToString();
 	}
 
 	public Vector3 GetCollectTargetPos(Def.TILE_KIND kind)
