@@ -279,4 +279,53 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("TrialEventMessageDialog/ButtonCancel", () => Shown("StageInfoDialog/ButtonPlay"), "the tour does not go on after the loss");
 		Assert.Equal(0, player.TrialEvent4SaveData.PlayableLevel);
 	}
+
+	[Fact]
+	public void DungeonStageWonGivesTheCookiesCrushedToTheTrack()
+	{
+		MapWithEvents(4);
+		ViewTests.TapUntil("Event", () => Shown("View_DungeonTutorial/Board/Tap"), "the dungeon does not open");
+		ViewTests.TapUntil("View_DungeonTutorial/Board/Tap", () => Shown("FrontPanel/TutorialFinger"), "the first boards stay");
+		string track = GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text;
+		ViewTests.TapUntil("FrontPanel/root_0_0", () => Shown("StageInfoDialog/ButtonPlay"), "the first route does not open stage 1");
+		RuleTutorialSkipped();
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		// its cookie tutorial is read through
+		ViewTests.Until(() => {
+			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
+			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
+			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
+		}, "the cookie tutorial stays");
+		// its spawn points drop cookies: swaps (its target out of reach) until one is crushed, then until it is won
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		Action<Func<bool>> swapUntil = done => {
+			for (int pass = 0; pass < 3; pass++)
+				for (int y = 1; y <= 9; y++)
+					for (int x = 1; x <= 8; x++) {
+						if (done()) return;
+						pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
+						ViewTests.Until(() => pm.IsMovable() || puzzle.mIsWin || puzzle.mIsLose, "no move");
+					}
+		};
+		swapUntil(() => pm.mChocoChipCookieNum > 0 || puzzle.mIsLose);
+		Assert.True(pm.mChocoChipCookieNum > 0, "no cookie crushed");
+		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
+		swapUntil(() => puzzle.mIsWin);
+		// the win shows the cookies gained, which the event keeps; back on the dungeon's map its track moves
+		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("CookieGainDialog/ButtonCancel"), "the cookie gain dialog does not show");
+		Assert.Equal(pm.mChocoChipCookieNum, GameMain.Instance.mPlayer.Event5SaveData.CookieNum);
+		// closed (ten cookies or more first go through the gem double-up's tutorial, free)
+		ViewTests.Until(() => {
+			foreach (string tap in new[] { "TutMessageDialog/ButtonNext", "TutMessageDialog/ButtonSkip", "ConfirmDialog/ButtonDoubleUp", "CookieGainDialog/ButtonDoubleUp", "CookieGainDialog/ButtonCancel" })
+				if (Shown(tap)) { UICamera.Click(GameObject.Find(tap)); break; }
+			return !Shown("CookieGainDialog");
+		}, "the cookie gain dialog stays");
+		// its tutorial's board on the cookies gained and the rewards they reach are closed
+		ViewTests.Until(() => {
+			foreach (string tap in new[] { "View_DungeonTutorial/Board/Tap", "SeasonEventCelebrateDialog/ButtonCancel", "SeasonEventMedalGainDialog/ButtonNext" })
+				if (Shown(tap)) { UICamera.Click(GameObject.Find(tap)); break; }
+			return Shown("DescBoard/Desc") && GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text != track;
+		}, "the track does not move");
+	}
 }

@@ -422,4 +422,26 @@ public class PuzzleTests : IDisposable
 		pm.BeginMove(pm.GetCandy(7, 2), Def.DIR.DOWN);
 		RunUntil(() => pm.GetExitCount(Def.TILE_KIND.PRESENTBOX2) == 1);
 	}
+
+	// A map stage's loss and win count in the player's plays (my page's), saved with the player.
+	[Fact]
+	public void MapStageLossAndWinCountInThePlayersPlays()
+	{
+		GameStatePuzzle state = StartStage(1, true);
+		Player player = GameMain.Instance.mPlayer;
+		PuzzleManager pm = Play(state);
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		RunUntil(pm.IsMovable);
+		state.OnForceLose();
+		state = StartStage(1, true);
+		GameMain.Instance.mPlayer = player;
+		GameMain.Instance.mCurrentStage = StageData.Load(1);
+		GameMain.Instance.mCurrentStage.BronzeScore = 50;
+		pm = Play(state);
+		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+		RunUntil(() => state.mState.GetStatus() == GameStatePuzzle.STATE.WIN_DIALOG);
+		Player saved = GameMain.LoadPlayerData(Application.persistentDataPath, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, GameMain.Instance.ComicDatas);
+		Assert.Equal(1, saved.TotalWin);
+		Assert.Equal(1, saved.TotalLose);
+	}
 }

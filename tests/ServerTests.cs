@@ -336,7 +336,7 @@ public class ServerTests : IDisposable
 
 		SeasonEvent5DialogInfo dungeon = season(4).GetSeasonEvent5DialogInfo(me);
 		Assert.Equal(1, dungeon.GetRootMax(0));
-		Assert.Equal(1, dungeon.GetFirstPlayStage());
+		Assert.Equal(4001, dungeon.GetFirstPlayStage());
 		Assert.NotNull(dungeon.DungeonMap[1].GetOnRootRewardCell(0));
 		new Event5SaveData().ResetEventSaveData(dungeon);
 

@@ -46,6 +46,8 @@ public class GameStatePuzzle : GameState
 	private List<Event6SaveData.MissionSaveData> mEv6BeforeMissions;
 	private List<Event6SaveData.UnlockStatus> mEv6BeforeUnlocks = new List<Event6SaveData.UnlockStatus>();
 	private MissionMansionPuzzleChecker mEv6Checker;
+	// A dungeon win's cookies, which its cookie gain dialogs show.
+	private ChocoChipCookieGainData mCookieGainData;
 
 	public override IEnumerator LoadGameState()
 	{
@@ -130,6 +132,7 @@ public class GameStatePuzzle : GameState
 			mPuzzleManager.SetTutorialArrowByPlaceCallback(OnTutorialArrowByPlace);
 			mPuzzleManager.SetCollectIngredientCallback(OnCollectIngredient);
 			mPuzzleManager.SetUseBoosterFinishedCallback(OnUseBoosterFinished);
+			mPuzzleManager.SetChocoChipCookieCrushCallback(OnChocoChipCookieCrush);
 		}
 		yield return 0;
 		LoadGameStateFinished();
@@ -272,6 +275,12 @@ public class GameStatePuzzle : GameState
 	{
 		mPuzzleManager.AddExitCount(candy.getKind(), 1);
 		mGame.PuzzleRecord_CollectPieces_Inc((int)candy.getKind());
+	}
+
+	// A crushed cookie (the dungeon's) counts for the play by its kind.
+	public void OnChocoChipCookieCrush(PuzzleTile cookie)
+	{
+		mPuzzleManager.AddChocoChipCookieNum(cookie.getKind());
 	}
 
 	// A tutorial step points at a place on the HUD (the mansion's mission button, the board...).
@@ -431,6 +440,7 @@ public class GameStatePuzzle : GameState
 				mGame.mPlayer.PlayableMaxLevel = stage + 1;
 				mGame.mPlayer.FrontierStageLoseNum = 0;
 			}
+			mGame.mPlayer.TotalWin++;
 		}
 		CollectMetaData(true);
 		mGame.Save();
@@ -462,6 +472,13 @@ public class GameStatePuzzle : GameState
 					STAGE_DATA_REQUIRE = true;
 					mNextState = GameStateMain.GAME_STATE.PUZZLE;
 				}, () => mState.Change(STATE.END));
+			mState.Change(STATE.WAIT);
+			return;
+		}
+		// The dungeon then shows the cookies won, with the gem double-up, on to the map.
+		if (mCookieGainData != null && item == WinDialog.SELECT_ITEM.MAP)
+		{
+			Util.CreateGameObject("CookieGainDialogManager", mRoot).AddComponent<CookieGainDialogManager>().Init(() => mState.Change(STATE.END), mCookieGainData, EnableWinEffect);
 			mState.Change(STATE.WAIT);
 			return;
 		}
@@ -565,9 +582,13 @@ public class GameStatePuzzle : GameState
 
 	private void RecordLose()
 	{
-		if (!mGame.mEventMode && !mGame.mTrialEventMode && mGame.mCurrentStage.StageNumber == mGame.mPlayer.PlayableMaxLevel)
+		if (!mGame.mEventMode && !mGame.mTrialEventMode)
 		{
-			mGame.mPlayer.FrontierStageLoseNum++;
+			mGame.mPlayer.TotalLose++;
+			if (mGame.mCurrentStage.StageNumber == mGame.mPlayer.PlayableMaxLevel)
+			{
+				mGame.mPlayer.FrontierStageLoseNum++;
+			}
 		}
 		RecordEventResult(false);
 		CollectMetaData(false);
@@ -603,7 +624,14 @@ public class GameStatePuzzle : GameState
 			if (won) player.Event3SaveData.SetClearInfo(stars, score);
 			break;
 		case SeasonEventType.DUNGEON:
-			if (won) player.Event5SaveData.SetClearInfo(mGame.mEventInfo.DungeonMap[player.Event5SaveData.LastPlayPage], stars, score);
+			if (won)
+			{
+				// The cookies crushed, with the played map's bonus, go to the event's track.
+				int page = player.Event5SaveData.LastPlayPage;
+				mCookieGainData = new ChocoChipCookieGainData(mPuzzleManager.mChocoChipCookieNum, page, mGame.mEventInfo.DungeonMapInfo[page].CookieBonusScale);
+				player.AddChocoChipCookie(mCookieGainData.mMapBonusedTotalGainCookieNum);
+				player.Event5SaveData.SetClearInfo(mGame.mEventInfo.DungeonMap[page], stars, score);
+			}
 			else player.Event5SaveData.SetLoseInfo();
 			break;
 		case SeasonEventType.MISSIONMANSION:
