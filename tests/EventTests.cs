@@ -19,6 +19,19 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("TutMessageDialog/ButtonSkip", () => !Shown("TutMessageDialog"), "the rule tutorial stays");
 	}
 
+	// Play tapped: the stage starts, and its first tutorial's messages are read through until the board takes a swap.
+	static GameStatePuzzle Played(string tutorial)
+	{
+		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
+		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
+		ViewTests.Until(() => {
+			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
+			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
+			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
+		}, "the " + tutorial + " stays");
+		return puzzle;
+	}
+
 	// The server stand-in's game info running season event `season` (ev_N.json) and trial event `trial`; a player who cleared map 1, on the map with its event buttons.
 	void MapWithEvents(int season, int trial = 1)
 	{
@@ -45,15 +58,8 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("Next", () => Shown("Buttons/TutorialArrow"), "the mission tutorial does not point at stage 1");
 		ViewTests.TapUntil("Stage1", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
 		Assert.Equal(1, GameMain.Instance.mPlayer.Event6SaveData.LastPlayRoomID);
-		// Play starts the stage in the puzzle
-		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
-		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
-		// its mission list's tutorial is read through
-		ViewTests.Until(() => {
-			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
-			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
-			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
-		}, "the mission list's tutorial stays");
+		// Play starts the stage in the puzzle; its mission list's tutorial is read through
+		GameStatePuzzle puzzle = Played("mission list's tutorial");
 		// won (its score reaching request 1's): the room's clear-all request counts the win once (1 of its 2 stages); the result shows its one row of buttons
 		PuzzleManager pm = puzzle.mPuzzleManager;
 		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
@@ -256,14 +262,8 @@ public class EventTests : IDisposable
 			return Shown("StageInfoDialog/ButtonPlay");
 		}, "the first planet's level info does not come");
 		// won: the tour's first stage is cleared and the route goes on to the second
-		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
-		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
-		// its key tutorial is read through
-		ViewTests.Until(() => {
-			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
-			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
-			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
-		}, "the key tutorial stays");
+		// Play starts the stage; its key tutorial is read through
+		GameStatePuzzle puzzle = Played("key tutorial");
 		PuzzleManager pm = puzzle.mPuzzleManager;
 		GameMain.Instance.mCurrentStage.BronzeScore = 50;
 		pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
@@ -289,14 +289,8 @@ public class EventTests : IDisposable
 		string track = GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text;
 		ViewTests.TapUntil("FrontPanel/root_0_0", () => Shown("StageInfoDialog/ButtonPlay"), "the first route does not open stage 1");
 		RuleTutorialSkipped();
-		ViewTests.TapUntil("StageInfoDialog/ButtonPlay", () => UnityEngine.Object.FindObjectOfType<GameStatePuzzle>() != null, "the stage does not start");
-		GameStatePuzzle puzzle = UnityEngine.Object.FindObjectOfType<GameStatePuzzle>();
-		// its cookie tutorial is read through
-		ViewTests.Until(() => {
-			string tut = Shown("TutMessageDialog/ButtonNext") ? "TutMessageDialog/ButtonNext" : "TutMessageDialog/ButtonSkip";
-			if (Shown(tut)) UICamera.Click(GameObject.Find(tut));
-			return puzzle.mPuzzleManager != null && puzzle.mPuzzleManager.IsMovable();
-		}, "the cookie tutorial stays");
+		// Play starts the stage; its cookie tutorial is read through
+		GameStatePuzzle puzzle = Played("cookie tutorial");
 		// its spawn points drop cookies: swaps (its target out of reach) until one is crushed, then until it is won
 		PuzzleManager pm = puzzle.mPuzzleManager;
 		Action<Func<bool>> swapUntil = done => {
