@@ -136,6 +136,12 @@ public static class Program
 		case "screen":
 			foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (l.gameObject.activeInHierarchy) Console.WriteLine(Path(l.transform) + ": " + l.text);
+			// a number drawn in digit images (a HUD's count, a dialog's), with its value
+			foreach (NumberImageString n in UnityEngine.Object.FindObjectsOfType<NumberImageString>())
+				if (n.gameObject.activeInHierarchy) Console.WriteLine(Path(n.transform) + ": " + Number(n));
+			// the stage's partner: its name and what it acts
+			foreach (Companion c in UnityEngine.Object.FindObjectsOfType<Companion>())
+				if (c.gameObject.activeInHierarchy) Console.WriteLine(Path(c.transform) + " [partner] " + ((CompanionData)Field(c, "mData")).name + ": " + Field(c, "mCurrentAction"));
 			// a puzzle tile with what it shows: its kind and, when it is a special, its form
 			foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>()) {
 				PuzzleTile t = c.GetComponent<PuzzleTile>();
@@ -229,6 +235,17 @@ public static class Program
 		}
 		Input.SetTouch(false, p + (Vector3)(dir * len));
 		Run(1);
+	}
+
+	// The number that digit images show: its serialized value, as the engine's inspector reads it.
+	public static int Number(NumberImageString n)
+	{
+		return (int)Field(n, "mValue");
+	}
+
+	static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
 	}
 
 	static string Path(Transform t)

@@ -70,7 +70,7 @@ public class EventTests : IDisposable
 		// back in the mansion: request 1's reward and room 2's key, whose room opens on the mansion's map with the route
 		// tutorial (its arrows on the rooms that room 1's keys open); then the mansion's close gives the map back its event buttons
 		ViewTests.TapUntil("ButtonDouble/OK", () => Shown("SeasonEvent6Dialog(Clone)"), "the result does not go back to the mansion");
-		// in room 1 again, a finger on a mission row (past the dialogs that come) shows the stage hint
+		// in room 1 again, a finger on a mission row (past the dialogs that come) shows the stage hint, with its text
 		int frame = 0;
 		ViewTests.Until(() => {
 			foreach (string tap in new[] { "ButtonNextClose/Next", "ButtonNextClose/Close", "SeasonEventCelebrateDialog/ButtonNext", "MedalGainDialog/ButtonNext",
@@ -79,6 +79,7 @@ public class EventTests : IDisposable
 			if (frame++ % 60 == 0) Program.Command("tap View_MissionMansionMissionListItem(Clone)");
 			return Shown("Buttons/Stage1/Hintlabel") || Shown("Buttons/Stage2/Hintlabel");
 		}, "a finger on a mission row shows no stage hint");
+		Assert.Contains(new[] { "Buttons/Stage1/Hintlabel", "Buttons/Stage2/Hintlabel" }, h => Shown(h) && GameObject.Find(h).GetComponent<UILabel>().text.Length > 0);
 		ViewTests.Until(() => {
 			foreach (string tap in new[] { "ButtonNextClose/Next", "ButtonNextClose/Close", "SeasonEventCelebrateDialog/ButtonNext", "MedalGainDialog/ButtonNext",
 				"Dialog_MissionMansionGetKey(Clone)/Cancel", "Dialog_MissionMansionRequestClear(Clone)/OK", "Dialog_MissionMansionUnlockRoom(Clone)/Cancel", "Screen/CancelButton", "Screen/MapButton" })
@@ -114,6 +115,21 @@ public class EventTests : IDisposable
 		RuleTutorialSkipped();
 		ViewTests.TapUntil("StageInfoDialog/ButtonCancel", () => !Shown("StageInfoDialog"), "the level info stays");
 		ViewTests.TapUntil("MapContainer/stage_0", () => Shown("StageInfoDialog/ButtonPlay"), "the dungeon stays frozen");
+	}
+
+	// Back from the rally's first stage (the event's own) the map is on the player's page, not on the map that its number would name.
+	[Fact]
+	public void RallyStageLostComesBackToTheMapOnThePlayersPage()
+	{
+		MapWithEvents(2);
+		ViewTests.TapUntil("Event", () => Shown("Course/Stage_0"), "the rally does not open");
+		ViewTests.TapUntil("Course/Stage_0", () => Shown("StageInfoDialog/ButtonPlay"), "stage 1 does not open");
+		RuleTutorialSkipped();
+		Played("stage's tutorial").OnForceLose();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		ViewTests.Until(() => main.mGameState is GameStateMap && main.mGameState.isLoadFinished(), "the map does not come back");
+		Player player = GameMain.Instance.mPlayer;
+		Assert.Equal(player.MapNumber(player.PlayableMaxLevel), ((GameStateMap)main.mGameState).GetCurrentMapPageData().pageIndex);
 	}
 
 	[Fact]
@@ -280,32 +296,44 @@ public class EventTests : IDisposable
 		Assert.Equal(0, player.TrialEvent4SaveData.PlayableLevel);
 	}
 
-	[Fact]
-	public void DungeonStageWonGivesTheCookiesCrushedToTheTrack()
+	// The dungeon's first stage, started from its first route; its cookie tutorial is read through, then played until a cookie is crushed.
+	GameStatePuzzle DungeonStagePlayed(out string track)
 	{
 		MapWithEvents(4);
 		ViewTests.TapUntil("Event", () => Shown("View_DungeonTutorial/Board/Tap"), "the dungeon does not open");
 		ViewTests.TapUntil("View_DungeonTutorial/Board/Tap", () => Shown("FrontPanel/TutorialFinger"), "the first boards stay");
-		string track = GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text;
+		track = GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text;
 		ViewTests.TapUntil("FrontPanel/root_0_0", () => Shown("StageInfoDialog/ButtonPlay"), "the first route does not open stage 1");
 		RuleTutorialSkipped();
-		// Play starts the stage; its cookie tutorial is read through
 		GameStatePuzzle puzzle = Played("cookie tutorial");
-		// its spawn points drop cookies: swaps (its target out of reach) until one is crushed, then until it is won
+		// swaps until a cookie is crushed
+		SwapUntil(puzzle, () => puzzle.mPuzzleManager.mChocoChipCookieNum > 0 || puzzle.mIsLose);
+		Assert.True(puzzle.mPuzzleManager.mChocoChipCookieNum > 0, "no cookie crushed");
+		return puzzle;
+	}
+
+	// Swaps along the board (its target out of reach unless lowered) until done; its spawn points drop cookies.
+	static void SwapUntil(GameStatePuzzle puzzle, Func<bool> done)
+	{
 		PuzzleManager pm = puzzle.mPuzzleManager;
-		Action<Func<bool>> swapUntil = done => {
-			for (int pass = 0; pass < 3; pass++)
-				for (int y = 1; y <= 9; y++)
-					for (int x = 1; x <= 8; x++) {
-						if (done()) return;
-						pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
-						ViewTests.Until(() => pm.IsMovable() || puzzle.mIsWin || puzzle.mIsLose, "no move");
-					}
-		};
-		swapUntil(() => pm.mChocoChipCookieNum > 0 || puzzle.mIsLose);
-		Assert.True(pm.mChocoChipCookieNum > 0, "no cookie crushed");
+		for (int pass = 0; pass < 3; pass++)
+			for (int y = 1; y <= 9; y++)
+				for (int x = 1; x <= 8; x++) {
+					if (done()) return;
+					pm.BeginMove(pm.GetCandy(x, y), Def.DIR.RIGHT);
+					ViewTests.Until(() => pm.IsMovable() || puzzle.mIsWin || puzzle.mIsLose, "no move");
+				}
+	}
+
+	[Fact]
+	public void DungeonStageWonGivesTheCookiesCrushedToTheTrack()
+	{
+		string track;
+		GameStatePuzzle puzzle = DungeonStagePlayed(out track);
+		// then swaps until it is won
+		PuzzleManager pm = puzzle.mPuzzleManager;
 		GameMain.Instance.mCurrentStage.BronzeScore = GameMain.Instance.mCurrentStage.SilverScore = GameMain.Instance.mCurrentStage.GoldScore = 50;
-		swapUntil(() => puzzle.mIsWin);
+		SwapUntil(puzzle, () => puzzle.mIsWin);
 		// the win shows the cookies gained, which the event keeps; back on the dungeon's map its track moves
 		ViewTests.TapUntil("WinDialog/ButtonNext", () => Shown("CookieGainDialog/ButtonCancel"), "the cookie gain dialog does not show");
 		Assert.Equal(pm.mChocoChipCookieNum, GameMain.Instance.mPlayer.Event5SaveData.CookieNum);
@@ -321,5 +349,21 @@ public class EventTests : IDisposable
 				if (Shown(tap)) { UICamera.Click(GameObject.Find(tap)); break; }
 			return Shown("DescBoard/Desc") && GameObject.Find("DescBoard/Desc").GetComponent<UILabel>().text != track;
 		}, "the track does not move");
+	}
+
+	[Fact]
+	public void DungeonStageCountsTheCookiesCrushedOnItsHudAndALossTellsThem()
+	{
+		string track;
+		GameStatePuzzle puzzle = DungeonStagePlayed(out track);
+		PuzzleManager pm = puzzle.mPuzzleManager;
+		// the crushed cookies fly to the HUD's cookie count, which comes to the cookies crushed
+		ViewTests.Until(() => Shown("HudRoot/ChocoChipCookieHudParts/ChocoTipNum") && pm.mCollectChocoChipBusy == 0
+			&& Program.Number(GameObject.Find("ChocoTipNum").GetComponent<NumberImageString>()) == pm.mChocoChipCookieNum, "the HUD does not count the cookies crushed");
+		// out of moves: the lose dialog tells the cookies lost
+		pm.mMoves = 1;
+		SwapUntil(puzzle, () => puzzle.mIsLose);
+		ViewTests.Until(() => Shown("LostCookieNum"), "the lose dialog does not tell the cookies lost");
+		Assert.Equal(pm.mChocoChipCookieNum, Program.Number(GameObject.Find("LostCookieNum").GetComponent<NumberImageString>()));
 	}
 }

@@ -400,6 +400,8 @@ public class PuzzleTests : IDisposable
 				PuzzleManager pm = state.mPuzzleManager;
 				step = tut.mCurrentTutorial;
 				for (int i = 0; i < 60; i++) EnginePlayer.RunFrame();
+				// the same refills whatever drew before (the stage's partner picks its idles at random)
+				UnityEngine.Random.InitState(1);
 				pm.BeginMove(tut.mWantMoveTile, tut.mWantMoveDir);
 				for (int i = 0; i < 400; i++) EnginePlayer.RunFrame();
 				Assert.Equal(++swaps, pm.PlayMoves);
@@ -413,11 +415,11 @@ public class PuzzleTests : IDisposable
 		}
 	}
 
-	// The rally's key (stage 201) falls onto the exit under it once the candies below are matched, and is collected there.
+	// The rally's key (stage 2001) falls onto the exit under it once the candies below are matched, and is collected there.
 	[Fact]
 	public void RallyKeyFallingOntoTheExitIsCollected()
 	{
-		PuzzleManager pm = Play(StartStage(201, true));
+		PuzzleManager pm = Play(StartStage(2001, true));
 		Assert.Equal(Def.TILE_KIND.PRESENTBOX2, pm.GetCandy(5, 2).getKind());
 		pm.BeginMove(pm.GetCandy(7, 2), Def.DIR.DOWN);
 		RunUntil(() => pm.GetExitCount(Def.TILE_KIND.PRESENTBOX2) == 1);
@@ -443,5 +445,32 @@ public class PuzzleTests : IDisposable
 		Player saved = GameMain.LoadPlayerData(Application.persistentDataPath, Constants.PLAYER_FILE, Constants.PLAYER_FILE_HASH, false, GameMain.Instance.ComicDatas);
 		Assert.Equal(1, saved.TotalWin);
 		Assert.Equal(1, saved.TotalLose);
+	}
+
+	// The selected partner (c00, whose missing art loads as blank animations named after it) idles on the stage's HUD, then plays its lose, or its win.
+	[Fact]
+	public void StagesPartnerIdlesThenPlaysItsLoseOrWin()
+	{
+		foreach (bool win in new[] { false, true })
+		{
+			GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = win ? 0 : 1;
+			try {
+				GameStatePuzzle state = StartStage(1, true);
+				GameMain.Instance.mCompanionData.Clear();
+				GameMain.Instance.LoadCompanionData();
+				if (win)
+				{
+					GameMain.Instance.mCurrentStage = StageData.Load(1);
+					GameMain.Instance.mCurrentStage.BronzeScore = 50;
+				}
+				PuzzleManager pm = Play(state);
+				SsSprite partner = GameObject.Find("HudRoot/Companion").GetComponent<SsSprite>();
+				Assert.StartsWith("c00_idle", partner.Animation.name);
+				pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+				RunUntil(() => (win ? state.mIsWin : state.mIsLose) && partner.Animation.name == (win ? "c00_win_ssa" : "c00_lose_ssa"));
+			} finally {
+				GameStatePuzzle.STAGE_LIMIT_TIMES_OR_MOVES = 0;
+			}
+		}
 	}
 }

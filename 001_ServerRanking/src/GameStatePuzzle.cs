@@ -109,6 +109,7 @@ public class GameStatePuzzle : GameState
 				ev6.SetBeforeClearAllStageNum(mGame.mEventInfo.GetSeasonEvent6DialogInfo());
 			}
 			mPuzzuleAdMovie.SetLastGameInheritingInfo();
+			yield return StartCoroutine(mGame.PreloadCompanionAnimation(mGame.mCompanionIndex));
 
 			mHudManager = Util.CreateGameObject("HudManager", mRoot).AddComponent<HudManager>();
 			mHudManager.Init(mPuzzleManager, this);
@@ -277,10 +278,21 @@ public class GameStatePuzzle : GameState
 		mGame.PuzzleRecord_CollectPieces_Inc((int)candy.getKind());
 	}
 
-	// A crushed cookie (the dungeon's) counts for the play by its kind.
+	// A crushed cookie (the dungeon's) counts for the play by its kind, and flies from its tile to the HUD's
+	// cookie count (busy while it flies), which then shows the cookies crushed, as the race's jewels fly.
 	public void OnChocoChipCookieCrush(PuzzleTile cookie)
 	{
 		mPuzzleManager.AddChocoChipCookieNum(cookie.getKind());
+		ChocoChipCookieHudParts parts = mHudManager.GetChocoChipCookieHudParts();
+		CollectChocoChipCookie cp = Util.CreateGameObject("CollectChocoChipCookie", mRoot).AddComponent<CollectChocoChipCookie>();
+		float scale = (float)Def.LONG_SIDE_SCREEN_SIZE / 2f;
+		cp.Init(cookie.transform.position * scale, parts.GetWorldBasePos() * scale, cookie.getKind(), cookie.getForm(), false);
+		cp.mPuzzleManager = mPuzzleManager;
+		mPuzzleManager.SetChocoChipCookieBusy(true);
+		cp.SetFinishedCallback(() => {
+			mPuzzleManager.SetChocoChipCookieBusy(false);
+			parts.SetState(mPuzzleManager.mChocoChipCookieNum, true);
+		});
 	}
 
 	// A tutorial step points at a place on the HUD (the mansion's mission button, the board...).
@@ -373,6 +385,7 @@ public class GameStatePuzzle : GameState
 	public void OnWin()
 	{
 		mIsWin = true;
+		mHudManager.CompanionAction(Companion.COMPANION_ACTION.WIN, null);
 		mState.Change(STATE.WIN_WAIT);
 	}
 
@@ -539,6 +552,7 @@ public class GameStatePuzzle : GameState
 	public void OnLose(int type)
 	{
 		mIsLose = true;
+		mHudManager.CompanionAction(Companion.COMPANION_ACTION.LOSE, null);
 		Def.STAGE_LOSE_REASON reason = (Def.STAGE_LOSE_REASON)Math.Max(0, type);
 		Def.ContinueStepData step = Def.CONTINUE_STEP[Math.Min(mPuzzleManager.mContinueCount, Def.CONTINUE_STEP.Length - 1)];
 		float amount = Def.ToLose(mGame.mCurrentStage.StageType) == Def.STAGE_LOSE_CONDITION.TIME ? step.addTime : step.addMove;
@@ -549,7 +563,7 @@ public class GameStatePuzzle : GameState
 		{
 			mLoseDialog.SetEv6Info(mGame.mEventInfo.GetSeasonEvent6DialogInfo(), mGame.mPlayer.Event6SaveData, mGame.mPlayer.Event6SaveData.LastPlayRoomID, mEv6Checker);
 		}
-		mLoseDialog.Init(mPuzzleManager.mContinueCount, reason, amount, step.addTimerCount, false, 0, new DailyContinue(free, expiration));
+		mLoseDialog.Init(mPuzzleManager.mContinueCount, reason, amount, step.addTimerCount, false, mPuzzleManager.mChocoChipCookieNum, new DailyContinue(free, expiration));
 		mLoseDialog.SetClosedCallback(OnLoseDialogClosed);
 		mState.Change(STATE.LOSE_DIALOG);
 	}
@@ -570,6 +584,7 @@ public class GameStatePuzzle : GameState
 		if (item == LoseDialog.SELECT_ITEM.CONTINUE)
 		{
 			mIsLose = false;
+			mHudManager.CompanionAction(Companion.COMPANION_ACTION.STAY, null);
 			mPuzzleManager.Continue(Def.CONTINUE_STEP[Math.Min(mPuzzleManager.mContinueCount, Def.CONTINUE_STEP.Length - 1)], isSpecial);
 			mState.Change(STATE.PLAY);
 			return;

@@ -10,10 +10,12 @@ public class HudManager : MonoBehaviour
 	protected GameStatePuzzle mGameState;
 	protected GameObject mRoot;
 	protected GameObject mMissionButton;
+	protected ChocoChipCookieHudParts mChocoChipCookieHudParts;
 	protected UILabel mLimit;
 	protected UILabel mScore;
 	protected UILabel mTarget;
 	public Companion.COMPANION_ACTION mCompanionAction;
+	protected Companion mCompanion;
 
 	public void Init(PuzzleManager pm, GameStatePuzzle state)
 	{
@@ -21,6 +23,9 @@ public class HudManager : MonoBehaviour
 		mGameState = state;
 		mRoot = Util.CreateGameObject("HudRoot", gameObject);
 		mMissionButton = Util.CreateGameObject("MissionButton", mRoot);
+		// the partner the stage plays with (its animations preloaded by the state), acting as CompanionAction tells it
+		mCompanion = Util.CreateGameObject("Companion", mRoot).AddComponent<Companion>();
+		mCompanion.Init((short)SingletonMonoBehaviour<GameMain>.Instance.mCompanionIndex, state);
 		// a button for each booster the stage allows during play, in a row at the bottom
 		List<Def.BOOSTER_KIND> slots = SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.InPazzleBoosterSlots;
 		JALTAROImage atlas = SDGraphics.LoadImage(Res.IMAGE.PUZZLEHUD);
@@ -45,6 +50,17 @@ public class HudManager : MonoBehaviour
 		return label;
 	}
 
+	// The dungeon's cookie count, made at the first cookie crushed: it slides in from the left under the numbers.
+	public ChocoChipCookieHudParts GetChocoChipCookieHudParts()
+	{
+		if (mChocoChipCookieHudParts == null)
+		{
+			mChocoChipCookieHudParts = Util.CreateGameObject("ChocoChipCookieHudParts", mRoot).AddComponent<ChocoChipCookieHudParts>();
+			mChocoChipCookieHudParts.Init(new Vector3(-250f, 370f, 0f), new Vector3(-410f, 370f, 0f), 10);
+		}
+		return mChocoChipCookieHudParts;
+	}
+
 	// Kept up to date as play goes on: the moves or whole seconds left, the score, and the papers
 	// left on a discard-papers stage, else the target score.
 	public void Update()
@@ -62,6 +78,18 @@ public class HudManager : MonoBehaviour
 	public void CompanionAction(Companion.COMPANION_ACTION action, object param)
 	{
 		mCompanionAction = action;
+		Companion.OnFinish fin = param as Companion.OnFinish;
+		switch (action)
+		{
+		case Companion.COMPANION_ACTION.STAY: mCompanion.Stay(); break;
+		case Companion.COMPANION_ACTION.WIN: mCompanion.Win(fin); break;
+		case Companion.COMPANION_ACTION.LOSE: mCompanion.Lose(fin); break;
+		case Companion.COMPANION_ACTION.COMBO: mCompanion.Combo(fin); break;
+		case Companion.COMPANION_ACTION.HURRY: mCompanion.Hurry(fin); break;
+		case Companion.COMPANION_ACTION.DONTHURRY: mCompanion.DontHurry(fin); break;
+		case Companion.COMPANION_ACTION.DUCK: mCompanion.Duck(fin); break;
+		case Companion.COMPANION_ACTION.STAND: mCompanion.Stand(fin); break;
+		}
 	}
 
 	public GameObject GetMissionButton()
