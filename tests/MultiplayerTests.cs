@@ -94,7 +94,7 @@ public class MultiplayerTests : IDisposable
 		return 0;
 	}
 
-	// The race's tutorial with the game's dummy players, from the map's TrialEvent button: its HUD shows the seconds left and the score.
+	// The race's tutorial with the game's dummy players, from the map's TrialEvent button: its HUD shows the seconds left, the score and the jelly race's papers left.
 	[Fact]
 	public void RaceHudShowsTheTimeLeftAndTheScore()
 	{
@@ -115,13 +115,16 @@ public class MultiplayerTests : IDisposable
 			GameStateMultiPuzzle race = null;
 			ViewTests.TapUntil("StageInfoDialog/ButtonJoin", () => (race = UnityEngine.Object.FindObjectOfType<GameStateMultiPuzzle>()) != null && race.mMPPuzzleManager != null && race.mMPPuzzleManager.IsMovable(), "the race does not start");
 			MPPuzzleManager pm = race.mMPPuzzleManager;
-			UILabel limit = GameObject.Find("MPHudManager/Limit").GetComponent<UILabel>(), score = GameObject.Find("MPHudManager/Score").GetComponent<UILabel>();
+			UILabel limit = GameObject.Find("MPHudManager/Limit").GetComponent<UILabel>(), score = GameObject.Find("MPHudManager/Score").GetComponent<UILabel>(), papers = GameObject.Find("MPHudManager/Target").GetComponent<UILabel>();
 			Assert.Equal("0", score.text);
+			Assert.Equal("9", papers.text);
 			int first = int.Parse(limit.text);
 			Assert.True(first > 0);
 			ViewTests.Until(() => int.Parse(limit.text) < first, "the time left does not count down");
-			pm.BeginMove(pm.GetCandy(2, 5), Def.DIR.RIGHT);
+			// stage 3's board: three of a colour over two of the papers in the middle
+			pm.BeginMove(pm.GetCandy(5, 6), Def.DIR.LEFT);
 			ViewTests.Until(() => pm.mScore > 0 && score.text == pm.mScore.ToString(), "the score does not follow");
+			ViewTests.Until(() => pm.GetPaperTiles().Length < 9 && papers.text == pm.GetPaperTiles().Length.ToString() && pm.GetStageCompletePer() > 0, "the papers left do not follow");
 		}
 		finally {
 			start.Dispose();

@@ -137,6 +137,7 @@ public class MPHudManager : MonoBehaviour
 	protected GameObject mTarget;
 	protected UILabel mLimit;
 	protected UILabel mScore;
+	protected UILabel mGoal;
 	public bool mAfterGame;
 
 	public UIImageButton Booster4Button { get; set; }
@@ -146,10 +147,11 @@ public class MPHudManager : MonoBehaviour
 		mPuzzleManager = pm;
 		mGameState = state;
 		mTarget = Util.CreateGameObject("HudTarget", gameObject);
-		// the race's whole seconds left and score, as the stage's HUD shows them
+		// the race's whole seconds left, score and papers left (else the bronze score), as the stage's HUD shows them
 		UIFont font = SDGraphics.LoadFont();
 		mLimit = HudManager.CreateNumber("Limit", gameObject, font, -200f);
 		mScore = HudManager.CreateNumber("Score", gameObject, font, 0f);
+		mGoal = HudManager.CreateNumber("Target", gameObject, font, 200f);
 		Update();
 	}
 
@@ -157,6 +159,7 @@ public class MPHudManager : MonoBehaviour
 	{
 		mLimit.text = Mathf.CeilToInt(mPuzzleManager.mTime).ToString();
 		mScore.text = mPuzzleManager.mScore.ToString();
+		mGoal.text = (mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? mPuzzleManager.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
 	}
 
 	public Vector3 GetCollectTargetPos(Def.TILE_KIND kind)
