@@ -65,9 +65,14 @@ public class HudManager : MonoBehaviour
 	// left on a discard-papers stage, else the target score.
 	public void Update()
 	{
-		mLimit.text = (mPuzzleManager.mLoseCondition == Def.STAGE_LOSE_CONDITION.TIME ? Mathf.CeilToInt(mPuzzleManager.mTime) : mPuzzleManager.mMoves).ToString();
-		mScore.text = mPuzzleManager.mScore.ToString();
-		mTarget.text = (mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? mPuzzleManager.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
+		SetNumbers(mPuzzleManager, mLimit, mScore, mTarget);
+	}
+
+	public static void SetNumbers(PuzzleManager pm, UILabel limit, UILabel score, UILabel target)
+	{
+		limit.text = (pm.mLoseCondition == Def.STAGE_LOSE_CONDITION.TIME ? Mathf.CeilToInt(pm.mTime) : pm.mMoves).ToString();
+		score.text = pm.mScore.ToString();
+		target.text = (pm.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? pm.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
 	}
 
 	public void OnBoosterPushed(GameObject go)
@@ -147,7 +152,7 @@ public class MPHudManager : MonoBehaviour
 		mPuzzleManager = pm;
 		mGameState = state;
 		mTarget = Util.CreateGameObject("HudTarget", gameObject);
-		// the race's whole seconds left, score and papers left (else the bronze score), as the stage's HUD shows them
+		// the race's whole seconds left (it is lost on time), score and papers left (else the bronze score), as the stage's HUD shows them
 		UIFont font = SDGraphics.LoadFont();
 		mLimit = HudManager.CreateNumber("Limit", gameObject, font, -200f);
 		mScore = HudManager.CreateNumber("Score", gameObject, font, 0f);
@@ -157,9 +162,7 @@ public class MPHudManager : MonoBehaviour
 
 	public void Update()
 	{
-		mLimit.text = Mathf.CeilToInt(mPuzzleManager.mTime).ToString();
-		mScore.text = mPuzzleManager.mScore.ToString();
-		mGoal.text = (mPuzzleManager.mWinCondition == Def.STAGE_WIN_CONDITION.CLEAN ? mPuzzleManager.GetPaperTiles().Length : SingletonMonoBehaviour<GameMain>.Instance.mCurrentStage.BronzeScore).ToString();
+		HudManager.SetNumbers(mPuzzleManager, mLimit, mScore, mGoal);
 	}
 
 	public Vector3 GetCollectTargetPos(Def.TILE_KIND kind)
