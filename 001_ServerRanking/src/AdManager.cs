@@ -79,7 +79,7 @@ public class AdManager : SingletonMonoBehaviour<MonoBehaviour>
     {
         lock (mInstanceLock)
         {
-            if (mInstance != null)
+            if (mInstance != null && mInstance != this)
             {
                 // A second copy destroys itself, so one manager survives scene loads.
                 UnityEngine.Object.Destroy(gameObject);
