@@ -668,7 +668,10 @@ public class AkiraEngineSegmentRookie : AkiraEngineSegmentBase
         float ratio = ProgressRatio();
 
         // Only minRatio and maxRatio are blended here. The other fields of the returned object
-        // keep their int default of 0.
+        // keep their base values.
+        res.initialRatio = ae9Param.initialRatio;
+        res.minThrNum = ae9Param.minThrNum;
+        res.maxThrNum = ae9Param.maxThrNum;
         res.minRatio = (int)Math.Round(ae9Param.minRatio + ((ProgressAe9Param.minRatio - ae9Param.minRatio) * ratio), MidpointRounding.AwayFromZero);
         res.maxRatio = (int)Math.Round(ae9Param.maxRatio + ((ProgressAe9Param.maxRatio - ae9Param.maxRatio) * ratio), MidpointRounding.AwayFromZero);
 
