@@ -81,7 +81,7 @@ public class AttributeTile : IAttributeTile, ICloneable, ITile
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        unchecked { return (this.mKind.GetHashCode() * 397) ^ this.mForm.GetHashCode(); }
     }
 
     /// <summary>
