@@ -467,8 +467,8 @@ public class BIJSNSFacebook : BIJSNSAppSwitcher {
 		}
 		
 		/// <summary>
-		/// Every branch reports success unless the SDK reported an error, so a cancelled login also
-		/// counts as success.
+		/// Reports success only when a session exists; an SDK error or a cancelled login counts as
+		/// a failure.
 		/// </summary>
 		public void OnLogin(ILoginResult _result) {
 			if (!string.IsNullOrEmpty(_result.Error)) {
@@ -482,7 +482,7 @@ public class BIJSNSFacebook : BIJSNSAppSwitcher {
 				Parent.ReplyEvent(SeqNo, new Response(Response.SUCCESS, string.Empty, _result.RawResult));
 				mDidLoginedEvent.Invoke();
 			} else {
-				Parent.ReplyEvent(SeqNo, new Response(Response.SUCCESS, string.Empty, _result.RawResult));
+				Parent.ReplyEvent(SeqNo, new Response(Response.FAILED, "Facebook login cancelled", _result.RawResult));
 				mDidLoginedEvent.Invoke();
 			}
 		}
