@@ -158,7 +158,7 @@ public class BadgeAnimation : ScUISpriteObject
 		SsUserDataKeyValue v = val as SsUserDataKeyValue;
 		Res.SOUND_INDEX	se;
 		// Calls before AddSoundTrigger, or after RemoveSoundTrigger, find a null dictionary.
-		if (mSoundTriggerDict.TryGetValue (v.String, out se) == true) {
+		if (mSoundTriggerDict != null && mSoundTriggerDict.TryGetValue (v.String, out se) == true) {
 			SingletonMonoBehaviour<GameMain>.Instance.Sound.PlaySe (se);
 		}
 		return;
