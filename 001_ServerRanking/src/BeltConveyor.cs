@@ -377,10 +377,20 @@ public class BeltConveyor : MonoBehaviour
 		{
 			PuzzleTile tile = manager.GetCandy( info.mPos , false );
 			PuzzleAttribute attr = manager.GetAttribute( info.mPos , -1 );
+			if( ( tile != null && tile.isMovable() == false ) ||
+				( attr != null && attr.isCandyCaptor ) )
+			{
+				return;
+			}
+		}
+		foreach( BeltConveyorTile info in mListConverTile )
+		{
+			PuzzleTile tile = manager.GetCandy( info.mPos , false );
+			PuzzleAttribute attr = manager.GetAttribute( info.mPos , -1 );
 			if( tile != null )
 			{
-				// Any immovable candy or captor on any belt tile cancels the whole move; nothing
-				// is lifted by then except candies already taken into buff.
+				// Any immovable candy or captor on any belt tile cancels the whole move; the
+				// scan above returns before any candy is lifted.
 				if( tile.isMovable() == false ||
 					( attr != null && attr.isCandyCaptor ) )
 				{
