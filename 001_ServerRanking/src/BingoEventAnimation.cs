@@ -206,7 +206,7 @@ public class BingoEventAnimation : ScUISpriteObject
 	public void AddSoundTrigger (string partName, Dictionary<string, Res.SOUND_INDEX> dict)
 	{
 		// 取得したい UserData キーを指定する場合にはこの処理が必要
-		mSoundTriggerPartName = null;
+		mSoundTriggerPartName = partName;
 		// A fresh list lets each key fire again in the new animation.
 		mSoundTriggerFinishKey = new List<int>();
 		mSoundTriggerDict = dict;
