@@ -144,6 +144,9 @@ public class TodoInfo : BaseEventData<TodoInfo>
 	public List<Todo> GetToDo( string Type )
 	{
 		List<Todo> todoList = new List<Todo>();
+		if( this.Todo == null ){
+			return todoList;
+		}
 
 		foreach( Todo _toDo in this.Todo )
 		{
