@@ -36,6 +36,7 @@ public class CDNDataDownloader
 	//ローカルストレージキャッシュ最終更新時刻
 	private const int DataTypeNum = (int)DataType.MessageCard+1;
 	private readonly DateTime[] LastDownloadTimes = new DateTime[DataTypeNum];
+	private readonly string[] LastDownloadPaths = new string[DataTypeNum];
 
 	public CDNDataDownloader()
 	{
@@ -129,7 +130,7 @@ public class CDNDataDownloader
 				return;
 			}
 		}
-		else if (false == IsNeedDownload(type) && LocalStorageCache.IsExist(filePath)) {
+		else if (false == IsNeedDownload(type) && (type == DataType.MedalStore || filePath == LastDownloadPaths[(int)type]) && LocalStorageCache.IsExist(filePath)) {
 			byte[] cacheData = LocalStorageCache.ReadAllBytes(filePath);
 			didEnd(cacheData);
 			return;
@@ -160,6 +161,7 @@ public class CDNDataDownloader
 			// The timestamp is kept in memory only, so after a restart the first request for each
 			// type downloads again even if a cached file exists.
 			LastDownloadTimes[(int)type] = DateTime.Now;
+			LastDownloadPaths[(int)type] = filePath;
 
 			byte[] resultData = async.ResponseData;
 			if (IsNeedCache(type)) {
