@@ -90,7 +90,7 @@ public class ChangePartsSprite : ScSpriteObject {
         SsUserDataKeyValue user_data = val as SsUserDataKeyValue;
         Res.SOUND_INDEX item;
         // Looks up the keyframe's user data string; keys not in the dictionary play nothing.
-        if (this.mSoundTriggerDict.TryGetValue(user_data.String, out item))
+        if (this.mSoundTriggerDict != null && this.mSoundTriggerDict.TryGetValue(user_data.String, out item))
         {
             this.mGame.Sound.PlaySe(item, -1, 1f);
         }
