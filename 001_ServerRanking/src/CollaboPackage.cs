@@ -419,6 +419,7 @@ public class CollaboPackage : MonoBehaviour
 
 	public bool NoticeToDoAchievement()
 	{
+		if( mTodoInfo == null ) return false;
 		TodoSaveData saveData;
 		int currentValue;
 		
@@ -469,6 +470,7 @@ public class CollaboPackage : MonoBehaviour
 
 	public void CheckToDoComp()
 	{
+		if( mTodoInfo == null ) return;
 		TodoSaveData saveData;
 		int currentValue;
 
