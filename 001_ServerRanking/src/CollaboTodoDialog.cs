@@ -410,8 +410,8 @@ public class CollaboTodoDialog : DialogBase
         UIImageButton result = null;
         UIFont font = SDGraphics.LoadFont();
         int depth = this.mBaseDepth + 15;
-        // Returns null when there is no package or no external URL. CompleteEffect then
-        // dereferences the result in OnCompleteTweenUpdate.
+        // Returns null when there is no package or no external URL. OnCompleteTweenUpdate then
+        // skips the scaling.
         if (this.mCollaboPackage != null && this.mCollaboPackage.GetExternalRewardURL() != null)
         {
             if (isBalloon)
@@ -493,7 +493,7 @@ public class CollaboTodoDialog : DialogBase
         this.mWaitEffectCount--;
         this.mClearCount++;
         // Guards against the remaining count going negative.
-        if (this.mClearCount <= this.mToDoCount)
+        if (this.mClearCount <= this.mToDoCount && this.mBaloonLabel != null)
         {
             this.mBaloonLabel.text = string.Format(Localization.Get("Collabo_TodoCompleteTergetDesc"), this.mToDoCount - this.mClearCount);
         }
@@ -626,12 +626,18 @@ public class CollaboTodoDialog : DialogBase
 
     private void OnCompleteTweenUpdate(float value)
     {
-        this.mTargetButton.transform.localScale = new Vector3(value, value, 0f);
+        if (this.mTargetButton != null)
+        {
+            this.mTargetButton.transform.localScale = new Vector3(value, value, 0f);
+        }
     }
 
     private void OnCompleteTweenComplete()
     {
-        this.mBaloonLabel.text = Localization.Get("Collabo_TodoCompleteDesc");
+        if (this.mBaloonLabel != null)
+        {
+            this.mBaloonLabel.text = Localization.Get("Collabo_TodoCompleteDesc");
+        }
         // The prize board is replaced by the button just created.
         if (this.mPrizeBord)
         {
