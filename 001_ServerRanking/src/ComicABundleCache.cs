@@ -78,7 +78,6 @@ public class ComicABundleCache
                         // Unload(false) keeps any assets already taken from the bundle alive; only
                         // the bundle data is released.
                         pair.Value.Unload( false ); // AssetBundle.Unload()
-                        UnityEngine.Resources.UnloadAsset( pair.Value );
                 }
                 mMemoryCache.Clear();
 
@@ -95,7 +94,6 @@ public class ComicABundleCache
                 if( mMemoryCache.ContainsKey( comicID ) )
                 {
                         mMemoryCache[comicID].Unload( false ); // AssetBundle.Unload()
-                        UnityEngine.Resources.UnloadAsset( mMemoryCache[comicID] );
                         mMemoryCache.Remove( comicID );
                 }
         }
