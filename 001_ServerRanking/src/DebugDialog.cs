@@ -293,6 +293,7 @@ public class DebugDialog : DialogBase
                 // The next playable level is one past the last level the cheat actually cleared.
                 // That uses the returned goal_level, not the requested one.
                 kr.mPlayer.PlayableMaxLevel = goal_level + 1;
+                dialog_param.SetRange((float)kr.mPlayer.ClearLevel, 1f, 1f, (Constants.MAX_LEVEL - 1));
             }
             else
             {
@@ -1046,7 +1047,7 @@ public class DebugDialog : DialogBase
         }
 
         // 時間
-        if(this.Debug_SeasonEvent_Now != null)
+        if(this.Debug_SeasonEvent_Now != null && GameMain.EventInfo != null)
         {
             Debug_SeasonEvent_Now.text = string.Format("{0}\n{1}",
                 GameMain.EventInfo.EventTime.ToString("yyyy/MM/dd hh:mm:ss"),
