@@ -580,7 +580,7 @@ public class DialogBase : MonoBehaviour
 		// one is never picked up again.
 		if (GhostCollider != null)
 		{
-			UnityEngine.Object.Destroy(GhostCollider);
+			UnityEngine.Object.DestroyImmediate(GhostCollider);
 			GhostCollider = null;
 		}
 		BoxCollider boxCollider = base.gameObject.GetComponent<BoxCollider>();
