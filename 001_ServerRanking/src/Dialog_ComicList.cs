@@ -200,6 +200,7 @@ public class Dialog_ComicList : UIController
                         if(abr == null)
                         {
                             abloadfailed = true;
+                            failed = true;
                         }
                     }
                     else
@@ -229,6 +230,7 @@ public class Dialog_ComicList : UIController
                         if(abr == null)
                         {
                             abloadfailed = true;
+                            failed = true;
                         }
                     }
                     else
@@ -510,6 +512,9 @@ public class Dialog_ComicList : UIController
                                 Dialog_ComicKoma.MODE.UNLOCK,
                                 (()=>
                                 {
+                                    mFooter.SetDisplayClose(true);
+                                    mFooter.SetDisplayPage(true);
+                                    mDisableBackKey = false;
                                 })
                                 );
                     },
