@@ -115,8 +115,8 @@ public class Dialog_MissionMansionRewardList : UIController
         }
         IsEnableButtons = true;
 
-        // The reward list is built only here (listbuild = true). Tab switches pass false and only
-        // toggle visibility, so the list is never rebuilt while open.
+        // The reward list is built here (listbuild = true). Tab switches build it only while the
+        // grid is still empty and otherwise only toggle visibility, so the list is never rebuilt while open.
         UpdateDisplay(mTabMode,mDialogInfo,mSaveData,true);
     }
     void InitDisp() {
@@ -340,7 +340,7 @@ public class Dialog_MissionMansionRewardList : UIController
             mTabMode = TAB.MISSIONREWARD;
             GameMain.Instance.Sound.PlaySe( SOUND_INDEX.SE_PUSH );
             
-            UpdateDisplay( mTabMode,mDialogInfo,mSaveData,false );
+            UpdateDisplay( mTabMode,mDialogInfo,mSaveData,mMissionRewardGrid.transform.childCount == 0 );
         }
         
         //comic tab
