@@ -53,9 +53,8 @@ public class Event3SaveData
 
     public bool UpdateStageData(Event3StageSaveData essd, int page, int index)
     {
-        // Only index is compared, and it is compared against the map count, not against
-        // StageData[page].Count, so page and index can still throw out of range.
-        if (index >= StageData.Count)
+        // page is compared against the map count and index against StageData[page].Count.
+        if (page >= StageData.Count || index >= StageData[page].Count)
         {
             return false;
         }
