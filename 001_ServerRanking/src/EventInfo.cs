@@ -807,10 +807,9 @@ public class GiftItem : IGiftItem, ICloneable, IComparable
 		foreach(System.Reflection.PropertyInfo p in plist)
 		{
 			// Values are set through GiftItem's own property lookup, so properties that exist only
-			// on a subclass are skipped. Properties without a public setter, such as GiftID and
-			// GiftSource, are not covered.
+			// on a subclass are skipped, and so are properties with no setter, such as RemoteTime.
 			System.Reflection.PropertyInfo pInner = tA.GetProperty(p.Name);
-			if(pInner == null)
+			if(pInner == null || !pInner.CanWrite)
 			{
 				continue;
 			}
