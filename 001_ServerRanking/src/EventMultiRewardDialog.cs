@@ -140,11 +140,13 @@ public class EventMultiRewardDialog : DialogBase
 		// Icons are centred on x = 0 with a 110 pitch; for 3 items this gives -110, 0, 110.
 		// Integer division truncates, so 2 items start at -55 and 4 items at -165.
 		float icon_x = -((item_num - 1) * 110 / 2);	// 110は商品１個分のpitch
-		// icon_image is also carried across iterations, so an event-atlas item switches the atlas
-		// for all items after it.
+		// icon_image is reset on each iteration, so an event-atlas item switches the atlas
+		// only for itself.
 		JALTAROImage icon_image = atlas;
 		for(int i=0; i<item_num; i++)
 		{
+			icon_image = atlas;
+			atlasCompanion = null;
 			Ex_i = mGiftItem[i];
 			if (Ex_i == null)
 			{
@@ -257,8 +259,8 @@ public class EventMultiRewardDialog : DialogBase
 			// 商品画像
 			if (icon_name != string.Empty)
 			{
-				// atlasCompanion is never cleared inside the loop, so once a companion appears,
-				// every later item's icon is drawn from that companion atlas.
+				// atlasCompanion is cleared at the start of each pass, so only a companion
+				// item's icon is drawn from the companion atlas.
 				if (atlasCompanion != null)	// コンパニオン用のatlas
 				{
 					// mIcon is overwritten on each pass, so only the last drawn icon is handed to
