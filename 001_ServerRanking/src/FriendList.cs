@@ -300,6 +300,7 @@ public class FriendList : ListBase<FriendItem>
         {
             mCheckNum = 0;
         }
+        mSetSendButtonEnable(mCheckNum);
     }
 
     /// <summary>
