@@ -493,7 +493,7 @@ public class FriendManager
 		}
 		
 		// ソーシャルフレンドの検査
-		this.mNewAddedGameFriendCount = this.mGameFriendsWork.Count - this.mGame.mOptions.Friends.Count;
+		int _prevFriendCount = this.mGame.mOptions.Friends.Count;
 		
 		// Friends is rebuilt keyed by UUID, so entries the server did not match, which have no
 		// UUID, are dropped here.
@@ -507,6 +507,7 @@ public class FriendManager
 				this.mGame.mOptions.Friends [work.UUID] = work;
 			}
 		}
+		this.mNewAddedGameFriendCount = this.mGame.mOptions.Friends.Count - _prevFriendCount;
 		// GotFriends only ever grows, even when the rebuilt list is shorter.
 		this.mGame.mPlayer.GotFriends = System.Math.Max(this.mGame.mPlayer.GotFriends, this.mGame.mOptions.Friends.Count);
 		this.mNetworkDataModified = true;
