@@ -45,7 +45,7 @@ public class GPSManager : MonoBehaviour
 		
 		// Spherical law of cosines on the equatorial radius gives a result in km. Identical points
 		// give Acos(1) = 0.
-		return eirth_r * Math.Acos ( Math.Sin(rad_lat0) * Math.Sin(rad_lat1) + Math.Cos(rad_lat0)*Math.Cos(rad_lat1)*Math.Cos(rad_longi1-rad_longi0) );
+		return eirth_r * Math.Acos ( Math.Max(-1.0, Math.Min(1.0, Math.Sin(rad_lat0) * Math.Sin(rad_lat1) + Math.Cos(rad_lat0)*Math.Cos(rad_lat1)*Math.Cos(rad_longi1-rad_longi0))) );
 	}
 	
     public static double CalRoomDistance2(double _lat0, double _lng0, double _lat1, double _lng1 ) {
