@@ -616,7 +616,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>, NetworkInterfa
         {
             DateTime now = DateTime.Now;
             long updateInterval = GetMPProfile().RANK_UPD_SEC;
-            long elapsed = DateTimeUtil.BetweenMinutes(mPlayer.GetMPRankLastUpdateTime(_rankingID), now);
+            long elapsed = DateTimeUtil.BetweenSeconds(mPlayer.GetMPRankLastUpdateTime(_rankingID), now);
             if (elapsed < updateInterval)
             {
                 return false;
