@@ -299,6 +299,7 @@ public class GameStateLoading : GameState
 			JALTAROLog.E( "local DLList is NULL!!!!!!!!!!!!!!!!!!!!!!!!!!" );
 
 			needDLInfo = null;	// debug
+			return ProcessDLListRESULT.ERROR;
 		}
 
 		// 楽曲ダウンロード
@@ -1001,6 +1002,7 @@ public class GameStateLoading : GameState
 		case STATE.ASSET_LOAD:			// アセットロード
 			if( mIsCleanResourcesFinished )
 			{
+				mIsAssetLoadFinished = false;
 				IEnumerator ie2 = ProcessAssetLoad();
 				mCoroutineList.Add( ie2 );
 				StartCoroutine( ie2 );
@@ -1272,13 +1274,16 @@ public class GameStateLoading : GameState
 			}
 			break;
 
-		// SetNextState_Resume maps the interrupted state to a restart point. Validation restarts
-		// at ASSET_VALID, and any load step restarts at ASSET_LOAD.
+		// SetNextState_Resume maps the interrupted state to a restart point. Wait states whose
+		// coroutine is still running resume in place; earlier validation and load steps restart
+		// at ASSET_VALID or ASSET_LOAD.
 		case STATE.RESUME:
 			ProcessResume();
 
+			STATE resumePendingState = mNextState;
 			SetNextState_Resume();
 			mState.Change( mNextState );
+			mNextState = resumePendingState;
 			break;
 
 		case STATE.RESUME_WAIT:
@@ -1539,15 +1544,21 @@ public class GameStateLoading : GameState
 			break;
 
 		case STATE.ASSET_VALID:
-		case STATE.ASSET_VALID_WAIT:
 			mNextState = STATE.ASSET_VALID;
+			break;
+
+		case STATE.ASSET_VALID_WAIT:
+			mNextState = mPrevState;
 			break;
 
 		// ASSET_LOAD only proceeds once mIsCleanResourcesFinished is set.
 		case STATE.ASSET_LOAD_PREPARE:
 		case STATE.ASSET_LOAD:
-		case STATE.ASSET_LOAD_WAIT:
 			mNextState = STATE.ASSET_LOAD;
+			break;
+
+		case STATE.ASSET_LOAD_WAIT:
+			mNextState = mPrevState;
 			break;
 
 		case STATE.LOAD_WAIT:			// ロード待機
