@@ -92,17 +92,17 @@ public partial class GameStateMap : GameState, IMapAvater
 		StartCoroutine(StageData.CreateAsync(stage, _user_segment, delegate(int _stage, StageData.EventArgs _e)
 		{
 			GameStatePuzzle.STAGE_DATA_REQUIRE = false;
-			// If the load failed, StageData may be null, and the overrides below would then
-			// dereference it before the null check after the wait loop.
+			// If the load failed, StageData may be null, so the overrides below are skipped and
+			// the null check after the wait loop handles it.
 			mGame.mCurrentStage = _e.StageData;
-			if (_DisplayStageNumber > 0)
+			if (mGame.mCurrentStage != null && _DisplayStageNumber > 0)
 			{
 				mGame.mCurrentStage.DisplayStageNumber = _DisplayStageNumber;
 			}
 			// A positive value replaces the stage's own limit: seconds when the stage is lost on
 			// time, moves for every other lose condition. For example, 30 on a time stage sets a
 			// 30-second limit.
-			if (_LimitTimeOrMoves > 0)
+			if (mGame.mCurrentStage != null && _LimitTimeOrMoves > 0)
 			{
 				switch (Def.ToLose(mGame.mCurrentStage.StageType))
 				{
@@ -116,7 +116,7 @@ public partial class GameStateMap : GameState, IMapAvater
 			}
 			// A notice stage number renumbers both the stage and the player's current level. This
 			// comes after the CurrentLevel = stage assignment above, so the notice number wins.
-			if (_NoticeStageNo > 0)
+			if (mGame.mCurrentStage != null && _NoticeStageNo > 0)
 			{
 				mGame.mCurrentStage.StageNumber = _NoticeStageNo;
 				mGame.mPlayer.CurrentLevel = _NoticeStageNo;
@@ -355,11 +355,11 @@ public partial class GameStateMap : GameState, IMapAvater
 		{
 			GameStatePuzzle.STAGE_DATA_REQUIRE = false;
 			mGame.mCurrentStage = _e.StageData;
-			if (_DisplayStageNumber > 0)
+			if (mGame.mCurrentStage != null && _DisplayStageNumber > 0)
 			{
 				mGame.mCurrentStage.DisplayStageNumber = _DisplayStageNumber;
 			}
-			if (_LimitTimeOrMoves > 0)
+			if (mGame.mCurrentStage != null && _LimitTimeOrMoves > 0)
 			{
 				switch (Def.ToLose(mGame.mCurrentStage.StageType))
 				{
@@ -371,7 +371,7 @@ public partial class GameStateMap : GameState, IMapAvater
 					break;
 				}
 			}
-			if (_NoticeStageNo > 0)
+			if (mGame.mCurrentStage != null && _NoticeStageNo > 0)
 			{
 				mGame.mCurrentStage.StageNumber = _NoticeStageNo;
 				mGame.mPlayer.CurrentLevel = _NoticeStageNo;
