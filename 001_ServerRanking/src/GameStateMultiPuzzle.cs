@@ -2585,6 +2585,7 @@ public class GameStateMultiPuzzle : GameState
 		if (mMPPuzzleManager.mState.GetStatus() != PuzzleManager.STATE.PLAY)
 			return;
 
+		mGiveUpDialogFoeceClosed = false;
 		mGiveUpConfirmDialog = Util.CreateGameObject ("GiveupDialog", mRoot).AddComponent<ConfirmDialog> ();
 		string description = string.Format (Localization.Get ("ME Giveup Dialog Desc"));
 		mGiveUpConfirmDialog.Init (Localization.Get ("ME Giveup Dialog Title"), description,
