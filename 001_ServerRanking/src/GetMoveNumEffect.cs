@@ -143,12 +143,12 @@ public class GetMoveNumEffect : MonoBehaviour
 
 		this.mMove = move;
 
-		// With no delay the sprites are built at once. mPos is only read after this, which is also
-		// the value the bounce base gets. For a positive delay the bounce starts in Update.
+		// With no delay the sprites are built at once and the bounce starts from the current
+		// position, which mPos also gets below. For a positive delay the bounce starts in Update.
 		if (delay <= 0f)
 		{
 			this.CreateImage();
-			this.mBoundBasePos = this.mPos;
+			this.mBoundBasePos = base.transform.localPosition;
 			this.mBoundFallSpeed = 750f;
 			this.mBoundState = 0;
 		}
