@@ -354,5 +354,8 @@ public class GetScoreEffect : MonoBehaviour
         mScale = 0.9f;
         mDelayTime = delay;
         mPos = transform.localPosition;
+        mBoundBasePos = mPos;
+        mBoundFallSpeed = 750.0f;
+        mBoundState = 0;
     }
 }
