@@ -247,8 +247,8 @@ public class GiftItemList : ListBase<GiftListItem>
         // different board sprite and skip the sender label.
         if (item.gift != null && item.gift.GiftKind == GiftKind.MESSAGECARD)
         {
-            // A missing card entry leaves messageDat null; later this row still takes the
-            // MESSAGECARD paths that read messageDat.
+            // A missing card entry leaves messageDat null; later MESSAGECARD paths check it
+            // before reading messageDat.
             messageDat = mGame.GetMessageCardData(item.gift.ItemID);
         }
         // Filler row with neither gift nor friend: only a blank background sized to the cell.
@@ -315,7 +315,7 @@ public class GiftItemList : ListBase<GiftListItem>
                 // no recognised gender.
                 iconKey = "200";
                 JALTAROImage icolAtlas = atlas;
-                if (item.gift.GiftKind == GiftKind.MESSAGECARD)
+                if (item.gift.GiftKind == GiftKind.MESSAGECARD && messageDat != null)
                 {
                     iconKey = string.Empty + messageDat.Icon;
                     icolAtlas = atlasMap;
@@ -580,7 +580,7 @@ public class GiftItemList : ListBase<GiftListItem>
                         giftName = Localization.Get("Gift_CCC") + " " + Localization.Get("Purchase_mul") + " " + item.gift.Quantity;
                         break;
                     case GiftKind.MESSAGECARD:
-                        giftName = messageDat.Title;
+                        giftName = messageDat != null ? messageDat.Title : string.Empty;
                         key = "35";
                         loccAtlas = atlasLocMap;
                         break;
