@@ -218,10 +218,12 @@ public class HttpAsync : IDisposable
 				
 				if (disposing) {
 						if (Handler != null) {
+								var callback = Handler;
+								Handler = null;
 								try {
 										// Called before any field is cleared, so the handler can
 										// still read Result, Response and UserData.
-										Handler (this);
+										callback (this);
 								} catch (Exception e) {
 										JALTAROLog.E (string.Format ("[HttpAsync] ERROR : call Handler : {0}\n{1}", e.Message, e.StackTrace));
 										// Dispose処理中だったが構わず処理を続ける
@@ -636,7 +638,7 @@ public class HttpAsync : IDisposable
 					if( Result == RESULT.SUCCESS ) {
 							// @Note: 接続速度が速すぎて上手く取得できないので、同期で取得する様に修正。
 							// 以下は待機処理がはいる事によって、out of memory になってしまう。
-							mMemStream = new MemoryStream( (int)Response.ContentLength ); 
+							mMemStream = Response.ContentLength >= 0 ? new MemoryStream( (int)Response.ContentLength ) : new MemoryStream(); 
 
 							// 別スレッドでデータ取得処理
 							yield return Ninja.JumpBack;
@@ -649,6 +651,10 @@ public class HttpAsync : IDisposable
 									// download within one read.
 									if( mDisposed || Result != RESULT.SUCCESS ) {
 											DisposeDataReader();
+											if( !mDisposed ) {
+													yield return Ninja.JumpToUnity;
+													GetResponseAsyncFinish();
+											}
 											yield break;
 									}
 									
@@ -681,11 +687,11 @@ public class HttpAsync : IDisposable
 												mBinReader = null;
 	
 												// Data is kept only if the byte count equals
-												// ContentLength. For example, 1024 of 2048 bytes
+												// ContentLength, when one is declared. For example, 1024 of 2048 bytes
 												// after a dropped connection becomes ERROR.
 												if (Result == RESULT.SUCCESS) {
 														// ネットワークエラーが起きた場合は、クライアントに戻りがこないケースがある
-														if (mMemStream.Length == Response.ContentLength) {
+														if (Response.ContentLength < 0 || mMemStream.Length == Response.ContentLength) {
 																ResponseData = mMemStream.ToArray ();
 														} else {
 																Result = RESULT.ERROR;
@@ -763,9 +769,9 @@ public class HttpAsync : IDisposable
 		const int TMP_SIZE = 1024;
 		byte[] tmp = new byte[TMP_SIZE];
 		int size;
-		// Fixed buffer of exactly ContentLength bytes. A MemoryStream over an array cannot grow
-		// past it.
-		using (var mem = new MemoryStream (new byte[Response.ContentLength])) {
+		// Growable buffer, so its length counts only the bytes actually
+		// received.
+		using (var mem = new MemoryStream ()) {
 			using (var stream = Response.GetResponseStream ()) {
 				using (var reader = new BinaryReader (stream)) {
 					while ((size = reader.Read (tmp, 0, tmp.Length)) > 0) {
@@ -773,8 +779,8 @@ public class HttpAsync : IDisposable
 					}
 				}
 			}
-			// Null when fewer bytes arrived than ContentLength.
-			ResponseData = mem.Length == Response.ContentLength ? mem.ToArray () : null;	// 指定されたデータ量と同じ値が返る
+			// Null when fewer bytes arrived than a declared ContentLength.
+			ResponseData = (Response.ContentLength < 0 || mem.Length == Response.ContentLength) ? mem.ToArray () : null;	// 指定されたデータ量と同じ値が返る
 		}
 		return ResponseData;
 	}
@@ -807,6 +813,11 @@ public class HttpAsync : IDisposable
 			// For HTTP error statuses, the exception carries the server's response. A TIMEOUT
 			// already set by the scan is kept.
 			Response = e.Response;
+			if (Result != RESULT.TIMEOUT) {
+				Result = RESULT.ERROR;
+			}
+		} catch (Exception e) {
+			Error = e;
 			if (Result != RESULT.TIMEOUT) {
 				Result = RESULT.ERROR;
 			}
