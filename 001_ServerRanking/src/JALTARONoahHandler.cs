@@ -185,6 +185,10 @@ public class JALTARONoahHandler : JALTARONoahHandlerBase
 
     void OnDestroy()
     {
+        if (mInstance != this)
+        {
+            return;
+        }
         NoahUnity.Noah.Instance.Suspend();
         Close();
     }
