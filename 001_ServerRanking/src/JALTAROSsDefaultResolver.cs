@@ -159,9 +159,9 @@ public class JALTAROSsDefaultResolver : JALTAROSs.IResolver, IDisposable
         // The "Ss/" prefix is dropped so the key can also name a material prefab under Prefabs.
         string _shaderKey = "_Mat_"+shaderName.Replace("Ss/", string.Empty);
         
-        // One material per texture name and shader; textures with no name all share the key made
+        // One material per texture instance and shader; with no texture the key is made
         // from the shader alone.
-        string matkey = ((imgFile.texture != null && !string.IsNullOrEmpty(imgFile.texture.name)) ? imgFile.texture.name : string.Empty)
+        string matkey = ((imgFile.texture != null) ? imgFile.texture.GetHashCode().ToString() : string.Empty)
                         + _shaderKey;
         Material mat = null;
         if (this.materialCache.TryGetValue(matkey, out mat) == true 
