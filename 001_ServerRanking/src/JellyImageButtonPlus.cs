@@ -128,6 +128,8 @@ public class JellyImageButtonPlus : MonoBehaviour {
 	public void Init(TYPE type,float interval, float move)
 	{
 		mType = type;
+		mIntervalTime = interval;
+		mMoveTime = move;
 	}
 	
 	//---------------------------------------
