@@ -43,8 +43,6 @@ public class JellyUIButton : MonoBehaviour
 	{
         mWidget = GetComponent<MonoBehaviour>() ;
 
-		mBaseScale = 1.0f ;
-
 		mEffect = STATE.NONE ;
 		mEffectAngle = 0.0f ;
 		mDelaySec = 0.0f ;
