@@ -42,9 +42,9 @@ public class LoopAnime : OneShotAnime {
 			_sprite.Play();
 		}
 		else {
-			// With part replacement the play count and auto-destroy set above are not applied
-			// here.
-			ChangeAnime(_animationIndex, replaceArray, false, 0, null);
+			// With part replacement the play count is passed to ChangeAnime, which also applies
+			// auto-destroy.
+			ChangeAnime(_animationIndex, replaceArray, false, mPlayCount, null);
 		}
 	}
 	
