@@ -1171,8 +1171,8 @@ public class LoseDialog : DialogBase
         mDialogFrame.bottomType = UIBasicSprite.AdvancedType.Tiled;
         
         // The order of these branches matters. The generic IsDispPriceOffMessage branch comes
-        // before the planet-tour ones, so planet tour with a message uses the 630-high frame and
-        // not the 750-high one, while WindowHeight returns 770 for that case.
+        // before the planet-tour ones but skips planet tour and Mission Mansion, so those layouts
+        // keep their own frames.
         if (IsDispPriceOffMessage && evType == EventDialogType.TREASURE)
         {
             mDialogFrame.SetDimensions(560, 750); 
@@ -1209,7 +1209,7 @@ public class LoseDialog : DialogBase
             mDialogFrame.gameObject.transform.localPosition = new Vector3(0, -325, 0);
             this.gameObject.transform.localPosition = new Vector3(0, 295 + ofsY, bonusZ);
         }
-        else if (IsDispPriceOffMessage)
+        else if (IsDispPriceOffMessage && evType != EventDialogType.PLANETTOUR && evType != EventDialogType.MISSIONMANSION)
         {
             mDialogFrame.SetDimensions(560, 630);
             mDialogFrame.gameObject.transform.localPosition = new Vector3(0, -313, 0);
