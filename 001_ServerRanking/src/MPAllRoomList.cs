@@ -200,9 +200,9 @@ public class MPAllRoomList : MPRoomList
 			//中からひいた時は参加させない
 			if( SingletonMonoBehaviour<GameMain>.Instance.mPlayer.LastInfiniteLife )
 			{
-				// Only the caption changes here. enable stays true, so the button can still be
-				// pressed and sends the same message.
+				// The caption changes and the button is disabled, so it cannot be pressed.
 				tag = "219";//「中からは参加できない」
+				enable = false;
 			}
 			
 			UIImageButton JoinButton = Util.CreateJellyImageTextButton("JoinButton", itemGO, eventAtlas);
