@@ -440,10 +440,9 @@ public class MPFCharacters : MPScFSpriteState
 		
 		BoxCollider col = gameObject.GetComponent<BoxCollider>();
 		if(col != null) {
-			// Replaces an existing box collider with a default one, dropping the trigger flag and
-			// size set in SetCollider.
+			// Replaces an existing box collider with a fresh one set up by SetCollider.
 			DestroyImmediate(col);
-			col = gameObject.AddComponent<BoxCollider>();
+			SetCollider();
 		}
 		
 		nowAnimeName = _animename;
@@ -499,7 +498,12 @@ public class MPFCharacters : MPScFSpriteState
 	}
 	
 	void OnAnimationFinished_DashLoop(SsSprite sprite) {
-		SetAnim_IdleSpeedLevel();
+		if( v_fposx > 1.0f ){
+			ChangeAnime(mData.animeDashLoop, true, 0);
+		}
+		else{
+			SetAnim_IdleSpeedLevel();
+		}
 	}
 	
 	public bool IsAnim_DashStart() {
