@@ -424,7 +424,7 @@ public class MPFItemBox : MPScFSpriteState
 			mTime -= Time.deltaTime;
 			if( mTime <= 0f )
 			{
-                tweenMoving			= true;
+                tweenMoving			= false;
                 state				= 147456;
                 goto case 147456;
 			}
