@@ -119,9 +119,10 @@ public class MPGamePlayerManager : MonoBehaviour
 	public void MakeMPGamePlayerInfoArray()
 	{
 		JALTAROLog.W("MakeMPGamePlayerInfoArray 0");
-		// Replaces the array rather than clearing it, so the cached local player is not reset here
-		// and can still point at an object from an earlier build.
+		// Replaces the array rather than clearing it, and resets the cached local player so it is
+		// looked up again in the new array.
 		this.mpGMPMArray = new MPGamePlayerInfo[4];
+		this.mMyMPGamePlayerInfo = null;
 		this.mpGMPMDict.Clear();
 		this.mPlayerNum = 0;
 
