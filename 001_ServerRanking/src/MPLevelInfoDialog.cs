@@ -662,8 +662,8 @@ public class MPLevelInfoDialog : LevelInfoDialog
 
 	public void OnMakeRoomPushed(GameObject go)
 	{
-        // Create-room is blocked in every tutorial mode, including CREATEROOMONLY.
-        if (this.tutorialMode != TUTORIALMODE.NONE) return;
+        // Create-room works outside tutorials and in the create-room-only tutorial.
+        if (this.tutorialMode != TUTORIALMODE.NONE && this.tutorialMode != TUTORIALMODE.CREATEROOMONLY) return;
 		if( GetBusy() ) return;
 		if (mState.GetStatus() != STATE.MAIN) return;
         
