@@ -1463,7 +1463,6 @@ public class MPPuzzleManager : PuzzleManager {
 	public override bool ComboFinished()
 	{
 		OneShotAnime message = null;
-		mCombo = 0;
 		// ここでコンボ数に応じたメッセージの設定を行う
 		// GOODJOB以上のメッセージ数を数える
 		if (mGameStateMultiPuzzle.mGameEndFlag == -1) {
