@@ -2003,13 +2003,12 @@ public class MPRoomDialog : DialogBase
 			List<MPRoomItem> RuminameList = new List<MPRoomItem>();
 
 			RoomInfo rinfo = null;
+			// The tutorial always uses the first level info. Stage loading relies on this
+			// mpLevelInfo.
+			this.mpLevelInfo = this.mSeasonEvent4DialogInfo.MapInfoList[0].LevelInfoList[0];
 			if(isAutoMatching)
 			{
-				// The auto tutorial always uses the first level info. Stage loading relies on this
-				// mpLevelInfo.
-				MPLevelInfo levelInfo = this.mSeasonEvent4DialogInfo.MapInfoList[0].LevelInfoList[0];
-				this.mpLevelInfo = levelInfo;
-				rinfo = new RoomInfo(NetworkManager.instance.TutorialDummyRoomDataStringByNumber(levelInfo.NoticeStageNo),
+				rinfo = new RoomInfo(NetworkManager.instance.TutorialDummyRoomDataStringByNumber(this.mpLevelInfo.NoticeStageNo),
 				                     NetworkManager.instance.TutorialDummyRoomHashTableAverageVictoryPoint(this.selectStageData));
 			}
 			else if(isMatchTypeIsGPS)
