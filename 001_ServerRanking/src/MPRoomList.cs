@@ -327,7 +327,7 @@ public class MPRoomList : ListBase<MPRoomItem>
 		// There is no break, so if several rows match, the last one wins.
 		foreach (MPRoomItem item in items)
 		{
-			if (object.ReferenceEquals(item.button.gameObject, go))
+			if (item.button != null && object.ReferenceEquals(item.button.gameObject, go))
 			{
 				ret = item;
 			}
