@@ -118,8 +118,8 @@ public class MPUISSWoodStock : UISsSprite
 						Vector4 pixelPadding = this.mAtlas.GetPixelPadding(partIndex);
 						size = this.mAtlas.GetPixelSize(partIndex);
 						Vector2 origin = new Vector2((float)partRes.OriginX, (float)partRes.OriginY);
-						origin.x += pixelPadding.x;
-						origin.y += pixelPadding.y;
+						origin.x -= pixelPadding.x;
+						origin.y -= pixelPadding.y;
 						// Vertices are built from the trimmed pixel size and shifted by the left
 						// and top padding, so the part still lines up with its original origin.
 						size.x -= pixelPadding.x + pixelPadding.z;
