@@ -357,7 +357,7 @@ public class MPWoodStockSelectList : ListBase<MPWoodStockSelectListItem>
 		// 1列に並べる数
 		mList.maxPerLine = 4;
 		// 並びの方向
-		mList.arrangement = UIGrid.Arrangement.Vertical;
+		mList.arrangement = UIGrid.Arrangement.Horizontal;
 		// セルの大きさ
 		mList.cellWidth = GetCellWidth();
 		mList.cellHeight = GetCellHeight();
