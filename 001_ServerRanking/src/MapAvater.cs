@@ -201,7 +201,8 @@ public class MapAvater : ScSpriteObject
 			this.SetAlpha(this.mCurrentPage.mMapAlpha);
 			// Reaching a page's first level moves the character onto that new page, starting from
 			// its entry point.
-			if (stageNo == this.mCurrentPage.mData.startLevel)
+			MapPage targetPage = gameObject.GetComponent<MapPage>();
+			if (targetPage != null && stageNo == targetPage.mData.startLevel)
 			{
 				this.RemoveAvater();
 				this.mCurrentPage = gameObject.GetComponent<MapPage>();
