@@ -313,6 +313,7 @@ public class MapCharacter : ScSpriteObject
 			// The modulo wraps the cycle, so with three entries index 2 goes back to 0.
 			returnIndex = returnIndex % changeImage_active.Length;
 		}
+		returnIndex = returnIndex % changeImage_active.Length;
 
 		return returnIndex;
 	}
