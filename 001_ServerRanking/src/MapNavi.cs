@@ -79,14 +79,14 @@ public class MapNavi : MonoBehaviour
 			if( mGame.mTouchCnd == false && mEnable == true )
 			{
 				mTimer -= Time.deltaTime;
-				if( mTimer <= 0.0f )
+				if( mTimer <= 0.0f && mMessages.Count > 0 )
 				{
 					// 非表示状態でタップ停止中（全非表示）の時だけ自動オープン
 					if( mMessages.Count <= mDispMessageIndex )
 					{
 						mDispMessageIndex = 0;
 					}
-					// mMessages must not be empty here or the index throws; the wrap back to 0
+					// The count check above keeps mMessages non-empty here; the wrap back to 0
 					// only guards against running past the end.
 					mLabel.text = mMessages[mDispMessageIndex];
 					mDispMessageIndex ++;
