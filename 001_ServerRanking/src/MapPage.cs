@@ -899,7 +899,7 @@ public class MapPage : MonoBehaviour
 		if( result == PRESS.NONE ) {
 			foreach( MapStageButton sb in mStageButtons ) {
 				if (sb.ContainsPoint(worldPos)) {
-					result = PRESS.GUESS;
+					result = PRESS.HIT;
 					break;
 				}
 			}
