@@ -68,8 +68,16 @@ public class MapSNSIcon : ScSpriteObject
 			// update every call.
 			if (prevColor != col)
 			{
+				if (prevColor == null)
+				{
+					mOrgColors = new Color[_sprite._colors.Length];
+				}
 				for (int i=0; i<_sprite._colors.Length; i++)
 				{
+					if (prevColor == null)
+					{
+						mOrgColors[i] = _sprite._colors[i];
+					}
 					_sprite._colors[i] = col.Value;
 				}
 				_sprite._colorChanged = true;
