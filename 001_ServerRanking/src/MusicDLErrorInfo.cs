@@ -198,8 +198,7 @@ public class MusicDLErrorInfo
 		if( _obj == null )
 			return;
 		
-		// Copies only properties. The members here are public fields, which GetProperties does not
-		// return, so they are not copied.
+		// Copies public properties and public fields.
 		Type objType = typeof(MusicDLErrorInfo);
 		Type dataType = this.GetType();
 		
@@ -212,6 +211,17 @@ public class MusicDLErrorInfo
 				continue;
 				
 			findInfo.SetValue( _obj, info.GetValue( this, null ), null );
+		}
+		
+		FieldInfo[] fieldInfos = dataType.GetFields();
+		foreach( FieldInfo info in fieldInfos )
+		{
+			// コピー先に指定のフィールドが無い場合は処理しない
+			FieldInfo findField = objType.GetField( info.Name );
+			if( findField == null )
+				continue;
+				
+			findField.SetValue( _obj, info.GetValue( this ) );
 		}
 	}
 	
