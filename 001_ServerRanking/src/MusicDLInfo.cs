@@ -71,6 +71,7 @@ public class MusicDLInfo
 		DataSize = a_data.DataSize;
 		Timeout = a_data.Timeout;
 		CheckSum = a_data.CheckSum;
+		CompressFlag = a_data.CompressFlag;
 		DLDataStats = a_data.DLDataStats;
 		updateRequest = a_data.updateRequest;
 		// needUpdate is taken from the source's updateRequest, not from its needUpdate.
