@@ -140,7 +140,7 @@ public class MusicDLManager : MonoBehaviour
         get
         {
             if (mInstance == null)
-                mInstance = new MusicDLManager();
+                mInstance = new GameObject("MusicDLManager").AddComponent<MusicDLManager>();
 
             return mInstance;
         }
