@@ -107,7 +107,7 @@ public class MyFriend : ICloneable, IComparable {
         // 各プロパティに対して値をコピーする
         foreach (var property in properties) {
             var targetProperty = myType.GetProperty(property.Name);
-            if (targetProperty == null) {
+            if (targetProperty == null || !targetProperty.CanWrite) {
                 continue;
             }
 
