@@ -651,8 +651,8 @@ public class MyPageDialog : DialogBase
 
 	public void OnFacebookButtonPushed(GameObject go)
 	{
-		// Acts only while in WAIT, that is, while another dialog or an SNS call holds the state.
-		if(this.mState.GetStatus() != STATE.WAIT) return;
+		// Acts only while in MAIN, that is, while no other dialog or SNS call holds the state.
+		if(this.mState.GetStatus() != STATE.MAIN) return;
 		if (this.mLoginCallback != null)
 		{
 			this.mLoginCallback.Invoke();
