@@ -651,10 +651,8 @@ public sealed class
         var builder = new System.Text.StringBuilder();
         
         var type = GetType( );
-        // The Static flag also picks up the static Instance property. For the loaded instance it
-        // yields this same object, so formatting it calls this method again and recurses without
-        // end.
-        var props = type.GetProperties( System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static );
+        // Only public instance properties are listed; the static Instance property is left out.
+        var props = type.GetProperties( System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public );
         foreach( var prop in props )
         {
             if( builder.Length > 0 )
