@@ -27,7 +27,10 @@ public class NotificationManager : MonoBehaviour
 				if(mInstance == null)
 				{
 					GameObject obj = GameObject.Find("Network");
-					mInstance = (NotificationManager)obj.GetComponent(typeof(NotificationManager));
+					if(obj != null)
+					{
+						mInstance = (NotificationManager)obj.GetComponent(typeof(NotificationManager));
+					}
 				}
 				
 				return mInstance;
