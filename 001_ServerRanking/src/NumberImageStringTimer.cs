@@ -88,9 +88,16 @@ public class NumberImageStringTimer : MonoBehaviour
 				mNum[i].enabled = true;
 				keta++;
 			}
-			// Each digit's Jelly receives the digit value, so this assumes Init ran with useJelly
-			// true; otherwise the entry is null.
-			mJelly[i].ChangeNum( num2%10,1.5f ,true,true);
+			// Each digit's Jelly receives the digit value when Init ran with useJelly true;
+			// otherwise the sprite name is set directly.
+			if( mJelly[i] != null )
+			{
+				mJelly[i].ChangeNum( num2%10,1.5f ,true,true);
+			}
+			else
+			{
+				mNum[i].spriteName = numTimerStringTbl[num2%10];
+			}
 			num2 /= 10;
 		}
 		float StartPosX;
