@@ -1226,6 +1226,11 @@ public class PlanetTourEventDialog : DialogBase
 	{
 		// These conditions must match AddEventReward. The comic ticket and medals were already
 		// granted there, and this method only shows the result.
+		if (gift == null)
+		{
+			callback();
+			return;
+		}
 		if (gift.GiftKind == GiftKind.ITEM && gift.ItemKind == 5 && gift.ItemID == 2)
 		{
 			ComicTicketGetDialog comicTicketGetDialog = Util.CreateGameObject("ComicTicketGetDialog", base.gameObject).AddComponent<ComicTicketGetDialog>();
@@ -1466,7 +1471,7 @@ public class PlanetTourEventDialog : DialogBase
 		int rewardIndex = trialInfo.PlanetTourInfo.Rewards[slot].RewardIndex;
 		rwdIndex = rewardIndex;
 		// Any of these three early returns hands null back to the caller. TappedBox passes the
-		// result straight to DispRewardDialog, which reads gift.GiftKind.
+		// result straight to DispRewardDialog, which then only runs its callback.
 		if (!trialInfo.RewardList.TryGetValue(rewardIndex, out E2RewardData provisionsData))
 		{
 			return null;
