@@ -770,7 +770,7 @@ public class PuzzleAttribute : PuzzleTile
 			// Each pass uses one reserved hit and starts the next stage at once with a zero delay.
 			// Stage scores match AttributeCrush: 30 for stages 1 and 2, 100 for stage 3, and 0 for
 			// factories.
-			if ((this.isGrownUp || this.isButterflyFlower) && this.mReserveCrush > 0)
+			if ((this.isGrownUp || this.isButterflyFlower || this.isCandyFactory_Unfinished) && this.mReserveCrush > 0)
 			{
 				float num = 0f;
 				this.mReserveCrush--;
