@@ -150,14 +150,14 @@ public class PuzzleObject : ScSpriteObject
 					Vector4 padding = Atlas.GetPixelPadding(ImageIndex);
 					offset = new Vector2(OffsetX, OffsetY);
 					size = Atlas.GetPixelSize(ImageIndex);
-					offset.x += padding.x;
-					offset.y += padding.y;
+					offset.x -= padding.x;
+					offset.y -= padding.y;
 					size.x -= padding.x + padding.z;
 					size.y -= padding.y + padding.w;
 					float L = -offset.x + 0;
 					// The quad is positioned relative to the pivot at Offset, shifted by the
 					// left/top padding; e.g. offset (40,40), padding (2,3,0,0), pixel size (80,80)
-					// gives size (78,77), L=-42, R=36, T=-34, B=43.
+					// gives size (78,77), L=-38, R=40, T=-40, B=37.
 					float T = -(size.y - offset.y) + 0;
 					float R = size.x - offset.x + 0;
 					float B = offset.y + 0;
