@@ -82,6 +82,10 @@ public class R_MultiBF : Photon.MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        foreach (int pid in new List<int>(nwStatusTimes.Keys))
+        {
+            nwStatusTimes[pid] -= Time.deltaTime;
+        }
     }
 
     void OnDestroy()
