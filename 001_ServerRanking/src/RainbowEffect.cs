@@ -139,9 +139,9 @@ public class RainbowEffect : MonoBehaviour
         // and 530.
         float y = SPAWN_X + Random.Range(-SPAWN_W / 2, SPAWN_W / 2);
         float z = SPAWN_Y + Random.Range(-SPAWN_H / 2, SPAWN_H / 2);
-        // The point is rotated by -35 degrees about the origin, not about the band center, so the
+        // The point is rotated by -35 degrees about the band center, so the
         // band sits where the debug sprite drawn in Init sits.
-        spos = Quaternion.Euler(0, 0, SPAWN_ANGL) * new Vector3(y, z, x);
+        spos = new Vector3(SPAWN_X, SPAWN_Y, 0) + Quaternion.Euler(0, 0, SPAWN_ANGL) * new Vector3(y - SPAWN_X, z - SPAWN_Y, x);
         
     }
     
