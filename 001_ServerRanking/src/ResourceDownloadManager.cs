@@ -156,7 +156,7 @@ public class ResourceDownloadManager : MonoBehaviour
         get
         {
 			if (mInstance == null) {
-                mInstance = new ResourceDownloadManager();
+                mInstance = new GameObject("ResourceDownloadManager").AddComponent<ResourceDownloadManager>();
 			}
 			return mInstance;
         }
@@ -690,7 +690,13 @@ public class ResourceDownloadManager : MonoBehaviour
 
         bool bRet = Network.CreateHttpPostAsync(procData.URL, ref formData, Server.Timeout, (a_httpAsync) =>
         {
-            bool r = this.PostRequest(ref a_httpAsync, m_postHandler, _responseHandler, procData);
+            bool r = this.PostRequest(ref a_httpAsync, (a_result) =>
+            {
+                if (GetDownloadResourceEvent != null)
+                {
+                    GetDownloadResourceEvent(a_result, null, procData);
+                }
+            }, _responseHandler, procData);
 
             if (!r)
             {
@@ -765,6 +771,8 @@ public class ResourceDownloadManager : MonoBehaviour
 		if (bRet) {
 			ResourceDLUtils.dbg2("set to processing file :" + procData.BaseName);
 			mNowProcessingFile [index] = procData;
+		} else {
+			mDLQueue.Enqueue(procData);
 		}
 		
 		return false;
