@@ -207,6 +207,7 @@ public class SDGraphics
     }
 
     static Dictionary<Res.IMAGE, KeyValuePair<Res.IMAGE, AssetBundle>> mAssetBundleCache = new Dictionary<Res.IMAGE, KeyValuePair<Res.IMAGE, AssetBundle>>();
+    static HashSet<Res.IMAGE> mLoadingBundles = new HashSet<Res.IMAGE>();
     public static void LoadImageFromAssetBundle(Res.IMAGE index, Action<JALTAROImage> didLoadEvent, bool isReplace = false)
 	{
 		LoadImageFromAssetBundle(index, null, didLoadEvent, isReplace);
@@ -238,6 +239,10 @@ public class SDGraphics
 				didLoadEvent(img);
 			}));
 		}
+		else if(mLoadingBundles.Contains(index))
+		{
+			GameMain.Instance.StartCoroutine(WaitAssetBundleProc(index, imgName, didLoadEvent, isReplace));
+		}
 		else
 		{
 			// Nothing is cached for this key on this branch, so the call only keeps the dictionary
@@ -247,15 +252,30 @@ public class SDGraphics
 		}
 	}
 
+	private static IEnumerator WaitAssetBundleProc(Res.IMAGE index, string imgName, Action<JALTAROImage> didLoadEvent, bool isReplace)
+	{
+		while(mLoadingBundles.Contains(index))
+			yield return null;
+		LoadImageFromAssetBundle(index, imgName, didLoadEvent, isReplace);
+	}
+
 	private static IEnumerator LoadAssetBundleProc(Res.IMAGE index, string imgName, Action<JALTAROImage> didLoadEvent, bool isReplace)
 	{
 		JALTAROLog.I(string.Format("[SDGraphics] LoadImageFromAssetBundle() load : {0}, {1}", index, imgName));
+		mLoadingBundles.Add(index);
 
 		string dirPath = Path.Combine(JALTAROUnity.getResourceDLPath(), "Asset");
 		AssetBundleCreateRequest aReq = AssetBundle.LoadFromFileAsync(Path.Combine(dirPath, Res.ToAssetBundleName(index)));
-		// If the file is missing, assetBundle is null; it is still cached, and the later load
-		// stops silently without invoking the callback.
+		// If the file is missing, assetBundle is null; it is not cached, and the callback
+		// receives null.
 		yield return aReq;
+		mLoadingBundles.Remove(index);
+		if(aReq.assetBundle == null)
+		{
+			JALTAROLog.E(string.Format("[SDGraphics] LoadImageFromAssetBundle() failed : {0}, {1}", index, imgName));
+			didLoadEvent(null);
+			yield break;
+		}
 		// Stores the bundle under its index so the next request for the same index skips opening
 		// the file.
 		mAssetBundleCache[index] = new KeyValuePair<Res.IMAGE, AssetBundle>(index, aReq.assetBundle);
@@ -267,8 +287,8 @@ public class SDGraphics
 
 	private static IEnumerator LoadImageFromAssetBundle(Res.IMAGE index, string imgName, AssetBundle bundle, Action<JALTAROImage> didLoadEnd)
 	{
-		// A null bundle ends the load with no callback, so callers waiting on it are never
-		// notified.
+		// Only opened bundles are cached, so none is null here; a null one would end the load
+		// with no callback.
 		if(bundle == null)
 			yield break;
 
@@ -309,7 +329,7 @@ public class SDGraphics
 
 	/// <summary>
 	/// Finds the index by matching the atlas name to each entry's file name without extension; no
-	/// match gives -1, which is still parsed into an enum value.
+	/// match is logged and nothing is registered.
 	/// </summary>
 	public static void RegistImage(UIAtlas atlas)
 	{
@@ -320,6 +340,8 @@ public class SDGraphics
 			                          {
 				return Path.GetFileNameWithoutExtension(i) == atlas.name;
 			});
+			if(idx < 0)
+				throw new ArgumentException(atlas.name);
 			// Parsing the number string means any int yields a Res.IMAGE, so this rarely reaches
 			// the catch.
 			index = (Res.IMAGE)Enum.Parse(typeof(Res.IMAGE), idx.ToString());
