@@ -2292,6 +2292,7 @@ public class SeasonEvent3Dialog : DialogBase {
                 {
                     break;
                 }
+                _leftMap = null;
             }
 
             if(_leftMap == null)
@@ -3636,7 +3637,8 @@ public class SeasonEvent3Dialog : DialogBase {
 			mToDoAttension.alpha = 0.0f;
 		}
 		
-		StartCoroutine( ZoomOutButton(mTodoButton) );
+		if(mTodoButton)
+			StartCoroutine( ZoomOutButton(mTodoButton) );
 		if(mPostButton)
 			StartCoroutine( ZoomOutButton(mPostButton) );
 
