@@ -763,7 +763,7 @@ public class SeasonEvent4Dialog : DialogBase
 					gainwpoint
 				);
 				dialog.SetBaseDepth(mBaseDepth + 30);
-				mGame.AddBeforeGainMedal(mGame.mMPLastGainMedal);
+				mGame.AddBeforeGainMedal(gain);
 			}
 			break;
 		}
