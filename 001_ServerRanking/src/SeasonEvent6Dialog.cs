@@ -1313,6 +1313,7 @@ public class SeasonEvent6Dialog : DialogBase {
 						}
 						if(abr == null) {
 							abloadfailed = true;
+							failed = true;
 						}
 					}
 					else {
@@ -1333,6 +1334,7 @@ public class SeasonEvent6Dialog : DialogBase {
 						}
 						if(abr == null) {
 							abloadfailed = true;
+							failed = true;
 						}
 					}
 					else {
