@@ -167,6 +167,9 @@ public class SeasonEvent6DialogInfo
             // The keys are cleared first, so calling this again on the same room objects does not
             // stack keys.
             info.mKeys.Clear();
+            info.mInRoomScenarios.Clear();
+            info.mMissionClearScenarios.Clear();
+            info.mCompleteScenarios.Clear();
             for (int j = 0, j_max = info.mMissionRewardUnlockRoomIDs.Count; j < j_max; j++)
             {
                 if (info.mMissionRewardUnlockRoomIDs[j] > 0)
