@@ -443,12 +443,13 @@ public class ServerCram : MonoBehaviour
 		}
 
 		// The request is enqueued only inside the creation callback. Whether that happens, and
-		// when, depends on CreateHttpPostAsync. The didEnd parameter is never copied into the new
-		// request here, so it is not invoked for requests posted this way.
+		// when, depends on CreateHttpPostAsync. The didEnd parameter is copied into the new
+		// request here, so the worker invokes it when the request completes.
 		bool ret = Network.CreateHttpPostAsync(url, ref p, ServerCram.Timeout, (HttpAsync httpAsync) => {
 			CRAMRequest req = new CRAMRequest();
 			req._isSendDAU = isSendDAU;
 			req._httpAsync = httpAsync;
+			req._didEndEvent = didEnd;
 			lock(mRequestsLock) {
 				mRequests.Enqueue(req);
 			}
