@@ -326,7 +326,7 @@ public class SocialRankingWindow : MonoBehaviour
 	/// </summary>
 	public bool Disappear(string _key, bool force)
 	{
-		if (force || mHandlingClassKey == _key)
+		if (force || mHandlingClassKey == String.Empty || mHandlingClassKey == _key)
 		{
 			mHandlingClassKey = _key;
 			// Reset rather than Change so the slide-down starts at once, even mid-open.
