@@ -698,6 +698,7 @@ public class SoundManager : MonoBehaviour
 		nownowMusicFadeCoroutines[info.ch] = null;
 		//音を停止
 		info.source.Stop();
+		info.source.volume = info.volume;
 	}
 
 	/// <summary>
