@@ -51,7 +51,7 @@ public class SpecialSaleData
 	public SpecialStoreSaleInfo GetStoreInfo()
 	{
 		// Only the campaign, spotlight and gem fields are checked, in that order; a PCO sale
-		// returns null here, so CompareTo on a PCO item falls into the catch.
+		// returns null here, and CompareTo sorts such items after those with store info.
 		if (mCampaignSale != null)
 		{
 			return mCampaignSale.storeData;
@@ -122,9 +122,15 @@ public class SpecialStoreListItem : ListItem, IComparable
 				return int.MinValue;
 			}
 			// Subtracts this item's priority from the other's, so higher priority sorts first.
-			// Example: other 3, this 10 gives -7, so this item comes first. A missing store info
-			// throws and lands in the catch.
-			return _obj.mSpecialSaleData.GetStoreInfo().Priority - mSpecialSaleData.GetStoreInfo().Priority;
+			// Example: other 3, this 10 gives -7, so this item comes first. An item with no store
+			// info sorts after items that have one.
+			SpecialStoreSaleInfo otherInfo = _obj.mSpecialSaleData.GetStoreInfo();
+			SpecialStoreSaleInfo info = mSpecialSaleData.GetStoreInfo();
+			if (otherInfo == null || info == null)
+			{
+				return (info == null ? 1 : 0) - (otherInfo == null ? 1 : 0);
+			}
+			return otherInfo.Priority - info.Priority;
 		}
 		catch
 		{
