@@ -26,19 +26,19 @@ public struct AssetInfo {
 	public int AssetBundleVersion;
 	
 	public static AssetInfo CreateImage(Res.IMAGE a_index, bool a_replace = false, bool a_noload = false) {
-		// Passes false for the no-load flag instead of a_noload, so images built from the
-		// on-demand table always have IsNoLoad false.
-		return AssetInfo.CreateImage(a_index, Res.ONDEMAND_IMAGES[(int)(a_index)], a_replace, false);
+		// Passes a_noload through, so images built from the on-demand table keep the caller's
+		// no-load flag.
+		return AssetInfo.CreateImage(a_index, Res.ONDEMAND_IMAGES[(int)(a_index)], a_replace, a_noload);
 	}
 	
 	public static AssetInfo CreateImage(Res.IMAGE a_index, string a_name, bool a_replace = false, bool a_noload = false) {
-		return AssetInfo.CreateImage((int)(a_index), a_name, a_replace, false);
+		return AssetInfo.CreateImage((int)(a_index), a_name, a_replace, a_noload);
 	}
 	
 	public static AssetInfo CreateImage(int a_index, string a_name, bool a_replace = false, bool a_noload = false) {
 		AssetInfo result = new AssetInfo();
 		result.AssetType = AssetInfo.ASSET_TYPE.TEXTURE;
-		result.IsReplace = true;
+		result.IsReplace = a_replace;
 		result.Index = a_index;
 		result.FullName = a_name;
 		result.IsNoLoad = a_noload;
