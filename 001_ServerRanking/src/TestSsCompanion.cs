@@ -56,6 +56,7 @@ public class TestSsCompanion : MonoBehaviour
     private Stopwatch mSW;
     private float mBaseTime;
     private float mWaitTime;
+    private int mKeyFrame = -1;
 
     void Awake()
     {
@@ -350,6 +351,7 @@ public class TestSsCompanion : MonoBehaviour
                         // The sprite must drop its reference before the old animation is
                         // destroyed, so it does not keep drawing a destroyed asset.
                         mSprite2.Animation = null;
+                        mSprite3.Animation = null;
                         Destroy(mSelectedAnim2);
                         StartCoroutine(Unload());
                         mSelectedAnim2 = null;
@@ -486,21 +488,24 @@ public class TestSsCompanion : MonoBehaviour
 
         // The arrow keys are mapped the opposite way from the on-screen buttons: Right decrements
         // the index.
-        if (GUI.Button(new Rect(10, 10, 60, 60), "<") || Input.GetKeyDown(KeyCode.RightArrow))
+        // OnGUI runs several times a frame, so the keys are read on its first call only.
+        bool keyPass = mKeyFrame != Time.frameCount;
+        mKeyFrame = Time.frameCount;
+        if (GUI.Button(new Rect(10, 10, 60, 60), "<") || (keyPass && Input.GetKeyDown(KeyCode.RightArrow)))
         {
             mSelected--;
         }
 
-        if (GUI.Button(new Rect(110, 10, 60, 60), ">") || Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.Return))
+        if (GUI.Button(new Rect(110, 10, 60, 60), ">") || (keyPass && (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.Return))))
         {
             mSelected++;
         }
 
-        if (GUI.Button(new Rect(210, 10, 60, 60), "-") || Input.GetKeyDown(KeyCode.UpArrow))
+        if (GUI.Button(new Rect(210, 10, 60, 60), "-") || (keyPass && Input.GetKeyDown(KeyCode.UpArrow)))
         {
             mSelectedMotion--;
         }
-        if (GUI.Button(new Rect(310, 10, 60, 60), "+") || Input.GetKeyDown(KeyCode.DownArrow))
+        if (GUI.Button(new Rect(310, 10, 60, 60), "+") || (keyPass && Input.GetKeyDown(KeyCode.DownArrow)))
         {
             mSelectedMotion++;
         }
