@@ -1456,10 +1456,13 @@ public class TransferPlayerData
 				using(JALTAROBinaryReader metaReader = new JALTARODataBinaryReader(Constants.METADATA_FILE))
 				{
 					// ゲームステートセーブ通信を行います.
-					SetBackupData(player, dataReader, metaReader, forceSave, (result) =>
+					if (!SetBackupData(player, dataReader, metaReader, forceSave, (result) =>
 						{
 							didEndEvent(0 == result);
-					});
+					}))
+					{
+						didEndEvent(false);
+					}
 				}
 			}
 		}
@@ -1467,6 +1470,7 @@ public class TransferPlayerData
 		{
 			JALTAROLog.W("Could not send player data to server.", e);
 			mSaveGameStateDone    = true;        // Done状態値セット
+			didEndEvent(false);
 		}
 		// Cleared as soon as the request is sent, not when its response arrives, so a new
 		// SaveToServer can start while the previous upload is still pending.
