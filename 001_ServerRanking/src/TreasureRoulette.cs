@@ -278,7 +278,7 @@ public class TreasureRoulette : MonoBehaviour
                 iTween.Stop(RoulletteMain);
                 // Slots are 60 degrees apart (360 / RouletteIndexMax). Skipping snaps straight to
                 // the same angle the tween would have ended on.
-                float angle = 60 * this.hitIndex;
+                float angle = 360 - 60 * this.hitIndex;
                 RoulletteMain.transform.localEulerAngles = new Vector3(RoulletteMain.transform.localEulerAngles.x, RoulletteMain.transform.localEulerAngles.y, angle);
                 this.endRollRoukette = true;
                 break;
