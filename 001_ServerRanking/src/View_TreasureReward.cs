@@ -184,8 +184,8 @@ public class View_TreasureReward : MonoBehaviour
             {
                 break;
             }
-            // Key thresholds are tested before reward thresholds at the same star count. Only one
-            // branch runs per star.
+            // Key thresholds are tested before reward thresholds at the same star count. A passed
+            // key still lets the reward at that star be checked.
             if (keyCount < mDialogInfo.keyInfo.Count && mDialogInfo.keyInfo[keyCount].ClearStarNum == i)
             {
                 if (starNum < i)
@@ -199,7 +199,7 @@ public class View_TreasureReward : MonoBehaviour
                 }
                 keyCount++;
             }
-            else if (mDialogInfo.starReward[rewardCount].ClearStarNum == i)
+            if (mDialogInfo.starReward[rewardCount].ClearStarNum == i)
             {
                 if (starNum < i)
                 {
