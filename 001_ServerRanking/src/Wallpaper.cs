@@ -223,8 +223,8 @@ public class Wallpaper
 				UInt16 size = BitConverter.ToUInt16(intByte, 0);
 				Debug.Log(string.Format("Segment : marker = {0}, size = {1}", marker.ToString("x"), size));
 
-				//Marker FFC0(Base image)
-				if (marker == 0xffc0)
+				//Marker FFC0-FFCF frame header (baseline, extended, progressive, lossless)
+				if (IsFrameMarker(marker))
 				{
 					// Skips the sample-precision byte. SOF0 stores height before width, so after
 					// reversal width is at offset 0.
@@ -239,11 +239,17 @@ public class Wallpaper
 					//日本語訳：シークポジションをセグメントの終わりまで持ってくる
 					b.BaseStream.Seek(size - 2, SeekOrigin.Current);
 				}
-			} while (marker != 0xffc0 && marker != 0xffd9);
+			} while (!IsFrameMarker(marker) && marker != 0xffd9 && marker != 0xffda);
 			Debug.Log(string.Format("Jpeg : width = {0}, height = {1}", width, height));
 			v.x = width;
 			v.y = height;
 		}
 		return v;
+	}
+
+	// Start-of-frame markers FFC0-FFCF, excluding DHT (FFC4), JPG (FFC8) and DAC (FFCC).
+	private static bool IsFrameMarker(UInt16 marker)
+	{
+		return marker >= 0xffc0 && marker <= 0xffcf && marker != 0xffc4 && marker != 0xffc8 && marker != 0xffcc;
 	}
 }
