@@ -192,6 +192,7 @@ public class WallpaperDialogController : MonoBehaviour
                     didEndEvent(true);
                 }, 
                 (string titleMsg, string bodyMsg) => {
+                    if(isDestroyed) return ;
                     // On failure, didEndEvent(false) only fires after the player closes the error
                     // dialog.
                     listDialog.OpenErrorDialog(titleMsg, bodyMsg, () => {
