@@ -506,7 +506,7 @@ public class WinDialog : DialogBase
 			if (mExtraStageChance)
 			{
 				// mReplayButton is assigned only when Replay is created and the offer is active.
-				// The decline path in DispExtraStageChanceDialog calls it without a null check.
+				// The decline path in DispExtraStageChanceDialog enables it only when it exists.
 				mReplayButton = jellyImageButton.GetComponent<JellyImageButton>();
 				mReplayButton.SetButtonEnable(false);
 			}
@@ -691,7 +691,10 @@ public class WinDialog : DialogBase
 			{
 				mExtraStageChance = false;
 				mNextButton.SetButtonEnable(true);
-				mReplayButton.SetButtonEnable(true);
+				if (mReplayButton != null)
+				{
+					mReplayButton.SetButtonEnable(true);
+				}
 				mState.Reset(STATE.MAIN);
 			}
 		});
