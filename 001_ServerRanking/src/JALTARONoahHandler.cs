@@ -157,7 +157,7 @@ public class JALTARONoahHandler : JALTARONoahHandlerBase
         dbg("Awake start");
         lock (mInstanceLock)
         {
-            if (mInstance != null)
+            if (mInstance != null && mInstance != this)
             {
                 log("Instance already exists.");
                 Destroy(gameObject);
