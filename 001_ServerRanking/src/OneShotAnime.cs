@@ -148,11 +148,11 @@ public class OneShotAnime : ScSpriteObject
 
 	public void OnUserDataKey( SsPart part, SsAttrValueInterface val )
 	{
-		// Assumes a sound table was set and the key is user data; a null table or non-user-data
-		// value throws here.
+		// Assumes the key is user data; a non-user-data value throws here. A null table plays
+		// nothing.
 		var userData = val as SsUserDataKeyValue;
 		Res.SOUND_INDEX index;
-		if ( mSoundTriggerDict.TryGetValue( userData.String, out index ) == true ) {
+		if ( mSoundTriggerDict != null && mSoundTriggerDict.TryGetValue( userData.String, out index ) == true ) {
 			mGame.Sound.PlaySe(index);
 		}
 	}

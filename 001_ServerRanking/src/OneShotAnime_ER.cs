@@ -203,7 +203,7 @@ public class OneShotAnime_ER : ScSpriteObject
 	{
 		var userData = val as SsUserDataKeyValue;
 		Res.SOUND_INDEX index;
-		if ( mSoundTriggerDict.TryGetValue( userData.String, out index ) == true ) {
+		if ( mSoundTriggerDict != null && mSoundTriggerDict.TryGetValue( userData.String, out index ) == true ) {
 			mGame.Sound.PlaySe(index);
 		}
 	}

@@ -137,14 +137,14 @@ public class OneShotAnime_UI : ScUISpriteObject
   }
 
   /// <summary>
-  /// The keyframe's string picks the sound; strings not in the table are ignored. The table must be
-  /// set while subscribed.
+  /// The keyframe's string picks the sound; strings not in the table are ignored, and so is every
+  /// key while no table is set.
   /// </summary>
   public void OnUserDataKey(UISsPart part, SsAttrValueInterface val)	
   {
     SsUserDataKeyValue sVal = val as SsUserDataKeyValue;
     Res.SOUND_INDEX    seIndex;
-    if (mSoundTriggerDict.TryGetValue(sVal.String, out seIndex))
+    if (mSoundTriggerDict != null && mSoundTriggerDict.TryGetValue(sVal.String, out seIndex))
     {
       SingletonMonoBehaviour<GameMain>.Instance.Sound.PlaySe (seIndex, -1);
     }
