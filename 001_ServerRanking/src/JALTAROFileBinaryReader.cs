@@ -20,7 +20,7 @@ public class JALTAROFileBinaryReader : JALTAROBinaryReader
         try
         {
             mPath = path;
-            mStream = new FileStream(mPath, FileMode.Open);
+            mStream = new FileStream(mPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             Reader = new BinaryReader(mStream, encoding);
         }
         catch (Exception e)
