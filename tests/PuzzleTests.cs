@@ -425,6 +425,21 @@ public class PuzzleTests : IDisposable
 		RunUntil(() => pm.GetExitCount(Def.TILE_KIND.PRESENTBOX2) == 1);
 	}
 
+	// A belt whose last tile holds a candy that cannot move (a pearl oyster) does not move, and the candies on its other tiles stay.
+	[Fact]
+	public void BeltStoppedByAnImmovableCandyKeepsTheCandiesOnIt()
+	{
+		PuzzleManager pm = Play(StartStage(1, true));
+		PuzzleTile first = pm.GetCandy(3, 3), oyster = pm.GetCandy(4, 3);
+		oyster.isPearlOyster = true;
+		BeltConveyor belt = new GameObject("BeltConveyor").AddComponent<BeltConveyor>();
+		belt.AddBeltConverTile(new BeltConveyorTile(Def.DIR.RIGHT, new IntVector2(3, 3)));
+		belt.AddBeltConverTile(new BeltConveyorTile(Def.DIR.RIGHT, new IntVector2(4, 3)));
+		belt.StartBeltConveyor(pm);
+		Assert.Same(first, pm.GetCandy(3, 3));
+		Assert.Same(oyster, pm.GetCandy(4, 3));
+	}
+
 	// A map stage's loss and win count in the player's plays (my page's), saved with the player.
 	[Fact]
 	public void MapStageLossAndWinCountInThePlayersPlays()
