@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using ServerRanking;
 using UnityEngine;
@@ -298,6 +301,32 @@ public class ServerTests : IDisposable
 		byte[] meta = null;
 		Send("GetStageMetaDataEvent", new Action<int, Stream>((x, st) => { MemoryStream ms = new MemoryStream(); st.CopyTo(ms); meta = ms.ToArray(); mResult = x; }), () => Server.GetStageMetaData(5, "", uuid));
 		Assert.Equal(new Clear().GetMetaData(), meta);
+	}
+
+	// A body sent in chunks, with no Content-Length, still comes whole to the request's handler.
+	[Fact]
+	public void ChunkedBodyComesWholeToTheHandler()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+		free.Stop();
+		byte[] body = Encoding.UTF8.GetBytes("{\"code\":0}");
+		using (HttpListener http = new HttpListener()) {
+			http.Prefixes.Add(url);
+			http.Start();
+			http.BeginGetContext(ar => {
+				HttpListenerContext ctx = http.EndGetContext(ar);
+				ctx.Response.SendChunked = true;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}, null);
+			HttpAsync res = null;
+			Network.DoCreateHttpGetAsync(Network.Instance, url, new Dictionary<string, object>(), 10000, r => res = r, true);
+			Until(() => res != null);
+			Assert.Equal(HttpAsync.RESULT.SUCCESS, res.Result);
+			Assert.Equal(body, res.ResponseData);
+		}
 	}
 
 	byte[] EventData(CDNDataDownloader.DataType type, int id)
