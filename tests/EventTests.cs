@@ -92,6 +92,19 @@ public class EventTests : IDisposable
 	}
 
 	[Fact]
+	public void MissionMansionRoomsKeepEachScenarioOnceWhenTheEventIsReadAgain()
+	{
+		MapWithEvents(5);
+		ViewTests.TapUntil("Event", () => Shown("Dialog_MissionMansionTutorial(Clone)"), "the mansion does not open");
+		// the game reads the event's info again for each stage and dialog: room 1 keeps one copy of each of its scenarios
+		MissionMansionRoomInfo room = GameMain.Instance.mEventInfo.GetSeasonEvent6DialogInfo().GetRoomInfo(1);
+		int[] counts = { room.mInRoomScenarios.Count, room.mMissionClearScenarios.Count, room.mCompleteScenarios.Count };
+		Assert.True(counts[0] > 0);
+		GameMain.Instance.mEventInfo.GetSeasonEvent6DialogInfo();
+		Assert.Equal(counts, new[] { room.mInRoomScenarios.Count, room.mMissionClearScenarios.Count, room.mCompleteScenarios.Count });
+	}
+
+	[Fact]
 	public void BingoCancelOnACellsLevelInfoBringsTheCardBack()
 	{
 		MapWithEvents(1);
