@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -59,5 +60,17 @@ public class GameCodeTests : IDisposable
 		// offline it does not open
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.False(game.OpenOffer(GameMain.OfferWallKind.CAREWARD));
+	}
+
+	[Fact]
+	public void StoreSortsASaleWithoutStoreInfoAfterTheOthersFromEitherOrder()
+	{
+		// a PCO sale has no store info, a gem sale has
+		SpecialStoreListItem pco = new SpecialStoreListItem { mSpecialSaleData = new SpecialSaleData(new PCOSaleEntry(), false, false) };
+		SpecialStoreListItem gem = new SpecialStoreListItem { mSpecialSaleData = new SpecialSaleData(new GemSaleEntry { storeData = new SpecialStoreSaleInfo { Priority = 1 } }, false, false) };
+		foreach (List<SpecialStoreListItem> list in new[] { new List<SpecialStoreListItem> { pco, gem }, new List<SpecialStoreListItem> { gem, pco } }) {
+			list.Sort();
+			Assert.Same(gem, list[0]);
+		}
 	}
 }
