@@ -98,11 +98,10 @@ public class Event2SaveData
 	}
 
 	/// <summary>
-	/// Only index is checked, and against the page count rather than that page's length, so page
-	/// and index must already be in range.
+	/// page is checked against the page count and index against that page's length.
 	/// </summary>
 	public bool UpdateStageData(Event2StageSaveData ecsd, int page, int index){
-		if (index >= StageData.Count){
+		if (page >= StageData.Count || index >= StageData[page].Count){
 			return false;
 		}
 
