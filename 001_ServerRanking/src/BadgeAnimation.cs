@@ -102,11 +102,11 @@ public class BadgeAnimation : ScUISpriteObject
 		Vector4 padding = atlas.GetPixelPadding (imageIndex); // 左、下、右、上端のサイズを取得
 
 		size = atlas.GetPixelSize (imageIndex);
-		// Example: a 100x60 image with padding (10,5,10,5) gives origin (60,35), trimmed size
-		// 80x50, so x runs -60..20 and y runs -15..35.
+		// Example: a 100x60 image with padding (10,5,10,5) gives origin (40,25), trimmed size
+		// 80x50, so x runs -40..40 and y runs -25..25.
 		uv = new Vector2 (size.x / 2.0f, size.y / 2.0f);
-		uv.x += padding.x;
-		uv.y += padding.y;
+		uv.x -= padding.x;
+		uv.y -= padding.y;
 
 		size.x -= (padding.x + padding.z);
 		size.y -= (padding.y + padding.w);

@@ -133,11 +133,11 @@ public class BeforePlayBoosterEffect :  ScUISpriteObject {
         size = Atlas.GetPixelSize(imageIndex);
 
         // Vertices sit around the untrimmed image's center, shifted by the padding. Example: pixel
-        // size 100x60, pad (10,5,20,15) gives origin (60,35), size (70,40), so x runs -60..10 and
-        // y runs -5..35.
+        // size 100x60, pad (10,5,20,15) gives origin (40,25), size (70,40), so x runs -40..30 and
+        // y runs -15..25.
         origin = new UnityEngine.Vector2((float)(size.x / 2f), (float)(size.y / 2f));
-        origin.x += pad.x;
-        origin.y += pad.y;
+        origin.x -= pad.x;
+        origin.y -= pad.y;
         size.x -= (pad.x + pad.z);
         size.y -= (pad.y + pad.w);
 

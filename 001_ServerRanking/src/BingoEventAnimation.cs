@@ -172,8 +172,8 @@ public class BingoEventAnimation : ScUISpriteObject
 
 		size = atlas.GetPixelSize (imageIndex);
 		uv = new Vector2 (size.x / 2.0f, size.y / 2.0f);
-		uv.x += padding.x;
-		uv.y += padding.y;
+		uv.x -= padding.x;
+		uv.y -= padding.y;
 
 		size.x -= (padding.x + padding.z);
 		size.y -= (padding.y + padding.w);

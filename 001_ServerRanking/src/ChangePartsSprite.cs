@@ -152,8 +152,8 @@ public class ChangePartsSprite : ScSpriteObject {
                 }
                 // Padding is trimmed so the quad covers only the visible pixels; the pivot shifts
                 // by the left and top padding to stay on the same image point.
-                offset.x += pixelPadding.x;
-                offset.y += pixelPadding.y;
+                offset.x -= pixelPadding.x;
+                offset.y -= pixelPadding.y;
                 vector4.x -= pixelPadding.x + pixelPadding.z;
                 vector4.y -= pixelPadding.y + pixelPadding.w;
                 // Quad corners relative to the pivot, with y up: a 40x60 image, no padding, pivot
@@ -232,8 +232,8 @@ public class ChangePartsSprite : ScSpriteObject {
                     offset.x = vector4.x * 0.5f;
                     offset.y = vector4.y * 0.5f;
                 }
-                offset.x += pixelPadding.x;
-                offset.y += pixelPadding.y;
+                offset.x -= pixelPadding.x;
+                offset.y -= pixelPadding.y;
                 vector4.x -= pixelPadding.x + pixelPadding.z;
                 vector4.y -= pixelPadding.y + pixelPadding.w;
                 x = -offset.x;

@@ -1363,8 +1363,8 @@ public class GameStateMultiPuzzle : GameState
 
 			pos2 = new Vector2(partArray[i].OriginX, partArray[i].OriginY);
 			pos2.x = size2.x / 2;
-			pos2.x += padding.x;  // left
-			pos2.y += padding.y;  // top
+			pos2.x -= padding.x;  // left
+			pos2.y -= padding.y;  // top
 			size2.x -= padding.x + padding.z;  // right
 			size2.y -= padding.y + padding.w;  // bottom
 			left   = 0 - pos2.x;

@@ -410,8 +410,8 @@ public class MPFCharacters : MPScFSpriteState
 					Vector2 size = mAtlas.GetPixelSize(ptidx);
 					Vector3 pivot = new Vector2((float)part.OriginX, (float)part.OriginY);
 					//余白を差っ引く
-					pivot.x += padding.x;//LB
-					pivot.y += padding.y;
+					pivot.x -= padding.x;//LB
+					pivot.y -= padding.y;
 					size.x -= (padding.x + padding.z);//RT
 					size.y -= (padding.y + padding.w);
 					

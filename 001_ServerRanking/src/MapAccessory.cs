@@ -483,13 +483,13 @@ public class MapAccessory : ScSpriteObject
 							new Vector2(x2, y),
 							new Vector2(x, y)
 						};
-						// Padding is removed from the pixel size and added to the origin so the
+						// Padding is removed from the pixel size and subtracted from the origin so the
 						// quad covers only the visible pixels while the pivot stays in place.
 						Vector4 pixelPadding = this.mAtlas.GetPixelPadding(index2);
 						size = this.mAtlas.GetPixelSize(index2);
 						offset = new Vector2((float)partList[i].OriginX, (float)partList[i].OriginY);
-						offset.x += pixelPadding.x;
-						offset.y += pixelPadding.y;
+						offset.x -= pixelPadding.x;
+						offset.y -= pixelPadding.y;
 						size.x -= pixelPadding.x + pixelPadding.z;
 						size.y -= pixelPadding.y + pixelPadding.w;
 						// Quad spans from -origin to size-origin horizontally and from origin.y

@@ -514,8 +514,8 @@ public class MapCharacter : ScSpriteObject
 						size	= mAtlas.GetPixelSize( imgIdx );
 						offs	= new Vector2( parts[ i ].OriginX , parts[ i ].OriginY );
 						
-						offs.x += padding.x;
-						offs.y += padding.y;
+						offs.x -= padding.x;
+						offs.y -= padding.y;
 						
 						// The padding is trimmed from the pixel size so the quad covers only the
 						// visible pixels. With width 100 and padding.x 4, padding.z 6, the width

@@ -174,8 +174,8 @@ public class MapSNSIcon : ScSpriteObject
 				offset.x += size.x / 2f;
 				offset.y += size.y / 2f;
 					
-				offset.x += padding.x;
-				offset.y += padding.y;
+				offset.x -= padding.x;
+				offset.y -= padding.y;
 				size.x	 -= padding.x + padding.z;
 				size.y	 -= padding.y + padding.w;
 					

@@ -152,8 +152,8 @@ public class MissionMansionOwnerWindow : MonoBehaviour
 					//調整後原点
 					offset = new Vector2(parts[listIndex].OriginX, parts[listIndex].OriginY);
 					//左下からのpixel指定から、原点を中心にして描画される為、調整が必要
-					offset.x += padding.x;
-					offset.y += padding.y;
+					offset.x -= padding.x;
+					offset.y -= padding.y;
 					size.x -= padding.x + padding.z;
 					size.y -= padding.y + padding.w;
 					

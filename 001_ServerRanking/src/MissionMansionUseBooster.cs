@@ -132,15 +132,15 @@ public class MissionMansionUseBooster : MonoBehaviour
 					Vector4 padding = img.GetPixelPadding(imgno);
 
 					// The pixel size minus padding defines the quad; for example, 40x40 with
-					// padding (2,2,2,2) and origin (20,20) gives left -22, right 14, top 22,
-					// bottom -14.
+					// padding (2,2,2,2) and origin (20,20) gives left -18, right 18, top 18,
+					// bottom -18.
 					size = img.GetPixelSize(imgno);
 
 					//調整後原点
 					offset = new Vector2(parts[listIndex].OriginX, parts[listIndex].OriginY);
 					//左下からのpixel指定から、原点を中心にして描画される為、調整が必要
-					offset.x += padding.x;
-					offset.y += padding.y;
+					offset.x -= padding.x;
+					offset.y -= padding.y;
 					size.x -= padding.x + padding.z;
 					size.y -= padding.y + padding.w;
 

@@ -216,8 +216,8 @@ public class OneShotAnime : ScSpriteObject
 				}
 				// Padding shifts the origin and trims the quad so the image keeps its place when
 				// the atlas trimmed blank borders.
-				originSS.x += padding.x;
-				originSS.y += padding.y;
+				originSS.x -= padding.x;
+				originSS.y -= padding.y;
 				size.x -= padding.x + padding.z;
 				size.y -= padding.y + padding.w;
 				x0 = -originSS.x;

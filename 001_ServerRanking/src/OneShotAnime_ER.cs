@@ -252,8 +252,8 @@ public class OneShotAnime_ER : ScSpriteObject
 				size = mAtlas.GetPixelSize( tileType );
 				// No dot-size origin correction here; authored origins are used as they are.
 				Vector2 originSS = new Vector2( (float)parts[i].OriginX, (float)parts[i].OriginY );
-				originSS.x += padding.x;
-				originSS.y += padding.y;
+				originSS.x -= padding.x;
+				originSS.y -= padding.y;
 				size.x -= padding.x + padding.z;
 				size.y -= padding.y + padding.w;
 				x0 = -originSS.x;

@@ -202,15 +202,15 @@ public class OneShotAnime_UDK : ScSpriteObject
 				int h = ppp[i].PicArea.Bottom - ppp[i].PicArea.Top;
 
 				// A 1x1 source area is a point pivot, so the pivot moves to the image centre; e.g.
-				// a 64x32 image gets origin (32, 16) before padding is added.
+				// a 64x32 image gets origin (32, 16) before padding is subtracted.
 				if( w==1 && h==1 )	// 点の場合  これパターンが３種類ある
 				{
 					offset.x = picsize.x / 2; 
 					offset.y = picsize.y / 2; 
 				}
 
-				offset.x = offset.x + pixelPadded.x;
-				offset.y = offset.y + pixelPadded.y;
+				offset.x = offset.x - pixelPadded.x;
+				offset.y = offset.y - pixelPadded.y;
 				// Padding x/z are left/right and y/w top/bottom; e.g. 64 wide with padding 2 and 4
 				// leaves 58.
 				picsize.x = picsize.x - (pixelPadded.x + pixelPadded.z);

@@ -232,8 +232,8 @@ public class OneShotAnime_UI : ScUISpriteObject
 			offset.y = picsize.y / 2; 
 		}
 		
-		offset.x = offset.x + pixelPadded.x;
-		offset.y = offset.y + pixelPadded.y;
+		offset.x = offset.x - pixelPadded.x;
+		offset.y = offset.y - pixelPadded.y;
 		picsize.x = picsize.x - (pixelPadded.x + pixelPadded.z);
 		picsize.y = picsize.y - (pixelPadded.y + pixelPadded.w);
 		
