@@ -113,6 +113,20 @@ public class BootTests : IDisposable
 	}
 
 	[Fact]
+	public void DownloadScreenLeftForTheBackgroundGoesOnToTheMap()
+	{
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		TapUntil("StartButton", () => GameObject.Find("Dialog_MusicDL") != null, "no download screen");
+		// the player leaves the app while the download screen comes in, and comes back
+		Program.Command("frames 10");
+		Program.Command("pause");
+		Program.Command("resume");
+		TapUntil("Dialog_MusicDL/Filter", () => GameObject.Find("Dialog_MusicDL/Filter") == null && main.mCurrentGameState == GameStateMain.GAME_STATE.MAP && main.mGameState is GameStateMap && main.mGameState.isLoadFinished(), "no map");
+	}
+
+	[Fact]
 	public void TransferPasswordGivesThePlayerToAnotherDeviceAndAWrongOneIsRefused()
 	{
 		Program.LoadFirstScene();
