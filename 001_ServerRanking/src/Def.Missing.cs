@@ -7,7 +7,7 @@ public static partial class Def
 	// Multiplayer name set on SNS login: none until the player enters one.
 	public const string CONNECT_PHOTON_MULTI = "";
 
-	// Position in TUTORIAL_START_DATA (Def.2.cs) is the value: entry i is (TUTORIAL_INDEX)i, and
+	// Position in TUTORIAL_START_DATA (Def.Constants.cs) is the value: entry i is (TUTORIAL_INDEX)i, and
 	// each entry's nextIndex names the entry after it. Save data keeps these numbers.
 	// RESERVED_n are table slots no caller names.
 	public enum TUTORIAL_INDEX

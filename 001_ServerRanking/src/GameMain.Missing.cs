@@ -122,7 +122,7 @@ public partial class GameMain
 		}
 	}
 
-	// Companion table (the device build got it with its downloaded data; GameMain.4 LoadCompanionDatasFromDLC is empty):
+	// Companion table (the device build got it with its downloaded data; GameMain.LoadCompanionDatasFromDLC is empty):
 	// Data/CompanionData, a short count then CompanionData records.
 	public void LoadCompanionData()
 	{
