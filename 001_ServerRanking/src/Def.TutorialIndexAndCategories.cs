@@ -1,4 +1,4 @@
-// Def members the callers use but no Def piece declared.
+// Def's tutorial index, gift, item and achievement categories and other kinds, and a few transfer and multiplayer constants.
 public static partial class Def
 {
 	// Transfer dialogs: title offset and the hex form of DEFAULT_MESSAGE_COLOR.

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-// Calls the game makes on JALTAROUnity that the wrapper lacks: no device behind them, so stores, posts and permissions answer "not available".
+// JALTAROUnity's device calls with no device behind them: stores, posts and permissions answer "not available".
 public static partial class JALTAROUnity {
 	public static string	getLanguageCode() { return CultureInfo.CurrentCulture.TwoLetterISOLanguageName; }
 	public static string	getCountryCode() { return RegionInfo.CurrentRegion.TwoLetterISORegionName; }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// GameMain members the game's files use and the given GameMain parts lack.
+// GameMain's play modes, boot steps, tables read from Resources, permissions, daily campaigns and offer walls.
 public partial class GameMain
 {
 	public enum OfferWallKind

@@ -1,4 +1,4 @@
-// States the bingo event dialog's pieces switch between (the enum itself was missing).
+// States the bingo event dialog's pieces switch between.
 public partial class SeasonEventDialog
 {
 	public enum STATE
