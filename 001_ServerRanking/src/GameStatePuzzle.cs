@@ -285,7 +285,7 @@ public class GameStatePuzzle : GameState
 		mPuzzleManager.AddChocoChipCookieNum(cookie.getKind());
 		ChocoChipCookieHudParts parts = mHudManager.GetChocoChipCookieHudParts();
 		CollectChocoChipCookie cp = Util.CreateGameObject("CollectChocoChipCookie", mRoot).AddComponent<CollectChocoChipCookie>();
-		float scale = (float)Def.LONG_SIDE_SCREEN_SIZE / 2f;
+		float scale = Def.LONG_SIDE_SCREEN_SIZE / 2f;
 		cp.Init(cookie.transform.position * scale, parts.GetWorldBasePos() * scale, cookie.getKind(), cookie.getForm(), false);
 		cp.mPuzzleManager = mPuzzleManager;
 		mPuzzleManager.SetChocoChipCookieBusy(true);
