@@ -417,9 +417,9 @@ public class GameStatePuzzle : GameState
 		bool played = mGame.mPlayer.GetStageData(stage, out psd);
 		if (!mGame.mEventMode && !mGame.mTrialEventMode)
 		{
-			if ((stage == 1000 || stage == 1500) && !played)
+			if ((stage == Def.STAGE_1000 || stage == Def.STAGE_1500) && !played)
 			{
-				if (stage == 1000) mGame.Stage1000ClearReward();
+				if (stage == Def.STAGE_1000) mGame.Stage1000ClearReward();
 				else mGame.Stage1500ClearReward();
 			}
 			if (mGame.mStampBonusMode && mGame.mPlayer.StampBonusSaveData != null)
