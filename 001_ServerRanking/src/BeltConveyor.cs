@@ -373,6 +373,8 @@ public class BeltConveyor : MonoBehaviour
 	public void StartBeltConveyor( PuzzleManager manager ){
 
 		List<PuzzleTile> buff = new List<PuzzleTile>();
+		// Any immovable candy or captor on any belt tile cancels the whole move, before any
+		// candy is lifted.
 		foreach( BeltConveyorTile info in mListConverTile )
 		{
 			PuzzleTile tile = manager.GetCandy( info.mPos , false );
@@ -386,22 +388,11 @@ public class BeltConveyor : MonoBehaviour
 		foreach( BeltConveyorTile info in mListConverTile )
 		{
 			PuzzleTile tile = manager.GetCandy( info.mPos , false );
-			PuzzleAttribute attr = manager.GetAttribute( info.mPos , -1 );
 			if( tile != null )
 			{
-				// Any immovable candy or captor on any belt tile cancels the whole move; the
-				// scan above returns before any candy is lifted.
-				if( tile.isMovable() == false ||
-					( attr != null && attr.isCandyCaptor ) )
-				{
-					return;
-				}
 				buff.Add( manager.RemoveCandy( tile , true ) );
 			}
 			else{
-				if( attr != null && attr.isCandyCaptor ){
-					return;
-				}
 				// A null keeps buff index-aligned with mListConverTile so buff[i] matches tile i
 				// below.
 				buff.Add( null );
