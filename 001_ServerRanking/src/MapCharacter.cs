@@ -310,9 +310,8 @@ public class MapCharacter : ScSpriteObject
 			// 再生が終わったコンテンツは次
 			mActiveContentCounter = 0;
 			returnIndex = mActiveContentIndex+1;
-			// The modulo wraps the cycle, so with three entries index 2 goes back to 0.
-			returnIndex = returnIndex % changeImage_active.Length;
 		}
+		// The modulo wraps the cycle, so with three entries index 2 goes back to 0.
 		returnIndex = returnIndex % changeImage_active.Length;
 
 		return returnIndex;
