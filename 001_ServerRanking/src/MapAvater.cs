@@ -205,7 +205,7 @@ public class MapAvater : ScSpriteObject
 			if (targetPage != null && stageNo == targetPage.mData.startLevel)
 			{
 				this.RemoveAvater();
-				this.mCurrentPage = gameObject.GetComponent<MapPage>();
+				this.mCurrentPage = targetPage;
 				this.mCurrentPage.SetAvater(this);
 				this.mFromPos = this.mCurrentPage.InPos;
 				this.mPos = new Vector3(this.mFromPos.x, this.mFromPos.y, -24f);
