@@ -117,6 +117,22 @@ public class EventTests : IDisposable
 		ViewTests.TapUntil("CellButton_4", () => Shown("StageInfoDialog/ButtonPlay"), "the card stays frozen");
 	}
 
+	// The bingo's reward track: its left arrow shows the earlier rewards, its right arrow the later ones (the track moves left).
+	[Fact]
+	public void BingoRewardListsArrowsScrollTowardTheirSide()
+	{
+		MapWithEvents(1);
+		ViewTests.TapUntil("Event", () => Shown("FrontPanel/Board/Tap"), "the bingo card does not open");
+		ViewTests.TapUntil("FrontPanel/Board/Tap", () => !Shown("FrontPanel/Board"), "the first board stays");
+		SeasonEventRewardList list = UnityEngine.Object.FindObjectOfType<SeasonEventRewardList>();
+		Transform track = list.GetComponentInChildren<UIScrollView>().transform;
+		float x = track.localPosition.x;
+		list.OnArrowPushed(Util.CreateJellyImageButton("arrowR", list.gameObject, null).gameObject);
+		Assert.Equal(x - 60f, track.localPosition.x);
+		list.OnArrowPushed(Util.CreateJellyImageButton("arrowL", list.gameObject, null).gameObject);
+		Assert.Equal(x, track.localPosition.x);
+	}
+
 	[Fact]
 	public void DungeonCancelOnAStagesLevelInfoBringsTheMapBack()
 	{
@@ -196,6 +212,17 @@ public class EventTests : IDisposable
 		TreasureStageWon("Route/stage_4");
 		TreasureMapTapUntil("Arrow_L", () => Shown("Map_1/Route/stage_3"), "map 1 does not come back");
 		TreasureMapTapUntil("Route/stage_3", () => Shown("StageInfoDialog/ButtonPlay"), "stage 3 does not open");
+	}
+
+	// The celebration given a sprite name (not an image maker) shows that sprite from the HUD's atlas.
+	[Fact]
+	public void CelebrationWithASpriteNameShowsItsIcon()
+	{
+		ViewTests.Map(false);
+		SeasonEventCelebrateDialog2 dialog = Util.CreateGameObject("SeasonEventCelebrateDialog2", GameObject.Find("GameStateMapRoot")).AddComponent<SeasonEventCelebrateDialog2>();
+		dialog.Init("213", "title", "desc");
+		ViewTests.Until(() => Shown("SeasonEventCelebrateDialog2/Icon1"), "no icon");
+		Assert.NotNull(GameObject.Find("SeasonEventCelebrateDialog2/Icon1").GetComponent<UISprite>().atlas);
 	}
 
 	// On the treasure map: what a win gained is shown and closed, then NAME is tapped, until `done`.

@@ -22,7 +22,7 @@ public class SeasonEventCelebrateDialog2 : DialogBase
 	private System.Action<GameObject , int> GetImage;
 
 	/// <summary>
-	/// Used when no generator is given; spriteName names a sprite that BuildDialog looks up.
+	/// Used when no generator is given; spriteName names a HUD sprite that BuildDialog looks up.
 	/// </summary>
 	public void Init(string imgNo , string title , string desc)
 	{
@@ -84,7 +84,7 @@ public class SeasonEventCelebrateDialog2 : DialogBase
 	public override void BuildDialog()
 	{
 		JALTAROImage atlasFrame = SDGraphics.LoadImage(Res.IMAGE.FADE);
-		JALTAROImage tex		= null;
+		JALTAROImage tex		= SDGraphics.LoadImage(Res.IMAGE.HUD);
 		InitDialogFrame(DIALOG_SIZE.MEDIUM, DIALOG_STYLE.TITLED,mTitle, 0.0f, "61");
 		
 		UISprite filter = Util.CreateSprite("Filter", this.gameObject, atlasFrame);
@@ -109,8 +109,7 @@ public class SeasonEventCelebrateDialog2 : DialogBase
 		}
 		else
 		{
-			// The sprite is created with a null atlas here, so this path depends on how
-			// Util.CreateSprite handles one.
+			// The sprite name is looked up in the HUD atlas.
 			UISprite mIcon = Util.CreateSprite("Icon1", this.gameObject, tex);
 			Util.SetSpriteInfo(mIcon, spriteName, mBaseDepth + 3 , iconPos, Vector3.one, false);
 		}

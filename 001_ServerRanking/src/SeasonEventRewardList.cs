@@ -328,12 +328,12 @@ public class SeasonEventRewardList : ListBase<SeasonEventRewatdData>
 				{
 					// Each tap moves by one normal width, whatever width the neighbouring items
 					// have.
-					mListScrollView.MoveRelative(new Vector3(-cNormalIconWidth, 0.0f, 0.0f));
+					mListScrollView.MoveRelative(new Vector3(cNormalIconWidth, 0.0f, 0.0f));
 					break;
 				}
 			case "arrowR":
 				{
-					mListScrollView.MoveRelative(new Vector3(cNormalIconWidth, 0.0f, 0.0f));
+					mListScrollView.MoveRelative(new Vector3(-cNormalIconWidth, 0.0f, 0.0f));
 					break;
 				}
 		}
