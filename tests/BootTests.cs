@@ -113,6 +113,20 @@ public class BootTests : IDisposable
 	}
 
 	[Fact]
+	public void StaffRollAndEventStatesLoadWhenSetNext()
+	{
+		Program.LoadFirstScene();
+		GameStateMain main = GameObject.Find("GameStateMain").GetComponent<GameStateMain>();
+		Until(() => GameMain.IsBootLoaded && GameObject.Find("StartButton") != null, "no title");
+		// each set next from the screen before it, once that has loaded and faded in (GameStateMain's MAIN)
+		object state = typeof(GameStateMain).GetField("mState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+		foreach (GameStateMain.GAME_STATE next in new[] { GameStateMain.GAME_STATE.STAFFROLL, GameStateMain.GAME_STATE.EVENT }) {
+			main.SetNextGameState(next);
+			Until(() => main.mCurrentGameState == next && main.mGameState != null && main.mGameState.isLoadFinished() && state.GetType().GetMethod("GetStatus").Invoke(state, null).ToString() == "MAIN", next + " does not load");
+		}
+	}
+
+	[Fact]
 	public void DownloadScreenLeftForTheBackgroundGoesOnToTheMap()
 	{
 		Program.LoadFirstScene();

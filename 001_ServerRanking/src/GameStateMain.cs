@@ -238,9 +238,14 @@ public class GameStateMain : MonoBehaviour
 			gameState = ctfObj.AddComponent<GameStateTransfer>();
 			break;
 
-		// No object is created for STAFFROLL, and EVENT has no case at all. Both return null, and
-		// LOAD would then call isLoadFinished on null.
+		case GAME_STATE.EVENT:
+			GameObject eventObj = Util.CreateGameObject("GameStateEvent", this.gameObject);
+			gameState = eventObj.AddComponent<GameStateEvent>();
+			break;
+
 		case GAME_STATE.STAFFROLL:
+			GameObject staffRollObj = Util.CreateGameObject("GameStateStaffRoll", this.gameObject);
+			gameState = staffRollObj.AddComponent<GameStateStaffRoll>();
 			break;
 		}
 
