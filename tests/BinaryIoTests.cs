@@ -35,4 +35,16 @@ public class BinaryIoTests
 		Assert.Null(r.ReadUTF());
 		Assert.Equal(string.Empty, r.SafeReadUTF());
 	}
+
+	// The network constants file (the debug build's reads the same layout) cut short: nothing is kept, and the next load reads the whole file.
+	[Fact]
+	public void ConstantsCutShortKeepNothingAndTheNextLoadReadsTheWholeFile()
+	{
+		byte[] bytes = ((UnityEngine.TextAsset)UnityEngine.Resources.Load("Data/Network/android.bin")).bytes;
+		Assert.ThrowsAny<IOException>(() => NetworkConstants_Debug.Load(new JALTAROBinaryReader(new BinaryReader(new MemoryStream(bytes[0..40])))));
+		Assert.Null(NetworkConstants_Debug.Instance);
+		INetworkConstants whole = NetworkConstants_Debug.Load(new JALTAROBinaryReader(new BinaryReader(new MemoryStream(bytes))));
+		NetworkConstants_Debug.Unload();
+		Assert.Equal(NetworkConstants_Android.Load().CDNServer_EdgeHostName, whole.CDNServer_EdgeHostName);
+	}
 }

@@ -136,99 +136,105 @@ public sealed class NetworkConstants_Debug : INetworkConstants
 				// build and fill only one instance.
 				if(mInstance == null)
 				{
-					mInstance = new NetworkConstants_Debug();
+					// The new instance is filled in a local and published to mInstance only after
+					// every field is read. If a read throws, nothing is published, and a later
+					// Load call reads the file again.
+					NetworkConstants_Debug instance = new NetworkConstants_Debug();
 					
-					mInstance.COUNTRY_CODE = reader.ReadUTF();
-					mInstance.NETWORK_SALT = reader.ReadUTF();
-					mInstance.APPNAME = reader.ReadUTF();
-					mInstance.HEADER_PREFIX = reader.ReadUTF();
+					instance.COUNTRY_CODE = reader.ReadUTF();
+					instance.NETWORK_SALT = reader.ReadUTF();
+					instance.APPNAME = reader.ReadUTF();
+					instance.HEADER_PREFIX = reader.ReadUTF();
 					
-					mInstance.AppBase_URL = reader.ReadUTF();
-					mInstance.ClientData_URL = reader.ReadUTF();
-					mInstance.Social_URL = reader.ReadUTF();
-					mInstance.NICKNAME_URL = reader.ReadUTF();
-					mInstance.BIJIN_URL = reader.ReadUTF();
-					mInstance.RANKING_URL = reader.ReadUTF();
-					mInstance.CRAM_URL = reader.ReadUTF();
-					mInstance.CRAM_URL_2 = reader.ReadUTF();
-					mInstance.CRAM_DAU_URL = reader.ReadUTF();
-					mInstance.MusicDL_URL = reader.ReadUTF();
-					mInstance.MoreGames_URL = reader.ReadUTF();
-					mInstance.InfoBarApp_URL = reader.ReadUTF();
-					mInstance.InfoBarPage_URL = reader.ReadUTF();
-					mInstance.Campaign_URL = reader.ReadUTF();
-					mInstance.HELP_URL = reader.ReadUTF();
-					mInstance.STORE_URL = reader.ReadUTF();
-					mInstance.Reward_URL = reader.ReadUTF();
-					mInstance.Reward_Noah_URL = reader.ReadUTF();
-					mInstance.Reward_Adways_URL = reader.ReadUTF();
-					mInstance.TransferBase_URL = reader.ReadUTF();
+					instance.AppBase_URL = reader.ReadUTF();
+					instance.ClientData_URL = reader.ReadUTF();
+					instance.Social_URL = reader.ReadUTF();
+					instance.NICKNAME_URL = reader.ReadUTF();
+					instance.BIJIN_URL = reader.ReadUTF();
+					instance.RANKING_URL = reader.ReadUTF();
+					instance.CRAM_URL = reader.ReadUTF();
+					instance.CRAM_URL_2 = reader.ReadUTF();
+					instance.CRAM_DAU_URL = reader.ReadUTF();
+					instance.MusicDL_URL = reader.ReadUTF();
+					instance.MoreGames_URL = reader.ReadUTF();
+					instance.InfoBarApp_URL = reader.ReadUTF();
+					instance.InfoBarPage_URL = reader.ReadUTF();
+					instance.Campaign_URL = reader.ReadUTF();
+					instance.HELP_URL = reader.ReadUTF();
+					instance.STORE_URL = reader.ReadUTF();
+					instance.Reward_URL = reader.ReadUTF();
+					instance.Reward_Noah_URL = reader.ReadUTF();
+					instance.Reward_Adways_URL = reader.ReadUTF();
+					instance.TransferBase_URL = reader.ReadUTF();
 					
-					mInstance.Facebook_APPID = reader.ReadUTF();
-					mInstance.Facebook_SECRET = reader.ReadUTF();
-					mInstance.GooglePlus_APPID = reader.ReadUTF();
-					mInstance.GooglePlus_CLIENTID = reader.ReadUTF();
-					mInstance.Twitter_KEY = reader.ReadUTF();
-					mInstance.Twitter_SECRET = reader.ReadUTF();
+					instance.Facebook_APPID = reader.ReadUTF();
+					instance.Facebook_SECRET = reader.ReadUTF();
+					instance.GooglePlus_APPID = reader.ReadUTF();
+					instance.GooglePlus_CLIENTID = reader.ReadUTF();
+					instance.Twitter_KEY = reader.ReadUTF();
+					instance.Twitter_SECRET = reader.ReadUTF();
 					
 					// Numeric IDs are read with ReadInt, not ReadUTF, so changing a property's
 					// type also changes how many bytes are taken here.
-					mInstance.Partytrack_APPID = reader.ReadInt();
-					mInstance.Partytrack_KEY = reader.ReadUTF();
+					instance.Partytrack_APPID = reader.ReadInt();
+					instance.Partytrack_KEY = reader.ReadUTF();
 					
-					mInstance.Adways_SiteID = reader.ReadInt();
-					mInstance.Adways_SiteKey = reader.ReadUTF();
-					mInstance.Adways_MediaID = reader.ReadInt();
-					mInstance.SANDBOX_Adways_SiteID = reader.ReadInt();
-					mInstance.SANDBOX_Adways_SiteKey = reader.ReadUTF();
-					mInstance.SANDBOX_Adways_MediaID = reader.ReadInt();
+					instance.Adways_SiteID = reader.ReadInt();
+					instance.Adways_SiteKey = reader.ReadUTF();
+					instance.Adways_MediaID = reader.ReadInt();
+					instance.SANDBOX_Adways_SiteID = reader.ReadInt();
+					instance.SANDBOX_Adways_SiteKey = reader.ReadUTF();
+					instance.SANDBOX_Adways_MediaID = reader.ReadInt();
 					
-					mInstance.ChartBoost_AD_APP_ID = reader.ReadUTF();
-					mInstance.ChartBoost_AD_APP_SIGNATURE = reader.ReadUTF();
-					mInstance.ChartBoost_IOS_APP_ID = reader.ReadUTF();
-					mInstance.ChartBoost_IOS_APP_SIGNATURE = reader.ReadUTF();
+					instance.ChartBoost_AD_APP_ID = reader.ReadUTF();
+					instance.ChartBoost_AD_APP_SIGNATURE = reader.ReadUTF();
+					instance.ChartBoost_IOS_APP_ID = reader.ReadUTF();
+					instance.ChartBoost_IOS_APP_SIGNATURE = reader.ReadUTF();
 					
-					mInstance.Noah_APP_ID = reader.ReadUTF();
-					mInstance.Noah_SecretKey = reader.ReadUTF();
-					mInstance.Noah_OfferID = reader.ReadUTF();
+					instance.Noah_APP_ID = reader.ReadUTF();
+					instance.Noah_SecretKey = reader.ReadUTF();
+					instance.Noah_OfferID = reader.ReadUTF();
 					
-					mInstance.Lobi_ClientID = reader.ReadUTF();
-					mInstance.Lobi_ClientSecret = reader.ReadUTF();
+					instance.Lobi_ClientID = reader.ReadUTF();
+					instance.Lobi_ClientSecret = reader.ReadUTF();
 					
-					mInstance.Swrve_API_ID = reader.ReadInt();
-					mInstance.Swrve_API_KEY = reader.ReadUTF();
-					mInstance.Swrve_GCM_SENDER_ID = reader.ReadUTF();
-					mInstance.SANDBOX_Swrve_API_ID = reader.ReadInt();
-					mInstance.SANDBOX_Swrve_API_KEY = reader.ReadUTF();
-					mInstance.SANDBOX_Swrve_GCM_SENDER_ID = reader.ReadUTF();
+					instance.Swrve_API_ID = reader.ReadInt();
+					instance.Swrve_API_KEY = reader.ReadUTF();
+					instance.Swrve_GCM_SENDER_ID = reader.ReadUTF();
+					instance.SANDBOX_Swrve_API_ID = reader.ReadInt();
+					instance.SANDBOX_Swrve_API_KEY = reader.ReadUTF();
+					instance.SANDBOX_Swrve_GCM_SENDER_ID = reader.ReadUTF();
 					
-					mInstance.Mixpanel_API_KEY = reader.ReadUTF();
-					mInstance.Mixpanel_API_Secret = reader.ReadUTF();
-					mInstance.Mixpanel_Token = reader.ReadUTF();
+					instance.Mixpanel_API_KEY = reader.ReadUTF();
+					instance.Mixpanel_API_Secret = reader.ReadUTF();
+					instance.Mixpanel_Token = reader.ReadUTF();
 					
-					mInstance.CAReward_APP_KEY = reader.ReadUTF();
-					mInstance.CAReward_API_KEY = reader.ReadUTF();
-					mInstance.CAReward_M_ID = reader.ReadUTF();
-					mInstance.CAReward_M_OWNER_ID = reader.ReadUTF();
-					mInstance.CAReward_LOADING_URL = reader.ReadUTF();
+					instance.CAReward_APP_KEY = reader.ReadUTF();
+					instance.CAReward_API_KEY = reader.ReadUTF();
+					instance.CAReward_M_ID = reader.ReadUTF();
+					instance.CAReward_M_OWNER_ID = reader.ReadUTF();
+					instance.CAReward_LOADING_URL = reader.ReadUTF();
 					
-					mInstance.EULA_URL = reader.ReadUTF();
+					instance.EULA_URL = reader.ReadUTF();
 					
-					mInstance.Instagram_KEY = reader.ReadUTF();
-					mInstance.Instagram_SECRET = reader.ReadUTF();
+					instance.Instagram_KEY = reader.ReadUTF();
+					instance.Instagram_SECRET = reader.ReadUTF();
 
-					mInstance.Metaps_Android_Application_ID = reader.ReadUTF();
-					mInstance.Metaps_iOS_Application_ID = reader.ReadUTF();
-					mInstance.Metaps_GCM_SENDER_ID = reader.ReadUTF();
+					instance.Metaps_Android_Application_ID = reader.ReadUTF();
+					instance.Metaps_iOS_Application_ID = reader.ReadUTF();
+					instance.Metaps_GCM_SENDER_ID = reader.ReadUTF();
 
 					// This is the only array-valued setting. It sits between Metaps_GCM_SENDER_ID
 					// and CDNServer_EdgeHostName in the file.
-					mInstance.SSL_ACCEPT_CERTS = reader.ReadUTFArray();
+					instance.SSL_ACCEPT_CERTS = reader.ReadUTFArray();
 					
-					mInstance.CDNServer_EdgeHostName = reader.ReadUTF();
+					instance.CDNServer_EdgeHostName = reader.ReadUTF();
 
-					mInstance.PRIVACTPOLICY_URL = reader.ReadUTF();
-					mInstance.SUPPORT_PAGE_APP = reader.ReadUTF();
+					instance.PRIVACTPOLICY_URL = reader.ReadUTF();
+					instance.SUPPORT_PAGE_APP = reader.ReadUTF();
+
+					System.Threading.Thread.MemoryBarrier();
+					mInstance = instance;
 				}
 			}
 		}
