@@ -329,6 +329,37 @@ public class ServerTests : IDisposable
 		}
 	}
 
+	// A music file whose bytes come two seconds after its headers downloads while the frames go on.
+	[Fact]
+	public void MusicWhoseBytesComeLateDownloadsWhileTheFramesGoOn()
+	{
+		SingletonMonoBehaviour<GameMain>.Instance.enabled = false;
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		System.Threading.Tasks.Task.Run(() => {
+			using (TcpClient c = server.AcceptTcpClient()) {
+				NetworkStream s = c.GetStream();
+				byte[] buf = new byte[4096];
+				string req = "";
+				while (!req.Contains("\r\n\r\n")) req += Encoding.ASCII.GetString(buf, 0, s.Read(buf, 0, buf.Length));
+				s.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 4\r\nConnection: close\r\n\r\n"));
+				Thread.Sleep(2000);
+				s.Write(Encoding.ASCII.GetBytes("song"));
+			}
+		});
+		MusicDLManager dl = new GameObject("MusicDLManager").AddComponent<MusicDLManager>();
+		dl.Init();
+		dl.SetMusicDLList(new MusicDownloadInfo { BaseURL_Android = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/" }, new List<MusicDLInfo> { new MusicDLInfo { Name = "Sound/late.mp3", DataSize = 4 } });
+		dl.RegisterServerDLList();
+		dl.DoDownload();
+		Stopwatch frame = Stopwatch.StartNew();
+		long longest = 0;
+		Until(() => { longest = Math.Max(longest, frame.ElapsedMilliseconds); frame.Restart(); return dl.IsDownloadFinished; });
+		server.Stop();
+		Assert.InRange(longest, 0, 1000);
+		Assert.Equal("song", File.ReadAllText(Path.Combine(JALTAROUnity.getResourceDLPath(), "Sound", "late.mp3")));
+	}
+
 	byte[] EventData(CDNDataDownloader.DataType type, int id)
 	{
 		byte[] raw = null;

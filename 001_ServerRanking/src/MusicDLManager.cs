@@ -251,8 +251,8 @@ public class MusicDLManager : MonoBehaviour
                                 try
                                 {
                                     // The request is released after its handler returns. For a
-                                    // success, OnResponseCallback has already blocked until the
-                                    // first chunk arrived.
+                                    // success, the read chain that OnResponseCallback started goes
+                                    // on without it.
                                     response._httpAsync.WeakDispose();
                                 }
                                 catch (Exception e)
@@ -913,29 +913,34 @@ public class MusicDLManager : MonoBehaviour
             
             // Starts the chunked read chain. Each OnReadCallback queues the next BeginRead on the
             // same RequestState until EndRead returns 0.
-            IAsyncResult result = rsp.BeginRead(state.BufferRead, 0, state.BufferSize, OnReadCallback, state);
+            IAsyncResult result = rsp.BeginRead(state.BufferRead, 0, state.BufferSize, null, state);
 
             if (result == null)
             {
                 throw new Exception("Could not start an asynchronous reading for: " + data.Name);
             }
 
-            Stopwatch sw = Stopwatch.StartNew();
-            // Polls every 100 ms, but the stopwatch is stopped during the comparison, so the 60
-            // 000 ms limit counts only time spent waiting. If it is passed, the error code is set
-            // to CONNECTION_TIMEOUT before the throw, so the catch reports a timeout and not a
-            // server error.
-            while (!state.TimeOutHandled.WaitOne(100))
+            // The first chunk is waited for on the thread pool, as HttpAsync waits for its
+            // response, so this handler returns to Update at once and the chain never runs on the
+            // main thread. If the chunk has not come within 60 000 ms, a timeout is reported and
+            // the response is closed.
+            state.WaitHandle = ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, (a_state, a_timeout) =>
             {
-                sw.Stop();
-                if (sw.ElapsedMilliseconds > GetStreamingWaitTimeMillis())
+                if (!a_timeout)
                 {
-                    errorCode = MusicDLErrorInfo.ERROR_CODE.CONNECTION_TIMEOUT;
-                    throw new Exception("Timeout is occured in response of: " + data.Name);
+                    OnReadCallback(result);
+                    return;
                 }
-
-                sw.Start();
-            }
+                mGame.CreateMusicDLError(data, MusicDLErrorInfo.ERROR_CODE.CONNECTION_TIMEOUT, MusicDLErrorInfo.PLACE.MUSICDLMANAGER_ONRESPONSECALLBACK, new Exception("Timeout is occured in response of: " + data.Name));
+                try
+                {
+                    state.Response.Close();
+                }
+                catch (Exception e)
+                {
+                    JALTAROLog.E("Failed : state.Response.Close() : " + e);
+                }
+            }, state, GetStreamingWaitTimeMillis(), true);
 
 
 
@@ -971,7 +976,7 @@ public class MusicDLManager : MonoBehaviour
         {
             state = (RequestState)result.AsyncState;
 
-            // Signals the thread that started this read that data has arrived, which stops its
+            // Signals the callback that started this read that data has arrived, which stops its
             // 60-second wait loop before it can report a timeout.
             state.TimeOutHandled.Set();
 
