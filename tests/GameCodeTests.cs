@@ -73,4 +73,14 @@ public class GameCodeTests : IDisposable
 			Assert.Same(gem, list[0]);
 		}
 	}
+
+	[Fact]
+	public void DownloadErrorCopiedToAnotherGivesItItsCodeAndMessage()
+	{
+		ResourceDLErrorInfo error = new ResourceDLErrorInfo(null, ResourceDLErrorInfo.ERROR_CODE.CONNECTION_TIMEOUT, "Download", "Timed out");
+		ResourceDLErrorInfo other = new ResourceDLErrorInfo(null, ResourceDLErrorInfo.ERROR_CODE.NO_ERROR, "", "");
+		error.CopyTo(other);
+		Assert.Equal(ResourceDLErrorInfo.ERROR_CODE.CONNECTION_TIMEOUT, other.ErrorCode);
+		Assert.Equal("Timed out", other.GetMessage());
+	}
 }

@@ -670,8 +670,7 @@ public class ResourceDLErrorInfo {
 		if (_obj == null) {
 			return;
 		}
-		// Copies public properties, matched by name, through reflection. Public fields are not
-		// included.
+		// Copies public properties and public fields, matched by name, through reflection.
 		Type type = typeof(ResourceDLErrorInfo);
 		Type type2 = base.GetType();
 		PropertyInfo[] properties = type2.GetProperties();
@@ -683,6 +682,15 @@ public class ResourceDLErrorInfo {
 				continue;
 			}
 			property.SetValue(_obj, propertyInfo.GetValue(this, null), null);
+		}
+		FieldInfo[] fields = type2.GetFields();
+		for (int i = 0; i < fields.Length; i++) {
+			FieldInfo fieldInfo = fields[i];
+			FieldInfo field = type.GetField(fieldInfo.Name);
+			if (field == null) {
+				continue;
+			}
+			field.SetValue(_obj, fieldInfo.GetValue(this));
 		}
 	}
 	
