@@ -193,6 +193,8 @@ public class EventTests : IDisposable
 	{
 		MapWithEvents(3);
 		ViewTests.TapUntil("Event", () => Shown("SeasonEvent3Dialog/FrontPanel/Board/Tap"), "the treasure map does not open");
+		// its star rewards' partner (reward 4, an accessory gift's partner) lies 18 stars ahead
+		Assert.Equal(18, UnityEngine.Object.FindObjectOfType<SeasonEvent3Dialog>().GetNextPartnerStarNum(0));
 		// its first boards and how-to are closed; stage 1 starts from its level info
 		ViewTests.TapUntil("FrontPanel/Board/Tap", () => Shown("HowToDialog/ButtonCancel"), "the first boards stay");
 		ViewTests.TapUntil("HowToDialog/ButtonCancel", () => !Shown("HowToDialog"), "the how-to stays");

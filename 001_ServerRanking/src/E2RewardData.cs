@@ -174,7 +174,7 @@ public class E2RewardData : BaseEventData<E2RewardData>
 	{
 		get
 		{
-			return this.GiftSendType == (int)GiftKind.SKILLPOINT && this.ItemType == (int)GiftAlter_SKILLPOINT.PARTNER;
+			return this.GiftSendType == (int)GiftKind.ACCESSORIES && this.ItemType == (int)AccessoriesKind.PARTNER;
 		}
 	}
 

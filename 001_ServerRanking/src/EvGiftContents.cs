@@ -27,7 +27,7 @@ public enum GiftKind {
   MEDAL,              // メダル
   CCCOOKIE,           // ちーず
   MESSAGECARD,        // メッセージカード
-  SHEET, SKILLPOINT, INVALID = NONE,
+  SHEET, INVALID = NONE,
 }
 
 // ギフトアイテム種類

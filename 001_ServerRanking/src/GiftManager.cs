@@ -39,11 +39,6 @@ public enum GiftAlter_ITEM
 	HEART_INFINITE = (int)GiftItemKind.INFINITE_HEART,
 }
 
-public enum GiftAlter_SKILLPOINT
-{
-	PARTNER = (int)GiftAccessoryKind.PARTNER,
-}
-
 // Gift send type / item type of an event reward: a partner (companion) accessory is the one that can be swapped for the alt reward.
 public class CsGift
 {
