@@ -303,6 +303,41 @@ public class ViewTests : IDisposable
 	}
 
 	[Fact]
+	public void HelpPageIsGivenTheServersHelpBaseFromTheMenuAndTheTitle()
+	{
+		Map(false);
+		// getEntry's help base (the server stand-in's help_url) goes to the help page with the support parameters
+		string help_base = GameMain.Instance.mNetworkProfile.help_url;
+		Assert.False(string.IsNullOrEmpty(help_base));
+		Func<string> loaded = () => {
+			WebViewObject view = UnityEngine.Object.FindObjectOfType<WebViewObject>();
+			return view == null ? null : view.Calls.Find(c => c.StartsWith("LoadURL "));
+		};
+		Tap("Menu");
+		Tap("MainMenu_Icon_Help");
+		Until(() => loaded() != null, "the menu's help loads no page");
+		Assert.Contains("base=" + Uri.EscapeDataString(help_base), loaded());
+		TapUntil("HelpDialog/ButtonCancel", () => GameObject.Find("HelpDialog") == null, "the help stays");
+		// back on the title, its own help button
+		TapUntil("Menu", () => GameObject.Find("MainMenu_Icon_Title") != null, "no menu");
+		Tap("MainMenu_Icon_Title");
+		TapUntil("HelpButton", () => loaded() != null, "the title's help loads no page");
+		Assert.Contains("base=" + Uri.EscapeDataString(help_base), loaded());
+	}
+
+	[Fact]
+	public void GeneralDialogShowsItsLabelsWithoutSprites()
+	{
+		Map(false);
+		// text only: no sprite list is set
+		GeneralDialog dialog = Util.CreateGameObject("GeneralDialog", GameObject.Find("GameStateMapRoot")).AddComponent<GeneralDialog>();
+		dialog.Init(DialogBase.DIALOG_SIZE.MEDIUM_L, "Help", null);
+		dialog.SetLabelData(new System.Collections.Generic.List<GenelalDialogUILabelData> { GenelalDialogUILabelData.Create("Only words", 26, Vector3.zero, 2, UIWidget.Pivot.Top) });
+		Until(() => GameObject.Find("GeneralDialog/Text") != null, "the label is not shown");
+		Assert.Equal("Only words", GameObject.Find("GeneralDialog/Text").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void CollectionCountsUpAsItsBoxStagesAreWon()
 	{
 		// map 1 played up to stage 12, whose box is the first one won: its accessory is shown collected, 1 of the page's 4, no reward yet

@@ -603,13 +603,11 @@ public partial class GameStateMap : GameState, IMapAvater
 		System.Text.StringBuilder url = new System.Text.StringBuilder();
 		Dictionary<string, object> vParams = new Dictionary<string, object>();
 		url.Append(SingletonMonoBehaviour<Network>.Instance.Help_FileURL);
-		// The support parameters are built first; the base entry set after that does not appear in
-		// supportParams and only affects whether a query string is appended.
-		string supportParams = Network.GetSupportParamsV1330(vParams);
 		if (mGame.mNetworkProfile != null && !string.IsNullOrEmpty(mGame.mNetworkProfile.help_url))
 		{
 			vParams["base"] = mGame.mNetworkProfile.help_url;
 		}
+		string supportParams = Network.GetSupportParamsV1330(vParams);
 		if (vParams.Count > 0)
 		{
 			url.Append("?");

@@ -971,14 +971,12 @@ public class GameStateTitle : GameState
 		//変化しないプライムパラメータ
 		Dictionary<string, object> prime_params = new Dictionary<string, object>();
 		search_url.Append(SingletonMonoBehaviour<Network>.Instance.Help_FileURL);
-		// prime_param is taken before "base" is added. Adding "base" only affects whether the "?"
-		// and the parameters are appended, not the parameter string itself.
-		string prime_param = Network.GetSupportParamsV1330(prime_params);
 		if (mGame.mNetworkProfile != null &&
 			!string.IsNullOrEmpty(mGame.mNetworkProfile.help_url) == true)
 		{
 			prime_params["base"] = mGame.mNetworkProfile.help_url;
 		}
+		string prime_param = Network.GetSupportParamsV1330(prime_params);
 		if (prime_params.Count > 0)
 		{
 			search_url.Append("?");

@@ -124,15 +124,15 @@ public class GeneralDialog : DialogBase
 					sprite.color = data.color.Value;
 				}
 			}
-			
-			if(labelList != null) {
-				foreach(GenelalDialogUILabelData data in labelList) {
-					UILabel label = Util.CreateLabel("Text", gameObject, SDGraphics.LoadFont());
-					Util.SetLabelInfo(label, data.str, mBaseDepth+data.depth, data.pos, data.fontsize, data.linewidth, data.linecount, data.pivot);
-					GeneralDialog.SetDialogLabelEffect(label);
-					if(data.color != null) {
-						label.color = data.color.Value;
-					}
+		}
+		
+		if(labelList != null) {
+			foreach(GenelalDialogUILabelData data in labelList) {
+				UILabel label = Util.CreateLabel("Text", gameObject, SDGraphics.LoadFont());
+				Util.SetLabelInfo(label, data.str, mBaseDepth+data.depth, data.pos, data.fontsize, data.linewidth, data.linecount, data.pivot);
+				GeneralDialog.SetDialogLabelEffect(label);
+				if(data.color != null) {
+					label.color = data.color.Value;
 				}
 			}
 		}
