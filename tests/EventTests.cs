@@ -282,6 +282,24 @@ public class EventTests : IDisposable
 		Assert.Equal(1, GameMain.Instance.mPlayer.TrialEventSaveData.TotalLose);
 	}
 
+	// A cleared grade's rewards (the normal grade's 2 medals) are handed out once, however often the map asks for them.
+	[Fact]
+	public void MountainGradeClearedGivesItsMedalsOnce()
+	{
+		MapWithEvents(1);
+		GameStateMap map = (GameStateMap)GameObject.Find("GameStateMain").GetComponent<GameStateMain>().mGameState;
+		System.Collections.Generic.List<TrialEventInfo> events;
+		GameMain.Instance.GetTrialEventList(out events);
+		TrialEventDialogInfo info = events[0].GetTrialEventDialogInfo(GameMain.Instance.mPlayer);
+		TrialEventSaveData save = new TrialEventSaveData();
+		save.ResetEventSaveData(info);
+		foreach (TrialEventStageSaveData stage in save.GradeSaveData[0].StageData) stage.UpdateData(true, 3, 1000);
+		System.Reflection.MethodInfo gifts = typeof(GameStateMap).GetMethod("AddTrialEventGiftItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		object[] grade = { info, save, Def.TRIAL_MOUNTAIN_GRADE.NORMAL };
+		Assert.Contains((System.Collections.Generic.List<GiftItem>)gifts.Invoke(map, grade), g => g.Kind == 9 && g.Quantity == 2);
+		Assert.Empty((System.Collections.Generic.List<GiftItem>)gifts.Invoke(map, grade));
+	}
+
 	[Fact]
 	public void SpecialStageWonGivesItsPartnerWhoseDownloadALoadingLists()
 	{
@@ -336,6 +354,29 @@ public class EventTests : IDisposable
 		Assert.Equal(1, player.TrialEvent4SaveData.TotalLose);
 		ViewTests.TapUntil("TrialEventMessageDialog/ButtonCancel", () => Shown("StageInfoDialog/ButtonPlay"), "the tour does not go on after the loss");
 		Assert.Equal(0, player.TrialEvent4SaveData.PlayableLevel);
+	}
+
+	// The tour ended at its goal (its last planet cleared): each key held opens one box left, once.
+	[Fact]
+	public void PlanetTourEndedAtItsGoalSpendsItsKeysOnce()
+	{
+		MapWithEvents(1, 4);
+		Player player = GameMain.Instance.mPlayer;
+		System.Collections.Generic.List<TrialEventInfo> events;
+		GameMain.Instance.GetTrialEventList(out events);
+		TrialEventInfo ev = events[0];
+		PlanetTourEventDialogInfo info = ev.GetPlanetTourDialogInfo(player);
+		PlanetTourEventSaveData save = player.TrialEvent4SaveData = new PlanetTourEventSaveData();
+		save.ResetEventSaveData(ev.eventBaseInfo.Id, info.PlanetTourInfo);
+		save.PlayableLevel = (short)(PlanetTourEventDialogInfo.PlayableLevelMax - 1);
+		save.StageData[save.GetMapNo()][save.PlayableLevel].UpdateData(true, 3, 1000);
+		// one key, two boxes left: one box opens, and the next pass opens none
+		for (int i = 2; i < save.GetRewardList.Count; i++) save.GetReward(i);
+		save.AddKey();
+		long gifts = player.GotGifts;
+		PlanetTourEventDialog.RewardConvert(ref ev, out info, out save);
+		PlanetTourEventDialog.RewardConvert(ref ev, out info, out save);
+		Assert.Equal(gifts + 1, player.GotGifts);
 	}
 
 	// The dungeon's first stage, started from its first route; its cookie tutorial is read through, then played until a cookie is crushed.

@@ -528,13 +528,13 @@ public partial class GameStateMap : GameState, IMapAvater
 		{
 			return gift_item_list;
 		}
-		// Only the rare trophy reward marks the grade as received; medals and append rewards below
-		// are added on every call while ReceivedReward stays false.
+		// The grade is marked received here, so its medals and append rewards below are added once;
+		// of the main reward only the rare trophy is added.
+		gss.ReceivedReward = true;
 		if (reward_data.GiftSendType != 0
 			&& reward_data.GiftSendType == (int)GiftKind.ACHIEVEMENT
 			&& reward_data.ItemType == (int)RareAchievement.TROPHY_TYPE.RARE_ACH_NUM)
 		{
-			gss.ReceivedReward = true;
 			gift_item_list.Add(reward_data.Gift);
 
 			ServerCram.TrialEventReward(event_id, reward_data.ID, player_life, player_play_count, player_level, player_life_total, player_total_star);

@@ -1840,6 +1840,8 @@ public class PlanetTourEventDialog : DialogBase
 				// Example: with KeyAltRewardMedalNum 10 and altNum 2, 20 medals are added.
 				int amount = _tr4di.PlanetTourInfo.KeyAltRewardMedalNum * altNum;
 				instance.mPlayer.AddMedal(amount, Def.MEDAL_GET_KIND.PLANETTOUR_KeyAlt);
+				// The keys are spent, so a later entry does not open boxes with them again.
+				_te4sd.ResetKey();
 			}
 		}
 	}

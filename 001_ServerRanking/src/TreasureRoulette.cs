@@ -401,13 +401,13 @@ public class TreasureRoulette : MonoBehaviour
            (tindex, selectItem) =>
 
            {
-               // Each closed step is marked complete. A skip can return a different index, but the
-               // next step is still chosen from tindex.
+               // Each closed step is marked complete. A skip can return a different index, and the
+               // next step is then chosen from that index.
                SingletonMonoBehaviour<GameMain>.Instance.mTutorial.TutorialComplete(tindex);
 
                if (selectItem == TutorialMessageDialog.SELECT_ITEM.SKIP)
                {
-                   index = SingletonMonoBehaviour<GameMain>.Instance.mTutorial.TutorialSkip(tindex);
+                   tindex = SingletonMonoBehaviour<GameMain>.Instance.mTutorial.TutorialSkip(tindex);
                }
 
 
