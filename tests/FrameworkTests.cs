@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -92,5 +93,34 @@ public class FrameworkTests
 		string dir = Path.Combine(Path.GetTempPath(), "fw-" + Guid.NewGuid().ToString("N"));
 		EnginePlayer.DataFolder = dir + "/";	// the data path never keeps a trailing slash, so only this case can be produced
 		Assert.Equal(dir + "/persistent/DL/", JALTAROUnity.getResourceDLPath());
+	}
+
+	class Values
+	{
+		public List<Def.TILE_KIND> Kinds { get; set; }
+		public List<decimal> Prices { get; set; }
+		public string[] Names { get; set; }
+		public int[] Counts { get; set; }
+		public DateTime When { get; set; }
+	}
+
+	[Fact]
+	public void SerializerReadsListsAndArraysOfValues()
+	{
+		Values v = new MiniJSONSerializer().Deserialize<Values>("{\"Kinds\":[\"COLOR2\",\"COLOR5\"],\"Prices\":[1.5],\"Names\":[\"a\",\"b\"],\"Counts\":[3]}");
+		Assert.Equal(new[] { Def.TILE_KIND.COLOR2, Def.TILE_KIND.COLOR5 }, v.Kinds);
+		Assert.Equal(new[] { 1.5m }, v.Prices);
+		Assert.Equal(new[] { "a", "b" }, v.Names);
+		Assert.Equal(new[] { 3 }, v.Counts);
+		List<Def.TILE_KIND> kinds = new List<Def.TILE_KIND>();
+		new MiniJSONSerializer().Populate(ref kinds, "[\"COLOR5\"]");
+		Assert.Equal(new[] { Def.TILE_KIND.COLOR5 }, kinds);
+	}
+
+	[Fact]
+	public void SerializerWritesListsAndDates()
+	{
+		Assert.Contains("\"Count\":2", new MiniJSONSerializer().Serialize(new List<int> { 1, 2 }));
+		Assert.Contains("\"Year\":2026", new MiniJSONSerializer().Serialize(new Values { When = new DateTime(2026, 3, 1) }));
 	}
 }

@@ -266,13 +266,12 @@ public class MiniJSONSerializer : IMiniJSONSerializer
       {
         if (type.IsGenericType)
         {
-          // The indexer's type gives the element type, so List<int> yields int; arrays are not
-          // generic and fall back to object.
+          // The indexer's type gives the element type, so List<int> yields int.
           eType = type.GetProperty("Item").PropertyType;
         }
         else
         {
-          eType = typeof(System.Object);
+          eType = type.IsArray ? type.GetElementType() : typeof(System.Object);
         }
       }
       else
@@ -331,8 +330,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
         if (eType == typeof(string))
         {
           System.String si = val as System.String;
-          // String has no parameterless constructor, so Activator cannot build one; a null or
-          // non-string entry becomes an empty string.
+          // String has no parameterless constructor, so Activator cannot build one.
           item_obj = si != null ? new System.String(si.ToCharArray()) : String.Empty;
         }
         else
@@ -346,14 +344,15 @@ public class MiniJSONSerializer : IMiniJSONSerializer
           jval = cvt.ConvertFrom(val);
         }
 
-        if (eType.IsPrimitive)
+        // A converted value (string, enum, number) is the item itself.
+        if (cvt != null || eType.IsPrimitive)
         {
           item_obj = jval;
         }
         else
         {
-          // Invoke writes the ref result into its argument array, not into item_obj, so a string
-          // item keeps the copy made above, and a class item is filled in place.
+          // Invoke writes the ref result into its argument array, not into item_obj, so a class
+          // item is filled in place.
           if (m != null) m.Invoke(this, new object[] {item_obj, jval});
         }
 
@@ -416,8 +415,8 @@ public class MiniJSONSerializer : IMiniJSONSerializer
             }
             else
             {
-              // by default: create an object for this field
-              field_obj = Activator.CreateInstance(fType);
+              // by default: create an object for this field; an array is gathered in a list first
+              field_obj = fType.IsArray ? new ArrayList() : Activator.CreateInstance(fType);
             }
 
             System.Type eType = GetArrayEntryType(fType, f_array_attr);
@@ -450,7 +449,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
                   jval = cvt.ConvertFrom(val);
                 }
 
-                if (eType.IsPrimitive)
+                if (cvt != null || eType.IsPrimitive)
                 {
                   item_obj = jval;
                 }
@@ -463,7 +462,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
               }
             }
 
-            f.SetValue(obj, field_obj, null);
+            f.SetValue(obj, fType.IsArray ? ((ArrayList)field_obj).ToArray(fType.GetElementType()) : field_obj, null);
           }
           else if (jVal is IDictionary)
           {
@@ -529,10 +528,16 @@ public class MiniJSONSerializer : IMiniJSONSerializer
     // get the object type
     System.Type objType = obj.GetType();
 
-    // visit each field of this type
-    PropertyInfo[] fields = objType.GetProperties();
+    // visit each field of this type; static ones (DateTime.Now) are not the object's
+    PropertyInfo[] fields = objType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
     foreach (var f in fields)
     {
+      // an indexer has no single value to write
+      if (f.GetIndexParameters().Length > 0)
+      {
+        continue;
+      }
+
       // get field type
       System.Type fType = f.PropertyType;
 
@@ -549,7 +554,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
       }
 
       // Converters are tried first, then values MiniJSON encodes natively, then recursion into the
-      // value's public properties.
+      // value's public properties, down to MAXT_CALL_DEPTH levels; a value deeper is left out.
       IMiniJSONConverter cvt = GetConverter(fType);
       if (cvt != null)
       {
@@ -559,7 +564,7 @@ public class MiniJSONSerializer : IMiniJSONSerializer
       {
         jObj[fName] = fVal;
       }
-      else
+      else if (mCallDepth < MAXT_CALL_DEPTH)
       {
         jObj[fName] = ToJsonObject(fVal);
       }
